@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Xml.Linq;
+using TORBEDOR.Launcher.Logic.Configuration.Base;
+using TORBEDOR.Launcher.Logic.Configuration.ConfigData;
+using TORBEDOR.Launcher.Logic.Configuration.Sections;
+using TORBEDOR.Launcher.Logic.Interfaces;
+
+namespace TORBEDOR.Launcher.Logic.Configuration
+{
+    /// <summary>
+    /// Configuration class for development settings
+    /// </summary>
+    /// <seealso cref="ConfigurationBase" />
+    /// <seealso cref="IDevelopmentConfiguration" />
+    public class DevelopmentConfiguration : ConfigurationBase, IDevelopmentConfiguration
+    {
+        /// <summary>
+        /// Null when the section is missing; the property accessors then throw
+        /// NullReferenceException, so check SectionExists first.
+        /// </summary>
+        private readonly DevelopmentSection _developmentSection;
+        private readonly DevelopmentData _defaultDevelopmentData;
+
+        /// <summary>
+        /// Constructor for DevelopmentConfiguration.
+        /// </summary>
+        public DevelopmentConfiguration() : base(
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+                TORBEDOR.Launcher.Logic.Definitions.Directories.DefaultPaths.Configuration),
+            TORBEDOR.Launcher.Logic.Definitions.Files.Names.LauncherConfiguration)
+        {
+            _defaultDevelopmentData = new DevelopmentData()
+            {
+                UseDevChannelForProducts = false,
+                UseTestRepoForMainUpdates = false,
+                TestRepoForMainUpdatesUrl = string.Empty
+            };
+            // Must run after the defaults are set, because the base class may ask for
+            // GetSectionDefaultElement while adding the section.
+            _developmentSection = GetSection<DevelopmentSection>(TORBEDOR.Launcher.Logic.Definitions.Configuration.Sections.Development);
+            SectionExists = _developmentSection != null;
+        }
+
+        /// <summary>
+        /// Option to use the development channel for product activation/deactivation.
+        /// This applies only to those products that offer a development channel.
+        /// </summary>
+        public bool UseDevChannelForProducts
+        {
+            get => _developmentSection.UseDevChannelForProducts;
+            set
+            {
+                _developmentSection.UseDevChannelForProducts = value;
+                // Every setter saves right away, so setting three properties writes the file three
+                // times.
+                Save(nameof(UseDevChannelForProducts));
+            }
+        }
+
+        /// <summary>
+        /// Option to use the test repository  URL to check for main updates, overriding the default one.
+        /// </summary>
+        public bool UseTestRepoForMainUpdates
+        {
+            get => _developmentSection.UseTestRepoForMainUpdates;
+            set
+            {
+                _developmentSection.UseTestRepoForMainUpdates = value;
+                Save(nameof(UseTestRepoForMainUpdates));
+            }
+        }
+
+        /// <summary>
+        /// The test repository URL to use when checking for main updates, if option to do so is in effect
+        /// </summary>
+        public string TestRepoForMainUpdatesUrl
+        {
+            get => _developmentSection.TestRepoForMainUpdatesUrl;
+            set
+            {
+                _developmentSection.TestRepoForMainUpdatesUrl = value; 
+                Save(nameof(TestRepoForMainUpdatesUrl));
+            }
+        }
+
+        /// <summary>
+        /// <see langword="true" /> if the development section exists in the configuration file, otherwise <see langword="false" />.
+        /// </summary>
+        public bool SectionExists { get; }
+
+        /// <summary>
+        /// Gets the section configuration element.
+        /// </summary>
+        /// <returns></returns>
+        protected override XElement GetSectionConfigurationElement()
+        {
+            // The type string has the form "Namespace.DevelopmentSection, AssemblyName" so
+            // System.Configuration can load the section handler.
+            return new XElement("section",
+                new XAttribute("name", TORBEDOR.Launcher.Logic.Definitions.Configuration.Sections.Development),
+                new XAttribute("type", typeof(DevelopmentSection).Namespace + ".DevelopmentSection, " +
+                                       Assembly.GetAssembly(typeof(DevelopmentConfiguration)).GetName().Name)
+            );
+        }
+
+        /// <summary>
+        /// Gets the section default element.
+        /// </summary>
+        /// <returns></returns>
+        protected override XElement GetSectionDefaultElement()
+        {
+            return new XElement(TORBEDOR.Launcher.Logic.Definitions.Configuration.Sections.Development, 
+                new XAttribute(nameof(DevelopmentData.UseDevChannelForProducts), _defaultDevelopmentData.UseDevChannelForProducts),
+                new XAttribute(nameof(DevelopmentData.UseTestRepoForMainUpdates), _defaultDevelopmentData.UseTestRepoForMainUpdates),
+                new XAttribute(nameof(DevelopmentData.TestRepoForMainUpdatesUrl), _defaultDevelopmentData.TestRepoForMainUpdatesUrl));
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace TORBEDOR.License.Api.Cryptlex.Definitions
+{
+    /// <summary>
+    /// Keys that are looked up in the app settings. RequestTimeout isn't read anywhere in this
+    /// code.
+    /// </summary>
+    internal static class AppSettingsIdentifiers
+    {
+        public const string LicenseManager = "LicenseServer";
+        public const string LicenseBaseUrl = "LicenseBaseUrl";
+        public const string LicenseCompanyId = "LicenseCompanyId";
+        public const string LicenseToken = "LicenseToken";
+        public const string RequestTimeout = "RequestTimeout";
+    }
+}

@@ -1,0 +1,64 @@
+namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
+{
+    /// <summary>
+    /// Input kind bound to an optional source type.
+    /// </summary>
+    public class InputType
+    {
+        private SourceType _sourceType;
+
+        public InputType()
+        {
+        }
+
+        /// <summary>
+        /// SourceType is set after SourceTypeId, so a source with an id but no object ends up with
+        /// a null SourceTypeId.
+        /// </summary>
+        public InputType(InputType inputType)
+        {
+            InputTypeId = inputType.InputTypeId;
+            Description = inputType.Description;
+            ConfigInfo = inputType.ConfigInfo;
+            SourceTypeId = inputType.SourceTypeId;
+            SourceType = inputType.SourceType;
+        }
+        
+        public int InputTypeId { get; set; }
+        public string Description { get; set; }
+        public string ConfigInfo { get; set; }
+        public int? SourceTypeId { get; set; }
+        public SourceType SourceType
+        {
+            get { return _sourceType; }
+            set { _sourceType = value; SourceTypeId = value == null ? (int?)null : value.SourceTypeId; }
+        }
+
+        #region equals and hash
+
+        /// <summary>
+        /// Equality by InputTypeId only; ToString returns Description.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            var o = obj as InputType;
+            return o != null && (o.InputTypeId == InputTypeId);
+        }
+
+        public override int GetHashCode()
+        {
+            return 1;
+        }
+
+        #endregion
+
+        #region toString
+
+        public override string ToString()
+        {
+            return Description;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace TORBEDOR.Core.Db.DomainModelEntities.Interfaces.Repositories
+{
+    public interface IBaseRepository
+    {
+        void DisposeContext(Guid contextId);
+    }
+}
