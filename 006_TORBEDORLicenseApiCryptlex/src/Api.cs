@@ -39,8 +39,8 @@ namespace TORBEDOR.License.Api.Cryptlex
         private string _emailAddress;
         private SecureString _password;
         /// <summary>
-        /// The request timeout in milliseconds. It is applied to the client and again to each
-        /// request.
+        /// The request timeout in milliseconds (app setting RequestTimeout, 10000 when missing). It
+        /// is applied to the client and again to each request.
         /// </summary>
         private int _timeout = 10000;
         #endregion
@@ -53,6 +53,10 @@ namespace TORBEDOR.License.Api.Cryptlex
             _baseUrl = ConfigurationManager.AppSettings[AppSettingsIdentifiers.LicenseBaseUrl];
             _amCompanyId = ConfigurationManager.AppSettings[AppSettingsIdentifiers.LicenseCompanyId];
             _globalToken = ConfigurationManager.AppSettings[AppSettingsIdentifiers.LicenseToken];
+            if (int.TryParse(ConfigurationManager.AppSettings[AppSettingsIdentifiers.RequestTimeout], out var timeout))
+            {
+                _timeout = timeout;
+            }
 
             var licenseManager = licenseManagerString ?? ApiUrls.ApiUrl;
             _baseUrl = _baseUrl ?? ApiUrls.Version;

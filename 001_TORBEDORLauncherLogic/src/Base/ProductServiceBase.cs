@@ -92,7 +92,7 @@ namespace TORBEDOR.Launcher.Logic.Base
             _disposed = true;
         }
 
-        public virtual void Configure(Version version, IModuleParameterProvider moduleParameterProvider, ConfigurationModeEnum configurationModeEnum = ConfigurationModeEnum.Default)
+        public virtual void Configure(Version version, IModuleParameterProvider moduleParameterProvider, ConfigurationModeEnum configurationModeEnum = ConfigurationModeEnum.Standard)
         {
             //base class doesn't need any configuration
         }
@@ -118,7 +118,7 @@ namespace TORBEDOR.Launcher.Logic.Base
             var curretVersion = Version.Parse(installedVersion.VersionString);
             var latestVersion = product.Releases.OrderByDescending(x => x.Version).FirstOrDefault()?.Version;
 
-            installed.Status = (latestVersion != null) ? GetInstallationStatus(curretVersion, latestVersion) : InstallationStatusEnum.Installed;
+            installed.Status = (latestVersion != null) ? GetInstallationStatus(curretVersion, latestVersion) : InstallationStatusEnum.LatestVersionInstalled;
 
             if (installed.InstalledVersion == null)
             {
@@ -354,14 +354,14 @@ namespace TORBEDOR.Launcher.Logic.Base
 
             switch (productDownloadFileType)
             {
-                case ProductDownloadFileTypeEnum.This:
-                    downloadUris = requiredRelease.DownloadUris.Where(x => !x.Name.ToLower().Contains(ProductDownloadFileTypeEnum.Additional.ToString().ToLower())).ToList();
+                case ProductDownloadFileTypeEnum.msi:
+                    downloadUris = requiredRelease.DownloadUris.Where(x => !x.Name.ToLower().Contains(ProductDownloadFileTypeEnum.zip.ToString().ToLower())).ToList();
                     break;
-                case ProductDownloadFileTypeEnum.Additional:
-                    downloadUris = requiredRelease.DownloadUris.Where(x => x.Name.ToLower().Contains(ProductDownloadFileTypeEnum.Additional.ToString().ToLower())).ToList();
+                case ProductDownloadFileTypeEnum.zip:
+                    downloadUris = requiredRelease.DownloadUris.Where(x => x.Name.ToLower().Contains(ProductDownloadFileTypeEnum.zip.ToString().ToLower())).ToList();
                     break;
                 default:
-                    downloadUris = requiredRelease.DownloadUris.Where(x => !x.Name.ToLower().Contains(ProductDownloadFileTypeEnum.Additional.ToString().ToLower())).ToList();
+                    downloadUris = requiredRelease.DownloadUris.Where(x => !x.Name.ToLower().Contains(ProductDownloadFileTypeEnum.zip.ToString().ToLower())).ToList();
                     break;
             }
 
@@ -409,15 +409,15 @@ namespace TORBEDOR.Launcher.Logic.Base
         {
             if (currentVersion.CompareTo(latestVersion) > 0)
             {
-                return InstallationStatusEnum.Installed;
+                return InstallationStatusEnum.LatestVersionInstalled;
             }
 
             if (currentVersion.CompareTo(latestVersion) >= 0)
             {
-                return InstallationStatusEnum.Installed;
+                return InstallationStatusEnum.LatestVersionInstalled;
             }
 
-            return InstallationStatusEnum.Updatable;
+            return InstallationStatusEnum.InstalledButUpdateRecommended;
         }
 
         private string GetInstallationDirectoryName(string productName)

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Xml.Linq;
-using TORBEDOR.Launcher.Logic.Configuration.Base;
+using TORBEDOR.Wpf.Common.UI.Configuration.Base;
 using TORBEDOR.Launcher.Logic.Configuration.ConfigData;
 using TORBEDOR.Launcher.Logic.Configuration.Sections;
 using TORBEDOR.Launcher.Logic.Interfaces;
@@ -39,7 +39,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
             };
             // Must run after the defaults are set, because the base class may ask for
             // GetSectionDefaultElement while adding the section.
-            _developmentSection = GetSection<DevelopmentSection>(TORBEDOR.Launcher.Logic.Definitions.Configuration.Sections.Development);
+            _developmentSection = GetSection<DevelopmentSection>(TORBEDOR.Launcher.Logic.Definitions.Configuration.Sections.Development, false, false);
             SectionExists = _developmentSection != null;
         }
 

@@ -5,9 +5,10 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using TORBEDOR.Launcher.Contract.Data;
-using TORBEDOR.Launcher.Logic.Configuration.Base;
-using TORBEDOR.Launcher.Logic.Configuration.Elements;
-using TORBEDOR.Launcher.Logic.Configuration.Sections;
+using TORBEDOR.Wpf.Common.UI.Configuration.Base;
+using TORBEDOR.Wpf.Common.UI.Configuration.Converter;
+using TORBEDOR.Wpf.Common.UI.Configuration.Elements;
+using TORBEDOR.Wpf.Common.UI.Configuration.Sections;
 using TORBEDOR.Wpf.Common.UI.Configuration;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 using JetBrains.Annotations;
@@ -39,7 +40,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"ZalveZo\Configuration"),
 				"EnvironmentsConfiguration.config")
 		{
-			_defaultEnvironmentData = new XmlToConfigConverter().LoadXmlConfig<EnvironmentsData>();
+			_defaultEnvironmentData = new XmlToConfigConverter().LoadXmlConfig<EnvironmentsData>(Path.GetDirectoryName(ConfigurationFile));
 
 			_environmentSection = GetSection<EnvironmentSection>("EnvironmentSection", false, false);
 		}

@@ -2,7 +2,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Xml.Linq;
-using TORBEDOR.Launcher.Logic.Configuration.Base;
+using TORBEDOR.Wpf.Common.UI.Configuration.Base;
+using TORBEDOR.Wpf.Common.UI.Configuration.Converter;
 using TORBEDOR.Launcher.Logic.Configuration.ConfigData;
 using TORBEDOR.Launcher.Logic.Configuration.Sections;
 using JetBrains.Annotations;
@@ -34,7 +35,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"ZalveZo\Configuration"),
 				"LauncherConfiguration.config")
 		{
-			_defaultLoginData = new XmlToConfigConverter().LoadXmlConfig<LoginData>();
+			_defaultLoginData = new XmlToConfigConverter().LoadXmlConfig<LoginData>(Path.GetDirectoryName(ConfigurationFile));
 
 			if (_defaultLoginData == null)
 			{

@@ -146,9 +146,9 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 				{
 					Exception exception = null;
 					if (plugin.Status.Exception != null || !string.IsNullOrEmpty(plugin.Status.ErrorMessage)
-						|| plugin.Status.LoadStatus == PluginLoadStatus.LoadingFailed
+						|| plugin.Status.LoadStatus == PluginLoadStatus.FailedToLoad
 						|| plugin.Status.LoadStatus == PluginLoadStatus.InvalidMetadata
-						|| plugin.Status.LoadStatus == PluginLoadStatus.SolutionThrewException)
+						|| plugin.Status.LoadStatus == PluginLoadStatus.Crashed)
 					{
 						if (!isEnabled.HasValue)
 						{

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Xml.Linq;
-using TORBEDOR.Launcher.Logic.Configuration.Base;
+using TORBEDOR.Wpf.Common.UI.Configuration.Base;
 using TORBEDOR.Launcher.Logic.Configuration.Sections;
 using JetBrains.Annotations;
 

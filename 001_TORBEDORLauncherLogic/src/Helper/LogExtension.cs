@@ -9,7 +9,7 @@ namespace TORBEDOR.Launcher.Logic.Helper
     /// <summary>
     /// Helper class to Edit and extend Logging
     /// </summary>
-    public class LogExtension
+    public static class LogExtension
     {
         /// <summary>
         /// Edit the log directory
@@ -34,7 +34,7 @@ namespace TORBEDOR.Launcher.Logic.Helper
         /// <param name="file"></param>
         /// <param name="member"></param>
         /// <param name="line"></param>
-        public static void ExtendedLogging(string message, [CallerFilePath] string file = "", [CallerMemberName] string member = "",
+        public static void ExtendedLogging(this string message, [CallerFilePath] string file = "", [CallerMemberName] string member = "",
                                                          [CallerLineNumber] int line = 0)
         {
             // Reads the settings on every call, so turning logging on or off applies at once.

@@ -110,7 +110,7 @@ namespace TORBEDOR.Launcher.Logic.Services
             try
             {
                 var moduleParameterProvider = new ModuleParameterProviderRollOutKitArchive(InstallationFolderPath, DownloadFolderTemp, item, Environment);
-                item.LauncherModule.Configure(item.ReleaseVersion, moduleParameterProvider, ConfigurationModeEnum.Default);
+                item.LauncherModule.Configure(item.ReleaseVersion, moduleParameterProvider, ConfigurationModeEnum.Standard);
             }
             catch (Exception ex)
             {

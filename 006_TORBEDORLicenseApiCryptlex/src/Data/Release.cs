@@ -39,6 +39,11 @@ namespace TORBEDOR.License.Api.Cryptlex.Data
         public File[] Files { get; set; }
 
         /// <summary>
+        /// Identifier of the product this release belongs to
+        /// </summary>
+        public string ProductId { get; set; }
+
+        /// <summary>
         /// Identifier of the release
         /// </summary>
         public string Id { get; set; }

@@ -1,8 +1,7 @@
 namespace TORBEDOR.License.Api.Cryptlex.Definitions
 {
     /// <summary>
-    /// Keys that are looked up in the app settings. RequestTimeout isn't read anywhere in this
-    /// code.
+    /// Keys that are looked up in the app settings.
     /// </summary>
     internal static class AppSettingsIdentifiers
     {

@@ -1,13 +1,15 @@
 using System;
 using System.Runtime.Serialization;
+using TORBEDOR.License.Api.Exceptions;
 
 namespace TORBEDOR.License.Api.Cryptlex.Exceptions
 {
     /// <summary>
-    /// This is the single exception type that the API and service layers throw and rethrow.
+    /// This is the single exception type that the API and service layers throw and rethrow. It is a
+    /// LicenseException, which the callers of ILicenseService catch.
     /// </summary>
     [Serializable]
-    public class CryptlexApiException : Exception
+    public class CryptlexApiException : LicenseException
     {
         /// <inheritdoc />
         public CryptlexApiException()

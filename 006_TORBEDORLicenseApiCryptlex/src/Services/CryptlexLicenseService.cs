@@ -6,14 +6,20 @@ using System.Security;
 using TORBEDOR.License.Api.Cryptlex.Data;
 using TORBEDOR.License.Api.Cryptlex.Exceptions;
 using TORBEDOR.License.Api.Cryptlex.Interceptors;
+using TORBEDOR.License.Api.Interfaces;
+using TORBEDOR.License.Licensing;
+using TORBEDOR.License.Licensing.Data;
+using TORBEDOR.Licensing;
+using TORBEDOR.Logging;
 using Castle.DynamicProxy;
+using ApiData = TORBEDOR.License.Api.Data;
 
 namespace TORBEDOR.License.Api.Cryptlex.Services
 {
     /// <summary>
     /// Service to make the Cryptlex license server API accessible. 
     /// </summary>
-    public class CryptlexLicenseService
+    public class CryptlexLicenseService : ILicenseService
     {
         /// <summary>
         /// This is a Castle class proxy, so only the virtual members of Api pass through the
@@ -71,6 +77,23 @@ namespace TORBEDOR.License.Api.Cryptlex.Services
         public IEnumerable<Product> GetProducts()
         {
             return _cryptlexApi.GetProducts();
+        }
+
+        /// <summary>
+        /// The products with their releases and plug-ins. The releases are those of the signed-in
+        /// user.
+        /// </summary>
+        IEnumerable<ApiData.Product> ILicenseService.GetProducts()
+        {
+            return LicenseDataMapper.ToProducts(GetProducts(), GetReleases());
+        }
+
+        /// <summary>
+        /// The licences of the signed-in user.
+        /// </summary>
+        IEnumerable<ApiData.License> ILicenseService.GetLicenses()
+        {
+            return GetLicenses().Select(LicenseDataMapper.ToLicense).ToList();
         }
 
         /// <summary>
@@ -147,6 +170,60 @@ namespace TORBEDOR.License.Api.Cryptlex.Services
         public void AddWebProxyCredentials(ICredentials credentials)
         {
             _cryptlexApi.AddWebProxyCredentials(credentials);
+        }
+
+        /// <summary>
+        /// Activates the product's licence on this machine with the licence key of the signed-in
+        /// user, through the licence manager.
+        /// </summary>
+        /// <returns>true when the licence is valid afterwards</returns>
+        /// <exception cref="LicenseManagerException">The product data or id was refused.</exception>
+        /// <exception cref="CryptlexApiException">The licence key could not be read.</exception>
+        public bool ActivateProduct(string distributionPackage, Guid productId, string productData, WebProxy webProxy)
+        {
+            LogHelper.LogInformation($"Activating {distributionPackage} ({productId})");
+            var licenseManager = CreateLicenseManager(productId, productData, webProxy);
+            var licenseKey = GetLicenseKeyById(productId);
+
+            return licenseManager.ActivateFullLicense(licenseKey) == LicenseStatus.Valid;
+        }
+
+        /// <summary>
+        /// Deactivates the product's licence on this machine through the licence manager.
+        /// </summary>
+        /// <returns>true when the licence was deactivated</returns>
+        /// <exception cref="LicenseManagerException">The product data or id was refused.</exception>
+        public bool DeactivateProduct(Guid productId, string productData, WebProxy webProxy)
+        {
+            LogHelper.LogInformation($"Deactivating {productId}");
+            var licenseManager = CreateLicenseManager(productId, productData, webProxy);
+            licenseManager.DeactivateLicense();
+
+            return licenseManager.IsDeactivated;
+        }
+
+        private static LicenseManager CreateLicenseManager(Guid productId, string productData, WebProxy webProxy)
+        {
+            var licenseManager = new LicenseManager(new LicenseProductData(productData, productId.ToString()), new LicenseLog());
+            if (webProxy?.Address != null)
+            {
+                licenseManager.SetNetworkProxy(GetNetworkProxy(webProxy));
+            }
+
+            return licenseManager;
+        }
+
+        /// <summary>
+        /// The proxy as the licence manager takes it: scheme://[user:password@]host:port.
+        /// </summary>
+        private static string GetNetworkProxy(WebProxy webProxy)
+        {
+            var credential = webProxy.Credentials?.GetCredential(webProxy.Address, "Basic");
+            var userInfo = string.IsNullOrEmpty(credential?.UserName)
+                ? string.Empty
+                : $"{Uri.EscapeDataString(credential.UserName)}:{Uri.EscapeDataString(credential.Password ?? string.Empty)}@";
+
+            return $"{webProxy.Address.Scheme}://{userInfo}{webProxy.Address.Authority}";
         }
     }
 }

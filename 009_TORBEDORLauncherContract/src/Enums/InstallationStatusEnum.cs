@@ -12,6 +12,21 @@ namespace TORBEDOR.Launcher.Contract.Enums
         LatestVersionInstalled,
         InstalledButUpdateRequired,
         NotInstalled,
-        InstalledButUpdateRecommended
+        InstalledButUpdateRecommended,
+
+        /// <summary>
+        /// An installation or update of the product is running.
+        /// </summary>
+        InProgress,
+
+        /// <summary>
+        /// The installed version is newer than every known release.
+        /// </summary>
+        Newer,
+
+        /// <summary>
+        /// The product is licensed.
+        /// </summary>
+        Licensed
     }
 }

@@ -106,7 +106,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         public IQueryable LoadAll(Guid contextGuid, string filter)
         {
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
-            var result = GetDbContext(contextGuid, method: MethodBase.GetCurrentMethod().Name).Infos.OrderBy(t => t.InfoId);
+            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).Infos.OrderBy(t => t.InfoId);
             return result;
         }
 

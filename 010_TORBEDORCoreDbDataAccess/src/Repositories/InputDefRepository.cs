@@ -20,7 +20,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
             // Related entities are eagerly loaded so grids bound to the query can show them after
             // the method returns.
-            var result = GetDbContext(contextGuid, method: MethodBase.GetCurrentMethod().Name).InputDefs
+            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).InputDefs
                 .Include(item => item.TaskType)
                 .Include(item => item.DataCollector)
                 .Include(item => item.Processor)

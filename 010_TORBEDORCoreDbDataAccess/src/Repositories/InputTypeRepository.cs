@@ -18,7 +18,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         public IQueryable LoadAll(Guid contextGuid, string filter)
         {
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
-            var result = GetDbContext(contextGuid, method: MethodBase.GetCurrentMethod().Name).InputTypes
+            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).InputTypes
                 .Include(item => item.SourceType)
                 .OrderBy(t => t.InputTypeId);
             return result;

@@ -31,7 +31,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         public IQueryable LoadAll(Guid contextGuid, string filter)
         {
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
-            var result = GetDbContext(contextGuid, method: MethodBase.GetCurrentMethod().Name).Positions
+            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).Positions
                 .Include(item => item.Info)
                 .Include(item => item.Screen).OrderBy(t => t.PositionId);
             return result;

@@ -17,7 +17,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         public IQueryable LoadAll(Guid contextGuid, string filter)
         {
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
-            var result = GetDbContext(contextGuid, method: MethodBase.GetCurrentMethod().Name).Processors.OrderBy(t => t.ProcessorId);
+            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).Processors.OrderBy(t => t.ProcessorId);
             return result;
         }
 
@@ -28,7 +28,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
             DisposeDbContext(contextGuid, "LoadAll");
             // ToList runs the query at once, yet the entities stay attached to the stored context
             // until it is disposed.
-            var result = GetDbContext(contextGuid, method: "LoadAll").Processors.ToList();
+            var result = GetDbContext(contextGuid, methodName: "LoadAll").Processors.ToList();
             return result;
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
 using TORBEDOR.Core.Db.DomainModelEntities.Entities;
 using TORBEDOR.Core.Db.DomainModelEntities.Interfaces.Repositories;
 using System.Data.Entity.Migrations;

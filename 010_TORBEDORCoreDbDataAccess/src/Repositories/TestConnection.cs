@@ -1,7 +1,5 @@
 using System;
 using TORBEDOR.Core.Db.DomainModelEntities.Entities;
-using TORBEDOR.Core.Db.DomainModelEntities.Extensions;
-using TORBEDOR.Core.Db.DomainModelEntities.Enums;
 using TORBEDOR.Core.Db.DomainModelEntities.Interfaces;
 using TORBEDOR.Core.Db.DomainModelEntities.Interfaces.Repositories;
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using DomainModelEntities.Annotations;
+using JetBrains.Annotations;
 
 namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
 {

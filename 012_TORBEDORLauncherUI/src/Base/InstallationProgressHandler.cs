@@ -99,9 +99,9 @@ namespace TORBEDOR.Launcher.UI.Base
             var finalProgress = CalculateProgress(progress, _fileCount, _currentFileIndex);
             // Published on the UI thread so that subscribers can bind directly; the null check
             // allows a handler without an aggregator.
-            _eventAggregator?.PublishOnUIThread(new InstallProgressEvent(_currentMessage, finalProgress,
+            _eventAggregator?.PublishOnUIThreadAsync(new InstallProgressEvent(_currentMessage, finalProgress,
                 _productObject,
-                OperationStatusEnum.Processing, isBusy, _sender));
+                OperationStatusEnum.Progress, isBusy, _sender));
         }
 
         /// <summary>

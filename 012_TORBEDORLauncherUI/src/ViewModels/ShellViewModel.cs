@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using System.Threading;
+using System.Threading.Tasks;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Exceptions;
 using TORBEDOR.Launcher.Logic.Interfaces;
@@ -14,6 +16,7 @@ using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.UI.ViewModels.Dialogs;
 using TORBEDOR.Launcher.UI.ViewModels.ProductList;
 using TORBEDOR.Launcher.Util;
+using TORBEDOR.Launcher.Util.SystemChecks;
 using TORBEDOR.License.Api.Interfaces;
 using TORBEDOR.Logging;
 using TORBEDOR.Wpf.Common.UI.Base;
@@ -74,14 +77,14 @@ namespace TORBEDOR.Launcher.UI.ViewModels
             StatusVisibility = false;
 
             // The handler is attached before Start so that the first status report is not lost.
-            SystemChecks.NetworkCheck.Instance.ConnectionStatusChanged += ConnectionStatusChanged;
-            SystemChecks.NetworkCheck.Instance.Start();
+            NetworkCheck.Instance.ConnectionStatusChanged += ConnectionStatusChanged;
+            NetworkCheck.Instance.Start();
 
             // The update installer relaunches with this argument; the notice is shown once, on
             // that launch only.
             if (Environment.GetCommandLineArgs().Contains("-UpdateInstalled"))
             {
-                EventAggregator.PublishOnUIThread(new NotificationEvent("Update installed", "Your Meldanix RPA Launcher has now the latest version"));
+                EventAggregator.PublishOnUIThreadAsync(new NotificationEvent("Update installed", "Your Meldanix RPA Launcher has now the latest version"));
             }
         }
 
@@ -115,7 +118,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
             set => Set(ref _statusLinkVisibility, value);
         }
 
-        public void Handle(Event message)
+        public Task HandleAsync(Event message, CancellationToken cancellationToken)
         {
             switch (message)
             {
@@ -128,6 +131,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                     LauncherStatusChanged(statusBarEvent);
                     break;
             }
+            return Task.CompletedTask;
         }
 
         private void TitleBarMinimizedClicked(object parameter)
@@ -163,7 +167,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
             // flag without a snackbar; every later change shows a message for 3 seconds.
             if (_firstSnackBarAppearanceHidden)
             {
-                EventAggregator.PublishOnUIThread(new SnackbarEvent(message, 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(message, 3));
             }
             else
             {
@@ -184,7 +188,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                 // credentials.
                 if (_launcherService == null || !_launcherService.Login(loginEvent.Mail, loginEvent.Password))
                 {
-                    EventAggregator.PublishOnUIThread(new PopupMessageEvent("Login failed. Please check your credentials.", "", "OK"));
+                    EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent("Login failed. Please check your credentials.", "", "OK"));
                 }
                 else
                 {
@@ -196,9 +200,9 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                     TopBarViewModel.ProductList = productListView;
                     // The product page is added before the login page is removed, so the frame is
                     // never left without a page.
-                    EventAggregator.PublishOnUIThread(new PageEvent(productListView, true)); // add new page to frame
-                    EventAggregator.PublishOnUIThread(new PageEvent(_loginViewModel, false)); //remove login page
-                    EventAggregator.PublishOnUIThread(new NavigationEvent(productListView, productListView));
+                    EventAggregator.PublishOnUIThreadAsync(new PageEvent(productListView, true)); // add new page to frame
+                    EventAggregator.PublishOnUIThreadAsync(new PageEvent(_loginViewModel, false)); //remove login page
+                    EventAggregator.PublishOnUIThreadAsync(new NavigationEvent(productListView, productListView));
                 }
             }
             catch (LauncherServiceException launcherServiceException)
@@ -218,7 +222,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                 }
                 else
                 {
-                    EventAggregator.PublishOnUIThread(new PopupMessageEvent(launcherServiceException.Message + " Please retry your login request.", "Login Failed", "Continue"));
+                    EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(launcherServiceException.Message + " Please retry your login request.", "Login Failed", "Continue"));
                 }
             }
         }

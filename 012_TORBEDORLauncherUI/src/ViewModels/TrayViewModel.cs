@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using System.Threading;
+using System.Threading.Tasks;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.Base;
@@ -10,6 +12,7 @@ using TORBEDOR.Launcher.UI.Events;
 using TORBEDOR.Launcher.UI.ViewModels.Base;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.Util;
+using TORBEDOR.Launcher.Util.SystemChecks;
 using TORBEDOR.Launcher.Util.Extensions;
 using TORBEDOR.License.Api.Interfaces;
 using TORBEDOR.Wpf.Common.UI.Base;
@@ -122,7 +125,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
             }
         }
 
-        public void Handle(Event message)
+        public Task HandleAsync(Event message, CancellationToken cancellationToken)
         {
             switch (message)
             {
@@ -134,6 +137,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                     ShowUpdateAvailable(updateAvailableEvent);
                     break;
             }
+            return Task.CompletedTask;
         }
 
         private void ExitApplication(object obj)
@@ -149,10 +153,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels
             if (!WindowIsVisible)
                 return;
 
-            ShellViewModel.TryClose();
+            ShellViewModel.TryCloseAsync();
             // The network check is paused while the window is in the tray and resumed in
             // ShowShellViewFromTray.
-            SystemChecks.NetworkCheck.Instance.CheckIsRunning = false;
+            NetworkCheck.Instance.CheckIsRunning = false;
             ((LauncherWindowManager)WindowManager).WindowIsInTray = true;
             // Toggles the flag rather than setting it. This only holds because callers guard on
             // the current state first.
@@ -162,7 +166,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
         private void ShowShellViewFromTray()
         {
             WindowManager.ShowWindow(ShellViewModel);
-            SystemChecks.NetworkCheck.Instance.CheckIsRunning = true;
+            NetworkCheck.Instance.CheckIsRunning = true;
             ((LauncherWindowManager)WindowManager).WindowIsInTray = false;
             WindowIsVisible = !WindowIsVisible;
         }

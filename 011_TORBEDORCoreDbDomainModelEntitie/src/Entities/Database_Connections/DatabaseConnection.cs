@@ -169,7 +169,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections
             set
             {
                 this._encryptedDbName = value;
-                this._sqlConnectionStringBuilder.InitialCatalog = Encryption.Decrypt(value, String.Empty);
+                this._sqlConnectionStringBuilder.InitialCatalog = Encryption.Decrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
             }
         }
 
@@ -184,7 +184,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections
             set
             {
                 this._encryptedServerName = value;
-                this.ServerName = Encryption.Decrypt(value, String.Empty);
+                this.ServerName = Encryption.Decrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
             }
         }
 
@@ -199,8 +199,8 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections
             set
             {
                 this._encryptedPort = value;
-                string result = Encryption.Decrypt(value, "");
-                Port = result == null ? (int?)null : Convert.ToInt32(result);
+                string result = Encryption.Decrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
+                Port = string.IsNullOrEmpty(result) ? (int?)null : Convert.ToInt32(result);
             }
         }
 
@@ -215,7 +215,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections
             set
             {
                 this._encryptedIsDefault = value;
-                this._isDefault = Convert.ToBoolean(Encryption.Decrypt(value, String.Empty));
+                this._isDefault = Convert.ToBoolean(Encryption.Decrypt(value, "ENCRYPTION_KEY_PLACEHOLDER"));
             }
         }
 
@@ -230,7 +230,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections
             set
             {
                 this._encryptedUserName = value;
-                this._sqlConnectionStringBuilder.UserID = Encryption.Decrypt(value, String.Empty);
+                this._sqlConnectionStringBuilder.UserID = Encryption.Decrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
             }
         }
 
@@ -245,7 +245,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections
             set
             {
                 this._ecryptedPassword = value;
-                this._sqlConnectionStringBuilder.Password = Encryption.Decrypt(value, String.Empty);
+                this._sqlConnectionStringBuilder.Password = Encryption.Decrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
             }
         }
 
@@ -260,7 +260,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections
             set
             {
                 this._encryptedIsTrusted = value;
-                this._sqlConnectionStringBuilder.IntegratedSecurity = Convert.ToBoolean(Encryption.Decrypt(value, String.Empty));
+                this._sqlConnectionStringBuilder.IntegratedSecurity = Convert.ToBoolean(Encryption.Decrypt(value, "ENCRYPTION_KEY_PLACEHOLDER"));
             }
         }
 

@@ -17,7 +17,6 @@ using TORBEDOR.Launcher.Logic.Provider;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.UI.Base;
 using TORBEDOR.Launcher.UI.Delegates;
-using TORBEDOR.Launcher.UI.Dialogs;
 using TORBEDOR.Launcher.UI.Enums;
 using TORBEDOR.Launcher.UI.Events;
 using TORBEDOR.Launcher.UI.Utils.Commands;
@@ -368,15 +367,15 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
         {
             OperationLabelText = "up to date";
             // The current status is kept so that HideUpToDateLabel can bring back the previous
-            // button after the delay. Example: Open becomes UpToDate and returns to Open after
+            // button after the delay. Example: Open becomes Wait (showing the label) and returns to Open after
             // secondsBeforeVanish seconds.
             var oldStatus = CommandStatus;
-            CommandStatus = OperationStatusEnum.UpToDate;
+            CommandStatus = OperationStatusEnum.Wait;
             TimeHelper.ExecuteWithDelay(() => { HideUpToDateLabel(oldStatus); },
                 TimeSpan.FromSeconds(secondsBeforeVanish));
         }
 
-        public void Handle(TORBEDOR.Wpf.Common.UI.Events.Event message)
+        public Task HandleAsync(TORBEDOR.Wpf.Common.UI.Events.Event message, CancellationToken cancellationToken)
         {
             // Any other event type is ignored.
             switch (message)
@@ -388,6 +387,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                     ShowProgress(installProgressEvent);
                     break;
             }
+            return Task.CompletedTask;
         }
 
         #endregion Public Methods
@@ -401,7 +401,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                 ProgressSender.ProductInstallation);
             return await installationProgressHandler
                 .DownloadFilesAsync(version, "Download",
-                    ProductDownloadFileTypeEnum.Products, "Products", CancellationTokenSource.Token);
+                    ProductDownloadFileTypeEnum.msi, "Products", CancellationTokenSource.Token);
         }
 
         /// <summary>
@@ -410,14 +410,14 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
         /// </summary>
         private void StartOperation(bool networkCheckEnabled)
         {
-            CommandStatus = OperationStatusEnum.Busy;
+            CommandStatus = OperationStatusEnum.Progress;
             ProgressMessage = string.Empty;
             ProgressValue = 0;
 
             IsProcessing = true;
             IsIndeterminate = false;
 
-            EventAggregator.PublishOnUIThread(new ProductEvent(IsProcessing, CommandStatus, InstallationStatus));
+            EventAggregator.PublishOnUIThreadAsync(new ProductEvent(IsProcessing, CommandStatus, InstallationStatus));
 
             if (networkCheckEnabled)
             {
@@ -428,7 +428,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             // assigned before any operation starts, because Invoke is called on it directly here.
             ExceptionRaised.Invoke(string.Empty, false);
 
-            EventAggregator.PublishOnUIThread(new GlobalStatusEvent(GlobalStatusEvent.GlobalStatusEventEnum.Busy,
+            EventAggregator.PublishOnUIThreadAsync(new GlobalStatusEvent(GlobalStatusEvent.GlobalStatusEventEnum.Busy,
                 new[] { InstallationStatus.Product.Name }, GlobalStatusEvent.OwnerType.Product));
         }
 
@@ -447,14 +447,14 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
 
             // This event has zero progress and a non-busy status, so ShowProgress resets any bar
             // still showing for this product.
-            EventAggregator.PublishOnUIThread(new InstallProgressEvent(string.Empty, 0,
+            EventAggregator.PublishOnUIThreadAsync(new InstallProgressEvent(string.Empty, 0,
                 InstallationStatus.Product, CommandStatus, false, ProgressSender.ProductInstallation));
 
-            EventAggregator.PublishOnUIThread(new GlobalStatusEvent(GlobalStatusEvent.GlobalStatusEventEnum.Available,
+            EventAggregator.PublishOnUIThreadAsync(new GlobalStatusEvent(GlobalStatusEvent.GlobalStatusEventEnum.Available,
                 new[] { InstallationStatus.Product.Name },
                 GlobalStatusEvent.OwnerType.Product));
 
-            EventAggregator.PublishOnUIThread(new ProductEvent(false, operationStatusEnum, InstallationStatus));
+            EventAggregator.PublishOnUIThreadAsync(new ProductEvent(false, operationStatusEnum, InstallationStatus));
 
             if (!networkCheckEnabled) return;
 
@@ -497,7 +497,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                     if (downloadTask.Result == null || downloadTask.Result.Count <= 0)
                     {
                         LogExtension.ExtendedLogging("Download failed!");
-                        EventAggregator.PublishOnUIThread(new NotificationEvent(
+                        EventAggregator.PublishOnUIThreadAsync(new NotificationEvent(
                             "Error occured",
                             $"{InstallationStatus.Product.Name} installation failed.",
                             NotifyIconEnum.Error, true));
@@ -528,8 +528,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                                 }
                             }
 
-                            EventAggregator.PublishOnUIThread(new InstallProgressEvent("Configure", 0,
-                                InstallationStatus.Product, OperationStatusEnum.Busy, true,
+                            EventAggregator.PublishOnUIThreadAsync(new InstallProgressEvent("Configure", 0,
+                                InstallationStatus.Product, OperationStatusEnum.Progress, true,
                                 ProgressSender.ProductInstallation));
                             // Temp files are deleted before the cancel check, so they are removed
                             // whether or not the install was canceled.
@@ -610,7 +610,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                 InstallationStatus = LauncherModule.GetInstallationStatus(InstallationStatus.Product);
                 var operationStatusEnum = SetOperationStatus(InstallationStatus.Status);
 
-                EventAggregator.PublishOnUIThread(new ProductEvent(IsProcessing, operationStatusEnum,
+                EventAggregator.PublishOnUIThreadAsync(new ProductEvent(IsProcessing, operationStatusEnum,
                     InstallationStatus));
             }
             else
@@ -647,7 +647,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                 LauncherModule.Configure(
                     version,
                     new ModuleParameterProviderUi(InstallationStatus, LicenseService),
-                    ConfigurationModeEnum.Install);
+                    ConfigurationModeEnum.Installer);
             }
             catch (Exception e)
             {
@@ -676,7 +676,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             // stopped.
             switch (result)
             {
-                case DialogResultEnum.Confirm:
+                case DialogResultEnum.FirstAnswer:
                     LogExtension.ExtendedLogging(
                         "Confirmed missing environment dialog and create new environment");
                     var environmentDetailsControlViewModel =
@@ -690,12 +690,12 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                             ViewName = "ENVIRONMENT",
                             NavigationEnabled = true
                         };
-                    EventAggregator.PublishOnUIThread(new PageEvent(environmentDetailsControlViewModel,
+                    EventAggregator.PublishOnUIThreadAsync(new PageEvent(environmentDetailsControlViewModel,
                         true));
-                    EventAggregator.PublishOnUIThread(new NavigationEvent(environmentDetailsControlViewModel,
+                    EventAggregator.PublishOnUIThreadAsync(new NavigationEvent(environmentDetailsControlViewModel,
                         this));
                     break;
-                case DialogResultEnum.Deny:
+                case DialogResultEnum.SecondAnswer:
                     LogExtension.ExtendedLogging(
                         "Declined missing environment dialog and try install anyway");
                     ProductInstall(true);
@@ -765,13 +765,13 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                 case InstallationStatusEnum.NotInstalled:
                     CommandStatus = OperationStatusEnum.Install;
                     break;
-                case InstallationStatusEnum.Latest:
+                case InstallationStatusEnum.LatestVersionInstalled:
                     CommandStatus = OperationStatusEnum.Open;
                     break;
-                // An UpToDate installation status shows the Update command, and a Latest status
-                // shows Open. The status names describe installation state and do not match the
+                // An InstalledButUpdateRecommended status shows the Update command, and a
+                // LatestVersionInstalled status shows Open. The status names describe installation state and do not match the
                 // button names one to one.
-                case InstallationStatusEnum.UpToDate:
+                case InstallationStatusEnum.InstalledButUpdateRecommended:
                     CommandStatus = OperationStatusEnum.Update;
                     break;
                 case InstallationStatusEnum.Unknown:
@@ -795,8 +795,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             if (!installProgressEvent.Product.Name.Equals(InstallationStatus.Product.Name)
                 || installProgressEvent.Sender != ProgressSender.ProductInstallation) return;
             CommandStatus = installProgressEvent.OperationStatusEnum;
-            // The view stays in its processing state only while the reported status is Busy.
-            IsProcessing = installProgressEvent.OperationStatusEnum == OperationStatusEnum.Busy;
+            // The view stays in its processing state only while the reported status is Progress.
+            IsProcessing = installProgressEvent.OperationStatusEnum == OperationStatusEnum.Progress;
             ProgressValue = installProgressEvent.Progress;
             ProgressMessage = installProgressEvent.Message;
             IsIndeterminate = installProgressEvent.ProgressBarMode;
@@ -839,7 +839,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             }
             else
             {
-                EventAggregator.PublishOnUIThread(new NotificationEvent(
+                EventAggregator.PublishOnUIThreadAsync(new NotificationEvent(
                     "Error occured",
                     $"{InstallationStatus.Product.Name} installation failed.",
                     NotifyIconEnum.Error, true));

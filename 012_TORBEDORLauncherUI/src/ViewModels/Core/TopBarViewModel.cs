@@ -3,6 +3,8 @@ using System.Runtime.CompilerServices;
 using System.Security;
 using System.Windows;
 using System.Windows.Input;
+using System.Threading;
+using System.Threading.Tasks;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
@@ -124,7 +126,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
         {
             LogExtension.ExtendedLogging("Open settings");
             SettingsTabViewModel settingsTabViewModel =
-                new SettingsTabViewModel(LauncherServiceLocator, SettingsTabEnum.GeneralTab);
+                new SettingsTabViewModel(LauncherServiceLocator, SettingsTabEnum.GeneralSettings);
 
             PublishOnUIThread(new PageEvent(settingsTabViewModel));
             // Returning from settings goes to the product list, not to the page it was opened
@@ -181,7 +183,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
         /// <summary>
         /// Only navigation, logout and global status events are handled; others are ignored.
         /// </summary>
-        public void Handle(Event message)
+        public Task HandleAsync(Event message, CancellationToken cancellationToken)
         {
             switch (message)
             {
@@ -197,6 +199,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                     GlobalStatusEventCalled(globalStatusEvent);
                     break;
             }
+            return Task.CompletedTask;
         }
 
         private void RemoveCredentials()

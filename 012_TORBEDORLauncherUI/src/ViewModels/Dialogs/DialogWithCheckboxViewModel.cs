@@ -5,7 +5,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Dialogs
     /// <summary>
     /// Hosts a dialog checkbox whose every change is passed straight to the caller's delegate.
     /// </summary>
-    public class DialogWithCheckboxViewModel : Conductor<System.Windows.Forms.Screen>.Collection.OneActive
+    public class DialogWithCheckboxViewModel : Conductor<Screen>.Collection.OneActive
     {
         private readonly UI.Delegates.DialogDelegates.CheckboxChecked _checkboxChecked;
         private bool _checkbox;

@@ -16,7 +16,6 @@ using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.UI.Base;
-using TORBEDOR.Launcher.UI.Base.Commands;
 using TORBEDOR.Launcher.UI.Delegates;
 using TORBEDOR.Launcher.UI.Enums;
 using TORBEDOR.Launcher.UI.Events;
@@ -265,12 +264,13 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             });
         }
 
-        public void Handle(Event message)
+        public Task HandleAsync(Event message, CancellationToken cancellationToken)
         {
             if (message is InstallProgressEvent e)
             {
                 ShowProgress(e);
             }
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
         {
             if (Plugin.IsComponent)
             {
-                CommandStatus = OperationStatusEnum.Uninstall;
+                CommandStatus = OperationStatusEnum.Custom;
                 ToggleButtonVisibility = true;
                 ContextItemProductInstalledVisibility = true;
                 return;
@@ -289,7 +289,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
 
             if (_pluginService.PluginIstInstalled())
             {
-                CommandStatus = OperationStatusEnum.Uninstall;
+                CommandStatus = OperationStatusEnum.Custom;
                 ToggleButtonVisibility = true;
                 ContextItemProductInstalledVisibility = true;
                 
@@ -355,7 +355,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                     if (downloadTask.Result == null || downloadTask.Result.Count <= 0)
                     {
                         LogExtension.ExtendedLogging("Download plugin failed");
-                        EventAggregator.PublishOnUIThread(new NotificationEvent("Error occured",
+                        EventAggregator.PublishOnUIThreadAsync(new NotificationEvent("Error occured",
                             $"{PluginTitle} installation failed.",
                             NotifyIconEnum.Error));
                         FinishOperation(true);
@@ -380,7 +380,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
 
                             LogExtension.ExtendedLogging("Finished plugin installation");
                             FinishOperation(true);
-                            EventAggregator.PublishOnUIThread(isUpdate
+                            EventAggregator.PublishOnUIThreadAsync(isUpdate
                                 ? (Event) new SnackbarEvent("Plugin updated")
                                 : new SnackbarEvent("Plugin installed"));
                         });
@@ -401,15 +401,15 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             var p = new InstallationProgressHandler(EventAggregator, _launcherModule, Plugin,
                 ProgressSender.ProductInstallation);
             // A null version passes straight through to DownloadFilesAsync.
-            return await p.DownloadFilesAsync(version, "Download", ProductDownloadFileTypeEnum.ZippedProduct, "Plugins",
+            return await p.DownloadFilesAsync(version, "Download", ProductDownloadFileTypeEnum.zip, "Plugins",
                 CancellationTokenSource.Token);
         }
 
         private async Task InstallPlugin(List<FileInfo> files, string message)
         {
             LogExtension.ExtendedLogging("Start plugin installation");
-            EventAggregator.PublishOnUIThread(new InstallProgressEvent("Install", 0, Plugin,
-                OperationStatusEnum.Closing, true,
+            EventAggregator.PublishOnUIThreadAsync(new InstallProgressEvent("Install", 0, Plugin,
+                OperationStatusEnum.Progress, true,
                 ProgressSender.ProductInstallation));
 
             // Files are installed one after another, in list order.
@@ -436,8 +436,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                 }
             }
             
-            EventAggregator.PublishOnUIThread(new InstallProgressEvent("Uninstall", 0, Plugin,
-                OperationStatusEnum.Closing, true,
+            EventAggregator.PublishOnUIThreadAsync(new InstallProgressEvent("Uninstall", 0, Plugin,
+                OperationStatusEnum.Progress, true,
                 ProgressSender.ProductInstallation));
 
             StartOperation(false);
@@ -464,7 +464,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             _pluginService.UpdatePluginConfig(false, _parent);
             ContextItemProductEnabledVisibility = true;
             ContextItemProductDisabledVisibility = false;
-            EventAggregator.PublishOnUIThread(new SnackbarEvent("Plugin disabled"));
+            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Plugin disabled"));
         }
 
         private void EnablePlugin(object parameter)
@@ -473,7 +473,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             _pluginService.UpdatePluginConfig(true, _parent);
             ContextItemProductEnabledVisibility = false;
             ContextItemProductDisabledVisibility = true;
-            EventAggregator.PublishOnUIThread(new SnackbarEvent("Plugin enabled"));
+            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Plugin enabled"));
         }
 
         private async void UninstallComponent()
@@ -510,7 +510,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             }
 
             LogExtension.ExtendedLogging("installation folder not found");
-            EventAggregator.PublishOnUIThread(new SnackbarEvent("Installation Folder couldn't be found."));
+            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Installation Folder couldn't be found."));
         }
 
         /// <summary>
@@ -533,13 +533,13 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
 
         private void StartOperation(bool networkCheckEnabled)
         {
-            CommandStatus = OperationStatusEnum.Closing;
+            CommandStatus = OperationStatusEnum.Progress;
             ProgressValue = 0;
             ContextItemProductInstalledVisibility = false;
             IsProcessing = true;
             if (networkCheckEnabled)
                 NetworkCheck.Instance.CheckIsLocked = true;
-            EventAggregator.PublishOnUIThread(new GlobalStatusEvent(GlobalStatusEvent.GlobalStatusEventEnum.Busy,
+            EventAggregator.PublishOnUIThreadAsync(new GlobalStatusEvent(GlobalStatusEvent.GlobalStatusEventEnum.Busy,
                 _statusOwners,
                 GlobalStatusEvent.OwnerType.Plugin));
         }
@@ -555,9 +555,9 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             IsProcessing = false;
             ProgressMessage = string.Empty;
             ProgressValue = 0;
-            EventAggregator.PublishOnUIThread(new InstallProgressEvent(string.Empty, 0, Plugin, CommandStatus, false,
+            EventAggregator.PublishOnUIThreadAsync(new InstallProgressEvent(string.Empty, 0, Plugin, CommandStatus, false,
                 ProgressSender.ProductInstallation));
-            EventAggregator.PublishOnUIThread(new GlobalStatusEvent(GlobalStatusEvent.GlobalStatusEventEnum.Available,
+            EventAggregator.PublishOnUIThreadAsync(new GlobalStatusEvent(GlobalStatusEvent.GlobalStatusEventEnum.Available,
                 _statusOwners,
                 GlobalStatusEvent.OwnerType.Plugin));
 

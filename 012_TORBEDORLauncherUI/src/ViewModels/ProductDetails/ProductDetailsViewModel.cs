@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using System.Threading;
 using TORBEDOR.Launcher.Contract.Data;
 using TORBEDOR.Launcher.Contract.Enums;
 using TORBEDOR.Launcher.Contract.Interfaces;
@@ -231,7 +232,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
             }
             else
             {
-                EventAggregator.PublishOnUIThread(new SnackbarEvent("Installation Folder couldn't be found."));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Installation Folder couldn't be found."));
             }
         }
 
@@ -288,7 +289,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
         /// Only ProductEvent and GlobalStatusEvent are handled. Every other Event published on the
         /// aggregator is ignored.
         /// </summary>
-        public void Handle(Event message)
+        public Task HandleAsync(Event message, CancellationToken cancellationToken)
         {
             switch (message)
             {
@@ -299,6 +300,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
                     HandleGlobalStatusEvent(globalStatusEvent);
                     break;
             }
+            return Task.CompletedTask;
         }
 
         public override void Dispose()
@@ -330,7 +332,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
             // installed in some form. Otherwise the not-installed message is shown.
             if (ProductIsAvailable &&
                 InstallationStatus.Status != InstallationStatusEnum.NotInstalled &&
-                InstallationStatus.Status != InstallationStatusEnum.Undefined)
+                InstallationStatus.Status != InstallationStatusEnum.Unknown)
             {
                 RefreshPluginList();
             }
@@ -340,11 +342,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
                 PluginsFound = false;
             }
 
-            // The Processing visibility is set first, and the event's own StatusEnum then
+            // The Progress visibility is set first, and the event's own StatusEnum then
             // overwrites it below.
             if (productEvent.IsProcessing)
             {
-                SetContextMenuItemVisibility(Utils.Enums.OperationStatusEnum.Processing);
+                SetContextMenuItemVisibility(Utils.Enums.OperationStatusEnum.Progress);
             }
 
             SetVersionSection(InstallationStatus);
@@ -357,7 +359,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
             // the owners. A status with any other owner type applies to every product.
             var busy = globalStatusEvent.Status == GlobalStatusEvent.GlobalStatusEventEnum.Busy;
 
-            if (globalStatusEvent.StatusOwnerType == GlobalStatusEvent.GlobalStatusOwnerTypeEnum.Product)
+            if (globalStatusEvent.StatusOwnerType == GlobalStatusEvent.OwnerType.Product)
             {
                 if (globalStatusEvent.StatusOwners.Any(x => x.Equals(InstallationStatus.Product.Name)))
                 {
@@ -378,18 +380,18 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
 
         private void SetContextMenuItemVisibility(Utils.Enums.OperationStatusEnum statusEnum)
         {
-            // The open and uninstall items show only while the product is Running or Installed.
-            ContextProductInstalledVisibility = statusEnum == Utils.Enums.OperationStatusEnum.Running ||
-                                                statusEnum == Utils.Enums.OperationStatusEnum.Installed;
+            // The open and uninstall items show only while the product is installed (Open or Update).
+            ContextProductInstalledVisibility = statusEnum == Utils.Enums.OperationStatusEnum.Open ||
+                                                statusEnum == Utils.Enums.OperationStatusEnum.Update;
 
-            // The install item also shows for Licensed, meaning licensed but not yet installed.
-            ContextInstallVisibility = statusEnum == Utils.Enums.OperationStatusEnum.NotInstalled ||
-                                       statusEnum == Utils.Enums.OperationStatusEnum.Licensed;
+            // The install item also shows for Wait, an installation whose version is unknown.
+            ContextInstallVisibility = statusEnum == Utils.Enums.OperationStatusEnum.Install ||
+                                       statusEnum == Utils.Enums.OperationStatusEnum.Wait;
 
-            // Other versions are hidden only during Processing.
-            ContextProductOtherVersionsVisibility = statusEnum != Utils.Enums.OperationStatusEnum.Processing;
+            // Other versions are hidden only during Progress.
+            ContextProductOtherVersionsVisibility = statusEnum != Utils.Enums.OperationStatusEnum.Progress;
 
-            ContextUpdateVisibility = statusEnum == Utils.Enums.OperationStatusEnum.Installed;
+            ContextUpdateVisibility = statusEnum == Utils.Enums.OperationStatusEnum.Update;
         }
 
         /// <summary>
@@ -409,7 +411,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
                                 .ToString();
 
             InstalledVersionVisibility = installationStatus.Status == InstallationStatusEnum.Licensed ||
-                                         installationStatus.Status == InstallationStatusEnum.Installed ||
+                                         installationStatus.Status == InstallationStatusEnum.LatestVersionInstalled ||
                                          installationStatus.Status == InstallationStatusEnum.Newer;
 
             // InstalledVersion is read only for these statuses. In any other status the previous
@@ -429,7 +431,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
             // With no installed version there is nothing to check plugins against, so the list
             // keeps its earlier contents.
             if (InstallationStatus.Status == InstallationStatusEnum.NotInstalled ||
-                InstallationStatus.Status == InstallationStatusEnum.Undefined)
+                InstallationStatus.Status == InstallationStatusEnum.Unknown)
             {
                 return;
             }
@@ -457,12 +459,12 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
                     // A successful fetch clears the server-unavailable status from the status bar.
                     // A RepoServiceException sets it again.
                     LauncherStatusService.Instance.RemoveStatus(Definitions.LauncherStatusDefinitions.UpdateServerNotAvailable);
-                    EventAggregator.PublishOnUIThread(new StatusBarEvent());
+                    EventAggregator.PublishOnUIThreadAsync(new StatusBarEvent());
                 }
                 catch (Logic.Exceptions.RepoServiceException)
                 {
                     LauncherStatusService.Instance.AddStatus(Definitions.LauncherStatusDefinitions.UpdateServerNotAvailable);
-                    EventAggregator.PublishOnUIThread(new StatusBarEvent());
+                    EventAggregator.PublishOnUIThreadAsync(new StatusBarEvent());
                     NoPluginsFoundText = "Configuration server unavailable.\n To manage your activity installations in the launcher,\n visit our guide on zendesk and search for Firewall Whitelisting.";
                     PluginsFound = false;
                 }

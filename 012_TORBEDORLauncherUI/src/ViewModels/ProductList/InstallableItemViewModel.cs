@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using System.Threading;
 using TORBEDOR.Launcher.Contract.Data;
 using TORBEDOR.Launcher.Contract.Interfaces;
 using TORBEDOR.Launcher.Logic.Interfaces;
@@ -166,7 +167,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             ProductInteractionViewModel.RefreshData();
         }
 
-        public void Handle(Event message)
+        public Task HandleAsync(Event message, CancellationToken cancellationToken)
         {
             switch (message)
             {
@@ -178,6 +179,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                     GlobalStatusEventCalled(globalStatusEvent);
                     break;
             }
+            return Task.CompletedTask;
         }
 
         private void ProductEventCalled(ProductEvent productEvent)
@@ -192,17 +194,17 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             InstallationStatus = productEvent.InstallationStatus;
             IsProcessing = productEvent.IsProcessing;
 
-            // While processing, the menu is set as UnknownState: no install, update or
+            // While processing, the menu is set as Unknown: no install, update or
             // other-versions entries. UpdateAvailable keeps its previous value.
             if (productEvent.IsProcessing)
             {
-                SetContextMenuItemVisibility(Utils.Enums.OperationStatusEnum.UnknownState);
+                SetContextMenuItemVisibility(Utils.Enums.OperationStatusEnum.Unknown);
                 return;
             }
 
-            UpdateAvailable = productEvent.StatusEnum == Utils.Enums.OperationStatusEnum.UpdateAvailable;
+            UpdateAvailable = productEvent.StatusEnum == Utils.Enums.OperationStatusEnum.Update;
 
-            if (productEvent.StatusEnum == Utils.Enums.OperationStatusEnum.UpdateAvailable)
+            if (productEvent.StatusEnum == Utils.Enums.OperationStatusEnum.Update)
             {
                 // The parent is notified only when an update appears, not when it is cleared.
                 UpdateStatusChanged?.Invoke();
@@ -236,8 +238,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
 
             _productDetailsViewModel.InstallationStatus = InstallationStatus;
             _productDetailsViewModel.LauncherModule = LauncherModule;
-            EventAggregator.PublishOnUIThread(new PageEvent(_productDetailsViewModel, true));
-            EventAggregator.PublishOnUIThread(new NavigationEvent(_productDetailsViewModel, _parentView));
+            EventAggregator.PublishOnUIThreadAsync(new PageEvent(_productDetailsViewModel, true));
+            EventAggregator.PublishOnUIThreadAsync(new NavigationEvent(_productDetailsViewModel, _parentView));
         }
 
         private void OpenProduct(object parameter)
@@ -261,7 +263,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             }
             else
             {
-                EventAggregator.PublishOnUIThread(new SnackbarEvent("Installation Folder couldn't be found.", 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Installation Folder couldn't be found.", 3));
             }
         }
 
@@ -302,11 +304,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
 
         private void SetContextMenuItemVisibility(Utils.Enums.OperationStatusEnum statusEnum)
         {
-            ContextItemProductInstalledVisibility = statusEnum == Utils.Enums.OperationStatusEnum.InstalledUpToDate || statusEnum == Utils.Enums.OperationStatusEnum.UpdateAvailable;
+            ContextItemProductInstalledVisibility = statusEnum == Utils.Enums.OperationStatusEnum.Open || statusEnum == Utils.Enums.OperationStatusEnum.Update;
             // An installed product with an unknown version is offered Install, not Update.
-            ContextItemInstallVisibility = statusEnum == Utils.Enums.OperationStatusEnum.NotInstalled || statusEnum == Utils.Enums.OperationStatusEnum.InstalledUnknownVersion;
-            ContextItemProductOtherVersionsVisibility = !(statusEnum == Utils.Enums.OperationStatusEnum.UnknownState);
-            ContextItemUpdateVisibility = statusEnum == Utils.Enums.OperationStatusEnum.UpdateAvailable;
+            ContextItemInstallVisibility = statusEnum == Utils.Enums.OperationStatusEnum.Install || statusEnum == Utils.Enums.OperationStatusEnum.Wait;
+            ContextItemProductOtherVersionsVisibility = !(statusEnum == Utils.Enums.OperationStatusEnum.Unknown);
+            ContextItemUpdateVisibility = statusEnum == Utils.Enums.OperationStatusEnum.Update;
         }
     }
 }

@@ -21,6 +21,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Threading;
 
 namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
 {
@@ -172,7 +173,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                         }
                         else
                         {
-                            EventAggregator.PublishOnUIThread(new PopupMessageEvent(e.Message + " Please try again later", "Connection failed", "Continue"));
+                            EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(e.Message + " Please try again later", "Connection failed", "Continue"));
                         }
                     }
                 }).ContinueWith(t =>
@@ -181,14 +182,14 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                     RefreshData();
                     // The settings view treats any SnackbarEvent as the end of a busy phase, so
                     // this message also clears its indicator.
-                    EventAggregator.PublishOnUIThread(new SnackbarEvent("Update Check completed", "Ok".ToUpper(), () => { }, 3));
+                    EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Update Check completed", "Ok".ToUpper(), () => { }, 3));
                     ChangeViewState(false);
                 });
             }
             catch (LauncherServiceException e)
             {
                 LogHelper.LogError(e.Message);
-                EventAggregator.PublishOnUIThread(new PopupMessageEvent(e.Message + " Please try again later", "Connection failed", "Continue"));
+                EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(e.Message + " Please try again later", "Connection failed", "Continue"));
             }
         }
 
@@ -202,7 +203,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
         /// A ProductRefreshEvent comes from the settings view when the beta or dev channel changes,
         /// and it starts a new update check.
         /// </summary>
-        public void Handle(Event message)
+        public Task HandleAsync(Event message, CancellationToken cancellationToken)
         {
             switch (message)
             {
@@ -213,6 +214,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                     CheckForUpdates();
                     break;
             }
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -240,7 +242,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             // boolean.
             if (!(bool)result)
             {
-                EventAggregator.PublishOnUIThread(new SnackbarEvent("Update skipped for now", "Ok".ToUpper(), () => { }, 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Update skipped for now", "Ok".ToUpper(), () => { }, 3));
 
                 ChangeViewState(false);
                 return;
@@ -275,7 +277,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                 // If the update server cannot be reached, a status entry is added and the status
                 // bar is told to re-read it. The product check still goes ahead.
                 LauncherStatusService.Instance.AddStatus(LauncherStatusDefinitions.UpdateServerNotAvailable);
-                EventAggregator.PublishOnUIThread(new StatusBarEvent());
+                EventAggregator.PublishOnUIThreadAsync(new StatusBarEvent());
             }
 
             var isUpdateAvailable = updateService.IsUpdateAvailable(null);
@@ -325,7 +327,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             // reflect the whole list.
             _updateIsRequired = ProductItemViewModels.Any(x => x.UpdateAvailable);
             UpdateAvailable = _updateIsRequired ? "Update available".ToUpper() : "No updates".ToUpper();
-            EventAggregator.PublishOnUIThread(new UpdateAvailableEvent(_updateIsRequired));
+            EventAggregator.PublishOnUIThreadAsync(new UpdateAvailableEvent(_updateIsRequired));
         }
 
         /// <summary>

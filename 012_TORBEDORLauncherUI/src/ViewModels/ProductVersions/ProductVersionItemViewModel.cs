@@ -1,7 +1,6 @@
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.ViewModels.Base;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
-using TORBEDOR.Launcher.UI.Views.Common;
 using TORBEDOR.Launcher.Util.InstallationStatus;
 using TORBEDOR.Launcher.Util.Interfaces;
 using TORBEDOR.Launcher.Util.Services;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.Util.ExceptionHandling;
 using TORBEDOR.Wpf.Common.UI.Commands;
-using TORBEDOR.Launcher.UI.Views.Common;
 using System.Diagnostics;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Util.Extensions;

@@ -55,7 +55,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         }
 
         public DownloadItemViewModel(ILauncherServiceLocator launcherServiceLocator,
-            Plugin plugin, RollOutKitItem rollOutKitItem) : base(launcherServiceLocator)
+            License.Api.Data.Plugin plugin, RollOutKitItem rollOutKitItem) : base(launcherServiceLocator)
         {
             InitializeDownloadItemViewModel();
             ProductTitle = plugin.Name.RemoveCompanyInitials().ToUpper();
@@ -175,11 +175,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         #endregion
 
 
-        public void Handle(Event message)
+        public Task HandleAsync(Event message, CancellationToken cancellationToken)
         {
             // The aggregator delivers every Event, so anything that is not install progress is
             // dropped here.
-            if (!(message is InstallProgressEvent installProgress)) return;
+            if (!(message is InstallProgressEvent installProgress)) return Task.CompletedTask;
             
             // Both the product id and the sender must match, so other rows and installs of the
             // same product do not move this bar.
@@ -188,6 +188,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             {
                 ShowProgress(installProgress.Message, installProgress.Progress);
             }
+            return Task.CompletedTask;
         }
 
         private void ShowProgress(string message, byte progress)

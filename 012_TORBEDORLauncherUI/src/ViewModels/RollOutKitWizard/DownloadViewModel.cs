@@ -126,10 +126,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                     // null.
                     switch (selectedProductDownloadFileType)
                     {
-                        case ProductDownloadFileTypeEnum.Msi:
+                        case ProductDownloadFileTypeEnum.msi:
                             _rollOutKitService = new RollOutKitServiceMsi(InstallationFolderPath);
                             break;
-                        case ProductDownloadFileTypeEnum.Exe:
+                        case ProductDownloadFileTypeEnum.zip:
                             _rollOutKitService = new RollOutKitServiceArchive(InstallationFolderPath);
                             break;
                     }
@@ -190,7 +190,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                     }
                     else if (item.RollOutKitItem.Product is License.Api.Data.Plugin)
                     {
-                        downloadTask = item.DownloadItem(ProductDownloadFileTypeEnum.Exe);
+                        downloadTask = item.DownloadItem(ProductDownloadFileTypeEnum.zip);
                     }
 
                     // An item that is neither a Product nor a Plugin has no task and counts as a

@@ -54,7 +54,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             {
                 // The installation folder is shown only for Msi, and the visibility is updated
                 // before the stored value changes.
-                InstallationFolderVisibility = value == ProductDownloadFileTypeEnum.Msi;
+                InstallationFolderVisibility = value == ProductDownloadFileTypeEnum.msi;
                 Set(ref _selectedProductDownloadFileType, value);
             }
         }

@@ -16,7 +16,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         private string _description;
         private string _toolTip;
 
-        public SelectablePluginViewModel(ILauncherServiceLocator launcherServiceLocator, Plugin plugin) : base(launcherServiceLocator)
+        public SelectablePluginViewModel(ILauncherServiceLocator launcherServiceLocator, License.Api.Data.Plugin plugin) : base(launcherServiceLocator)
         {
             Plugin = plugin;
             Name = Plugin.Name;
@@ -50,7 +50,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             set => Set(ref _toolTip, value);
         }
 
-        public Plugin Plugin { get; set; }
+        public License.Api.Data.Plugin Plugin { get; set; }
 
 
     }

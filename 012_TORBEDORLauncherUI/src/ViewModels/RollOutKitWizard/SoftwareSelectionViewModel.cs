@@ -115,7 +115,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
 
                 // Mappings with no module, and modules that are not main modules, get no
                 // selectable row.
-                if (module.Value != null && module.Value.ModuleType == Contract.Enums.ModuleTypeEnum.MainModule)
+                if (module.Value != null && module.Value.ModuleType == Contract.Enums.ModuleTypeEnum.Installable)
                 {
                     SoftwareSelectionItemViewModels.Add(new SoftwareSelectionItemViewModel(LauncherServiceLocator, installationStatus, module.Value));
                 }

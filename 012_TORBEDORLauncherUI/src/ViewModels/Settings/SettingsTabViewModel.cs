@@ -21,7 +21,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
         private bool _generalTabIsOpen;
         private SettingsTabEnum _settingsTabEnum;
 
-        public SettingsTabViewModel(ILauncherServiceLocator launcherServiceLocator, SettingsTabEnum openTab = SettingsTabEnum.General) 
+        public SettingsTabViewModel(ILauncherServiceLocator launcherServiceLocator, SettingsTabEnum openTab = SettingsTabEnum.GeneralSettings) 
             : base(launcherServiceLocator)
         {
             EventAggregator.Subscribe(this);
@@ -88,12 +88,12 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
         private void ViewHandling(LauncherViewModelBase viewModelToOpen)
         {
             viewModelToOpen.RefreshData();
-            ActivateItem(viewModelToOpen);
+            ActivateItemAsync(viewModelToOpen);
 
             if (_currentView != viewModelToOpen)
             {
                 // On the first call _currentView is still null when it reaches this point.
-                DeactivateItem(_currentView, true);
+                DeactivateItemAsync(_currentView, true);
             }
 
             _currentView = viewModelToOpen;
@@ -104,7 +104,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
             SettingsTabEnum = openTab;
             switch (openTab)
             {
-                case SettingsTabEnum.General:
+                case SettingsTabEnum.GeneralSettings:
                     OpenGeneralView();
                     break;
                 case SettingsTabEnum.Environments:

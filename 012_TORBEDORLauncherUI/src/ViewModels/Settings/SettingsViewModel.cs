@@ -19,6 +19,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using System.Threading;
 
 namespace TORBEDOR.Launcher.UI.ViewModels.Settings
 {
@@ -209,7 +210,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
         private void BetaUpdateEnabledChanged(bool enabled)
         {
             new SettingsConfiguration { BetaUpdateEnabled = enabled };
-            EventAggregator.PublishOnUIThread(new ProductRefreshEvent());
+            EventAggregator.PublishOnUIThreadAsync(new ProductRefreshEvent());
         }
 
         private void LoggingEnabledChanged(bool enabled)
@@ -220,7 +221,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
         private void DevChannelEnabledChanged(bool enabled)
         {
             new DevelopmentConfiguration { UseDevChannelForProducts = enabled };
-            EventAggregator.PublishOnUIThread(new ProductRefreshEvent());
+            EventAggregator.PublishOnUIThreadAsync(new ProductRefreshEvent());
         }
 
         private void TestRepoEnabledChanged(bool enabled)
@@ -236,7 +237,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
 
         #region IHandle implementations
 
-        public void Handle(Event message)
+        public Task HandleAsync(Event message, CancellationToken cancellationToken)
         {
             // ProductRefreshEvent shows the busy indicator for the update check that
             // ProductListViewModel starts. Its completion snackbar hides it again.
@@ -249,6 +250,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
                     ChangeViewState(false);
                     break;
             }
+            return Task.CompletedTask;
         }
 
         #endregion
@@ -386,14 +388,14 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
                 {
                     string message = toAutoStart ? "The application could not be added to startup" : "The application could not be removed from startup";
 
-                    EventAggregator.PublishOnUIThread(new PopupMessageEvent(message, "", "OK"));
+                    EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(message, "", "OK"));
                 }
             }
             catch
             {
                 string message = toAutoStart ? "The application could not be added to startup" : "The application could not be removed from startup";
                 LogHelper.LogError(message);
-                EventAggregator.PublishOnUIThread(new PopupMessageEvent(message, "", "OK"));
+                EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(message, "", "OK"));
             }
         }
 

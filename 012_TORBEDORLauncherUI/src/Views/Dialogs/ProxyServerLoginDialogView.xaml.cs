@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using TORBEDOR.Launcher.UI.ViewModels.Dialogs;
 
 namespace TORBEDOR.Launcher.UI.Views.Dialogs {
     public partial class ProxyServerLoginDialogView : UserControl {
@@ -7,6 +8,14 @@ namespace TORBEDOR.Launcher.UI.Views.Dialogs {
         /// </summary>
         public ProxyServerLoginDialogView() {
             InitializeComponent();
+            // A PasswordBox offers no bindable password, so each change is passed on here.
+            Password.PasswordChanged += (sender, args) =>
+            {
+                if (DataContext is ProxyServerLoginDialogViewModel proxyServerLoginDialogViewModel)
+                {
+                    proxyServerLoginDialogViewModel.Password = Password.Password;
+                }
+            };
         }
     }
 }

@@ -11,6 +11,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
+using EnvironmentConfiguration = TORBEDOR.Launcher.Logic.Configuration.EnvironmentConfiguration;
 
 namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
 {
@@ -103,8 +104,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
 
             // The page event shows the detail view and the navigation event records the settings
             // tab as its way back.
-            EventAggregator.PublishOnUIThread(new PageEvent(environmentDetailsControlViewModel, true));
-            EventAggregator.PublishOnUIThread(new NavigationEvent(environmentDetailsControlViewModel, _settingsTabViewModel));
+            EventAggregator.PublishOnUIThreadAsync(new PageEvent(environmentDetailsControlViewModel, true));
+            EventAggregator.PublishOnUIThreadAsync(new NavigationEvent(environmentDetailsControlViewModel, _settingsTabViewModel));
         }
 
         public void OpenEnvironmentClicked(string environment)
@@ -130,8 +131,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
                 NavigationEnabled = true
             };
 
-            EventAggregator.PublishOnUIThread(new PageEvent(_environmentDetailsControlViewModel, true));
-            EventAggregator.PublishOnUIThread(new NavigationEvent(_environmentDetailsControlViewModel, _settingsTabViewModel));
+            EventAggregator.PublishOnUIThreadAsync(new PageEvent(_environmentDetailsControlViewModel, true));
+            EventAggregator.PublishOnUIThreadAsync(new NavigationEvent(_environmentDetailsControlViewModel, _settingsTabViewModel));
         }
 
         private void MakeEnvironmentDefault(EnvironmentData environmentData)

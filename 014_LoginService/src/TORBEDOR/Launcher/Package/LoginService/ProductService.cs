@@ -18,7 +18,7 @@ namespace TORBEDOR.Launcher.Package.LoginService
     [Export(typeof(Contract.Interfaces.ILauncherModule))]
     public class ProductService : ProductServiceBase
     {
-        public override ModuleTypeEnum ModuleType => ModuleTypeEnum.Service;
+        public override ModuleTypeEnum ModuleType => ModuleTypeEnum.Installable;
 
         public override string DistributionPackage => Module.Names.DistributionPackage;
 
@@ -80,7 +80,7 @@ namespace TORBEDOR.Launcher.Package.LoginService
         /// Any exception from the chosen configuration is logged and swallowed, so a failed
         /// configuration never reaches the caller as an error.
         /// </summary>
-        public override void Configure(Version version, Contract.Interfaces.IModuleParameterProvider moduleParameterProvider, ConfigurationModeEnum configurationModeEnum = ConfigurationModeEnum.Install)
+        public override void Configure(Version version, Contract.Interfaces.IModuleParameterProvider moduleParameterProvider, ConfigurationModeEnum configurationModeEnum = ConfigurationModeEnum.Installer)
         {
             try
             {

@@ -50,7 +50,7 @@ namespace TORBEDOR.Launcher.Package.LoginService.ModuleConfigurations
 
             if (isWindow64)
             {
-                Kernel32.Wow64DisableWow64FsRedirection(ref preValue);
+                Kernel32.Wow64DisableWow64FsRedirection(out preValue);
             }
         }
 

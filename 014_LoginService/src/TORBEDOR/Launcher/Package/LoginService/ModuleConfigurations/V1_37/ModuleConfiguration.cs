@@ -23,7 +23,7 @@ namespace TORBEDOR.Launcher.Package.LoginService.ModuleConfigurations.V1_37
         {
             // Install looks the product folder up by upgrade code; any other mode uses the
             // distribution package name.
-            var productDirectory = configurationModeEnum == ConfigurationModeEnum.Install
+            var productDirectory = configurationModeEnum == ConfigurationModeEnum.Installer
                 ? (object)Module.UpgradeCode
                 : Module.Names.DistributionPackage;
 
@@ -36,7 +36,7 @@ namespace TORBEDOR.Launcher.Package.LoginService.ModuleConfigurations.V1_37
             // Runs in every mode; the steps below run only on install.
             UpdateConfigurationFile(executableFilePath, moduleParameterProvider, licenseKey);
 
-            if (configurationModeEnum != ConfigurationModeEnum.Install)
+            if (configurationModeEnum != ConfigurationModeEnum.Installer)
             {
                 return;
             }

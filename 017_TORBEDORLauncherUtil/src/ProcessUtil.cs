@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using TORBEDOR.Logging;
+
+namespace TORBEDOR.Launcher.Util
+{
+    /// <summary>
+    /// Starts, finds and stops processes by their executable file name.
+    /// </summary>
+    public class ProcessUtil
+    {
+        /// <summary>
+        /// Starts the executable in the folder if it exists there.
+        /// </summary>
+        /// <returns>The started process, or null when the file does not exist.</returns>
+        public Process StartProcessIfFileExists(string directory, string executableFileName)
+        {
+            var path = Path.Combine(directory ?? string.Empty, executableFileName ?? string.Empty);
+            if (!File.Exists(path))
+            {
+                LogHelper.LogError($"Executable {path} not found.");
+                return null;
+            }
+
+            return Process.Start(new ProcessStartInfo(path) { WorkingDirectory = directory });
+        }
+
+        /// <summary>
+        /// Tells whether a process of the executable (e.g. "App.exe") is running.
+        /// </summary>
+        public bool IsProcessRunning(string executableFileName)
+        {
+            return GetProcesses(executableFileName).Length > 0;
+        }
+
+        /// <summary>
+        /// Stops all processes of the executable and waits until they have exited.
+        /// </summary>
+        public void StopProcess(string executableFileName)
+        {
+            foreach (var process in GetProcesses(executableFileName))
+            {
+                try
+                {
+                    process.Kill();
+                    process.WaitForExit();
+                }
+                catch (Exception exception)
+                {
+                    LogHelper.LogError($"Stopping {executableFileName} failed: {exception.Message}");
+                }
+            }
+        }
+
+        private static Process[] GetProcesses(string executableFileName)
+        {
+            return Process.GetProcessesByName(Path.GetFileNameWithoutExtension(executableFileName));
+        }
+    }
+}

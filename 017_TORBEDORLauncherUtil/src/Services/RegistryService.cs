@@ -1,0 +1,11 @@
+using TORBEDOR.Launcher.Util.Interfaces;
+
+namespace TORBEDOR.Launcher.Util.Services
+{
+    /// <summary>
+    /// Default <see cref="IRegistryService"/>.
+    /// </summary>
+    public class RegistryService : IRegistryService
+    {
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for Caliburn.Micro's ViewModelBinder (WPF platform package, not served here).
+// Bind sets the view's DataContext and attaches the view to the model (IViewAware), so TryCloseAsync closes it.
+
+using System.Windows;
+
+namespace Caliburn.Micro
+{
+    /// <summary>
+    /// Binds a view to its view model.
+    /// </summary>
+    public static class ViewModelBinder
+    {
+        /// <summary>
+        /// Binds the view to the view model.
+        /// </summary>
+        /// <param name="viewModel">The view model.</param>
+        /// <param name="view">The view.</param>
+        /// <param name="context">The view context.</param>
+        public static void Bind(object viewModel, DependencyObject view, object context)
+        {
+            if (view is FrameworkElement frameworkElement)
+            {
+                frameworkElement.DataContext = viewModel;
+            }
+
+            if (viewModel is IViewAware viewAware)
+            {
+                viewAware.AttachView(view, context);
+                if (view is FrameworkElement element)
+                {
+                    element.Loaded += (sender, args) => ViewLoaded(viewAware, element);
+                }
+            }
+        }
+
+        private static void ViewLoaded(IViewAware viewAware, FrameworkElement element)
+        {
+            // ViewAware.OnViewLoaded is protected; Caliburn's binder reaches it the same way.
+            typeof(ViewAware).GetMethod("OnViewLoaded",
+                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                ?.Invoke(viewAware, new object[] { element });
+        }
+    }
+}

@@ -1,0 +1,187 @@
+using System;
+using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+using TORBEDOR.Core.Db.DataAccess;
+using TORBEDOR.Core.Db.DataAccess.Helper;
+using TORBEDOR.Core.Db.DataAccess.Repositories;
+using TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections;
+using Xunit;
+
+namespace TORBEDOR.Launcher.Tests.CoreDb
+{
+    /// <summary>
+    /// The CoreDb data layer without a SQL Server: the EF models built offline from the mappings,
+    /// the connection settings saved and loaded, and an unreachable server.
+    /// </summary>
+    public class CoreDbTests
+    {
+        private static readonly string[] Tables =
+        {
+            "Application", "ApplicationElement", "ApplicationVariation", "Applicationwindow", "Client", "Credentials",
+            "CustomDictionary", "CustomDictionaryContext", "DataCollector", "DBVersion", "Error", "Info", "InputDef",
+            "InputType", "Log", "Position", "Processor", "Production", "Screen", "SourceType", "Task", "TaskManager",
+            "TaskStatus", "TaskType"
+        };
+
+        private static readonly string[] ForeignKeys =
+        {
+            "Client_Productions", "Credentials_Application", "Credentials_Client", "CustomDictionary_CustomDictionaryContext",
+            "InputDef_DataCollector", "InputDef_InputType", "InputDef_Processor", "InputDef_TaskType", "InputType_SourceType",
+            "Position_Info", "Position_Screen", "Production_DataCollector", "Production_Processor", "Production_TaskManager",
+            "Task_Processor", "Task_Production", "Task_TaskStatus", "Task_TaskType"
+        };
+
+        [Fact]
+        public void DatabaseContextModelBuildsFromTheMappingsWithTheSqlServerProvider()
+        {
+            var model = BuildModel(typeof(DatabaseContext));
+
+            Assert.Equal(Tables.OrderBy(t => t), model.StoreModel.Container.EntitySets.Select(s => s.Table).OrderBy(t => t));
+            Assert.Equal(ForeignKeys.OrderBy(t => t), model.StoreModel.AssociationTypes.Select(a => a.Name).OrderBy(t => t));
+            var production = model.StoreModel.EntityTypes.Single(e => e.Name == "Production");
+            Assert.False(production.Properties["ClientId"].Nullable);
+        }
+
+        [Fact]
+        public void LazyDataDatabaseContextModelMapsOnlyTheInputDataOfTheTaskTable()
+        {
+            var model = BuildModel(typeof(LazyDataDatabaseContext));
+
+            var set = Assert.Single(model.StoreModel.Container.EntitySets);
+            Assert.Equal("Task", set.Table);
+            Assert.Equal(new[] { "TaskId", "InputData" }, set.ElementType.Properties.Select(p => p.Name));
+        }
+
+        [Theory]
+        [InlineData(14330, "127.0.0.1,14330")]
+        [InlineData(1433, "127.0.0.1")]
+        [InlineData(null, "127.0.0.1")]
+        public void DatabaseConnectionIsSavedAsXmlWithEncryptedValuesAndLoadsBackToTheSameConnectionString(int? port, string dataSource)
+        {
+            var connection = new DatabaseConnection
+            {
+                ServerName = "127.0.0.1",
+                Port = port,
+                DatabaseName = "TaskQueue",
+                IsTrusted = false,
+                UserName = "robot",
+                Password = "s3cret-pw",
+                IsDefault = true
+            };
+            var serializer = new XmlSerializer(typeof(DatabaseConnection));
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            try
+            {
+                using (var stream = File.Create(file))
+                {
+                    serializer.Serialize(stream, connection);
+                }
+
+                var xml = File.ReadAllText(file);
+                Assert.DoesNotContain("s3cret-pw", xml);
+                Assert.DoesNotContain("TaskQueue", xml);
+                Assert.DoesNotContain("robot", xml);
+
+                DatabaseConnection loaded;
+                using (var stream = File.OpenRead(file))
+                {
+                    loaded = (DatabaseConnection)serializer.Deserialize(stream);
+                }
+
+                Assert.Equal(connection.ConnectionString, loaded.ConnectionString);
+                Assert.Equal(connection.Id, loaded.Id);
+                Assert.True(loaded.IsDefault);
+                Assert.Equal(port, loaded.Port);
+                var builder = new SqlConnectionStringBuilder(loaded.ConnectionString);
+                Assert.Equal(dataSource, builder.DataSource);
+                Assert.Equal("TaskQueue", builder.InitialCatalog);
+                Assert.Equal("robot", builder.UserID);
+                Assert.Equal("s3cret-pw", builder.Password);
+                Assert.False(builder.IntegratedSecurity);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void AvailabilityCheckAndTestConnectionReportAnUnreachableServerAsUnavailable()
+        {
+            var connection = UnreachableConnection();
+
+            Assert.False(new RepositoryAvailableCheck(connection.ConnectionString).CheckIfAvailableRepository());
+            Assert.False(new TestConnection().IsValidConnection(connection));
+        }
+
+        [Fact]
+        public void CreateTaskOnAnUnreachableServerFailsWhileReadingTheTaskTypePriority()
+        {
+            var connection = UnreachableConnection();
+
+            var exception = Assert.Throws<Exception>(() => new TaskRepositoryHelper().CreateTask(connection.ConnectionString, 1,
+                "source", 1, 1, "diversity", "<inputData />", 1, true, true));
+
+            Assert.StartsWith("An unexpected error occured getting the priority for the task!", exception.Message);
+        }
+
+        [Fact]
+        public void SqlHelperRefusesAQueryBeforeInit()
+        {
+            var exception = Assert.Throws<InvalidOperationException>(() => SqlHelper.ExecuteSqlQuery("select 1"));
+
+            Assert.Contains("Call Init()", exception.Message);
+        }
+
+        /// <summary>
+        /// Builds a context's model as the context does (its sets, then its OnModelCreating), for
+        /// the SQL Server provider and without a connection.
+        /// </summary>
+        private static DbModel BuildModel(Type contextType)
+        {
+            var builder = new DbModelBuilder();
+            foreach (var property in contextType.GetProperties().Where(p => p.PropertyType.IsGenericType &&
+                                                                             p.PropertyType.GetGenericTypeDefinition() == typeof(IDbSet<>)))
+            {
+                var configuration = typeof(DbModelBuilder).GetMethod("Entity")
+                    .MakeGenericMethod(property.PropertyType.GetGenericArguments()[0]).Invoke(builder, null);
+                configuration.GetType().GetMethod("HasEntitySetName").Invoke(configuration, new object[] { property.Name });
+            }
+
+            var context = FormatterServices.GetUninitializedObject(contextType);
+            contextType.GetMethod("OnModelCreating", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(context, new object[] { builder });
+            var model = builder.Build(new DbProviderInfo("System.Data.SqlClient", "2008"));
+            model.Compile();
+            return model;
+        }
+
+        /// <summary>
+        /// Connection settings that point at a closed port on 127.0.0.1.
+        /// </summary>
+        private static DatabaseConnection UnreachableConnection()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return new DatabaseConnection
+            {
+                ServerName = "127.0.0.1",
+                Port = port,
+                DatabaseName = "TaskQueue",
+                IsTrusted = false,
+                UserName = "robot",
+                Password = "s3cret-pw"
+            };
+        }
+    }
+}
