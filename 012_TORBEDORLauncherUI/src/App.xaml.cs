@@ -28,6 +28,8 @@ namespace TORBEDOR.Launcher.UI
             base.OnStartup(e);
 
             LogHelper.Initialize(new LoggerWrapper());
+            // Caliburn's UI-thread work (PublishOnUIThreadAsync, Execute.OnUIThread) runs on this dispatcher.
+            PlatformProvider.Current = new XamlPlatformProvider();
 
             var licenseService = new CryptlexLicenseService();
             _trayViewModel = new TrayViewModel(new EventAggregator(), new ValidationService(), new LauncherDialogs(),

@@ -1,5 +1,6 @@
 // Stand-in for Caliburn.Micro's ViewModelBinder (WPF platform package, not served here).
-// Bind sets the view's DataContext and attaches the view to the model (IViewAware), so TryCloseAsync closes it.
+// Bind sets the view's DataContext, applies Caliburn's x:Name conventions (ConventionManager) and attaches the
+// view to the model (IViewAware), so TryCloseAsync closes it.
 
 using System.Windows;
 
@@ -22,6 +23,8 @@ namespace Caliburn.Micro
             {
                 frameworkElement.DataContext = viewModel;
             }
+
+            ConventionManager.ApplyConventions(viewModel, view);
 
             if (viewModel is IViewAware viewAware)
             {

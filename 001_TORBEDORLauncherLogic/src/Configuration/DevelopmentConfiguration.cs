@@ -35,7 +35,10 @@ namespace TORBEDOR.Launcher.Logic.Configuration
             {
                 UseDevChannelForProducts = false,
                 UseTestRepoForMainUpdates = false,
-                TestRepoForMainUpdatesUrl = string.Empty
+                TestRepoForMainUpdatesUrl = string.Empty,
+                ComponentProductCodesUrl = string.Empty,
+                VcRedistX64Url = string.Empty,
+                VcRedistX86Url = string.Empty
             };
             // Must run after the defaults are set, because the base class may ask for
             // GetSectionDefaultElement while adding the section.
@@ -86,6 +89,45 @@ namespace TORBEDOR.Launcher.Logic.Configuration
         }
 
         /// <summary>
+        /// The URL of the component product codes file; empty for the fixed URL.
+        /// </summary>
+        public string ComponentProductCodesUrl
+        {
+            get => _developmentSection.ComponentProductCodesUrl;
+            set
+            {
+                _developmentSection.ComponentProductCodesUrl = value;
+                Save(nameof(ComponentProductCodesUrl));
+            }
+        }
+
+        /// <summary>
+        /// The URL of the x64 VC++ redistributable; empty for the fixed URL.
+        /// </summary>
+        public string VcRedistX64Url
+        {
+            get => _developmentSection.VcRedistX64Url;
+            set
+            {
+                _developmentSection.VcRedistX64Url = value;
+                Save(nameof(VcRedistX64Url));
+            }
+        }
+
+        /// <summary>
+        /// The URL of the x86 VC++ redistributable; empty for the fixed URL.
+        /// </summary>
+        public string VcRedistX86Url
+        {
+            get => _developmentSection.VcRedistX86Url;
+            set
+            {
+                _developmentSection.VcRedistX86Url = value;
+                Save(nameof(VcRedistX86Url));
+            }
+        }
+
+        /// <summary>
         /// <see langword="true" /> if the development section exists in the configuration file, otherwise <see langword="false" />.
         /// </summary>
         public bool SectionExists { get; }
@@ -114,7 +156,10 @@ namespace TORBEDOR.Launcher.Logic.Configuration
             return new XElement(TORBEDOR.Launcher.Logic.Definitions.Configuration.Sections.Development, 
                 new XAttribute(nameof(DevelopmentData.UseDevChannelForProducts), _defaultDevelopmentData.UseDevChannelForProducts),
                 new XAttribute(nameof(DevelopmentData.UseTestRepoForMainUpdates), _defaultDevelopmentData.UseTestRepoForMainUpdates),
-                new XAttribute(nameof(DevelopmentData.TestRepoForMainUpdatesUrl), _defaultDevelopmentData.TestRepoForMainUpdatesUrl));
+                new XAttribute(nameof(DevelopmentData.TestRepoForMainUpdatesUrl), _defaultDevelopmentData.TestRepoForMainUpdatesUrl),
+                new XAttribute(nameof(DevelopmentData.ComponentProductCodesUrl), _defaultDevelopmentData.ComponentProductCodesUrl),
+                new XAttribute(nameof(DevelopmentData.VcRedistX64Url), _defaultDevelopmentData.VcRedistX64Url),
+                new XAttribute(nameof(DevelopmentData.VcRedistX86Url), _defaultDevelopmentData.VcRedistX86Url));
         }
     }
 }

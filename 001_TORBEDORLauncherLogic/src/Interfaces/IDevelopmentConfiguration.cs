@@ -9,6 +9,18 @@ namespace TORBEDOR.Launcher.Logic.Interfaces
         bool UseTestRepoForMainUpdates { get; set; }
         string TestRepoForMainUpdatesUrl { get; set; }
         /// <summary>
+        /// URL of the component product codes file; empty for the fixed URL.
+        /// </summary>
+        string ComponentProductCodesUrl { get; set; }
+        /// <summary>
+        /// URL of the x64 VC++ redistributable; empty for the fixed URL.
+        /// </summary>
+        string VcRedistX64Url { get; set; }
+        /// <summary>
+        /// URL of the x86 VC++ redistributable; empty for the fixed URL.
+        /// </summary>
+        string VcRedistX86Url { get; set; }
+        /// <summary>
         /// False when the configuration file has no development section.
         /// </summary>
         bool SectionExists { get; }

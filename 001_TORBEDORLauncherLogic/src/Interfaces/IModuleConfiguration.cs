@@ -9,6 +9,6 @@ namespace TORBEDOR.Launcher.Logic.Interfaces
     /// </summary>
     public interface IModuleConfiguration
     {
-        void Configure(Version version, IModuleParameterProvider moduleParameterProvider, ConfigurationModeEnum configurationModeEnum);
+        void Configure(Version version, IModuleParameterProvider moduleParameterProvider, ConfigurationModeEnum configurationModeEnum = ConfigurationModeEnum.Standard);
     }
 }

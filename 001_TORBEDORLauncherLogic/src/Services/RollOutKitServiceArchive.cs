@@ -9,6 +9,7 @@ using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Provider;
 using TORBEDOR.Launcher.Util;
 using TORBEDOR.Launcher.Util.Configuration;
+using RollOutKit = TORBEDOR.Launcher.Util.Configuration.RollOutKit;
 using TORBEDOR.Launcher.Util.Extensions;
 using TORBEDOR.License.Api.Data;
 using TORBEDOR.Logging;

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TORBEDOR.Launcher.Contract.Data;
 using TORBEDOR.Launcher.Util.Configuration;
+using RollOutKit = TORBEDOR.Launcher.Util.Configuration.RollOutKit;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 
 namespace TORBEDOR.Launcher.Logic.Services
@@ -47,6 +48,12 @@ namespace TORBEDOR.Launcher.Logic.Services
         public async Task<bool> Create(ProgressStatus progressStatus = null)
         {
             await CopyDownloadDirectoryToRollOutKitTempDirectory(progressStatus);
+            if (_cancelled)
+            {
+                Cleanup(DownloadFolderTemp);
+                return false;
+            }
+
             Prepare();
             var compression = new FileCompressionUtil();
             return await compression.CreatingArchive(DownloadFolderTemp, DownloadFolder, GetArchiveName())

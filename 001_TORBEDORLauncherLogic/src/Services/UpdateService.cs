@@ -49,6 +49,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 		/// </summary>
 		public async Task<FileInfo> DownloadUpdate(ProgressStatus progressStatus = null)
 		{
+			IsUpdating = true;
 			var downloadUtil = new DownloadUtil(GetLocalUpdateDirectoryPath(), _webClientService.GetProxy());
 			var fileUri = _updateDataService.LatestUpdateFileAddress;
 
@@ -62,6 +63,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 				                      {
 					                      LogHelper.LogError("Failed to auto update. Please download current version from: http://www.launcher-vendor.example/launcher ");
 					                      LogHelper.LogError("Reason for failed update: " + ex);
+					                      IsUpdating = false;
 
 					                      return null;
 				                      }

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Threading;
+using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Enums;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
@@ -92,9 +93,9 @@ namespace TORBEDOR.Launcher.Logic.Services
                 LogExtension.ExtendedLogging("Download vcRedist");
                 if (Environment.Is64BitOperatingSystem)
                 {
-                    client.DownloadFile(new Uri(_downloadSourceUri, "https://downloads.example/ExternalComponents/VC2010/vcredist_x64.exe"), _downloadPathX64);
+                    client.DownloadFile(new Uri(_downloadSourceUri, GetDownloadUrl(x => x.VcRedistX64Url, Definitions.Urls.VcRedistX64)), _downloadPathX64);
                 }
-                client.DownloadFile(new Uri(_downloadSourceUri, "https://downloads.example/ExternalComponents/VC2010/vcredist_x86.exe"), _downloadPathX86);
+                client.DownloadFile(new Uri(_downloadSourceUri, GetDownloadUrl(x => x.VcRedistX86Url, Definitions.Urls.VcRedistX86)), _downloadPathX86);
             }
             catch (Exception ex)
             {
@@ -151,6 +152,16 @@ namespace TORBEDOR.Launcher.Logic.Services
             }
 
             Directory.CreateDirectory(_downloadPath);
+        }
+
+        /// <summary>
+        /// The download URL set in the Development section, else the fixed URL.
+        /// </summary>
+        private static string GetDownloadUrl(Func<IDevelopmentConfiguration, string> setting, string fixedUrl)
+        {
+            var developmentConfiguration = new DevelopmentConfiguration();
+            var url = developmentConfiguration.SectionExists ? setting(developmentConfiguration) : null;
+            return string.IsNullOrWhiteSpace(url) ? fixedUrl : url;
         }
 
         /// <summary>

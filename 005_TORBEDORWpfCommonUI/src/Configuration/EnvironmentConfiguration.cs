@@ -9,7 +9,7 @@ using TORBEDOR.Wpf.Common.UI.Configuration.Converter;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 using TORBEDOR.Wpf.Common.UI.Configuration.Elements;
 using TORBEDOR.Wpf.Common.UI.Configuration.Sections;
-using TORBEDOR.Wpf.Common.UI.Data;
+using TORBEDOR.Launcher.Contract.Data;
 
 namespace TORBEDOR.Wpf.Common.UI.Configuration
 {

@@ -30,6 +30,11 @@ namespace LicenseServer
         /// </summary>
         public const string DefaultDataFileName = "licenseserver.json";
 
+        /// <summary>
+        /// Name of the folder beside the program that holds the default data (copied there by the build).
+        /// </summary>
+        public const string DefaultDataFolderName = "LicenseServerData";
+
         private readonly string _dataFolder;
         private readonly string _dataFile;
         private readonly HttpListener _listener = new HttpListener();

@@ -8,7 +8,7 @@ namespace LicenseServer
 {
     /// <summary>
     /// Starts the stand-in: <c>LicenseServer.exe [--port N] [--data FOLDER] [--data-file FILE]</c>.
-    /// Port 0 (the default) takes a free port. The data folder defaults to <c>data</c> beside the
+    /// Port 0 (the default) takes a free port. The data folder defaults to <c>LicenseServerData</c> beside the
     /// program. It prints the base address and runs until the process is ended.
     /// </summary>
     public static class Program
@@ -16,7 +16,7 @@ namespace LicenseServer
         public static int Main(string[] args)
         {
             var port = 0;
-            var dataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+            var dataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, LicenseServerHost.DefaultDataFolderName);
             string dataFile = null;
 
             for (var i = 0; i + 1 < args.Length; i += 2)

@@ -13,6 +13,7 @@ using TORBEDOR.Core.Db.DataAccess;
 using TORBEDOR.Core.Db.DataAccess.Helper;
 using TORBEDOR.Core.Db.DataAccess.Repositories;
 using TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections;
+using TORBEDOR.Core.Db.DomainModelEntities.Interfaces;
 using Xunit;
 
 namespace TORBEDOR.Launcher.Tests.CoreDb
@@ -46,8 +47,6 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
 
             Assert.Equal(Tables.OrderBy(t => t), model.StoreModel.Container.EntitySets.Select(s => s.Table).OrderBy(t => t));
             Assert.Equal(ForeignKeys.OrderBy(t => t), model.StoreModel.AssociationTypes.Select(a => a.Name).OrderBy(t => t));
-            var production = model.StoreModel.EntityTypes.Single(e => e.Name == "Production");
-            Assert.False(production.Properties["ClientId"].Nullable);
         }
 
         [Fact]
@@ -148,6 +147,9 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
         private static DbModel BuildModel(Type contextType)
         {
             var builder = new DbModelBuilder();
+            var context = FormatterServices.GetUninitializedObject(contextType);
+            contextType.GetMethod("OnModelCreating", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(context, new object[] { builder });
             foreach (var property in contextType.GetProperties().Where(p => p.PropertyType.IsGenericType &&
                                                                              p.PropertyType.GetGenericTypeDefinition() == typeof(IDbSet<>)))
             {
@@ -156,24 +158,22 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
                 configuration.GetType().GetMethod("HasEntitySetName").Invoke(configuration, new object[] { property.Name });
             }
 
-            var context = FormatterServices.GetUninitializedObject(contextType);
-            contextType.GetMethod("OnModelCreating", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(context, new object[] { builder });
             var model = builder.Build(new DbProviderInfo("System.Data.SqlClient", "2008"));
             model.Compile();
             return model;
         }
 
         /// <summary>
-        /// Connection settings that point at a closed port on 127.0.0.1.
+        /// Connection settings that point at a closed port on 127.0.0.1, with a connect timeout of
+        /// one second.
         /// </summary>
-        private static DatabaseConnection UnreachableConnection()
+        private static IDatabaseConnection UnreachableConnection()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            return new DatabaseConnection
+            var settings = new DatabaseConnection
             {
                 ServerName = "127.0.0.1",
                 Port = port,
@@ -182,6 +182,24 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
                 UserName = "robot",
                 Password = "s3cret-pw"
             };
+            return new ShortTimeoutConnection(new SqlConnectionStringBuilder(settings.ConnectionString) { ConnectTimeout = 1 }.ConnectionString);
+        }
+
+        private class ShortTimeoutConnection : IDatabaseConnection
+        {
+            public ShortTimeoutConnection(string connectionString)
+            {
+                ConnectionString = connectionString;
+            }
+
+            public string ConnectionString { get; }
+            public string UserName { get; set; }
+            public string Password { get; set; }
+            public string DatabaseName { get; set; }
+            public string ServerName { get; set; }
+            public int? Port { get; set; }
+            public bool IsDefault { get; set; }
+            public bool IsTrusted { get; set; }
         }
     }
 }

@@ -103,20 +103,24 @@ namespace TORBEDOR.Launcher.Tests.Updater
             startInfo.EnvironmentVariables["TEMP"] = _root;
             startInfo.EnvironmentVariables["MSI_STUB_STATE_DIR"] = _stateDir;
             startInfo.EnvironmentVariables["PATH"] = MsiexecFolder() + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH");
+            var logFile = Path.Combine(_root, "AM.Launcher.Updater.log");
             using (var process = Process.Start(startInfo))
             {
                 var error = process.StandardError.ReadToEndAsync();
                 var output = process.StandardOutput.ReadToEnd();
                 Assert.True(process.WaitForExit(60000), output);
-                Assert.True(File.Exists(Path.Combine(_root, "AM.Launcher.Updater.log")), updater + output + error.Result);
+                Assert.True(File.Exists(logFile), output + error.Result);
             }
 
-            return File.ReadAllText(Path.Combine(_root, "AM.Launcher.Updater.log"));
+            return File.ReadAllText(logFile);
         }
 
+        /// <summary>
+        /// The msiexec.exe stand-in (stubs/msi) lands beside the tests through 017's import of it.
+        /// </summary>
         private static string MsiexecFolder()
         {
-            return Path.GetDirectoryName(typeof(UpdaterTests).Assembly.Location);
+            return Path.GetDirectoryName(new Uri(typeof(UpdaterTests).Assembly.CodeBase).LocalPath);
         }
     }
 }

@@ -19,5 +19,20 @@ namespace TORBEDOR.Launcher.Logic.Configuration.ConfigData
         /// Gets or sets the URL of the test repository for launcher updates.
         /// </summary>
         public string TestRepoForMainUpdatesUrl { get; set; }
+
+        /// <summary>
+        /// Gets or sets the URL of the component product codes file; empty for the fixed URL.
+        /// </summary>
+        public string ComponentProductCodesUrl { get; set; }
+
+        /// <summary>
+        /// Gets or sets the URL of the x64 VC++ redistributable; empty for the fixed URL.
+        /// </summary>
+        public string VcRedistX64Url { get; set; }
+
+        /// <summary>
+        /// Gets or sets the URL of the x86 VC++ redistributable; empty for the fixed URL.
+        /// </summary>
+        public string VcRedistX86Url { get; set; }
     }
 }

@@ -36,5 +36,35 @@ namespace TORBEDOR.Launcher.Logic.Configuration.Sections
             get => (string)this[nameof(TestRepoForMainUpdatesUrl)];
             set => this[nameof(TestRepoForMainUpdatesUrl)] = value;
         }
+
+        /// <summary>
+        /// Gets or sets the URL of the component product codes file; empty for the fixed URL.
+        /// </summary>
+        [ConfigurationProperty(nameof(ComponentProductCodesUrl), DefaultValue = "")]
+        public string ComponentProductCodesUrl
+        {
+            get => (string)this[nameof(ComponentProductCodesUrl)];
+            set => this[nameof(ComponentProductCodesUrl)] = value;
+        }
+
+        /// <summary>
+        /// Gets or sets the URL of the x64 VC++ redistributable; empty for the fixed URL.
+        /// </summary>
+        [ConfigurationProperty(nameof(VcRedistX64Url), DefaultValue = "")]
+        public string VcRedistX64Url
+        {
+            get => (string)this[nameof(VcRedistX64Url)];
+            set => this[nameof(VcRedistX64Url)] = value;
+        }
+
+        /// <summary>
+        /// Gets or sets the URL of the x86 VC++ redistributable; empty for the fixed URL.
+        /// </summary>
+        [ConfigurationProperty(nameof(VcRedistX86Url), DefaultValue = "")]
+        public string VcRedistX86Url
+        {
+            get => (string)this[nameof(VcRedistX86Url)];
+            set => this[nameof(VcRedistX86Url)] = value;
+        }
     }
 }

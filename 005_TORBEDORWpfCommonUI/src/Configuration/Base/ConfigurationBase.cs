@@ -65,7 +65,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration.Base
             try
             {
                 Configuration.Save(ConfigurationSaveMode.Modified);
-                ConfigurationManager.RefreshSection(propertyName);
+                System.Configuration.ConfigurationManager.RefreshSection(propertyName);
             }
             catch (Exception e)
             {
@@ -148,7 +148,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration.Base
         {
             try
             {
-                Configuration = ConfigurationManager.OpenMappedExeConfiguration(ExeConfigurationFileMap,
+                Configuration = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(ExeConfigurationFileMap,
                     ConfigurationUserLevel.None);
 
                 if (!Configuration.HasFile)
@@ -157,7 +157,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration.Base
                     // it is reopened after the file is written.
                     GetConfig().Save(ConfigurationFile);
 
-                    Configuration = ConfigurationManager.OpenMappedExeConfiguration(ExeConfigurationFileMap,
+                    Configuration = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(ExeConfigurationFileMap,
                         ConfigurationUserLevel.None);
                 }
 

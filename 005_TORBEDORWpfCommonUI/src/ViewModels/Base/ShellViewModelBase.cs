@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 using MaterialDesignThemes.Wpf;
 
 using Caliburn.Micro;
@@ -59,7 +61,7 @@ namespace TORBEDOR.Wpf.Common.UI.ViewModels.Base
             return message == null || string.IsNullOrWhiteSpace(message) ? "Invalid Message received." : message;
         }
 
-        public void Handle(PageEvent pageEvent)
+        public Task HandleAsync(PageEvent pageEvent, CancellationToken cancellationToken)
         {
             if (pageEvent.OpenPage)
             {
@@ -70,29 +72,33 @@ namespace TORBEDOR.Wpf.Common.UI.ViewModels.Base
             {
                 CloseView(pageEvent.ViewModel);
             }
+
+            return Task.CompletedTask;
         }
 
-        public void Handle(SnackbarEvent snackbarEvent)
+        public Task HandleAsync(SnackbarEvent snackbarEvent, CancellationToken cancellationToken)
         {
             ShowSnackbar(snackbarEvent);
+            return Task.CompletedTask;
         }
 
-        public void Handle(PopupMessageEvent message)
+        public Task HandleAsync(PopupMessageEvent message, CancellationToken cancellationToken)
         {
             DialogHandler.ShowDialog(message.Message, message.Title, message.ButtonContent);
+            return Task.CompletedTask;
         }
 
         protected void OpenView(ViewModelBase viewModelToOpen)
         {
             // Refreshing before activation means the page shows current data when it appears.
             viewModelToOpen.RefreshData();
-            ActivateItem(viewModelToOpen);
+            ActivateItemAsync(viewModelToOpen);
         }
 
         protected void CloseView(ViewModelBase viewModelToClose)
         {
             // Passing true closes the item instead of only deactivating it.
-            DeactivateItem(viewModelToClose, true);
+            DeactivateItemAsync(viewModelToClose, true);
         }
     }
 }

@@ -72,7 +72,7 @@ namespace TORBEDOR.Wpf.Common.UI.ViewModels.Controls
                 selectedPath = selectFolderSupportViewModel.FolderBrowser();
                 // The helper window is closed right after the path is read, whether or not a
                 // folder was chosen.
-                selectFolderSupportViewModel.TryClose();
+                selectFolderSupportViewModel.TryCloseAsync();
             }
             else
             {

@@ -21,6 +21,7 @@ using TORBEDOR.Wpf.Common.UI.Commands;
 using TORBEDOR.Wpf.Common.UI.Events;
 using TORBEDOR.Wpf.Common.UI.Security;
 using TORBEDOR.Wpf.Common.UI.ViewModels.Base;
+using Caliburn.Micro;
 
 namespace TORBEDOR.Launcher.UI.ViewModels.Core
 {

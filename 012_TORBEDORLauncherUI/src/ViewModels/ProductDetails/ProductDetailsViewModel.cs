@@ -20,6 +20,7 @@ using TORBEDOR.Launcher.Util.Extensions;
 using TORBEDOR.Wpf.Common.UI.Commands;
 using TORBEDOR.Wpf.Common.UI.Events;
 using Event = TORBEDOR.Wpf.Common.UI.Events.Event;
+using Caliburn.Micro;
 
 namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
 {

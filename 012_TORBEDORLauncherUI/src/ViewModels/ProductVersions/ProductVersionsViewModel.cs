@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Windows.Input;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
-using TORBEDOR.Launcher.Util.ExceptionHandling;
 using TORBEDOR.Wpf.Common.UI.Commands;
 using System.Diagnostics;
 using TORBEDOR.Launcher.Logic.Interfaces;

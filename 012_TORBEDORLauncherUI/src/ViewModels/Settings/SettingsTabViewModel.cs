@@ -5,6 +5,7 @@ using TORBEDOR.Launcher.UI.ViewModels.Settings.Environments;
 using TORBEDOR.Launcher.UI.Views.Settings;
 using TORBEDOR.Launcher.UI.Views.Settings.Environments;
 using System.Windows;
+using Caliburn.Micro;
 
 namespace TORBEDOR.Launcher.UI.ViewModels.Settings
 {

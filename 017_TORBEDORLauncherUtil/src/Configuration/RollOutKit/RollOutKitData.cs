@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 
 namespace TORBEDOR.Launcher.Util.Configuration.RollOutKit
 {
@@ -24,6 +25,11 @@ namespace TORBEDOR.Launcher.Util.Configuration.RollOutKit
         /// The products of the kit.
         /// </summary>
         public List<RollOutKitItemData> RollOutKitItems { get; set; }
+
+        /// <summary>
+        /// Database environment the products are configured for.
+        /// </summary>
+        public EnvironmentData Environment { get; set; }
 
         /// <summary>
         /// Folder the products are installed into.

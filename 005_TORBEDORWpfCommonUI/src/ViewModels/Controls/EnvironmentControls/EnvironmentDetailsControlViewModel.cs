@@ -10,7 +10,6 @@ using TORBEDOR.Wpf.Common.UI.Events;
 using TORBEDOR.Wpf.Common.UI.Services;
 using TORBEDOR.Wpf.Common.UI.Validations;
 using TORBEDOR.Wpf.Common.UI.ViewModels.Base;
-using TORBEDOR.Wpf.Common.UI.ViewModels.Controls.CommonControls;
 using Caliburn.Micro;
 using JetBrains.Annotations;
 using TORBEDOR.Wpf.Common.UI.Security;
@@ -333,7 +332,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
         // sets it.
         editIsActive = !editIsActive;
 
-        EventAggregator.PublishOnUIThread(new SnackbarEvent("Environment saved!", 3));
+        EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment saved!", 3));
 
         SwitchSaveEditButton();
         NotifyOfPropertyChange(() => IsEnvironmentViewEnabled);
@@ -384,7 +383,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
             if (t1.Result)
             {
                 TestButtonControlViewModel.ChangeVisibilityState(TestStateEnum.Passed);
-                EventAggregator.PublishOnUIThread(new SnackbarEvent(
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(
                     "Connection could be established", 
                     "OK", () =>
                     {
@@ -398,7 +397,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
             else
             {
                 TestButtonControlViewModel.ChangeVisibilityState(TestStateEnum.Failed);
-                EventAggregator.PublishOnUIThread(new SnackbarEvent(
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(
                     "Connection could not be established", 
                     "OK", () =>
                     {
@@ -426,7 +425,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
             if (EnvironmentData != null)
             {
                 ConfigurationManager.DeleteEnvironment(EnvironmentData);
-                EventAggregator.PublishOnUIThread(new SnackbarEvent("Environment deleted!", 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment deleted!", 3));
             }
             else
             {
@@ -434,7 +433,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
                 // fields, so it matches only if those fields equal what was saved.
                 EnvironmentData = GetCurrentEnvironmentData();
                 ConfigurationManager.DeleteEnvironment(EnvironmentData);
-                EventAggregator.PublishOnUIThread(new SnackbarEvent("Environment deleted!", 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment deleted!", 3));
             }
 
             // Deleting the default profile leaves no default, so the manager is told to clear it
@@ -448,8 +447,8 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
             // deleted profile stays on screen.
             if (previousViewModel != null)
             {
-                EventAggregator.PublishOnUIThread(new PageEvent(previousViewModel, true));
-                EventAggregator.PublishOnUIThread(new NavigationEvent(previousViewModel, this));
+                EventAggregator.PublishOnUIThreadAsync(new PageEvent(previousViewModel, true));
+                EventAggregator.PublishOnUIThreadAsync(new NavigationEvent(previousViewModel, this));
             }
         }
     }

@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using LicenseServer;
+using Microsoft.Win32;
+using TORBEDOR.Launcher.Contract.Data;
+using TORBEDOR.Launcher.Logic.Configuration;
+using TORBEDOR.Launcher.Logic.Exceptions;
+using TORBEDOR.Launcher.Logic.Interfaces;
+using TORBEDOR.Launcher.Logic.Services;
+using TORBEDOR.Launcher.Tests.Logic;
+using TORBEDOR.Launcher.Util;
+using Xunit;
+using LauncherDefinition = TORBEDOR.Launcher.Logic.Definitions.Launcher;
+
+namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
+{
+    /// <summary>
+    /// The launcher's self-update and the VC++ redistributable, as 012's LoginViewModel, UpdaterDialogViewModel and
+    /// ProductInteractionViewModel run them, with the update repository (LatestVersion.xml, the update package, the
+    /// redistributables) served by the LicenseServer stand-in and named in the Development section.
+    /// </summary>
+    [Collection(AppDataCollection.Name)]
+    public class LauncherUpdateTests
+    {
+        private const string UpdateFileName = "AM.Launcher_99.0.0.0.msi";
+
+        [Fact]
+        public async Task NewerVersion_IsReportedDownloadedAndHandedToTheUpdater()
+        {
+            using (var appData = new AppDataScope())
+            using (var workspace = new Workspace())
+            using (var server = Repository(workspace, "99.0.0.0"))
+            {
+                UseRepository(appData, server.BaseUrl);
+                var installDir = workspace.Combine("Programs", "Launcher");
+                new MsiUtil(workspace.WritePackage("launcher.msi", "Launcher", "1.0.0", LauncherDefinition.UpgradeCode), true, null).InstallMsi(installDir);
+                var updaterFolder = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Updater");
+                var arguments = workspace.Combine("updater-arguments.txt");
+                try
+                {
+                    StandInUpdater(updaterFolder, arguments);
+
+                    var updateService = new UpdateService(new UpdateDataService());
+                    Assert.True(updateService.IsUpdateAvailable(null));
+                    var progress = new List<byte>();
+                    var file = await updateService.DownloadUpdate((message, value, busy) => progress.Add(value));
+                    Assert.True(UpdateService.IsUpdating);
+                    Assert.Equal(File.ReadAllText(workspace.Combine("repo", "Launcher", UpdateFileName)), File.ReadAllText(file.FullName));
+                    Assert.Equal(100, progress.Last());
+
+                    updateService.RestartAndInstall();
+                    for (var i = 0; i < 100 && !File.Exists(arguments); i++)
+                    {
+                        Thread.Sleep(100);
+                    }
+
+                    Assert.Equal(new[] { file.FullName, installDir }, File.ReadAllLines(arguments));
+                }
+                finally
+                {
+                    UpdateService.IsUpdating = false;
+                    Directory.Delete(updaterFolder, true);
+                }
+            }
+        }
+
+        [Fact]
+        public void SameVersion_NoUpdateIsReported()
+        {
+            using (var appData = new AppDataScope())
+            using (var workspace = new Workspace())
+            using (var server = Repository(workspace, FileVersionInfo.GetVersionInfo(typeof(UpdateService).Assembly.Location).FileVersion))
+            {
+                UseRepository(appData, server.BaseUrl);
+
+                var updateDataService = new UpdateDataService();
+                Assert.True(updateDataService.IsInitialized);
+                Assert.False(new UpdateService(updateDataService).IsUpdateAvailable(null));
+            }
+        }
+
+        [Fact]
+        public void UnreachableRepository_ThrowsRepoServiceException()
+        {
+            using (var appData = new AppDataScope())
+            {
+                UseRepository(appData, $"http://127.0.0.1:{FreePort()}/");
+
+                Assert.Throws<RepoServiceException>(() => new UpdateDataService());
+            }
+        }
+
+        [Fact]
+        public void VcRedistributable_MissingInRegistry_IsReportedAndDownloaded()
+        {
+            using (var appData = new AppDataScope())
+            using (var workspace = new Workspace())
+            using (var server = Repository(workspace, "99.0.0.0"))
+            {
+                UseRepository(appData, server.BaseUrl);
+                new DevelopmentConfiguration().VcRedistX64Url = server.BaseUrl + "ExternalComponents/VC2010/vcredist_x64.exe";
+                new DevelopmentConfiguration().VcRedistX86Url = server.BaseUrl + "ExternalComponents/VC2010/vcredist_x86.exe";
+                var downloads = new[] { "vc_redist.x64.exe", "vc_redist.x86.exe" }.Select(x => Path.Combine(Path.GetTempPath(), x)).ToArray();
+                try
+                {
+                    Array.ForEach(downloads, File.Delete);
+                    var updateDataService = new UpdateDataService();
+                    var service = new VisualCPlusPlusRedistributablePackageService(updateDataService, updateDataService.RequiredVcRedistributablePackageVersion);
+
+                    Assert.False(service.IsVcRedistInstalled());
+                    service.DownloadAndInstallVcRedistributablePackage();
+
+                    Assert.Equal("x64 redistributable", File.ReadAllText(downloads[0]));
+                    Assert.Equal("x86 redistributable", File.ReadAllText(downloads[1]));
+                }
+                finally
+                {
+                    Array.ForEach(downloads, File.Delete);
+                }
+            }
+        }
+
+        [Fact]
+        public void VcRedistributable_InRegistry_IsReportedInstalled()
+        {
+            var keys = new[] { "x64", "x86" }.Select(x => @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\issue9-vcredist-" + x).ToArray();
+            try
+            {
+                foreach (var (key, architecture) in keys.Zip(new[] { "x64", "x86" }, (k, a) => (k, a)))
+                {
+                    using (var entry = Registry.CurrentUser.CreateSubKey(key))
+                    {
+                        entry.SetValue("DisplayName", $"Microsoft Visual C++ 2010  {architecture} Redistributable - 10.0.40219");
+                        entry.SetValue("DisplayVersion", "10.0.40219");
+                    }
+                }
+
+                Assert.True(new VisualCPlusPlusRedistributablePackageService(new NoRepository(), new Version(10, 0, 40219)).IsVcRedistInstalled());
+                Assert.False(new VisualCPlusPlusRedistributablePackageService(new NoRepository(), new Version(11, 0)).IsVcRedistInstalled());
+            }
+            finally
+            {
+                Array.ForEach(keys, x => Registry.CurrentUser.DeleteSubKeyTree(x, false));
+            }
+        }
+
+        /// <summary>
+        /// Points the launcher's update repository at the server, as a developer does in the settings.
+        /// </summary>
+        private static void UseRepository(AppDataScope appData, string serverUrl)
+        {
+            Workspace.EnableDevelopmentSection(appData.ConfigurationDirectory).UseTestRepoForMainUpdates = true;
+            new DevelopmentConfiguration().TestRepoForMainUpdatesUrl = serverUrl + "Launcher/";
+        }
+
+        /// <summary>
+        /// The update repository as the LicenseServer stand-in serves it from its data folder.
+        /// </summary>
+        private static LicenseServerHost Repository(Workspace workspace, string latestVersion)
+        {
+            var repository = workspace.Combine("repo", "Launcher");
+            Directory.CreateDirectory(repository);
+            new XDocument(new XElement("LatestVersionInfo", new XElement("UpdateData",
+                new XElement("LatestVersion", latestVersion),
+                new XElement("LatestUpdateFileName", UpdateFileName),
+                new XElement("RequiredVcRedistributablePackageVersion", "10.0.40219")))).Save(Path.Combine(repository, "LatestVersion.xml"));
+            workspace.WritePackage(Path.Combine("repo", "Launcher", UpdateFileName), "Launcher", latestVersion, LauncherDefinition.UpgradeCode);
+            Directory.CreateDirectory(workspace.Combine("repo", "ExternalComponents", "VC2010"));
+            File.WriteAllText(workspace.Combine("repo", "ExternalComponents", "VC2010", "vcredist_x64.exe"), "x64 redistributable");
+            File.WriteAllText(workspace.Combine("repo", "ExternalComponents", "VC2010", "vcredist_x86.exe"), "x86 redistributable");
+            File.WriteAllText(workspace.Combine("repo", LicenseServerHost.DefaultDataFileName), "{}");
+            var server = new LicenseServerHost(workspace.Combine("repo"));
+            server.Start();
+            return server;
+        }
+
+        /// <summary>
+        /// Stands in for the Updater in the Updater folder beside the entry program: it writes the arguments it is
+        /// started with, one a line.
+        /// </summary>
+        private static void StandInUpdater(string updaterFolder, string argumentsFile)
+        {
+            Directory.CreateDirectory(updaterFolder);
+            var updater = Path.Combine(updaterFolder, "AM.Launcher.Updater.exe");
+            File.WriteAllText(updater, $"#!/bin/sh\nprintf '%s\\n' \"$@\" > \"{argumentsFile}\"\n");
+            File.WriteAllText(updater + ".config", "<configuration />");
+            Process.Start("chmod", "+x \"" + updater + "\"")?.WaitForExit();
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private sealed class NoRepository : IUpdateDataService
+        {
+            public bool IsInitialized => false;
+            public Uri RepositoryUrl => new Uri("http://127.0.0.1/");
+            public Uri LatestVersionXmlFileAddress => null;
+            public Uri LatestUpdateFileAddress => null;
+            public string LatestUpdateFileName => null;
+            public Version LatestVersion => null;
+            public Version RequiredVcRedistributablePackageVersion => null;
+        }
+    }
+}

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using TORBEDOR.Launcher.Logic.Configuration;
+using TORBEDOR.Launcher.Logic.Services;
+using TORBEDOR.Launcher.Tests.Logic;
+using TORBEDOR.Launcher.Util;
+using TORBEDOR.License.Api.Data;
+using TORBEDOR.PluginAssembly;
+using Xunit;
+using File = System.IO.File;
+
+namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
+{
+    /// <summary>
+    /// Plug-ins of an installed product, through PluginService as 012's PluginItemViewModel creates and calls it
+    /// (with the LoginService module), and PluginConfigManager behind it.
+    /// </summary>
+    [Collection(AppDataCollection.Name)]
+    public class PluginTests
+    {
+        [Fact]
+        public async Task Plugin_InstalledDisabledEnabledUninstalled_SeenInConfigXmlAndOnDisk()
+        {
+            using (new AppDataScope())
+            using (var workspace = new Workspace())
+            {
+                var installDir = workspace.Combine("Programs", Workspace.ProductName);
+                var writable = workspace.Combine("Writable");
+                // The product, installed through the Windows Installer stand-in; its exe config names the writable folder.
+                new MsiUtil(workspace.WritePackage("product.msi", Workspace.ProductName, "1.37.6.1", Guid.NewGuid(), new Dictionary<string, string>
+                {
+                    ["AM.LoginService.Host.exe.config"] = $"<configuration><appSettings><add key=\"WritablePath\" value=\"{writable}\" /></appSettings></configuration>"
+                }), true, null).InstallMsi(installDir);
+                var zip = Workspace.WritePluginZip(workspace.Combine("AuditPlugin_1.2.0.zip"), "AuditPlugin", "Audit Plugin", "1.2.0");
+                var plugin = new Plugin { Name = "Audit Plugin", PluginVersion = new Version(1, 2, 0) };
+                var parent = new Product { Name = Workspace.ProductName };
+                var pluginFolder = Path.Combine(installDir, "Plugins", "AuditPlugin");
+                var configXml = Path.Combine(writable, "Plugins", "config.xml");
+
+                var service = new PluginService(plugin, Workspace.LoginServiceModule(), CancellationToken.None);
+                service.InitializeInstallationPathAndMetaData();
+                Assert.False(service.PluginIstInstalled());
+
+                await service.InstallPlugin(new FileInfo(zip));
+                service.InitializeInstallationPathAndMetaData();
+                Assert.True(service.PluginIstInstalled());
+                Assert.Equal(pluginFolder, service.InstallationPath);
+                Assert.True(File.Exists(Path.Combine(pluginFolder, "metadata.xml")));
+                Assert.True(service.LatestVersion(plugin));
+                Assert.False(service.LatestVersion(new Plugin { PluginVersion = new Version(1, 3) }));
+
+                Assert.True(service.PluginIsEnabled(parent));
+                Assert.Equal("true", Enabled(configXml, "AuditPlugin"));
+                service.UpdatePluginConfig(false, parent);
+                Assert.Equal("false", Enabled(configXml, "AuditPlugin"));
+                Assert.False(service.PluginIsEnabled(parent));
+                service.UpdatePluginConfig(true, parent);
+                Assert.Equal("true", Enabled(configXml, "AuditPlugin"));
+
+                await service.UninstallPlugin(null);
+                Assert.False(Directory.Exists(pluginFolder));
+                service.InitializeInstallationPathAndMetaData();
+                Assert.False(service.PluginIstInstalled());
+                Assert.False(service.PluginIsEnabled(parent));
+                Assert.Null(Enabled(configXml, "AuditPlugin"));
+            }
+        }
+
+        [Fact]
+        public void PluginConfig_PluginWithBadMetadata_IsLeftOutAndCannotBeEnabled()
+        {
+            using (var workspace = new Workspace())
+            {
+                var plugins = workspace.Combine("Plugins");
+                ExtractPlugin(workspace, "Good", Workspace.Metadata("Good", "1.0"));
+                ExtractPlugin(workspace, "Broken", Workspace.Metadata("Broken", null));
+                ExtractPlugin(workspace, "NoXml", "<metadata><version>1.0");
+
+                var manager = new PluginConfigManager(plugins, workspace.Root);
+
+                Assert.Equal("true", Enabled(workspace.Combine("config.xml"), "Good"));
+                Assert.Null(Enabled(workspace.Combine("config.xml"), "Broken"));
+                foreach (var name in new[] { "Broken", "NoXml" })
+                {
+                    Assert.Equal(PluginLoadStatus.InvalidMetadata, manager.InstalledPlugins[name].Status.LoadStatus);
+                    Assert.False(manager.InstalledPlugins[name].Config.IsEnabled);
+                    Assert.Throws<ArgumentException>(() => manager.SetPluginEnabled(name, true));
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("<configuration><plugins>")]
+        public void PluginConfig_MissingOrUnreadableConfigXml_IsRebuiltFromMetadata(string configXmlContent)
+        {
+            using (var workspace = new Workspace())
+            {
+                ExtractPlugin(workspace, "Manual", Workspace.Metadata("Manual", "2.0", true));
+                var configXml = workspace.Combine("config.xml");
+                if (configXmlContent != null)
+                {
+                    File.WriteAllText(configXml, configXmlContent);
+                }
+
+                var manager = new PluginConfigManager(workspace.Combine("Plugins"), workspace.Root);
+                Assert.Equal("false", Enabled(configXml, "Manual"));
+
+                manager.SetPluginEnabled("Manual", true);
+                Assert.True(new PluginConfigManager(workspace.Combine("Plugins"), workspace.Root).InstalledPlugins["Manual"].Config.IsEnabled);
+            }
+        }
+
+        private static void ExtractPlugin(Workspace workspace, string directory, string metadata)
+        {
+            Directory.CreateDirectory(workspace.Combine("Plugins", directory));
+            File.WriteAllText(workspace.Combine("Plugins", directory, "metadata.xml"), metadata);
+        }
+
+        /// <summary>
+        /// The enabled value of the plug-in's entry in config.xml, or null when it has none.
+        /// </summary>
+        private static string Enabled(string configXml, string directory)
+        {
+            return XDocument.Load(configXml).Descendants("plugin")
+                .FirstOrDefault(x => (string)x.Attribute("directory") == directory)?.Element("enabled")?.Value;
+        }
+    }
+}
