@@ -1,8 +1,10 @@
 // Stand-in for Hardcodet.NotifyIcon.Wpf (not served here): the TaskbarIcon element with only the
-// members that its callers use (008's TaskbarIconAddOn): the IconSource dependency property and the
-// Icon shown in the notification area. It keeps the icon it is given; no shell icon is created.
+// members that its callers use (008's TaskbarIconAddOn, 012's tray view): the IconSource, ToolTipText
+// and DoubleClickCommand dependency properties and the Icon shown in the notification area. It keeps
+// what it is given; no shell icon is created, so nothing is clicked.
 using System.Drawing;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Media;
 
 namespace Hardcodet.Wpf.TaskbarNotification
@@ -29,6 +31,44 @@ namespace Hardcodet.Wpf.TaskbarNotification
         {
             get => (ImageSource)GetValue(IconSourceProperty);
             set => SetValue(IconSourceProperty, value);
+        }
+
+        /// <summary>
+        /// The tooltip text of the icon.
+        /// </summary>
+        public static readonly DependencyProperty ToolTipTextProperty =
+            DependencyProperty.Register(
+                nameof(ToolTipText),
+                typeof(string),
+                typeof(TaskbarIcon),
+                new FrameworkPropertyMetadata(string.Empty));
+
+        /// <summary>
+        /// Gets or sets the tooltip text of the icon.
+        /// </summary>
+        public string ToolTipText
+        {
+            get => (string)GetValue(ToolTipTextProperty);
+            set => SetValue(ToolTipTextProperty, value);
+        }
+
+        /// <summary>
+        /// The command run when the icon is double-clicked.
+        /// </summary>
+        public static readonly DependencyProperty DoubleClickCommandProperty =
+            DependencyProperty.Register(
+                nameof(DoubleClickCommand),
+                typeof(ICommand),
+                typeof(TaskbarIcon),
+                new FrameworkPropertyMetadata(null));
+
+        /// <summary>
+        /// Gets or sets the command run when the icon is double-clicked.
+        /// </summary>
+        public ICommand DoubleClickCommand
+        {
+            get => (ICommand)GetValue(DoubleClickCommandProperty);
+            set => SetValue(DoubleClickCommandProperty, value);
         }
 
         /// <summary>

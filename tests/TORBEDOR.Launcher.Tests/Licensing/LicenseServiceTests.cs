@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Security;
 using System.Security.Cryptography;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using TORBEDOR.License.Api.Enums;
 using TORBEDOR.License.Api.Exceptions;
@@ -146,6 +147,19 @@ namespace TORBEDOR.Launcher.Tests.Licensing
 
             Assert.Equal(2, Assert.Single(service.GetProducts()).Releases.Count);
             Assert.Equal(2, _fixture.Server.Requests.Count(x => x.RawUrl.EndsWith("/accounts/login")));
+        }
+
+        [Fact]
+        public async Task AWrongAccessTokenEndsTheProductListWithoutSigningInAgainAndAgain()
+        {
+            _fixture.EditData(data => data["accessToken"] = "another-token");
+            ILicenseService service = _fixture.CreateService();
+            service.Login(Email, Secure(Password));
+
+            var products = Task.Run(() => service.GetProducts());
+
+            Assert.Same(products, await Task.WhenAny(products, Task.Delay(TimeSpan.FromSeconds(20))));
+            Assert.Contains("Unauthorized", (await Assert.ThrowsAnyAsync<LicenseException>(() => products)).Message);
         }
 
         [Fact]

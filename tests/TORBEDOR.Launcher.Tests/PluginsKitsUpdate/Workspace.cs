@@ -127,9 +127,15 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         /// </summary>
         public static DevelopmentConfiguration EnableDevelopmentSection(string configurationDirectory)
         {
+            Directory.CreateDirectory(configurationDirectory);
             new DevelopmentConfiguration();
             var file = Path.Combine(configurationDirectory, "LauncherConfiguration.config");
             var document = XDocument.Load(file);
+            if (document.Root.Element("configSections") == null)
+            {
+                document.Root.AddFirst(new XElement("configSections"));
+            }
+
             document.Root.Element("configSections").Add(new XElement("section", new XAttribute("name", "Development"),
                 new XAttribute("type", "TORBEDOR.Launcher.Logic.Configuration.Sections.DevelopmentSection, TORBEDOR.Launcher.Logic")));
             document.Root.Add(new XElement("Development"));

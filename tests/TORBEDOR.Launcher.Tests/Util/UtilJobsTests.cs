@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -184,27 +183,33 @@ namespace TORBEDOR.Launcher.Tests.Util
                     // server closed
                 }
             });
-            SetAppSetting("NetworkCheckAddress", $"http://127.0.0.1:{port}/");
-            SetAppSetting("NetworkCheckInterval", "100");
-            var states = new BlockingCollection<bool>();
-            Action<bool> handler = states.Add;
-            NetworkCheck.Instance.ConnectionStatusChanged += handler;
+
+            // the app settings that point the check at this machine come from a config file of its own domain
+            var configFile = Path.Combine(_root, "network.config");
+            File.WriteAllText(configFile, "<configuration><appSettings>" +
+                                          $"<add key=\"NetworkCheckAddress\" value=\"http://127.0.0.1:{port}/\" />" +
+                                          "<add key=\"NetworkCheckInterval\" value=\"100\" /></appSettings></configuration>");
+            var domain = AppDomain.CreateDomain("NetworkCheck", null, new AppDomainSetup
+            {
+                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+                ConfigurationFile = configFile
+            });
 
             try
             {
-                NetworkCheck.Instance.Start();
-                Assert.True(states.TryTake(out var first, 10000) && first);
-                Assert.True(NetworkCheck.Instance.ConnectionIsValid);
+                var watcher = (NetworkCheckWatcher)domain.CreateInstanceAndUnwrap(typeof(NetworkCheckWatcher).Assembly.FullName, typeof(NetworkCheckWatcher).FullName);
+                watcher.Start();
+                Assert.True(watcher.NextState());
+                Assert.True(watcher.ConnectionIsValid);
 
                 server.Close();
-                Assert.True(states.TryTake(out var second, 10000));
-                Assert.False(second);
-                Assert.False(NetworkCheck.Instance.ConnectionIsValid);
+                Assert.False(watcher.NextState());
+                Assert.False(watcher.ConnectionIsValid);
             }
             finally
             {
-                NetworkCheck.Instance.ConnectionStatusChanged -= handler;
-                NetworkCheck.Instance.CheckIsRunning = false;
+                server.Close();
+                AppDomain.Unload(domain);
             }
         }
 
@@ -225,14 +230,26 @@ namespace TORBEDOR.Launcher.Tests.Util
         {
             Assert.Equal(expected, fileName.GetVersionFromFile());
         }
+    }
 
-        private static void SetAppSetting(string key, string value)
+    /// <summary>
+    /// Runs <see cref="NetworkCheck"/> in the domain it is created in and hands its reports out.
+    /// </summary>
+    public class NetworkCheckWatcher : MarshalByRefObject
+    {
+        private readonly BlockingCollection<bool> _states = new BlockingCollection<bool>();
+
+        public bool ConnectionIsValid => NetworkCheck.Instance.ConnectionIsValid;
+
+        public void Start()
         {
-            var configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            configuration.AppSettings.Settings.Remove(key);
-            configuration.AppSettings.Settings.Add(key, value);
-            configuration.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
+            NetworkCheck.Instance.ConnectionStatusChanged += _states.Add;
+            NetworkCheck.Instance.Start();
+        }
+
+        public bool? NextState()
+        {
+            return _states.TryTake(out var state, 10000) ? state : (bool?)null;
         }
     }
 }

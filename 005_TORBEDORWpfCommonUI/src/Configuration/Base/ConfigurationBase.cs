@@ -57,14 +57,16 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration.Base
         }
 
         /// <summary>
-        /// Writes only modified settings, then refreshes the named section so that later
-        /// ConfigurationManager reads see the new values. Errors are logged, not rethrown.
+        /// Writes the loaded sections in full (Mono drops a loaded section that is unmodified since
+        /// the last save when saving only modified settings, so a second save would empty it), then
+        /// refreshes the named section so that later ConfigurationManager reads see the new values.
+        /// Errors are logged, not rethrown.
         /// </summary>
         protected void Save(string propertyName)
         {
             try
             {
-                Configuration.Save(ConfigurationSaveMode.Modified);
+                Configuration.Save(ConfigurationSaveMode.Full);
                 System.Configuration.ConfigurationManager.RefreshSection(propertyName);
             }
             catch (Exception e)

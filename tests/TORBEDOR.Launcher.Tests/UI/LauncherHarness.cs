@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Caliburn.Micro;
+using TORBEDOR.Launcher.Logic.Configuration;
+using TORBEDOR.Launcher.Logic.Services;
+using TORBEDOR.Launcher.Tests.Licensing;
+using TORBEDOR.Launcher.Tests.Logic;
+using TORBEDOR.Launcher.Tests.PluginsKitsUpdate;
+using TORBEDOR.Launcher.Tests.WpfCommon;
+using TORBEDOR.Launcher.UI.Base;
+using TORBEDOR.Launcher.UI.ViewModels;
+using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.ViewModels.ProductList;
+using TORBEDOR.Wpf.Common.UI.Validations;
+
+namespace TORBEDOR.Launcher.Tests.UI
+{
+    /// <summary>
+    /// The launcher as 012's App and TrayViewModel put it together (the real services, the licence service
+    /// pointed at the LicenseServer stand-in, the update repository at the stand-in's Launcher/ folder), with the
+    /// WPF parts replaced at the seams where they are handed in: the window manager shows no window, the dialog
+    /// handler records, and Caliburn's UI thread is the calling thread. Fresh application data and Windows
+    /// Installer state for each test.
+    /// </summary>
+    internal sealed class LauncherHarness : IDisposable
+    {
+        private readonly IPlatformProvider _previousPlatform = PlatformProvider.Current;
+
+        public LauncherHarness()
+        {
+            PlatformProvider.Current = new CallingThreadPlatform();
+            AppData = new AppDataScope();
+            Workspace = new Workspace();
+            Server = new LicenseServerFixture();
+            Directory.CreateDirectory(Path.Combine(Server.DataFolder, "Launcher"));
+            new XDocument(new XElement("LatestVersionInfo", new XElement("UpdateData",
+                new XElement("LatestVersion", "0.0.0.1"),
+                new XElement("LatestUpdateFileName", "AM.Launcher_0.0.0.1.msi")))).Save(Path.Combine(Server.DataFolder, "Launcher", "LatestVersion.xml"));
+            Directory.CreateDirectory(AppData.ConfigurationDirectory);
+            var configurationFile = Path.Combine(AppData.ConfigurationDirectory, "LauncherConfiguration.config");
+            if (!File.Exists(configurationFile))
+            {
+                new XDocument(new XElement("configuration")).Save(configurationFile);
+            }
+
+            Workspace.EnableDevelopmentSection(AppData.ConfigurationDirectory).UseTestRepoForMainUpdates = true;
+            new DevelopmentConfiguration().TestRepoForMainUpdatesUrl = Server.Server.BaseUrl + "Launcher/";
+
+            var licenseService = Server.CreateService();
+            Shell = new ShellViewModel(EventAggregator, new LauncherService(licenseService), new ValidationService(),
+                Dialogs, WindowManager, licenseService);
+        }
+
+        public AppDataScope AppData { get; }
+
+        public Workspace Workspace { get; }
+
+        public LicenseServerFixture Server { get; }
+
+        public EventAggregator EventAggregator { get; } = new EventAggregator();
+
+        public RecordingDialogHandler Dialogs { get; } = new RecordingDialogHandler();
+
+        public NoWindowManager WindowManager { get; } = new NoWindowManager();
+
+        public ShellViewModel Shell { get; }
+
+        /// <summary>
+        /// Signs in from the login page the shell opened, as its Login button does, and waits for the page that
+        /// follows (null when the login page stays).
+        /// </summary>
+        public ProductListViewModel SignIn(string password = LicenseServerFixture.Password)
+        {
+            var login = (LoginViewModel)Shell.ActiveItem;
+            login.EmailAddress = LicenseServerFixture.Email;
+            login.Password = password;
+            login.Login();
+            Wait.Until(() => Shell.ActiveItem is ProductListViewModel || Dialogs.Shown.Count > 0);
+            return Shell.ActiveItem as ProductListViewModel;
+        }
+
+        public void Dispose()
+        {
+            Shell.TopBarViewModel.Dispose();
+            Server.Dispose();
+            Workspace.Dispose();
+            AppData.Dispose();
+            PlatformProvider.Current = _previousPlatform;
+        }
+
+        /// <summary>
+        /// Runs Caliburn's UI-thread work on the calling thread, in order, as the dispatcher does.
+        /// </summary>
+        private sealed class CallingThreadPlatform : DefaultPlatformProvider
+        {
+            public override Task OnUIThreadAsync(Func<Task> action)
+            {
+                return action();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The launcher's window manager without windows: it records the model it is asked to show.
+    /// </summary>
+    internal sealed class NoWindowManager : LauncherWindowManager
+    {
+        public object Shown { get; private set; }
+
+        public override void ShowWindow(object rootModel)
+        {
+            Shown = rootModel;
+        }
+    }
+}
