@@ -349,7 +349,7 @@ namespace TORBEDOR.License.Api.Cryptlex
                 // On a 401 the page counter is left unchanged, so the same page is requested again
                 // with the fresh token. A new sign-in renews only the personal token, so a 401 with
                 // the global token is an error like any other status.
-                if (CheckAuthorization(response) == false)
+                if (CheckAuthorization(response) == false && usePersonalToken)
                 {
                     RefreshLogin();
                 }

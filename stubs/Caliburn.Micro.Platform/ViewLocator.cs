@@ -44,7 +44,7 @@ namespace Caliburn.Micro
             for (var type = modelType; type != null && type != typeof(object); type = type.BaseType)
             {
                 var viewType = type.Assembly.GetType(GetViewTypeName(type.FullName));
-                if (viewType != null)
+                if (viewType != null && viewType != type && typeof(UIElement).IsAssignableFrom(viewType))
                 {
                     return (UIElement)Activator.CreateInstance(viewType);
                 }

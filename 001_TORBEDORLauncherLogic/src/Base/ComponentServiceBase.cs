@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.Composition;
 using TORBEDOR.Launcher.Contract.Enums;
 using TORBEDOR.Launcher.Contract.Interfaces;
 
@@ -6,8 +7,10 @@ namespace TORBEDOR.Launcher.Logic.Base
 {
     /// <summary>
     /// Base class of the component services: a component is identified by its product code and
-    /// configured after its installation.
+    /// configured after its installation. Exported through MEF, so the component libraries in the
+    /// Modules folder are composed together with the modules that list them.
     /// </summary>
+    [InheritedExport(typeof(IComponentService))]
     public abstract class ComponentServiceBase : IComponentService
     {
         /// <inheritdoc />

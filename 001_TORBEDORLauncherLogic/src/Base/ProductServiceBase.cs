@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.ComponentModel.Composition;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -62,6 +63,13 @@ namespace TORBEDOR.Launcher.Logic.Base
 
         public abstract Guid UpgradeCode { get; }
 
+        /// <summary>
+        /// The component services composed by MEF beside the modules; the ones whose product code
+        /// is in ComponentProductCodes are configured together with the product.
+        /// </summary>
+        [ImportMany(typeof(IComponentService))]
+        public IEnumerable<IComponentService> ComponentServices { get; set; } = new List<IComponentService>();
+
         public abstract bool CanShowPlugins(Version productVersion);
 
         public abstract string GetFolderName(Version version);
@@ -94,7 +102,10 @@ namespace TORBEDOR.Launcher.Logic.Base
 
         public virtual void Configure(Version version, IModuleParameterProvider moduleParameterProvider, ConfigurationModeEnum configurationModeEnum = ConfigurationModeEnum.Standard)
         {
-            //base class doesn't need any configuration
+            foreach (var componentService in ComponentServices.Where(x => ComponentProductCodes != null && ComponentProductCodes.Contains(x.ProductCode)))
+            {
+                componentService.Configure(version, moduleParameterProvider, configurationModeEnum);
+            }
         }
 
         public virtual InstallationStatus GetInstallationStatus(IProductObject product)
@@ -245,8 +256,9 @@ namespace TORBEDOR.Launcher.Logic.Base
                         continue;
                     }
 
-                    //retry restart download
+                    //retry restart download (the invalid file is deleted, else the download would take it again)
                     progressStatus.Invoke("Restarting", 0);
+                    productFile.Delete();
                     productFile = DownloadFile(productObject, downloadUrl, progressStatus, version, downloadSubDirectory, cancellationToken);
 
                     if (productFile == null)

@@ -1,4 +1,5 @@
 using TORBEDOR.Launcher.Logic.Base.Data;
+using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Exceptions;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Logging;
@@ -10,7 +11,17 @@ namespace TORBEDOR.Launcher.Logic.Services
 {
     public class ComponentVersionService
     {
-        private readonly Uri _uri = new Uri(@"https://downloads.vendor.example/Public/Launcher/ProductCodes/RPA_Components_ProductCodes.csv");
+        private readonly Uri _uri = new Uri(GetComponentProductCodesUrl(@"https://downloads.vendor.example/Public/Launcher/ProductCodes/RPA_Components_ProductCodes.csv"));
+
+        /// <summary>
+        /// The URL of the code list set in the Development section, else the fixed URL.
+        /// </summary>
+        private static string GetComponentProductCodesUrl(string fixedUrl)
+        {
+            var developmentConfiguration = new DevelopmentConfiguration();
+            var url = developmentConfiguration.SectionExists ? developmentConfiguration.ComponentProductCodesUrl : null;
+            return string.IsNullOrWhiteSpace(url) ? fixedUrl : url;
+        }
 
         /// <summary>
         /// Returns null when the download yields no stream; any other failure, including a

@@ -181,7 +181,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         /// </summary>
         public ObservableCollection<Plugin> GetProductComponents(ILauncherModule launcherModule)
         {
-            if (launcherModule.ComponentProductCodes == null)
+            if (launcherModule.ComponentProductCodes == null || launcherModule.ComponentProductCodes.Count == 0)
             {
                 return new ObservableCollection<Plugin>();
             }

@@ -163,6 +163,8 @@ namespace TORBEDOR.Launcher.Tests.Logic
                 prod.Password = crypto.Encrypt("dbPass");
                 new EnvironmentConfiguration().SaveEnvironment(test, null);
                 new EnvironmentConfiguration().SaveEnvironment(prod, null);
+                // As the environment list does: the chosen one is flagged, then made the default.
+                prod.Default = true;
                 new EnvironmentConfiguration().MakeEnvironmentDefault(prod);
 
                 var read = new EnvironmentConfiguration().LoadEnvironmentsData();

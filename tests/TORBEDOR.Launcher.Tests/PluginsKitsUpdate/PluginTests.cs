@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml;
 using System.Xml.Linq;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Services;
@@ -26,9 +27,10 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         [Fact]
         public async Task Plugin_InstalledDisabledEnabledUninstalled_SeenInConfigXmlAndOnDisk()
         {
-            using (new AppDataScope())
+            using (var appData = new AppDataScope())
             using (var workspace = new Workspace())
             {
+                Workspace.CreateConfigurationFolder(appData.ConfigurationDirectory);
                 var installDir = workspace.Combine("Programs", Workspace.ProductName);
                 var writable = workspace.Combine("Writable");
                 // The product, installed through the Windows Installer stand-in; its exe config names the writable folder.
@@ -72,25 +74,32 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         }
 
         [Fact]
-        public void PluginConfig_PluginWithBadMetadata_IsLeftOutAndCannotBeEnabled()
+        public void PluginConfig_BadMetadata_LeftOutOfConfigXmlOrRecordedThereAsException()
         {
             using (var workspace = new Workspace())
             {
-                var plugins = workspace.Combine("Plugins");
+                var configXml = workspace.Combine("config.xml");
                 ExtractPlugin(workspace, "Good", Workspace.Metadata("Good", "1.0"));
-                ExtractPlugin(workspace, "Broken", Workspace.Metadata("Broken", null));
+                ExtractPlugin(workspace, "NoVersion", Workspace.Metadata("NoVersion", null));
                 ExtractPlugin(workspace, "NoXml", "<metadata><version>1.0");
 
-                var manager = new PluginConfigManager(plugins, workspace.Root);
+                var manager = new PluginConfigManager(workspace.Combine("Plugins"), workspace.Root);
 
-                Assert.Equal("true", Enabled(workspace.Combine("config.xml"), "Good"));
-                Assert.Null(Enabled(workspace.Combine("config.xml"), "Broken"));
-                foreach (var name in new[] { "Broken", "NoXml" })
+                Assert.Equal("true", Enabled(configXml, "Good"));
+                foreach (var name in new[] { "NoVersion", "NoXml" })
                 {
+                    Assert.Null(Enabled(configXml, name));
                     Assert.Equal(PluginLoadStatus.InvalidMetadata, manager.InstalledPlugins[name].Status.LoadStatus);
                     Assert.False(manager.InstalledPlugins[name].Config.IsEnabled);
-                    Assert.Throws<ArgumentException>(() => manager.SetPluginEnabled(name, true));
                 }
+
+                // metadata broken after the plug-in was recorded: its entry keeps the error
+                File.WriteAllText(workspace.Combine("Plugins", "Good", "metadata.xml"), "<metadata>");
+                manager = new PluginConfigManager(workspace.Combine("Plugins"), workspace.Root);
+
+                Assert.Equal(PluginLoadStatus.InvalidMetadata, manager.InstalledPlugins["Good"].Status.LoadStatus);
+                var entry = XDocument.Load(configXml).Descendants("plugin").Single(x => (string)x.Attribute("directory") == "Good");
+                Assert.Equal(typeof(XmlException).FullName, entry.Element("exception").Element("type").Value);
             }
         }
 

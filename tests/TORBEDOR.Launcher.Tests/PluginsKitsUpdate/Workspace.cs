@@ -122,15 +122,28 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         }
 
         /// <summary>
+        /// The launcher's configuration folder, which the configuration classes expect to exist.
+        /// </summary>
+        public static void CreateConfigurationFolder(string configurationDirectory)
+        {
+            Directory.CreateDirectory(configurationDirectory);
+        }
+
+        /// <summary>
         /// Adds the Development section to the launcher configuration, as a developer does by hand, then sets the
         /// values through DevelopmentConfiguration as the settings screen does.
         /// </summary>
         public static DevelopmentConfiguration EnableDevelopmentSection(string configurationDirectory)
         {
-            Directory.CreateDirectory(configurationDirectory);
+            CreateConfigurationFolder(configurationDirectory);
             new DevelopmentConfiguration();
             var file = Path.Combine(configurationDirectory, "LauncherConfiguration.config");
-            var document = XDocument.Load(file);
+            XDocument document;
+            using (var stream = File.OpenRead(file))
+            {
+                document = XDocument.Load(stream);
+            }
+
             if (document.Root.Element("configSections") == null)
             {
                 document.Root.AddFirst(new XElement("configSections"));
@@ -139,7 +152,11 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
             document.Root.Element("configSections").Add(new XElement("section", new XAttribute("name", "Development"),
                 new XAttribute("type", "TORBEDOR.Launcher.Logic.Configuration.Sections.DevelopmentSection, TORBEDOR.Launcher.Logic")));
             document.Root.Add(new XElement("Development"));
-            document.Save(file);
+            using (var stream = File.Create(file))
+            {
+                document.Save(stream);
+            }
+
             return new DevelopmentConfiguration();
         }
 

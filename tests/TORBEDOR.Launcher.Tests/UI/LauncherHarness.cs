@@ -15,6 +15,7 @@ using TORBEDOR.Launcher.UI.ViewModels;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.UI.ViewModels.ProductList;
 using TORBEDOR.Wpf.Common.UI.Validations;
+using Xunit;
 
 namespace TORBEDOR.Launcher.Tests.UI
 {
@@ -39,13 +40,8 @@ namespace TORBEDOR.Launcher.Tests.UI
             new XDocument(new XElement("LatestVersionInfo", new XElement("UpdateData",
                 new XElement("LatestVersion", "0.0.0.1"),
                 new XElement("LatestUpdateFileName", "AM.Launcher_0.0.0.1.msi")))).Save(Path.Combine(Server.DataFolder, "Launcher", "LatestVersion.xml"));
-            Directory.CreateDirectory(AppData.ConfigurationDirectory);
-            var configurationFile = Path.Combine(AppData.ConfigurationDirectory, "LauncherConfiguration.config");
-            if (!File.Exists(configurationFile))
-            {
-                new XDocument(new XElement("configuration")).Save(configurationFile);
-            }
-
+            // The launcher configuration file as the configuration creates it on the first start.
+            Assert.False(new DevelopmentConfiguration().SectionExists);
             Workspace.EnableDevelopmentSection(AppData.ConfigurationDirectory).UseTestRepoForMainUpdates = true;
             new DevelopmentConfiguration().TestRepoForMainUpdatesUrl = Server.Server.BaseUrl + "Launcher/";
 

@@ -59,6 +59,11 @@ namespace TORBEDOR.Launcher.Tests.WpfCommon
                 loaded = Load(dir.Path);
                 Assert.Equal("Test", loaded.Environments.Single(x => x.Default).Name);
 
+                _dialogs.Answer = false;
+                NewDetails(dir.Path, list, loaded.Environments.Single(x => x.Name == "Test")).DeleteEnvironmentAsync();
+                Assert.Equal(2, Load(dir.Path).Environments.Count);
+
+                _dialogs.Answer = true;
                 var pages = new Collector<PageEvent>(_eventAggregator);
                 NewDetails(dir.Path, list, loaded.Environments.Single(x => x.Name == "Test")).DeleteEnvironmentAsync();
                 loaded = Load(dir.Path);

@@ -150,6 +150,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration.Base
         {
             try
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(ConfigurationFile));
                 Configuration = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(ExeConfigurationFileMap,
                     ConfigurationUserLevel.None);
 
