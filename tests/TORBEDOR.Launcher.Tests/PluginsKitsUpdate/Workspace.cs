@@ -122,11 +122,17 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         }
 
         /// <summary>
-        /// The launcher's configuration folder, which the configuration classes expect to exist.
+        /// The launcher's configuration folder and an empty configuration file, which the configuration classes
+        /// expect to exist.
         /// </summary>
         public static void CreateConfigurationFolder(string configurationDirectory)
         {
             Directory.CreateDirectory(configurationDirectory);
+            var file = Path.Combine(configurationDirectory, "LauncherConfiguration.config");
+            if (!File.Exists(file))
+            {
+                File.WriteAllText(file, "<configuration />");
+            }
         }
 
         /// <summary>
