@@ -37,7 +37,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 		public EnvironmentConfiguration()
 			: base(
 				Path.Combine(
-					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"ZalveZo\Configuration"),
+					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Definitions.Directories.DefaultPaths.Configuration),
 				"EnvironmentsConfiguration.config")
 		{
 			_defaultEnvironmentData = new XmlToConfigConverter().LoadXmlConfig<EnvironmentsData>(Path.GetDirectoryName(ConfigurationFile));

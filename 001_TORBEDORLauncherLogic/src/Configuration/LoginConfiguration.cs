@@ -32,7 +32,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 		public LoginConfiguration()
 			: base(
 				Path.Combine(
-					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"ZalveZo\Configuration"),
+					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Definitions.Directories.DefaultPaths.Configuration),
 				"LauncherConfiguration.config")
 		{
 			_defaultLoginData = new XmlToConfigConverter().LoadXmlConfig<LoginData>(Path.GetDirectoryName(ConfigurationFile));

@@ -26,7 +26,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 		public ProxyConfiguration()
 			: base(
 				Path.Combine(
-					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"ZalveZo\Configuration"),
+					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Definitions.Directories.DefaultPaths.Configuration),
 				"LauncherConfiguration.config")
 		{
 			_proxySection = GetSection<ProxySection>("Proxy", true, true);

@@ -22,7 +22,7 @@ namespace TORBEDOR.Launcher.Logic.Definitions
             /// <summary>
             /// The Configuration default path
             /// </summary>
-            public const string Configuration = "ZalveZo" + @"\" + "Configuration";
+            public static readonly string Configuration = System.IO.Path.Combine("ZalveZo", "Configuration");
             /// <summary>
             /// The logs default path
             /// </summary>

@@ -212,7 +212,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                    };
 
                    var config = ConfigurationManager.OpenMappedExeConfiguration(domainMapEx, ConfigurationUserLevel.None);
-                   if (!config.HasFile)
+                   if (!System.IO.File.Exists(domainMapEx.ExeConfigFilename))
                    {
                        var newProductName = NameConverterHelper.GetExecutableNameMap(productName);
                        var domainMapEx2 = new ExeConfigurationFileMap()

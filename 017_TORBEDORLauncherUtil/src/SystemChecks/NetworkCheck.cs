@@ -65,7 +65,8 @@ namespace TORBEDOR.Launcher.Util.SystemChecks
                 CheckIsRunning = true;
                 if (_timer == null)
                 {
-                    _timer = new Timer(OnTimer, null, 0, Timeout.Infinite);
+                    _timer = new Timer(OnTimer, null, Timeout.Infinite, Timeout.Infinite);
+                    _timer.Change(0, Timeout.Infinite);
                 }
             }
         }

@@ -552,7 +552,10 @@ EXPORT UINT MsiInstallProductA(const char *packagePath, const char *commandLine)
             snprintf(path, sizeof(path), "%s/%s", installDir, name + 5);
             slash = strrchr(path, '/');
             *slash = '\0';
-            make_dirs(path);
+            if (strstr(name, "..") == NULL)
+            {
+                make_dirs(path);
+            }
             *slash = '/';
             if (strstr(name, "..") != NULL || write_base64_file(path, package->items[i].value) != 0)
             {

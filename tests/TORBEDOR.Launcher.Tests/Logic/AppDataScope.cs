@@ -31,7 +31,7 @@ namespace TORBEDOR.Launcher.Tests.Logic
         /// The launcher's configuration folder, as the configuration classes compute it.
         /// </summary>
         public string ConfigurationDirectory => Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"ZalveZo\Configuration");
+            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ZalveZo", "Configuration");
 
         public void Dispose()
         {

@@ -130,7 +130,8 @@ namespace TORBEDOR.Launcher.Tests.Logic
                 Assert.False(new DevelopmentConfiguration().SectionExists);
                 Assert.False(new DevelopmentConfiguration().SectionExists);
 
-                // A developer switches the section on by adding it to the file.
+                // A developer switches the section on by adding it to the launcher's file.
+                new SettingsConfiguration();
                 var file = Path.Combine(appData.ConfigurationDirectory, "LauncherConfiguration.config");
                 var document = XDocument.Load(file);
                 document.Root.Element("configSections").Add(new XElement("section", new XAttribute("name", "Development"),

@@ -5,11 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
+using System.CodeDom.Compiler;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using LicenseServer;
+using Microsoft.CSharp;
 using Microsoft.Win32;
 using TORBEDOR.Launcher.Contract.Data;
 using TORBEDOR.Launcher.Logic.Configuration;
@@ -43,12 +44,9 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
                 UseRepository(appData, server.BaseUrl);
                 var installDir = workspace.Combine("Programs", "Launcher");
                 new MsiUtil(workspace.WritePackage("launcher.msi", "Launcher", "1.0.0", LauncherDefinition.UpgradeCode), true, null).InstallMsi(installDir);
-                var updaterFolder = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Updater");
                 var arguments = workspace.Combine("updater-arguments.txt");
                 try
                 {
-                    StandInUpdater(updaterFolder, arguments);
-
                     var updateService = new UpdateService(new UpdateDataService());
                     Assert.True(updateService.IsUpdateAvailable(null));
                     var progress = new List<byte>();
@@ -57,7 +55,7 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
                     Assert.Equal(File.ReadAllText(workspace.Combine("repo", "Launcher", UpdateFileName)), File.ReadAllText(file.FullName));
                     Assert.Equal(100, progress.Last());
 
-                    updateService.RestartAndInstall();
+                    RestartAndInstallFromLauncherProgram(workspace.Combine("Launcher"), arguments);
                     for (var i = 0; i < 100 && !File.Exists(arguments); i++)
                     {
                         Thread.Sleep(100);
@@ -68,7 +66,7 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
                 finally
                 {
                     UpdateService.IsUpdating = false;
-                    Directory.Delete(updaterFolder, true);
+                    TempFiles.DeleteTempDirectory(Path.Combine(TempFiles.GetTempFolderPath(), "Updater"), true);
                 }
             }
         }
@@ -184,16 +182,33 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         }
 
         /// <summary>
-        /// Stands in for the Updater in the Updater folder beside the entry program: it writes the arguments it is
-        /// started with, one a line.
+        /// Runs RestartAndInstall, as the updater dialog does after the download, in a program standing in for
+        /// AM.Launcher.exe (compiled here: RestartAndInstall takes the Updater from the folder of the entry program,
+        /// which the test host has not). Beside it, a stand-in Updater writes the arguments it is started with.
         /// </summary>
-        private static void StandInUpdater(string updaterFolder, string argumentsFile)
+        private static void RestartAndInstallFromLauncherProgram(string launcherFolder, string argumentsFile)
         {
-            Directory.CreateDirectory(updaterFolder);
-            var updater = Path.Combine(updaterFolder, "AM.Launcher.Updater.exe");
+            var updater = Path.Combine(launcherFolder, "Updater", "AM.Launcher.Updater.exe");
+            Directory.CreateDirectory(Path.GetDirectoryName(updater));
             File.WriteAllText(updater, $"#!/bin/sh\nprintf '%s\\n' \"$@\" > \"{argumentsFile}\"\n");
             File.WriteAllText(updater + ".config", "<configuration />");
             Process.Start("chmod", "+x \"" + updater + "\"")?.WaitForExit();
+
+            var bin = Path.GetDirectoryName(typeof(UpdateService).Assembly.Location);
+            var launcher = Path.Combine(launcherFolder, "AM.Launcher.exe");
+            var parameters = new CompilerParameters(new[] { "System.dll", typeof(UpdateService).Assembly.Location }, launcher) { GenerateExecutable = true };
+            var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
+                "public static class Program { public static void Main() { new TORBEDOR.Launcher.Logic.Services.UpdateService().RestartAndInstall(); } }");
+            Assert.Empty(compiled.Errors);
+
+            var startInfo = new ProcessStartInfo(launcher) { UseShellExecute = false, RedirectStandardError = true };
+            startInfo.EnvironmentVariables["MONO_PATH"] = bin;
+            using (var process = Process.Start(startInfo))
+            {
+                var error = process.StandardError.ReadToEnd();
+                Assert.True(process.WaitForExit(60000));
+                Assert.True(process.ExitCode == 0, error);
+            }
         }
 
         private static int FreePort()

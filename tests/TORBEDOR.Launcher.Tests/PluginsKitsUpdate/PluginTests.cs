@@ -27,10 +27,9 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         [Fact]
         public async Task Plugin_InstalledDisabledEnabledUninstalled_SeenInConfigXmlAndOnDisk()
         {
-            using (var appData = new AppDataScope())
+            using (new AppDataScope())
             using (var workspace = new Workspace())
             {
-                Workspace.CreateConfigurationFolder(appData.ConfigurationDirectory);
                 var installDir = workspace.Combine("Programs", Workspace.ProductName);
                 var writable = workspace.Combine("Writable");
                 // The product, installed through the Windows Installer stand-in; its exe config names the writable folder.

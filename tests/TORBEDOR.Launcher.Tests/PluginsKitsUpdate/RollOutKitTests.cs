@@ -40,10 +40,9 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         [Fact]
         public async Task MsiKit_ProductWithPlugin_ArchiveHoldsPackagePluginModuleAndConfiguration()
         {
-            using (var appData = new AppDataScope())
+            using (new AppDataScope())
             using (var workspace = new Workspace())
             {
-                Workspace.CreateConfigurationFolder(appData.ConfigurationDirectory);
                 var items = Download("1.37.6.1", ".msi", "package");
                 var downloadFolder = workspace.Combine("Downloads", "RollOutKit");
                 IRollOutKitService kit = new RollOutKitServiceMsi(workspace.Combine("Install"));
@@ -69,10 +68,9 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         [Fact]
         public async Task ArchiveKit_ProductWithPlugin_ExtractedAndConfiguredInArchive()
         {
-            using (var appData = new AppDataScope())
+            using (new AppDataScope())
             using (var workspace = new Workspace())
             {
-                Workspace.CreateConfigurationFolder(appData.ConfigurationDirectory);
                 // Up to x.36 the LoginService module keeps the product in the "Login Service" folder.
                 var items = Download("3.36.0.0", ".zip", null);
                 var downloadFolder = workspace.Combine("Downloads", "RollOutKit");
@@ -93,10 +91,9 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         [Fact]
         public async Task Kit_CancelledMidway_LeavesNothingBehind()
         {
-            using (var appData = new AppDataScope())
+            using (new AppDataScope())
             using (var workspace = new Workspace())
             {
-                Workspace.CreateConfigurationFolder(appData.ConfigurationDirectory);
                 var items = Download("3.36.0.0", ".zip", null);
                 var downloadFolder = workspace.Combine("Downloads", "RollOutKit");
                 IRollOutKitService kit = new RollOutKitServiceArchive(workspace.Combine("Install"));

@@ -122,47 +122,18 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         }
 
         /// <summary>
-        /// The launcher's configuration folder and an empty configuration file, which the configuration classes
-        /// expect to exist.
-        /// </summary>
-        public static void CreateConfigurationFolder(string configurationDirectory)
-        {
-            Directory.CreateDirectory(configurationDirectory);
-            var file = Path.Combine(configurationDirectory, "LauncherConfiguration.config");
-            if (!File.Exists(file))
-            {
-                File.WriteAllText(file, "<configuration />");
-            }
-        }
-
-        /// <summary>
         /// Adds the Development section to the launcher configuration, as a developer does by hand, then sets the
         /// values through DevelopmentConfiguration as the settings screen does.
         /// </summary>
         public static DevelopmentConfiguration EnableDevelopmentSection(string configurationDirectory)
         {
-            CreateConfigurationFolder(configurationDirectory);
-            new DevelopmentConfiguration();
+            new SettingsConfiguration();
             var file = Path.Combine(configurationDirectory, "LauncherConfiguration.config");
-            XDocument document;
-            using (var stream = File.OpenRead(file))
-            {
-                document = XDocument.Load(stream);
-            }
-
-            if (document.Root.Element("configSections") == null)
-            {
-                document.Root.AddFirst(new XElement("configSections"));
-            }
-
+            var document = XDocument.Load(file);
             document.Root.Element("configSections").Add(new XElement("section", new XAttribute("name", "Development"),
                 new XAttribute("type", "TORBEDOR.Launcher.Logic.Configuration.Sections.DevelopmentSection, TORBEDOR.Launcher.Logic")));
             document.Root.Add(new XElement("Development"));
-            using (var stream = File.Create(file))
-            {
-                document.Save(stream);
-            }
-
+            document.Save(file);
             return new DevelopmentConfiguration();
         }
 

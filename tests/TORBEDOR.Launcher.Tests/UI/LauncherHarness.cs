@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using LicenseServer;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Caliburn.Micro;
@@ -14,6 +16,7 @@ using TORBEDOR.Launcher.UI.Base;
 using TORBEDOR.Launcher.UI.ViewModels;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.UI.ViewModels.ProductList;
+using TORBEDOR.License.Api.Interfaces;
 using TORBEDOR.Wpf.Common.UI.Validations;
 using Xunit;
 
@@ -39,15 +42,23 @@ namespace TORBEDOR.Launcher.Tests.UI
             Directory.CreateDirectory(Path.Combine(Server.DataFolder, "Launcher"));
             new XDocument(new XElement("LatestVersionInfo", new XElement("UpdateData",
                 new XElement("LatestVersion", "0.0.0.1"),
-                new XElement("LatestUpdateFileName", "AM.Launcher_0.0.0.1.msi")))).Save(Path.Combine(Server.DataFolder, "Launcher", "LatestVersion.xml"));
+                new XElement("LatestUpdateFileName", "AM.Launcher_0.0.0.1.msi"),
+                new XElement("RequiredVcRedistributablePackageVersion", "10.0.40219")))).Save(Path.Combine(Server.DataFolder, "Launcher", "LatestVersion.xml"));
+            Directory.CreateDirectory(Path.Combine(Server.DataFolder, "ExternalComponents"));
+            File.WriteAllText(Path.Combine(Server.DataFolder, "ExternalComponents", "vcredist_x64.exe"), "x64 redistributable");
+            File.WriteAllText(Path.Combine(Server.DataFolder, "ExternalComponents", "vcredist_x86.exe"), "x86 redistributable");
             // The launcher configuration file as the configuration creates it on the first start.
             Assert.False(new DevelopmentConfiguration().SectionExists);
             Workspace.EnableDevelopmentSection(AppData.ConfigurationDirectory).UseTestRepoForMainUpdates = true;
             new DevelopmentConfiguration().TestRepoForMainUpdatesUrl = Server.Server.BaseUrl + "Launcher/";
+            new DevelopmentConfiguration().VcRedistX64Url = Server.Server.BaseUrl + "ExternalComponents/vcredist_x64.exe";
+            new DevelopmentConfiguration().VcRedistX86Url = Server.Server.BaseUrl + "ExternalComponents/vcredist_x86.exe";
+            new SettingsConfiguration().InstallationPath = Workspace.Combine("Programs");
 
-            var licenseService = Server.CreateService();
-            Shell = new ShellViewModel(EventAggregator, new LauncherService(licenseService), new ValidationService(),
-                Dialogs, WindowManager, licenseService);
+            LicenseService = Server.CreateService();
+            LauncherService = new LauncherService(LicenseService);
+            Shell = new ShellViewModel(EventAggregator, LauncherService, new ValidationService(),
+                Dialogs, WindowManager, LicenseService);
         }
 
         public AppDataScope AppData { get; }
@@ -57,6 +68,10 @@ namespace TORBEDOR.Launcher.Tests.UI
         public LicenseServerFixture Server { get; }
 
         public EventAggregator EventAggregator { get; } = new EventAggregator();
+
+        public ILicenseService LicenseService { get; }
+
+        public LauncherService LauncherService { get; }
 
         public RecordingDialogHandler Dialogs { get; } = new RecordingDialogHandler();
 
@@ -76,6 +91,23 @@ namespace TORBEDOR.Launcher.Tests.UI
             login.Login();
             Wait.Until(() => Shell.ActiveItem is ProductListViewModel || Dialogs.Shown.Count > 0);
             return Shell.ActiveItem as ProductListViewModel;
+        }
+
+        /// <summary>
+        /// Lays the product's executable into a release package of the stand-in (a managed program that runs until
+        /// it is ended: the LicenseServer stand-in's exe), so that starting the product starts something real.
+        /// </summary>
+        public void AddProductExecutable(string release)
+        {
+            var package = Path.Combine(Server.DataFolder, "files", "LoginService", release, $"LoginService-{release}.msi");
+            var executable = Convert.ToBase64String(File.ReadAllBytes(typeof(LicenseServerHost).Assembly.Location));
+            File.WriteAllLines(package, File.ReadAllLines(package).Where(x => x.Length > 0).Concat(new[] { "File:AM.LoginService.Host.exe=" + executable }));
+            using (var md5 = MD5.Create())
+            using (var stream = File.OpenRead(package))
+            {
+                var checksum = BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", string.Empty);
+                Server.EditData(data => data["releases"].Single(x => (string)x["version"] == release)["files"][0]["checksum"] = checksum);
+            }
         }
 
         public void Dispose()

@@ -1,13 +1,20 @@
 using System.Linq;
+using MaterialDesignThemes.Wpf;
+using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Tests.Licensing;
 using TORBEDOR.Launcher.Tests.Logic;
+using TORBEDOR.Launcher.Tests.WpfCommon;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.ViewModels.Settings;
+using TORBEDOR.Launcher.UI.ViewModels.Settings.Environments;
+using TORBEDOR.Wpf.Common.UI.ViewModels.Controls.EnvironmentControls;
 using Xunit;
 
 namespace TORBEDOR.Launcher.Tests.UI
 {
     /// <summary>
-    /// The launcher's jobs through 012's view models, as ShellViewModel creates them (issue 11).
+    /// The launcher's jobs through 012's view models, as ShellViewModel creates them (issue 11): sign in, the top
+    /// bar's update check and sign-out, the settings pages.
     /// </summary>
     [Collection(AppDataCollection.Name)]
     public class LauncherUiTests
@@ -23,6 +30,7 @@ namespace TORBEDOR.Launcher.Tests.UI
                 var item = Assert.Single(productList.ProductItemViewModels);
                 Assert.Equal("Login Service", item.InstallationStatus.Product.Name);
                 Assert.DoesNotContain(launcher.Shell.Items, x => x is LoginViewModel);
+                Assert.Equal(productList.ViewName, launcher.Shell.TopBarViewModel.HeaderName);
             }
         }
 
@@ -35,6 +43,87 @@ namespace TORBEDOR.Launcher.Tests.UI
 
                 Assert.Contains("|Login failed. Please check your credentials.|OK", launcher.Dialogs.Shown);
                 Assert.IsType<LoginViewModel>(launcher.Shell.ActiveItem);
+            }
+        }
+
+        [Fact]
+        public void TopBar_CheckForUpdates_RefreshesTheProductListAndReportsCompletion()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                var productList = launcher.SignIn();
+
+                launcher.Shell.TopBarViewModel.CheckForUpdates(null);
+
+                Assert.True(Wait.Until(() => launcher.Shell.BoundMessageQueue != null));
+                Assert.True(launcher.Shell.BoundMessageQueue.TryDequeue(out SnackbarMessageQueueItem message));
+                Assert.Equal("Update Check completed", message.Content);
+                Assert.Equal("Login Service", Assert.Single(productList.ProductItemViewModels).InstallationStatus.Product.Name);
+                Assert.False(productList.VisibilityBusyStackPanel);
+            }
+        }
+
+        [Fact]
+        public void TopBar_SignOut_ReturnsToTheLoginPageSignedOut()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                launcher.SignIn();
+
+                launcher.Shell.TopBarViewModel.Logout(null);
+
+                Assert.True(Wait.Until(() => launcher.Shell.ActiveItem is LoginViewModel));
+                Assert.False(launcher.LicenseService.IsLoggedIn());
+            }
+        }
+
+        [Fact]
+        public void Settings_GeneralDeveloperAndProxyPages_WriteTheirSettings()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                launcher.SignIn();
+                launcher.Shell.TopBarViewModel.Settings(null);
+                var settings = Assert.IsType<SettingsTabViewModel>(launcher.Shell.ActiveItem);
+                var general = Assert.IsType<SettingsViewModel>(settings.ActiveItem);
+
+                general.ShowNotifications = false;
+                general.LoggingEnabled = true;
+                general.InstallationFolderPath = launcher.Workspace.Combine("Programs");
+                general.TestRepoUrl = "http://127.0.0.1:1/Launcher/";
+
+                var written = new SettingsConfiguration();
+                Assert.False(written.ShowNotifications);
+                Assert.True(written.LoggingEnabled);
+                Assert.Equal(launcher.Workspace.Combine("Programs"), written.InstallationPath);
+                Assert.Equal("http://127.0.0.1:1/Launcher/", new DevelopmentConfiguration().TestRepoForMainUpdatesUrl);
+
+                settings.OpenProxyView();
+                var proxy = Assert.IsType<ProxySettingsViewModel>(settings.ActiveItem);
+                proxy.IsAutoDetect = false;
+                proxy.Address = "127.0.0.1";
+                proxy.Port = "3128";
+
+                var proxyWritten = new ProxyConfiguration();
+                Assert.Equal(new object[] { false, "127.0.0.1", "3128" }, new object[] { proxyWritten.IsAutoDetect, proxyWritten.Address, proxyWritten.Port });
+            }
+        }
+
+        [Fact]
+        public void Settings_EnvironmentsPage_AddOpensTheEnvironmentPage()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                launcher.SignIn();
+                launcher.Shell.TopBarViewModel.Settings(null);
+                var settings = Assert.IsType<SettingsTabViewModel>(launcher.Shell.ActiveItem);
+
+                settings.OpenEnvironmentsView();
+                var environments = Assert.IsType<EnvironmentsViewModel>(settings.ActiveItem);
+                environments.AddEnvironmentClicked();
+
+                Assert.True(Wait.Until(() => launcher.Shell.ActiveItem is EnvironmentDetailsControlViewModel));
+                Assert.Equal("ENVIRONMENT", launcher.Shell.TopBarViewModel.HeaderName);
             }
         }
     }

@@ -17,6 +17,7 @@ namespace TORBEDOR.Launcher.Tests.Util
     {
         private readonly string _root;
         private readonly Guid _upgradeCode = Guid.NewGuid();
+        private readonly string _previousState = Environment.GetEnvironmentVariable("MSI_STUB_STATE_DIR");
 
         public MsiTests()
         {
@@ -27,6 +28,7 @@ namespace TORBEDOR.Launcher.Tests.Util
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("MSI_STUB_STATE_DIR", _previousState);
             Directory.Delete(_root, true);
         }
 

@@ -309,7 +309,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
         }
 
         /// <summary>
-        /// Whatever the service returns, PluginIsEnabled ends as true after this method.
+        /// A component always counts as enabled; a plug-in is enabled as the product's plug-in
+        /// config says.
         /// </summary>
         private void ValidateEnabledStatus()
         {
@@ -317,8 +318,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             {
                 PluginIsEnabled = _pluginService.PluginIsEnabled(_parent);
             }
-
-            PluginIsEnabled = true;
+            else
+            {
+                PluginIsEnabled = true;
+            }
         }
 
         /// <summary>

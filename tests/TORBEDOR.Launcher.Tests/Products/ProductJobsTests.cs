@@ -1,0 +1,352 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Security;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using LicenseServer;
+using Newtonsoft.Json.Linq;
+using TORBEDOR.Core.Crypt;
+using TORBEDOR.Launcher.Contract.Enums;
+using TORBEDOR.Launcher.Contract.Interfaces;
+using TORBEDOR.Launcher.Logic.Base;
+using TORBEDOR.Launcher.Logic.Base.Data;
+using TORBEDOR.Launcher.Logic.Configuration;
+using TORBEDOR.Launcher.Logic.Exceptions;
+using TORBEDOR.Launcher.Logic.Provider;
+using TORBEDOR.Launcher.Logic.Services;
+using TORBEDOR.Launcher.Tests.Licensing;
+using TORBEDOR.Launcher.Tests.Logic;
+using TORBEDOR.Launcher.Tests.PluginsKitsUpdate;
+using TORBEDOR.Launcher.Util;
+using TORBEDOR.License.Api.Data;
+using TORBEDOR.License.Api.Exceptions;
+using TORBEDOR.License.Api.Interfaces;
+using TORBEDOR.Wpf.Common.UI.Configuration.Data;
+using TORBEDOR.Wpf.Common.UI.Security;
+using Xunit;
+using File = System.IO.File;
+
+namespace TORBEDOR.Launcher.Tests.Products
+{
+    /// <summary>
+    /// The product jobs from LauncherService as the shell creates it (the licence service against the LicenseServer
+    /// stand-in, the modules composed from Modules/ beside the Logic DLL), installing through the Windows Installer
+    /// stand-in. The stand-in's default packages get the product executable laid into the install folder: a managed
+    /// program that runs until it is ended (the LicenseServer stand-in's exe), so that StartProduct starts something real.
+    /// </summary>
+    [Collection(AppDataCollection.Name)]
+    public class ProductJobsTests
+    {
+        private const string V137 = "1.37.6.1";
+        private const string V138 = "1.38.0.0";
+
+        [Fact]
+        public void SignIn_ListsLoginServiceWithItsReleases_WrongPasswordLicenceKeyAndExpiredSessionRefused()
+        {
+            using (var session = new Session())
+            {
+                Assert.False(session.Launcher.Login(LicenseServerFixture.Email, Secure("wrong password")));
+
+                session.SignIn();
+                Assert.Equal(ModuleTypeEnum.Installable, session.Module.ModuleType);
+                Assert.Equal(new[] { V137, V138 }, session.Product.Releases.Select(x => x.Version.ToString()).OrderBy(x => x));
+                // 013's component is composed from Modules/ with the module, to be configured with the products listing it.
+                Assert.Contains(((ProductServiceBase)session.Module).ComponentServices, x => x.ProductCode == new Guid("2d5b0eed-a36c-43b9-8ce7-d180358168d4"));
+                // The licence endpoint of the stand-in always refuses.
+                Assert.ThrowsAny<LicenseException>(() => session.Launcher.GetLicenseKeyById(session.Product.Id));
+
+                // A product list refused by the licence service reaches the shell as the launcher's exception.
+                session.Server.Server.ExpireTokens();
+                Assert.Throws<LauncherServiceException>(() => session.Launcher.InitializeModules());
+
+                session.Launcher.Logout();
+                Assert.Null(session.Launcher.ProductModuleMapping);
+            }
+        }
+
+        [Theory]
+        [InlineData(false, new[] { V137, V138 })]
+        [InlineData(true, new[] { V137, V138, "1.39.0.0", "1.40.0.0" })]
+        public void SignIn_ReleasesBelowLatestValidVersionLeftOut_BetaAndDevChannelsBySettings(bool channelsEnabled, string[] expected)
+        {
+            using (var session = new Session())
+            {
+                session.Server.EditData(data =>
+                {
+                    var releases = (JArray)data["releases"];
+                    foreach (var release in new[] { ("1.36.0.0", "stable"), ("1.39.0.0", "beta"), ("1.40.0.0", "alpha") })
+                    {
+                        var copy = (JObject)releases[0].DeepClone();
+                        copy["version"] = release.Item1;
+                        copy["channel"] = release.Item2;
+                        releases.Add(copy);
+                    }
+                });
+                session.Development.UseDevChannelForProducts = channelsEnabled;
+                new SettingsConfiguration().BetaUpdateEnabled = channelsEnabled;
+
+                session.SignIn();
+                Assert.Equal(expected, session.Product.Releases.Select(x => x.Version.ToString()).OrderBy(x => x));
+            }
+        }
+
+        [Fact]
+        public async Task DownloadInstallStartUninstall_StatusFollows()
+        {
+            using (var session = new Session())
+            {
+                session.SignIn();
+                Assert.Equal(InstallationStatusEnum.NotInstalled, session.Module.GetInstallationStatus(session.Product).Status);
+
+                var files = await session.Download(V138);
+                Assert.Equal("LoginService-1.38.0.0.msi", Assert.Single(files).Name);
+                var status = await session.Module.InstallProductAsync(session.Product, files, session.InstallRoot);
+                Assert.Equal(InstallationStatusEnum.LatestVersionInstalled, status.Status);
+                Assert.Equal(new Version(V138), status.InstalledVersion.Version);
+                Assert.True(File.Exists(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe.config")));
+                // LoginService allows no licence activation: the licence service is not asked.
+                session.Module.Activate(session.LicenseService);
+
+                using (var process = session.Module.StartProduct(session.Product))
+                {
+                    try
+                    {
+                        Assert.False(process.WaitForExit(1000));
+                        Assert.True(session.Module.IsProductRunning(session.Product));
+                    }
+                    finally
+                    {
+                        process.Kill();
+                        process.WaitForExit();
+                    }
+                }
+
+                Assert.False(session.Module.IsProductRunning(session.Product));
+                status = await session.Module.UninstallProductAsync(session.Product, new Version(V138), null, CancellationToken.None,
+                    new ModuleParameterProviderUi(status, session.LicenseService));
+                session.Module.Deactivate(session.LicenseService);
+                Assert.Equal(InstallationStatusEnum.NotInstalled, status.Status);
+                Assert.False(File.Exists(Path.Combine(session.InstallDirectory, "AM.LoginService.Host.exe")));
+                Assert.Null(session.Module.StartProduct(session.Product));
+                Assert.DoesNotContain(session.Server.Server.Requests, x => x.RawUrl.Contains("licenses"));
+            }
+        }
+
+        [Fact]
+        public async Task InstallOlderRelease_UpdateAvailable_UpdateInstallsLatest()
+        {
+            using (var session = new Session())
+            {
+                session.SignIn();
+                var status = await session.Module.InstallProductAsync(session.Product, await session.Download(V137), session.InstallRoot);
+                Assert.Equal(InstallationStatusEnum.InstalledButUpdateRecommended, status.Status);
+                Assert.Equal(new Version(V137), status.InstalledVersion.Version);
+
+                status = await session.Module.UpdateProductAsync(session.Product, await session.Download(V138), session.InstallRoot);
+                Assert.Equal(InstallationStatusEnum.LatestVersionInstalled, status.Status);
+                Assert.Equal(new Version(V138), status.InstalledVersion.Version);
+            }
+        }
+
+        [Fact]
+        public async Task Configure_WithEnvironmentAndLicenceKey_WritesKeyAndEncryptedConnectionString()
+        {
+            using (var session = new Session())
+            {
+                session.SignIn();
+                var version = new Version(V138);
+                await session.Module.InstallProductAsync(session.Product, await session.Download(V138), session.InstallRoot);
+                var environment = new EnvironmentData
+                {
+                    Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", EnvironmentUser = "launcher",
+                    Password = new CryptoHelper().Encrypt("secret")
+                };
+                var item = new RollOutKitItem { Product = session.Product, LauncherModule = session.Module, ReleaseVersion = version, LicenseKey = "key-given-by-the-kit" };
+
+                session.Module.Configure(version, new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, session.InstallRoot, item, environment), ConfigurationModeEnum.Standard);
+
+                var configuration = ConfigurationManager.OpenExeConfiguration(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe"));
+                Assert.Equal("key-given-by-the-kit", configuration.AppSettings.Settings["licenseKey"].Value);
+                var connectionString = configuration.ConnectionStrings.ConnectionStrings["LoginServiceDB"].ConnectionString;
+                Assert.StartsWith("ENC:", connectionString);
+                var builder = new SqlConnectionStringBuilder(Encoding.UTF8.GetString(Convert.FromBase64String(
+                    Encryption.Decrypt(connectionString.Substring(4), "<connection-string-encryption-key>"))));
+                Assert.Equal(new[] { "sql.test", "LoginDb", "launcher", "secret" }, new[] { builder.DataSource, builder.InitialCatalog, builder.UserID, builder.Password });
+            }
+        }
+
+        [Fact]
+        public void ActivitiesComponent_ComposedWithTheModules_WritesTheWorkflowRobotConnectionString()
+        {
+            using (var session = new Session())
+            {
+                session.SignIn();
+                var component = ((ProductServiceBase)session.Module).ComponentServices.Single(x => x.ProductCode == new Guid("2d5b0eed-a36c-43b9-8ce7-d180358168d4"));
+                var robot = session.Workspace.Combine("Kit", "Activities", "Activities 1.38.0", "TORBEDOR.WorkflowRobot.exe");
+                Directory.CreateDirectory(Path.GetDirectoryName(robot));
+                File.WriteAllText(robot, "robot");
+                File.WriteAllText(robot + ".config", "<configuration><connectionStrings><add name=\"Am.ConnectionString\" connectionString=\"\" /></connectionStrings></configuration>");
+                var environment = new EnvironmentData { Server = "sql.test", Database = "RpaDb", WindowsAuthentication = true };
+
+                component.Configure(new Version(V138), new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, session.Workspace.Combine("Kit"), new RollOutKitItem(), environment), ConfigurationModeEnum.Standard);
+
+                var connectionString = ConfigurationManager.OpenExeConfiguration(robot).ConnectionStrings.ConnectionStrings["Am.ConnectionString"].ConnectionString;
+                var builder = new SqlConnectionStringBuilder(Encoding.UTF8.GetString(Convert.FromBase64String(
+                    Encryption.Decrypt(connectionString.Substring(4), "<connection-string-encryption-key>"))));
+                Assert.Equal(new object[] { "sql.test", "RpaDb", true }, new object[] { builder.DataSource, builder.InitialCatalog, builder.IntegratedSecurity });
+            }
+        }
+
+        [Fact]
+        public async Task Configure_WithoutLicenceKey_RefusedAndNothingWritten()
+        {
+            using (var session = new Session())
+            {
+                session.SignIn();
+                var version = new Version(V138);
+                var status = await session.Module.InstallProductAsync(session.Product, await session.Download(V138), session.InstallRoot);
+                var configFile = Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe.config");
+                var written = File.ReadAllText(configFile);
+                var item = new RollOutKitItem { Product = session.Product, LauncherModule = session.Module, ReleaseVersion = version };
+
+                // The shell's path: the key comes from the licence service, which the stand-in refuses.
+                session.Module.Configure(version, new ModuleParameterProviderUi(status, session.LicenseService), ConfigurationModeEnum.Installer);
+                Assert.Equal(written, File.ReadAllText(configFile));
+                // A kit without a key.
+                session.Module.Configure(version, new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, session.InstallRoot, item, new EnvironmentData { Server = "sql.test", Database = "LoginDb", WindowsAuthentication = true }), ConfigurationModeEnum.Standard);
+                Assert.Equal(written, File.ReadAllText(configFile));
+            }
+        }
+
+        [Fact]
+        public async Task Download_BadChecksumRetriedOnceThenNoFile_MissingFileThrows()
+        {
+            using (var session = new Session())
+            {
+                session.Server.EditData(data =>
+                {
+                    data["releases"][1]["files"][0]["checksum"] = "00000000000000000000000000000000";
+                    data["releases"][0]["files"][0]["url"] = "files/missing.msi";
+                });
+                session.SignIn();
+
+                Assert.Empty(await session.Download(V138));
+                Assert.Equal(2, session.Server.Server.Requests.Count(x => x.RawUrl.EndsWith("LoginService-1.38.0.0.msi")));
+                await Assert.ThrowsAsync<LauncherServiceException>(() => session.Download(V137));
+            }
+        }
+
+        [Fact]
+        public void ProductComponents_ReadFromTheCodeListSetting_NotForAModuleWithoutComponents_MissingListThrows()
+        {
+            using (var session = new Session())
+            {
+                var upgradeCode = Guid.NewGuid();
+                Directory.CreateDirectory(Path.Combine(session.Server.DataFolder, "codes"));
+                File.WriteAllLines(Path.Combine(session.Server.DataFolder, "codes", "RPA_Components_ProductCodes.csv"),
+                    new[] { "componentCode;releaseVersion;upgradeCode", $"2d5b0eed-a36c-43b9-8ce7-d180358168d4;1.37.6;{upgradeCode}" });
+                session.Development.ComponentProductCodesUrl = session.Server.Server.BaseUrl + "codes/RPA_Components_ProductCodes.csv";
+                session.SignIn();
+
+                Assert.Empty(session.Launcher.GetProductComponents(session.Module));
+                Assert.DoesNotContain(session.Server.Server.Requests, x => x.RawUrl.Contains("codes/"));
+                Assert.Equal(upgradeCode, Assert.Single(session.Launcher.GetComponentVersions()).UpgradeCode);
+                session.Development.ComponentProductCodesUrl = session.Server.Server.BaseUrl + "codes/missing.csv";
+                Assert.Throws<RepoServiceException>(() => session.Launcher.GetComponentVersions());
+            }
+        }
+
+        private static SecureString Secure(string text)
+        {
+            var secure = new SecureString();
+            foreach (var character in text)
+            {
+                secure.AppendChar(character);
+            }
+
+            return secure;
+        }
+
+        /// <summary>
+        /// Fresh application data (with the Development section), Windows Installer state and LicenseServer data;
+        /// the launcher service created as the shell does.
+        /// </summary>
+        private sealed class Session : IDisposable
+        {
+            public Session()
+            {
+                Development = Workspace.EnableDevelopmentSection(AppData.ConfigurationDirectory);
+                foreach (var release in new[] { V137, V138 })
+                {
+                    AddProductExecutable(release);
+                }
+
+                TempFiles.DeleteTempDirectory(Path.Combine(TempFiles.GetTempFolderPath(), "Products", "Login Service"), true);
+                LicenseService = Server.CreateService();
+                Launcher = new LauncherService(LicenseService);
+            }
+
+            public AppDataScope AppData { get; } = new AppDataScope();
+
+            public Workspace Workspace { get; } = new Workspace();
+
+            public LicenseServerFixture Server { get; } = new LicenseServerFixture();
+
+            public DevelopmentConfiguration Development { get; }
+
+            public ILicenseService LicenseService { get; }
+
+            public LauncherService Launcher { get; }
+
+            public Product Product { get; private set; }
+
+            public ILauncherModule Module { get; private set; }
+
+            public string InstallRoot => Workspace.Combine("Programs");
+
+            public string InstallDirectory => Path.Combine(InstallRoot, "Login Service");
+
+            /// <summary>
+            /// Signs in and composes the modules, as the shell does after its login event.
+            /// </summary>
+            public void SignIn()
+            {
+                Assert.True(Launcher.Login(LicenseServerFixture.Email, Secure(LicenseServerFixture.Password)));
+                Launcher.InitializeModules();
+                Product = Launcher.ProductModuleMapping.Keys.Single(x => x.DistributionPackage == "Login Service");
+                Module = Launcher.ProductModuleMapping[Product];
+            }
+
+            public Task<List<FileInfo>> Download(string version)
+            {
+                return Module.DownloadFiles(Product, new Version(version), (message, value, busy) => { }, ProductDownloadFileTypeEnum.msi, "Products", CancellationToken.None);
+            }
+
+            public void Dispose()
+            {
+                Server.Dispose();
+                Workspace.Dispose();
+                AppData.Dispose();
+            }
+
+            private void AddProductExecutable(string release)
+            {
+                var package = Path.Combine(Server.DataFolder, "files", "LoginService", release, $"LoginService-{release}.msi");
+                var executable = Convert.ToBase64String(File.ReadAllBytes(typeof(LicenseServerHost).Assembly.Location));
+                File.WriteAllLines(package, File.ReadAllLines(package).Where(x => x.Length > 0).Concat(new[] { "File:AM.LoginService.Host.exe=" + executable }));
+                using (var md5 = MD5.Create())
+                using (var stream = File.OpenRead(package))
+                {
+                    var checksum = BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", string.Empty);
+                    Server.EditData(data => data["releases"].Single(x => (string)x["version"] == release)["files"][0]["checksum"] = checksum);
+                }
+            }
+        }
+    }
+}

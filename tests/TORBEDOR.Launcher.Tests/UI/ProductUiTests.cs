@@ -1,0 +1,55 @@
+using System.Linq;
+using TORBEDOR.Launcher.Logic.Configuration;
+using TORBEDOR.Launcher.Tests.Logic;
+using TORBEDOR.Launcher.Tests.WpfCommon;
+using TORBEDOR.Launcher.UI.Utils.Enums;
+using TORBEDOR.Launcher.UI.ViewModels.ProductList;
+using TORBEDOR.Launcher.Util.Services;
+using TORBEDOR.Wpf.Common.UI.Configuration.Data;
+using TORBEDOR.Wpf.Common.UI.Security;
+using Xunit;
+
+namespace TORBEDOR.Launcher.Tests.UI
+{
+    /// <summary>
+    /// A product's jobs from its tile on the product list (InstallableItemViewModel and its
+    /// ProductInteractionViewModel), installing through the Windows Installer stand-in.
+    /// </summary>
+    [Collection(AppDataCollection.Name)]
+    public class ProductUiTests
+    {
+        [Fact]
+        public void Tile_InstallStartAndUninstall_StatusFollows()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                launcher.AddProductExecutable("1.38.0.0");
+                new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData
+                {
+                    Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", EnvironmentUser = "launcher",
+                    Password = new CryptoHelper().Encrypt("secret"), Default = true
+                }, null);
+                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
+                var interaction = tile.ProductInteractionViewModel;
+                var product = launcher.LauncherService.ProductModuleMapping.Keys.Single();
+                var module = launcher.LauncherService.ProductModuleMapping[product];
+                Assert.Equal(OperationStatusEnum.Install, interaction.CommandStatus);
+
+                tile.InstallProductCommand.Execute(null);
+                Assert.True(Wait.Until(() => interaction.CommandStatus == OperationStatusEnum.Open && !interaction.IsProcessing, 60000),
+                    interaction.CommandStatus + " " + string.Join(";", launcher.Dialogs.Shown));
+                Assert.Equal("1.38.0.0", new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode).VersionString);
+                Assert.True(tile.ContextItemProductInstalledVisibility);
+
+                tile.OpenProductCommand.Execute(null);
+                Assert.True(Wait.Until(() => module.IsProductRunning(product)), string.Join(";", System.IO.Directory.GetFiles(new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode).InstallLocation, "*", System.IO.SearchOption.AllDirectories)));
+
+                tile.UninstallCommand.Execute(null);
+                Assert.True(Wait.Until(() => interaction.CommandStatus == OperationStatusEnum.Install && !interaction.IsProcessing, 60000));
+                Assert.False(module.IsProductRunning(product));
+                Assert.Null(new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode));
+                Assert.True(tile.ContextItemInstallVisibility);
+            }
+        }
+    }
+}
