@@ -1,18 +1,17 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.CodeDom.Compiler;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using LicenseServer;
 using Microsoft.CSharp;
 using Microsoft.Win32;
-using TORBEDOR.Launcher.Contract.Data;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Exceptions;
 using TORBEDOR.Launcher.Logic.Interfaces;
@@ -130,12 +129,13 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         [Fact]
         public void VcRedistributable_InRegistry_IsReportedInstalled()
         {
-            var keys = new[] { "x64", "x86" }.Select(x => @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\issue9-vcredist-" + x).ToArray();
+            const string uninstallKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\issue9-vcredist-";
+            var architectures = new[] { "x64", "x86" };
             try
             {
-                foreach (var (key, architecture) in keys.Zip(new[] { "x64", "x86" }, (k, a) => (k, a)))
+                foreach (var architecture in architectures)
                 {
-                    using (var entry = Registry.CurrentUser.CreateSubKey(key))
+                    using (var entry = Registry.CurrentUser.CreateSubKey(uninstallKey + architecture))
                     {
                         entry.SetValue("DisplayName", $"Microsoft Visual C++ 2010  {architecture} Redistributable - 10.0.40219");
                         entry.SetValue("DisplayVersion", "10.0.40219");
@@ -147,7 +147,7 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
             }
             finally
             {
-                Array.ForEach(keys, x => Registry.CurrentUser.DeleteSubKeyTree(x, false));
+                Array.ForEach(architectures, x => Registry.CurrentUser.DeleteSubKeyTree(uninstallKey + x, false));
             }
         }
 

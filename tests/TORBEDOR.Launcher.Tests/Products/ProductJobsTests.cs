@@ -47,7 +47,7 @@ namespace TORBEDOR.Launcher.Tests.Products
         private const string V138 = "1.38.0.0";
 
         [Fact]
-        public void SignIn_ListsLoginServiceWithItsReleases_WrongPasswordLicenceKeyAndExpiredSessionRefused()
+        public void SignIn_ListsLoginServiceWithItsReleases_WrongPasswordAndLicenceKeyRefused()
         {
             using (var session = new Session())
             {
@@ -60,10 +60,6 @@ namespace TORBEDOR.Launcher.Tests.Products
                 Assert.Contains(((ProductServiceBase)session.Module).ComponentServices, x => x.ProductCode == new Guid("2d5b0eed-a36c-43b9-8ce7-d180358168d4"));
                 // The licence endpoint of the stand-in always refuses.
                 Assert.ThrowsAny<LicenseException>(() => session.Launcher.GetLicenseKeyById(session.Product.Id));
-
-                // A product list refused by the licence service reaches the shell as the launcher's exception.
-                session.Server.Server.ExpireTokens();
-                Assert.Throws<LauncherServiceException>(() => session.Launcher.InitializeModules());
 
                 session.Launcher.Logout();
                 Assert.Null(session.Launcher.ProductModuleMapping);

@@ -42,7 +42,7 @@ namespace TORBEDOR.Launcher.Tests.UI
                 Assert.True(tile.ContextItemProductInstalledVisibility);
 
                 tile.OpenProductCommand.Execute(null);
-                Assert.True(Wait.Until(() => module.IsProductRunning(product)), string.Join(";", System.IO.Directory.GetFiles(new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode).InstallLocation, "*", System.IO.SearchOption.AllDirectories)));
+                Assert.True(Wait.Until(() => module.IsProductRunning(product)));
 
                 tile.UninstallCommand.Execute(null);
                 Assert.True(Wait.Until(() => interaction.CommandStatus == OperationStatusEnum.Install && !interaction.IsProcessing, 60000));
