@@ -157,7 +157,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 				File.Copy(file, Path.Combine(destFolder, Path.GetFileName(file)), true);
 			}
 
-			return Directory.GetFiles(destFolder).FirstOrDefault(x => x.Contains(".exe"));
+			return Directory.GetFiles(destFolder).FirstOrDefault(x => x.EndsWith(".exe"));
 		}
 
 		private string GetLocalUpdateDirectoryPath()

@@ -10,6 +10,7 @@ using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.Tests.Logic;
 using TORBEDOR.Launcher.Util;
+using TORBEDOR.Launcher.Util.Services;
 using TORBEDOR.License.Api.Data;
 using TORBEDOR.PluginAssembly;
 using Xunit;
@@ -69,6 +70,30 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
                 Assert.False(service.PluginIstInstalled());
                 Assert.False(service.PluginIsEnabled(parent));
                 Assert.Null(Enabled(configXml, "AuditPlugin"));
+            }
+        }
+
+        [Fact]
+        public async Task Component_Uninstalled_ThroughTheWindowsInstaller()
+        {
+            using (new AppDataScope())
+            using (var workspace = new Workspace())
+            {
+                var upgradeCode = Guid.NewGuid();
+                var installDir = workspace.Combine("Programs", "Audit Component");
+                new MsiUtil(workspace.WritePackage("component.msi", "Audit Component", "2.0.1", upgradeCode, new Dictionary<string, string> { ["bin/component.dll"] = "component" }), true, null)
+                    .InstallMsi(installDir);
+                // as LauncherService.GetProductComponents lists it
+                var component = new Plugin { Name = "Audit Component", Description = "2.0.1", IsComponent = true, InstallLocation = installDir };
+                var progress = new List<byte>();
+
+                var service = new PluginService(component, Workspace.LoginServiceModule(), CancellationToken.None);
+                Assert.Equal(installDir, service.InstallationPath);
+                Assert.False(await service.UninstallPlugin((message, value, busy) => progress.Add(value)));
+
+                Assert.False(Directory.Exists(installDir));
+                Assert.False(new InstallStatusService().IsInstalled(upgradeCode, out _));
+                Assert.Equal(100, progress.Last());
             }
         }
 

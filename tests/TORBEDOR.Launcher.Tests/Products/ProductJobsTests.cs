@@ -151,28 +151,34 @@ namespace TORBEDOR.Launcher.Tests.Products
         }
 
         [Fact]
-        public async Task Configure_WithEnvironmentAndLicenceKey_WritesKeyAndEncryptedConnectionString()
+        public async Task Configure_RefusedWithoutLicenceKey_WithEnvironmentAndKeyWritesKeyAndEncryptedConnectionString()
         {
             using (var session = new Session())
             {
                 session.SignIn();
                 var version = new Version(V138);
-                await session.Module.InstallProductAsync(session.Product, await session.Download(V138), session.InstallRoot);
+                var status = await session.Module.InstallProductAsync(session.Product, await session.Download(V138), session.InstallRoot);
+                var exe = Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe");
+                var written = File.ReadAllText(exe + ".config");
                 var environment = new EnvironmentData
                 {
                     Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", EnvironmentUser = "launcher",
                     Password = new CryptoHelper().Encrypt("secret")
                 };
-                var item = new RollOutKitItem { Product = session.Product, LauncherModule = session.Module, ReleaseVersion = version, LicenseKey = "key-given-by-the-kit" };
+                var item = new RollOutKitItem { Product = session.Product, LauncherModule = session.Module, ReleaseVersion = version };
+                var kitProvider = new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, session.InstallRoot, item, environment);
 
-                session.Module.Configure(version, new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, session.InstallRoot, item, environment), ConfigurationModeEnum.Standard);
+                // The shell's path takes the key from the licence service, which the stand-in refuses; a kit may have none.
+                session.Module.Configure(version, new ModuleParameterProviderUi(status, session.LicenseService), ConfigurationModeEnum.Installer);
+                session.Module.Configure(version, kitProvider, ConfigurationModeEnum.Standard);
+                Assert.Equal(written, File.ReadAllText(exe + ".config"));
 
-                var configuration = ConfigurationManager.OpenExeConfiguration(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe"));
+                item.LicenseKey = "key-given-by-the-kit";
+                session.Module.Configure(version, kitProvider, ConfigurationModeEnum.Standard);
+
+                var configuration = ConfigurationManager.OpenExeConfiguration(exe);
                 Assert.Equal("key-given-by-the-kit", configuration.AppSettings.Settings["licenseKey"].Value);
-                var connectionString = configuration.ConnectionStrings.ConnectionStrings["LoginServiceDB"].ConnectionString;
-                Assert.StartsWith("ENC:", connectionString);
-                var builder = new SqlConnectionStringBuilder(Encoding.UTF8.GetString(Convert.FromBase64String(
-                    Encryption.Decrypt(connectionString.Substring(4), "<connection-string-encryption-key>"))));
+                var builder = Decrypt(configuration.ConnectionStrings.ConnectionStrings["LoginServiceDB"].ConnectionString);
                 Assert.Equal(new[] { "sql.test", "LoginDb", "launcher", "secret" }, new[] { builder.DataSource, builder.InitialCatalog, builder.UserID, builder.Password });
             }
         }
@@ -192,31 +198,8 @@ namespace TORBEDOR.Launcher.Tests.Products
 
                 component.Configure(new Version(V138), new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, session.Workspace.Combine("Kit"), new RollOutKitItem(), environment), ConfigurationModeEnum.Standard);
 
-                var connectionString = ConfigurationManager.OpenExeConfiguration(robot).ConnectionStrings.ConnectionStrings["Am.ConnectionString"].ConnectionString;
-                var builder = new SqlConnectionStringBuilder(Encoding.UTF8.GetString(Convert.FromBase64String(
-                    Encryption.Decrypt(connectionString.Substring(4), "<connection-string-encryption-key>"))));
+                var builder = Decrypt(ConfigurationManager.OpenExeConfiguration(robot).ConnectionStrings.ConnectionStrings["Am.ConnectionString"].ConnectionString);
                 Assert.Equal(new object[] { "sql.test", "RpaDb", true }, new object[] { builder.DataSource, builder.InitialCatalog, builder.IntegratedSecurity });
-            }
-        }
-
-        [Fact]
-        public async Task Configure_WithoutLicenceKey_RefusedAndNothingWritten()
-        {
-            using (var session = new Session())
-            {
-                session.SignIn();
-                var version = new Version(V138);
-                var status = await session.Module.InstallProductAsync(session.Product, await session.Download(V138), session.InstallRoot);
-                var configFile = Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe.config");
-                var written = File.ReadAllText(configFile);
-                var item = new RollOutKitItem { Product = session.Product, LauncherModule = session.Module, ReleaseVersion = version };
-
-                // The shell's path: the key comes from the licence service, which the stand-in refuses.
-                session.Module.Configure(version, new ModuleParameterProviderUi(status, session.LicenseService), ConfigurationModeEnum.Installer);
-                Assert.Equal(written, File.ReadAllText(configFile));
-                // A kit without a key.
-                session.Module.Configure(version, new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, session.InstallRoot, item, new EnvironmentData { Server = "sql.test", Database = "LoginDb", WindowsAuthentication = true }), ConfigurationModeEnum.Standard);
-                Assert.Equal(written, File.ReadAllText(configFile));
             }
         }
 
@@ -256,6 +239,16 @@ namespace TORBEDOR.Launcher.Tests.Products
                 session.Development.ComponentProductCodesUrl = session.Server.Server.BaseUrl + "codes/missing.csv";
                 Assert.Throws<RepoServiceException>(() => session.Launcher.GetComponentVersions());
             }
+        }
+
+        /// <summary>
+        /// The connection string the configuration wrote: "ENC:" and the encrypted base64 of the plain text.
+        /// </summary>
+        private static SqlConnectionStringBuilder Decrypt(string written)
+        {
+            Assert.StartsWith("ENC:", written);
+            return new SqlConnectionStringBuilder(Encoding.UTF8.GetString(Convert.FromBase64String(
+                Encryption.Decrypt(written.Substring(4), "<connection-string-encryption-key>"))));
         }
 
         private static SecureString Secure(string text)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using LicenseServer;
+using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Caliburn.Micro;
@@ -99,14 +100,50 @@ namespace TORBEDOR.Launcher.Tests.UI
         /// </summary>
         public void AddProductExecutable(string release)
         {
+            AddPackageFile(release, "AM.LoginService.Host.exe", File.ReadAllBytes(typeof(LicenseServerHost).Assembly.Location));
+        }
+
+        /// <summary>
+        /// Adds a file to a release package of the stand-in's LoginService and updates its checksum.
+        /// </summary>
+        public void AddPackageFile(string release, string name, byte[] content)
+        {
             var package = Path.Combine(Server.DataFolder, "files", "LoginService", release, $"LoginService-{release}.msi");
-            var executable = Convert.ToBase64String(File.ReadAllBytes(typeof(LicenseServerHost).Assembly.Location));
-            File.WriteAllLines(package, File.ReadAllLines(package).Where(x => x.Length > 0).Concat(new[] { "File:AM.LoginService.Host.exe=" + executable }));
-            using (var md5 = MD5.Create())
-            using (var stream = File.OpenRead(package))
+            File.WriteAllLines(package, File.ReadAllLines(package).Where(x => x.Length > 0).Concat(new[] { $"File:{name}=" + Convert.ToBase64String(content) }));
+            var checksum = Checksum(package);
+            Server.EditData(data => data["releases"].Single(x => (string)x["version"] == release)["files"][0]["checksum"] = checksum);
+        }
+
+        /// <summary>
+        /// Adds a plug-in of LoginService to the licence data, with one release whose zip holds the plug-in folder.
+        /// </summary>
+        public void AddPlugin(string displayName, string directory, string version)
+        {
+            var pluginId = Guid.NewGuid().ToString();
+            var fileName = $"{directory}_{version}.zip";
+            Directory.CreateDirectory(Path.Combine(Server.DataFolder, "files", directory, version));
+            var zip = Workspace.WritePluginZip(Path.Combine(Server.DataFolder, "files", directory, version, fileName), directory, displayName, version);
+            Server.EditData(data =>
             {
-                var checksum = BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", string.Empty);
-                Server.EditData(data => data["releases"].Single(x => (string)x["version"] == release)["files"][0]["checksum"] = checksum);
+                ((JArray)data["products"]).Add(JObject.FromObject(new
+                {
+                    id = pluginId, name = directory, displayName, description = displayName + " for tests",
+                    metadata = new[] { new { key = "ParentProduct", value = LicenseServerFixture.LoginServiceId.ToString() } }
+                }));
+                ((JArray)data["releases"]).Add(JObject.FromObject(new
+                {
+                    id = Guid.NewGuid().ToString(), productId = pluginId, channel = "stable", version,
+                    files = new[] { new { id = Guid.NewGuid().ToString(), name = fileName, url = $"files/{directory}/{version}/{fileName}", size = new FileInfo(zip).Length, checksum = Checksum(zip) } }
+                }));
+            });
+        }
+
+        private static string Checksum(string file)
+        {
+            using (var md5 = MD5.Create())
+            using (var stream = File.OpenRead(file))
+            {
+                return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", string.Empty);
             }
         }
 

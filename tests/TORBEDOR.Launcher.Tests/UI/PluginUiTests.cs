@@ -1,0 +1,62 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using TORBEDOR.Launcher.Logic.Configuration;
+using TORBEDOR.Launcher.Tests.Logic;
+using TORBEDOR.Launcher.Tests.WpfCommon;
+using TORBEDOR.Launcher.UI.Utils.Enums;
+using TORBEDOR.Launcher.UI.ViewModels.ProductDetails;
+using TORBEDOR.Launcher.UI.ViewModels.ProductList;
+using TORBEDOR.Wpf.Common.UI.Configuration.Data;
+using Xunit;
+
+namespace TORBEDOR.Launcher.Tests.UI
+{
+    /// <summary>
+    /// A plug-in's jobs from its row on the installed product's details page (PluginItemViewModel).
+    /// </summary>
+    [Collection(AppDataCollection.Name)]
+    public class PluginUiTests
+    {
+        [Fact]
+        public void PluginItem_InstallDisableEnableUninstall()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                var writable = launcher.Workspace.Combine("Writable");
+                launcher.AddPackageFile("1.38.0.0", "Login.Service.exe.config", Encoding.UTF8.GetBytes(
+                    $"<configuration><appSettings><add key=\"WritablePath\" value=\"{writable}\" /></appSettings></configuration>"));
+                launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
+                new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
+                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
+                tile.InstallProductCommand.Execute(null);
+                Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Open && !tile.ProductInteractionViewModel.IsProcessing, 60000));
+                tile.OpenDetailsCommand.Execute(null);
+                var details = Assert.IsType<ProductDetailsViewModel>(launcher.Shell.ActiveItem);
+                var plugin = Assert.Single(details.PluginItemViewModels);
+                Assert.Equal(OperationStatusEnum.Install, plugin.CommandStatus);
+                var configXml = Path.Combine(writable, "Plugins", "config.xml");
+
+                plugin.CommandList.Single(x => x.Identifier == "Install").Command.Execute(null);
+                Assert.True(Wait.Until(() => plugin.CommandStatus == OperationStatusEnum.Custom && !plugin.IsProcessing, 30000), plugin.CommandStatus.ToString());
+                var metadata = launcher.Workspace.Combine("Programs", "Login Service", "Plugins", "AuditPlugin", "metadata.xml");
+                Assert.True(File.Exists(metadata));
+                plugin.DisableCommand.Execute(null);
+                Assert.Equal("false", Enabled(configXml));
+                Assert.True(plugin.ContextItemProductEnabledVisibility);
+                plugin.EnableCommand.Execute(null);
+                Assert.Equal("true", Enabled(configXml));
+
+                plugin.UninstallCommand.Execute(null);
+                Assert.True(Wait.Until(() => !File.Exists(metadata)));
+                Assert.Equal(OperationStatusEnum.Install, Assert.Single(details.PluginItemViewModels).CommandStatus);
+            }
+        }
+
+        private static string Enabled(string configXml)
+        {
+            return XDocument.Load(configXml).Descendants("plugin").SingleOrDefault(x => (string)x.Attribute("directory") == "AuditPlugin")?.Element("enabled")?.Value;
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System.Linq;
+using Caliburn.Micro;
+using TORBEDOR.Launcher.Contract.Enums;
+using TORBEDOR.Launcher.Logic.Interfaces;
+using TORBEDOR.Launcher.Logic.Services;
+using TORBEDOR.Launcher.Tests.Logic;
+using TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard;
+using TORBEDOR.License.Api.Exceptions;
+using TORBEDOR.License.Api.Interfaces;
+using TORBEDOR.Wpf.Common.UI.Base;
+using TORBEDOR.Wpf.Common.UI.Validations;
+using Xunit;
+
+namespace TORBEDOR.Launcher.Tests.UI
+{
+    /// <summary>
+    /// The roll-out kit wizard as the top bar opens it, stepped as its stepper steps it.
+    /// </summary>
+    [Collection(AppDataCollection.Name)]
+    public class RollOutKitUiTests
+    {
+        [Fact]
+        public void Wizard_OffersTheProductsAndKitTypes_TheRefusedLicenceKeyStopsTheKit()
+        {
+            var userProfile = System.Environment.GetEnvironmentVariable("USERPROFILE");
+            using (var launcher = new LauncherHarness())
+            try
+            {
+                // The kit folders lie under the Windows user profile, here the test's workspace.
+                System.Environment.SetEnvironmentVariable("USERPROFILE", launcher.Workspace.Root);
+                launcher.SignIn();
+                // The locator the shell built (its services are static): the top bar creates the wizard with it.
+                var locator = new LauncherServiceLocator();
+                locator.Register<IEventAggregator>(launcher.EventAggregator);
+                locator.Register<IValidationService>(new ValidationService());
+                locator.Register<IDialogHandler>(launcher.Dialogs);
+                locator.Register<IWindowManager>(launcher.WindowManager);
+                locator.Register<ILauncherService>(launcher.LauncherService);
+                locator.Register(launcher.LicenseService);
+                var wizard = new RollOutKitWizardViewModel(locator);
+                var steps = wizard.Steps.ToList();
+
+                wizard.ActiveStep = steps[0];
+                var selection = (SoftwareSelectionViewModel)steps[0].Content;
+                Assert.Equal("Login Service", Assert.Single(selection.SoftwareSelectionItemViewModels).InstallationStatus.Product.Name);
+                Assert.Equal(new[] { ProductDownloadFileTypeEnum.msi, ProductDownloadFileTypeEnum.zip },
+                    ((ParametersViewModel)steps[1].Content).ProductDownloadFileTypes);
+
+                selection.SelectAll.Execute(null);
+                // The licence endpoint refuses every key: no kit is built without one.
+                Assert.ThrowsAny<LicenseException>(() => wizard.ContinueCommand.Execute(null));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("USERPROFILE", userProfile);
+            }
+        }
+    }
+}
