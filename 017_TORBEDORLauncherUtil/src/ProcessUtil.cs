@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using TORBEDOR.Logging;
 
 namespace TORBEDOR.Launcher.Util
@@ -55,7 +56,27 @@ namespace TORBEDOR.Launcher.Util
 
         private static Process[] GetProcesses(string executableFileName)
         {
-            return Process.GetProcessesByName(Path.GetFileNameWithoutExtension(executableFileName));
+            var processes = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(executableFileName));
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                return processes;
+            }
+
+            // Under Mono a managed program runs as "mono": its file is an argument of the command line.
+            return processes.Concat(Process.GetProcesses().Where(x => IsHostedBy(x, executableFileName))).ToArray();
+        }
+
+        private static bool IsHostedBy(Process process, string executableFileName)
+        {
+            try
+            {
+                return File.ReadAllText($"/proc/{process.Id}/cmdline").Split('\0').Skip(1)
+                    .Any(x => string.Equals(Path.GetFileName(x), executableFileName, StringComparison.OrdinalIgnoreCase));
+            }
+            catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
+            {
+                return false;
+            }
         }
     }
 }

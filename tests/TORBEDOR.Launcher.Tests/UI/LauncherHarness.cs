@@ -48,10 +48,12 @@ namespace TORBEDOR.Launcher.Tests.UI
             Directory.CreateDirectory(Path.Combine(Server.DataFolder, "ExternalComponents"));
             File.WriteAllText(Path.Combine(Server.DataFolder, "ExternalComponents", "vcredist_x64.exe"), "x64 redistributable");
             File.WriteAllText(Path.Combine(Server.DataFolder, "ExternalComponents", "vcredist_x86.exe"), "x86 redistributable");
+            File.WriteAllText(Path.Combine(Server.DataFolder, "Launcher", "ProductCodes.csv"), "ComponentCode;UpgradeCode;Name" + Environment.NewLine);
             // The launcher configuration file as the configuration creates it on the first start.
             Assert.False(new DevelopmentConfiguration().SectionExists);
             Workspace.EnableDevelopmentSection(AppData.ConfigurationDirectory).UseTestRepoForMainUpdates = true;
             new DevelopmentConfiguration().TestRepoForMainUpdatesUrl = Server.Server.BaseUrl + "Launcher/";
+            new DevelopmentConfiguration().ComponentProductCodesUrl = Server.Server.BaseUrl + "Launcher/ProductCodes.csv";
             new DevelopmentConfiguration().VcRedistX64Url = Server.Server.BaseUrl + "ExternalComponents/vcredist_x64.exe";
             new DevelopmentConfiguration().VcRedistX86Url = Server.Server.BaseUrl + "ExternalComponents/vcredist_x86.exe";
             new SettingsConfiguration().InstallationPath = Workspace.Combine("Programs");

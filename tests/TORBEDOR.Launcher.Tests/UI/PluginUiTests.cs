@@ -34,6 +34,7 @@ namespace TORBEDOR.Launcher.Tests.UI
                 Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Open && !tile.ProductInteractionViewModel.IsProcessing, 60000));
                 tile.OpenDetailsCommand.Execute(null);
                 var details = Assert.IsType<ProductDetailsViewModel>(launcher.Shell.ActiveItem);
+                Assert.True(Wait.Until(() => details.PluginItemViewModels.Count == 1));
                 var plugin = Assert.Single(details.PluginItemViewModels);
                 Assert.Equal(OperationStatusEnum.Install, plugin.CommandStatus);
                 var configXml = Path.Combine(writable, "Plugins", "config.xml");
