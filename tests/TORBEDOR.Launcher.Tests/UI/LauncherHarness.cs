@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -110,8 +111,16 @@ namespace TORBEDOR.Launcher.Tests.UI
         /// </summary>
         public void AddPackageFile(string release, string name, byte[] content)
         {
+            EditPackage(release, lines => lines.Concat(new[] { $"File:{name}=" + Convert.ToBase64String(content) }));
+        }
+
+        /// <summary>
+        /// Changes the property lines of a release package of the stand-in's LoginService and updates its checksum.
+        /// </summary>
+        public void EditPackage(string release, Func<IEnumerable<string>, IEnumerable<string>> edit)
+        {
             var package = Path.Combine(Server.DataFolder, "files", "LoginService", release, $"LoginService-{release}.msi");
-            File.WriteAllLines(package, File.ReadAllLines(package).Where(x => x.Length > 0).Concat(new[] { $"File:{name}=" + Convert.ToBase64String(content) }));
+            File.WriteAllLines(package, edit(File.ReadAllLines(package).Where(x => x.Length > 0)).ToArray());
             var checksum = Checksum(package);
             Server.EditData(data => data["releases"].Single(x => (string)x["version"] == release)["files"][0]["checksum"] = checksum);
         }

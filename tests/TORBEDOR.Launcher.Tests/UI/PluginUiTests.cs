@@ -27,6 +27,8 @@ namespace TORBEDOR.Launcher.Tests.UI
                 var writable = launcher.Workspace.Combine("Writable");
                 launcher.AddPackageFile("1.38.0.0", "Login.Service.exe.config", Encoding.UTF8.GetBytes(
                     $"<configuration><appSettings><add key=\"WritablePath\" value=\"{writable}\" /></appSettings></configuration>"));
+                // The installed product's name as the module names its folder for 1.37 and later (plug-ins go there).
+                launcher.EditPackage("1.38.0.0", lines => lines.Select(x => x.StartsWith("ProductName=") ? "ProductName=Meldanix RPA Login Service" : x));
                 launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
                 new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
                 var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
@@ -40,7 +42,7 @@ namespace TORBEDOR.Launcher.Tests.UI
                 var configXml = Path.Combine(writable, "Plugins", "config.xml");
 
                 plugin.CommandList.Single(x => x.Identifier == "Install").Command.Execute(null);
-                Assert.True(Wait.Until(() => plugin.CommandStatus == OperationStatusEnum.Custom && !plugin.IsProcessing, 30000), plugin.CommandStatus.ToString());
+                Assert.True(Wait.Until(() => plugin.CommandStatus == OperationStatusEnum.Custom && !plugin.IsProcessing, 30000), plugin.CommandStatus + string.Join(";", Directory.GetFileSystemEntries(launcher.Workspace.Root, "*", SearchOption.AllDirectories).Where(x => !x.Contains("msi-state"))));
                 var metadata = launcher.Workspace.Combine("Programs", "Login Service", "Plugins", "AuditPlugin", "metadata.xml");
                 Assert.True(File.Exists(metadata));
                 plugin.DisableCommand.Execute(null);

@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using LicenseServer;
 using TORBEDOR.Launcher.Util;
 using TORBEDOR.Launcher.Util.Exceptions;
 using Xunit;
@@ -14,31 +15,32 @@ using Xunit;
 namespace TORBEDOR.Launcher.Tests.Util
 {
     /// <summary>
-    /// DownloadUtil and FileCheckSumValidation against a small HttpListener on 127.0.0.1.
+    /// DownloadUtil and FileCheckSumValidation against the LicenseServer stand-in's file server on 127.0.0.1.
     /// </summary>
     public class DownloadTests : IDisposable
     {
         private readonly byte[] _content = new byte[1024 * 1024];
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly LicenseServerHost _server;
         private readonly string _baseUrl;
-        private readonly string _targetDir = Path.Combine(Path.GetTempPath(), "DownloadTests-" + Guid.NewGuid().ToString("N"));
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "DownloadTests-" + Guid.NewGuid().ToString("N"));
+        private readonly string _targetDir;
 
         public DownloadTests()
         {
             new Random(5).NextBytes(_content);
-            _baseUrl = $"http://127.0.0.1:{FreePort()}/";
-            _listener.Prefixes.Add(_baseUrl);
-            _listener.Start();
-            Task.Run(Serve);
+            _targetDir = Path.Combine(_root, "target");
+            Directory.CreateDirectory(Path.Combine(_root, "served"));
+            File.WriteAllBytes(Path.Combine(_root, "served", "file.bin"), _content);
+            File.WriteAllText(Path.Combine(_root, "served", LicenseServerHost.DefaultDataFileName), "{}");
+            _server = new LicenseServerHost(Path.Combine(_root, "served"));
+            _server.Start();
+            _baseUrl = _server.BaseUrl;
         }
 
         public void Dispose()
         {
-            _listener.Close();
-            if (Directory.Exists(_targetDir))
-            {
-                Directory.Delete(_targetDir, true);
-            }
+            _server.Dispose();
+            Directory.Delete(_root, true);
         }
 
         [Fact]
@@ -132,50 +134,6 @@ namespace TORBEDOR.Launcher.Tests.Util
             using (var md5 = MD5.Create())
             {
                 return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", string.Empty);
-            }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        private void Serve()
-        {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = _listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-
-                try
-                {
-                    if (context.Request.Url.AbsolutePath == "/file.bin")
-                    {
-                        context.Response.ContentLength64 = _content.Length;
-                        context.Response.OutputStream.Write(_content, 0, _content.Length);
-                    }
-                    else
-                    {
-                        context.Response.StatusCode = 404;
-                    }
-
-                    context.Response.Close();
-                }
-                catch (Exception)
-                {
-                    // the client went away (cancelled download)
-                }
             }
         }
     }

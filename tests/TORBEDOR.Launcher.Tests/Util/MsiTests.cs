@@ -11,8 +11,10 @@ namespace TORBEDOR.Launcher.Tests.Util
 {
     /// <summary>
     /// MsiUtil and InstallStatusService on the Windows Installer stand-in (libmsi.so beside this
-    /// assembly), with its state in a temp folder. One class, so its tests never share the state.
+    /// assembly), with its state in a temp folder. The state variable is process-wide, so the class
+    /// joins the AppDataCollection, whose tests never run at the same time.
     /// </summary>
+    [Collection(TORBEDOR.Launcher.Tests.Logic.AppDataCollection.Name)]
     public class MsiTests : IDisposable
     {
         private readonly string _root;
