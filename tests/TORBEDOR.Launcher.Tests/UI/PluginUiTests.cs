@@ -29,6 +29,8 @@ namespace TORBEDOR.Launcher.Tests.UI
                     $"<configuration><appSettings><add key=\"WritablePath\" value=\"{writable}\" /></appSettings></configuration>"));
                 // The installed product's name as the module names its folder for 1.37 and later (plug-ins go there).
                 launcher.EditPackage("1.38.0.0", lines => lines.Select(x => x.StartsWith("ProductName=") ? "ProductName=Meldanix RPA Login Service" : x));
+                // The product's Plugins folder, which its package lays down (PluginConfigManager reads it).
+                launcher.AddPackageFile("1.38.0.0", "Plugins/readme.txt", Encoding.UTF8.GetBytes("plug-ins"));
                 launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
                 new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
                 var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
@@ -42,18 +44,23 @@ namespace TORBEDOR.Launcher.Tests.UI
                 var configXml = Path.Combine(writable, "Plugins", "config.xml");
 
                 plugin.CommandList.Single(x => x.Identifier == "Install").Command.Execute(null);
-                Assert.True(Wait.Until(() => plugin.CommandStatus == OperationStatusEnum.Custom && !plugin.IsProcessing, 30000), plugin.CommandStatus + string.Join(";", Directory.GetFileSystemEntries(launcher.Workspace.Root, "*", SearchOption.AllDirectories).Where(x => !x.Contains("msi-state"))));
-                var metadata = launcher.Workspace.Combine("Programs", "Login Service", "Plugins", "AuditPlugin", "metadata.xml");
+                Assert.True(Wait.Until(() => plugin.CommandStatus == OperationStatusEnum.Custom && !plugin.IsProcessing, 30000));
+                var metadata = launcher.Workspace.Combine("Programs", "Meldanix RPA Login Service", "Plugins", "AuditPlugin", "metadata.xml");
                 Assert.True(File.Exists(metadata));
                 plugin.DisableCommand.Execute(null);
                 Assert.Equal("false", Enabled(configXml));
+                // Shown again (the list is rebuilt), the disabled plug-in is offered Enable, not Disable.
+                details.RefreshPluginList();
+                plugin = Assert.Single(details.PluginItemViewModels);
+                Assert.False(plugin.PluginIsEnabled);
                 Assert.True(plugin.ContextItemProductEnabledVisibility);
+                Assert.False(plugin.ContextItemProductDisabledVisibility);
                 plugin.EnableCommand.Execute(null);
                 Assert.Equal("true", Enabled(configXml));
 
                 plugin.UninstallCommand.Execute(null);
                 Assert.True(Wait.Until(() => !File.Exists(metadata)));
-                Assert.Equal(OperationStatusEnum.Install, Assert.Single(details.PluginItemViewModels).CommandStatus);
+                Assert.True(Wait.Until(() => details.PluginItemViewModels.SingleOrDefault()?.CommandStatus == OperationStatusEnum.Install));
             }
         }
 

@@ -51,5 +51,24 @@ namespace TORBEDOR.Launcher.Tests.UI
                 Assert.True(tile.ContextItemInstallVisibility);
             }
         }
+
+        [Fact]
+        public void Tile_InstallWithACorruptDownload_ShowsTheErrorAndStaysUninstalled()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                launcher.Server.EditData(data => data["releases"].Single(x => (string)x["version"] == "1.38.0.0")["files"][0]["checksum"] = "00000000000000000000000000000000");
+                new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
+                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
+                var module = launcher.LauncherService.ProductModuleMapping.Values.Single();
+
+                tile.InstallProductCommand.Execute(null);
+
+                Assert.True(Wait.Until(() => tile.MoreInfoButtonVisibility, 60000));
+                Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Install && !tile.ProductInteractionViewModel.IsProcessing));
+                Assert.True(tile.ErrorOccured);
+                Assert.Null(new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode));
+            }
+        }
     }
 }

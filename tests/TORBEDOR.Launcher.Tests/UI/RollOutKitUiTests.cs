@@ -23,32 +23,34 @@ namespace TORBEDOR.Launcher.Tests.UI
         public void Wizard_OffersTheProductsAndKitTypes_TheRefusedLicenceKeyStopsTheKit()
         {
             var userProfile = System.Environment.GetEnvironmentVariable("USERPROFILE");
-            using (var launcher = new LauncherHarness())
             try
             {
-                // The kit folders lie under the Windows user profile, here the test's workspace.
-                System.Environment.SetEnvironmentVariable("USERPROFILE", launcher.Workspace.Root);
-                launcher.SignIn();
-                // The locator the shell built (its services are static): the top bar creates the wizard with it.
-                var locator = new LauncherServiceLocator();
-                locator.Register<IEventAggregator>(launcher.EventAggregator);
-                locator.Register<IValidationService>(new ValidationService());
-                locator.Register<IDialogHandler>(launcher.Dialogs);
-                locator.Register<IWindowManager>(launcher.WindowManager);
-                locator.Register<ILauncherService>(launcher.LauncherService);
-                locator.Register(launcher.LicenseService);
-                var wizard = new RollOutKitWizardViewModel(locator);
-                var steps = wizard.Steps.ToList();
+                using (var launcher = new LauncherHarness())
+                {
+                    // The kit folders lie under the Windows user profile, here the test's workspace.
+                    System.Environment.SetEnvironmentVariable("USERPROFILE", launcher.Workspace.Root);
+                    launcher.SignIn();
+                    // The locator the shell built (its services are static): the top bar creates the wizard with it.
+                    var locator = new LauncherServiceLocator();
+                    locator.Register<IEventAggregator>(launcher.EventAggregator);
+                    locator.Register<IValidationService>(new ValidationService());
+                    locator.Register<IDialogHandler>(launcher.Dialogs);
+                    locator.Register<IWindowManager>(launcher.WindowManager);
+                    locator.Register<ILauncherService>(launcher.LauncherService);
+                    locator.Register(launcher.LicenseService);
+                    var wizard = new RollOutKitWizardViewModel(locator);
+                    var steps = wizard.Steps.ToList();
 
-                wizard.ActiveStep = steps[0];
-                var selection = (SoftwareSelectionViewModel)steps[0].Content;
-                Assert.Equal("Login Service", Assert.Single(selection.SoftwareSelectionItemViewModels).InstallationStatus.Product.Name);
-                Assert.Equal(new[] { ProductDownloadFileTypeEnum.msi, ProductDownloadFileTypeEnum.zip },
-                    ((ParametersViewModel)steps[1].Content).ProductDownloadFileTypes);
+                    wizard.ActiveStep = steps[0];
+                    var selection = (SoftwareSelectionViewModel)steps[0].Content;
+                    Assert.Equal("Login Service", Assert.Single(selection.SoftwareSelectionItemViewModels).InstallationStatus.Product.Name);
+                    Assert.Equal(new[] { ProductDownloadFileTypeEnum.msi, ProductDownloadFileTypeEnum.zip },
+                        ((ParametersViewModel)steps[1].Content).ProductDownloadFileTypes);
 
-                selection.SelectAll.Execute(null);
-                // The licence endpoint refuses every key: no kit is built without one.
-                Assert.ThrowsAny<LicenseException>(() => wizard.ContinueCommand.Execute(null));
+                    selection.SelectAll.Execute(null);
+                    // The licence endpoint refuses every key: no kit is built without one.
+                    Assert.ThrowsAny<LicenseException>(() => wizard.ContinueCommand.Execute(null));
+                }
             }
             finally
             {
