@@ -158,18 +158,23 @@ namespace TORBEDOR.Launcher.Tests.Products
                 session.SignIn();
                 var version = new Version(V138);
                 var status = await session.Module.InstallProductAsync(session.Product, await session.Download(V138), session.InstallRoot);
-                var exe = Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe");
-                var written = File.ReadAllText(exe + ".config");
+                var written = File.ReadAllText(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe.config"));
                 var environment = new EnvironmentData
                 {
                     Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", EnvironmentUser = "launcher",
                     Password = new CryptoHelper().Encrypt("secret")
                 };
                 var item = new RollOutKitItem { Product = session.Product, LauncherModule = session.Module, ReleaseVersion = version };
-                var kitProvider = new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, session.InstallRoot, item, environment);
 
                 // The shell's path takes the key from the licence service, which the stand-in refuses; a kit may have none.
                 session.Module.Configure(version, new ModuleParameterProviderUi(status, session.LicenseService), ConfigurationModeEnum.Installer);
+                Assert.Equal(written, File.ReadAllText(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe.config")));
+                // A kit holds the product in a folder named by its distribution package.
+                var kit = session.Workspace.Combine("Kit");
+                Directory.CreateDirectory(kit);
+                Directory.Move(session.InstallDirectory, Path.Combine(kit, "Login Service"));
+                var exe = Path.Combine(kit, "Login Service", "Service", "AM.LoginService.Host.exe");
+                var kitProvider = new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, kit, item, environment);
                 session.Module.Configure(version, kitProvider, ConfigurationModeEnum.Standard);
                 Assert.Equal(written, File.ReadAllText(exe + ".config"));
 
@@ -299,7 +304,7 @@ namespace TORBEDOR.Launcher.Tests.Products
 
             public string InstallRoot => Workspace.Combine("Programs");
 
-            public string InstallDirectory => Path.Combine(InstallRoot, "Login Service");
+            public string InstallDirectory => Path.Combine(InstallRoot, "Meldanix RPA Login Service");
 
             /// <summary>
             /// Signs in and composes the modules, as the shell does after its login event.

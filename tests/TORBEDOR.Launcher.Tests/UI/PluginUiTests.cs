@@ -27,8 +27,6 @@ namespace TORBEDOR.Launcher.Tests.UI
                 var writable = launcher.Workspace.Combine("Writable");
                 launcher.AddPackageFile("1.38.0.0", "Login.Service.exe.config", Encoding.UTF8.GetBytes(
                     $"<configuration><appSettings><add key=\"WritablePath\" value=\"{writable}\" /></appSettings></configuration>"));
-                // The installed product's name as the module names its folder for 1.37 and later (plug-ins go there).
-                launcher.EditPackage("1.38.0.0", lines => lines.Select(x => x.StartsWith("ProductName=") ? "ProductName=Meldanix RPA Login Service" : x));
                 // The product's Plugins folder, which its package lays down (PluginConfigManager reads it).
                 launcher.AddPackageFile("1.38.0.0", "Plugins/readme.txt", Encoding.UTF8.GetBytes("plug-ins"));
                 launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
