@@ -275,6 +275,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             }
 
             TempFiles.DeleteTempDirectory(TempFiles.GetTempFolderPath());
+            _rollOutKitService?.Cancel();
             _rollOutKitService?.Cleanup(DownloadFolderTemp);
             DialogHost.CloseDialogCommand.Execute(null, null);
         }
