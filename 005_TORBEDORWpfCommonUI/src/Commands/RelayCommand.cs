@@ -6,39 +6,16 @@ namespace TORBEDOR.Wpf.Common.UI.Commands
     /// <summary>
     /// A command that runs a delegate, optionally guarded by another.
     /// </summary>
-    public class RelayCommand : ICommand
+    public class RelayCommand : RelayCommand<object>
     {
-        private readonly Action<object> _execute;
-        private readonly Predicate<object> _canExecute;
-
         /// <summary>
         /// Initializes a new instance of the <see cref="RelayCommand" /> class.
         /// </summary>
         /// <param name="execute">Runs when the command executes.</param>
         /// <param name="canExecute">Tells whether the command can execute; null means always.</param>
         public RelayCommand(Action<object> execute, Predicate<object> canExecute = null)
+            : base(execute, canExecute)
         {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
-        }
-
-        /// <inheritdoc />
-        public event EventHandler CanExecuteChanged
-        {
-            add => CommandManager.RequerySuggested += value;
-            remove => CommandManager.RequerySuggested -= value;
-        }
-
-        /// <inheritdoc />
-        public bool CanExecute(object parameter)
-        {
-            return _canExecute == null || _canExecute(parameter);
-        }
-
-        /// <inheritdoc />
-        public void Execute(object parameter)
-        {
-            _execute(parameter);
         }
     }
 
