@@ -89,6 +89,16 @@ namespace TORBEDOR.Launcher.Logic.Configuration
         }
 
         /// <summary>
+        /// The URL set in the development section, else the fixed URL.
+        /// </summary>
+        public static string GetUrl(Func<IDevelopmentConfiguration, string> setting, string fixedUrl)
+        {
+            var developmentConfiguration = new DevelopmentConfiguration();
+            var url = developmentConfiguration.SectionExists ? setting(developmentConfiguration) : null;
+            return string.IsNullOrWhiteSpace(url) ? fixedUrl : url;
+        }
+
+        /// <summary>
         /// The URL of the component product codes file; empty for the fixed URL.
         /// </summary>
         public string ComponentProductCodesUrl

@@ -11,17 +11,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 {
     public class ComponentVersionService
     {
-        private readonly Uri _uri = new Uri(GetComponentProductCodesUrl(@"https://downloads.vendor.example/Public/Launcher/ProductCodes/RPA_Components_ProductCodes.csv"));
-
-        /// <summary>
-        /// The URL of the code list set in the Development section, else the fixed URL.
-        /// </summary>
-        private static string GetComponentProductCodesUrl(string fixedUrl)
-        {
-            var developmentConfiguration = new DevelopmentConfiguration();
-            var url = developmentConfiguration.SectionExists ? developmentConfiguration.ComponentProductCodesUrl : null;
-            return string.IsNullOrWhiteSpace(url) ? fixedUrl : url;
-        }
+        private readonly Uri _uri = new Uri(DevelopmentConfiguration.GetUrl(x => x.ComponentProductCodesUrl, @"https://downloads.vendor.example/Public/Launcher/ProductCodes/RPA_Components_ProductCodes.csv"));
 
         /// <summary>
         /// Returns null when the download yields no stream; any other failure, including a

@@ -93,9 +93,9 @@ namespace TORBEDOR.Launcher.Logic.Services
                 LogExtension.ExtendedLogging("Download vcRedist");
                 if (Environment.Is64BitOperatingSystem)
                 {
-                    client.DownloadFile(new Uri(_downloadSourceUri, GetDownloadUrl(x => x.VcRedistX64Url, Definitions.Urls.VcRedistX64)), _downloadPathX64);
+                    client.DownloadFile(new Uri(_downloadSourceUri, DevelopmentConfiguration.GetUrl(x => x.VcRedistX64Url, Definitions.Urls.VcRedistX64)), _downloadPathX64);
                 }
-                client.DownloadFile(new Uri(_downloadSourceUri, GetDownloadUrl(x => x.VcRedistX86Url, Definitions.Urls.VcRedistX86)), _downloadPathX86);
+                client.DownloadFile(new Uri(_downloadSourceUri, DevelopmentConfiguration.GetUrl(x => x.VcRedistX86Url, Definitions.Urls.VcRedistX86)), _downloadPathX86);
             }
             catch (Exception ex)
             {
@@ -152,16 +152,6 @@ namespace TORBEDOR.Launcher.Logic.Services
             }
 
             Directory.CreateDirectory(_downloadPath);
-        }
-
-        /// <summary>
-        /// The download URL set in the Development section, else the fixed URL.
-        /// </summary>
-        private static string GetDownloadUrl(Func<IDevelopmentConfiguration, string> setting, string fixedUrl)
-        {
-            var developmentConfiguration = new DevelopmentConfiguration();
-            var url = developmentConfiguration.SectionExists ? setting(developmentConfiguration) : null;
-            return string.IsNullOrWhiteSpace(url) ? fixedUrl : url;
         }
 
         /// <summary>
