@@ -1,6 +1,7 @@
 // Stand-in for Caliburn.Micro's ViewModelBinder (WPF platform package, not served here).
 // Bind sets the view's DataContext, applies Caliburn's x:Name conventions (ConventionManager) and attaches the
-// view to the model (IViewAware), so TryCloseAsync closes it.
+// view to the model (IViewAware), so TryCloseAsync closes it; attaching runs the model's OnViewLoaded through the
+// platform provider (XamlPlatformProvider: once, when the view has loaded).
 
 using System.Windows;
 
@@ -29,19 +30,7 @@ namespace Caliburn.Micro
             if (viewModel is IViewAware viewAware)
             {
                 viewAware.AttachView(view, context);
-                if (view is FrameworkElement element)
-                {
-                    element.Loaded += (sender, args) => ViewLoaded(viewAware, element);
-                }
             }
-        }
-
-        private static void ViewLoaded(IViewAware viewAware, FrameworkElement element)
-        {
-            // ViewAware.OnViewLoaded is protected; Caliburn's binder reaches it the same way.
-            typeof(ViewAware).GetMethod("OnViewLoaded",
-                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                ?.Invoke(viewAware, new object[] { element });
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Caliburn.Micro's XamlPlatformProvider (WPF platform package, not served here).
-// Runs Caliburn's UI-thread work on the WPF dispatcher and closes a model's window when the model is closed
+// Runs Caliburn's UI-thread work on the WPF dispatcher, runs a model's OnViewLoaded once its view has loaded,
+// and closes a model's window when the model is closed
 // (Screen.TryCloseAsync). Set as PlatformProvider.Current at the start of a WPF program.
 
 using System;
@@ -41,6 +42,26 @@ namespace Caliburn.Micro
             else
             {
                 _dispatcher.Invoke(action);
+            }
+        }
+
+        /// <inheritdoc />
+        public override void ExecuteOnFirstLoad(object view, Action<object> handler)
+        {
+            // A view that is not loaded yet runs the handler on its first Loaded event only.
+            if (view is FrameworkElement element && !element.IsLoaded)
+            {
+                RoutedEventHandler loaded = null;
+                loaded = (sender, args) =>
+                {
+                    element.Loaded -= loaded;
+                    handler(view);
+                };
+                element.Loaded += loaded;
+            }
+            else
+            {
+                handler(view);
             }
         }
 

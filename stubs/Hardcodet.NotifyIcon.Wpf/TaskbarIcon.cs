@@ -1,7 +1,7 @@
 // Stand-in for Hardcodet.NotifyIcon.Wpf (not served here): the TaskbarIcon element with only the
-// members that its callers use (008's TaskbarIconAddOn, 012's tray view): the IconSource, ToolTipText
-// and DoubleClickCommand dependency properties and the Icon shown in the notification area. It keeps
-// what it is given; no shell icon is created, so nothing is clicked.
+// members that its callers use (008's TaskbarIconAddOn, 012's tray view and view model): the IconSource,
+// ToolTipText and DoubleClickCommand dependency properties, the Icon shown in the notification area and
+// ShowBalloonTip. It keeps what it is given; no shell icon or balloon is created, so nothing is clicked.
 using System.Drawing;
 using System.Windows;
 using System.Windows.Input;
@@ -75,5 +75,29 @@ namespace Hardcodet.Wpf.TaskbarNotification
         /// Gets or sets the icon that the notification area shows.
         /// </summary>
         public Icon Icon { get; set; }
+
+        /// <summary>
+        /// Gets the title, message and icon of the balloon tip shown last.
+        /// </summary>
+        public (string Title, string Message, BalloonIcon Icon) LastBalloonTip { get; private set; }
+
+        /// <summary>
+        /// Shows a balloon tip over the icon.
+        /// </summary>
+        public void ShowBalloonTip(string title, string message, BalloonIcon symbol)
+        {
+            LastBalloonTip = (title, message, symbol);
+        }
+    }
+
+    /// <summary>
+    /// The symbol of a balloon tip.
+    /// </summary>
+    public enum BalloonIcon
+    {
+        None,
+        Info,
+        Warning,
+        Error
     }
 }

@@ -1,3 +1,5 @@
+using TORBEDOR.Wpf.Common.UI.Events;
+
 namespace TORBEDOR.Wpf.Common.UI.Services
 {
     /// <summary>
@@ -7,5 +9,14 @@ namespace TORBEDOR.Wpf.Common.UI.Services
     {
         /// <summary>Gets or sets whether notifications are shown.</summary>
         public static bool Show { get; set; }
+
+        /// <summary>
+        /// Whether the tray shows a notification: when notifications are on, or always for one that
+        /// must always show.
+        /// </summary>
+        public static bool IsShown(NotificationEvent notification)
+        {
+            return Show || notification.ShowAlways;
+        }
     }
 }

@@ -18,12 +18,14 @@ using TORBEDOR.License.Api.Interfaces;
 using TORBEDOR.Wpf.Common.UI.Base;
 using TORBEDOR.Wpf.Common.UI.Commands;
 using TORBEDOR.Wpf.Common.UI.DllImport;
+using TORBEDOR.Wpf.Common.UI.Enums;
 using TORBEDOR.Wpf.Common.UI.Events;
 using TORBEDOR.Wpf.Common.UI.Services;
 using TORBEDOR.Wpf.Common.UI.Validations;
 using TORBEDOR.Wpf.Common.UI.ViewModels.Base;
 using TORBEDOR.Wpf.Common.UI.ViewModels.Tray;
 using Caliburn.Micro;
+using Hardcodet.Wpf.TaskbarNotification;
 
 namespace TORBEDOR.Launcher.UI.ViewModels
 {
@@ -136,6 +138,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                 case UpdateAvailableEvent updateAvailableEvent:
                     ShowUpdateAvailable(updateAvailableEvent);
                     break;
+
+                case NotificationEvent notificationEvent when NotificationService.IsShown(notificationEvent):
+                    ShowNotification(notificationEvent);
+                    break;
             }
             return Task.CompletedTask;
         }
@@ -184,6 +190,18 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                 return true;
             }
             return false;
+        }
+
+        private void ShowNotification(NotificationEvent notificationEvent)
+        {
+            var balloonIcon = notificationEvent.Icon switch
+            {
+                NotifyIconEnum.Error => BalloonIcon.Error,
+                NotifyIconEnum.Warning => BalloonIcon.Warning,
+                NotifyIconEnum.None => BalloonIcon.None,
+                _ => BalloonIcon.Info
+            };
+            (GetView() as TaskbarIcon)?.ShowBalloonTip(notificationEvent.Title, notificationEvent.Message, balloonIcon);
         }
 
         private void ShowUpdateAvailable(UpdateAvailableEvent updateAvailableEvent)

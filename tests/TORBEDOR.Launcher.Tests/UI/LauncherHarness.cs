@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using LicenseServer;
 using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
-using System.Xml.Linq;
 using Caliburn.Micro;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Services;
@@ -41,22 +40,14 @@ namespace TORBEDOR.Launcher.Tests.UI
             AppData = new AppDataScope();
             Workspace = new Workspace();
             Server = new LicenseServerFixture();
-            Directory.CreateDirectory(Path.Combine(Server.DataFolder, "Launcher"));
-            new XDocument(new XElement("LatestVersionInfo", new XElement("UpdateData",
-                new XElement("LatestVersion", "0.0.0.1"),
-                new XElement("LatestUpdateFileName", "AM.Launcher_0.0.0.1.msi"),
-                new XElement("RequiredVcRedistributablePackageVersion", "10.0.40219")))).Save(Path.Combine(Server.DataFolder, "Launcher", "LatestVersion.xml"));
-            Directory.CreateDirectory(Path.Combine(Server.DataFolder, "ExternalComponents"));
-            File.WriteAllText(Path.Combine(Server.DataFolder, "ExternalComponents", "vcredist_x64.exe"), "x64 redistributable");
-            File.WriteAllText(Path.Combine(Server.DataFolder, "ExternalComponents", "vcredist_x86.exe"), "x86 redistributable");
-            File.WriteAllText(Path.Combine(Server.DataFolder, "Launcher", "ProductCodes.csv"), "ComponentCode;UpgradeCode;Name" + Environment.NewLine);
             // The launcher configuration file as the configuration creates it on the first start.
             Assert.False(new DevelopmentConfiguration().SectionExists);
             Workspace.EnableDevelopmentSection(AppData.ConfigurationDirectory).UseTestRepoForMainUpdates = true;
+            // The Development settings of README's try, pointed at the stand-in's data (its Launcher/ folder).
             new DevelopmentConfiguration().TestRepoForMainUpdatesUrl = Server.Server.BaseUrl + "Launcher/";
-            new DevelopmentConfiguration().ComponentProductCodesUrl = Server.Server.BaseUrl + "Launcher/ProductCodes.csv";
-            new DevelopmentConfiguration().VcRedistX64Url = Server.Server.BaseUrl + "ExternalComponents/vcredist_x64.exe";
-            new DevelopmentConfiguration().VcRedistX86Url = Server.Server.BaseUrl + "ExternalComponents/vcredist_x86.exe";
+            new DevelopmentConfiguration().ComponentProductCodesUrl = Server.Server.BaseUrl + "Launcher/ProductCodes/RPA_Components_ProductCodes.csv";
+            new DevelopmentConfiguration().VcRedistX64Url = Server.Server.BaseUrl + "ExternalComponents/VC2010/vcredist_x64.exe";
+            new DevelopmentConfiguration().VcRedistX86Url = Server.Server.BaseUrl + "ExternalComponents/VC2010/vcredist_x86.exe";
             new SettingsConfiguration().InstallationPath = Workspace.Combine("Programs");
 
             LicenseService = Server.CreateService();

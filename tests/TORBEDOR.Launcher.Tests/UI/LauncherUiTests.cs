@@ -7,6 +7,9 @@ using TORBEDOR.Launcher.Tests.WpfCommon;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.UI.ViewModels.Settings;
 using TORBEDOR.Launcher.UI.ViewModels.Settings.Environments;
+using TORBEDOR.Wpf.Common.UI.Enums;
+using TORBEDOR.Wpf.Common.UI.Events;
+using TORBEDOR.Wpf.Common.UI.Services;
 using TORBEDOR.Wpf.Common.UI.ViewModels.Controls.EnvironmentControls;
 using Xunit;
 
@@ -106,6 +109,26 @@ namespace TORBEDOR.Launcher.Tests.UI
 
                 var proxyWritten = new ProxyConfiguration();
                 Assert.Equal(new object[] { false, "127.0.0.1", "3128" }, new object[] { proxyWritten.IsAutoDetect, proxyWritten.Address, proxyWritten.Port });
+            }
+        }
+
+        [Fact]
+        public void Notifications_ShownWhileTheSettingIsOn_AndAlwaysForThoseThatMustShow()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                launcher.SignIn();
+                launcher.Shell.TopBarViewModel.Settings(null);
+                var general = Assert.IsType<SettingsViewModel>(((SettingsTabViewModel)launcher.Shell.ActiveItem).ActiveItem);
+                var notification = new NotificationEvent("Update installed", "Latest version");
+                var error = new NotificationEvent("Error occured", "Failed", NotifyIconEnum.Error, true);
+
+                general.ShowNotifications = false;
+                Assert.False(NotificationService.IsShown(notification));
+                Assert.True(NotificationService.IsShown(error));
+
+                general.ShowNotifications = true;
+                Assert.True(NotificationService.IsShown(notification));
             }
         }
 
