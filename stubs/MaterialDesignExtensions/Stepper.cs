@@ -1,7 +1,8 @@
 // Stand-in for MaterialDesignExtensions.Controls.Stepper (not served here): the wizard control that the launcher's
 // roll-out kit wizard view uses. It holds the steps and the active step, and handles its routed commands
 // ContinueCommand/BackCommand/CancelCommand (raised by the buttons inside it): it runs the bound navigation command
-// first, then moves the active step forward or back. The content (the step's view and the buttons) comes from the view.
+// first, then moves the active step forward or back; Continue goes on only while the bound continue command can
+// execute. The content (the step's view and the buttons) comes from the view.
 
 using System.Collections;
 using System.Linq;
@@ -52,7 +53,8 @@ namespace MaterialDesignExtensions.Controls
         /// </summary>
         public Stepper()
         {
-            CommandBindings.Add(new CommandBinding(ContinueCommand, (sender, args) => Navigate(ContinueNavigationCommand, 1)));
+            CommandBindings.Add(new CommandBinding(ContinueCommand, (sender, args) => Navigate(ContinueNavigationCommand, 1),
+                (sender, args) => args.CanExecute = ContinueNavigationCommand?.CanExecute(null) ?? true));
             CommandBindings.Add(new CommandBinding(BackCommand, (sender, args) => Navigate(BackNavigationCommand, -1)));
             CommandBindings.Add(new CommandBinding(CancelCommand, (sender, args) => Navigate(CancelNavigationCommand, 0)));
         }

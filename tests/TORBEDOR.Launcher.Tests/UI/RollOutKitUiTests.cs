@@ -20,7 +20,7 @@ namespace TORBEDOR.Launcher.Tests.UI
     public class RollOutKitUiTests
     {
         [Fact]
-        public void Wizard_OffersTheProductsAndKitTypes_TheRefusedLicenceKeyStopsTheKit()
+        public void Wizard_OpensOnItsFirstStep_GoesOnOnlyWithAProductChecked_TheRefusedLicenceKeyStopsTheKit()
         {
             var userProfile = System.Environment.GetEnvironmentVariable("USERPROFILE");
             try
@@ -41,13 +41,17 @@ namespace TORBEDOR.Launcher.Tests.UI
                     var wizard = new RollOutKitWizardViewModel(locator);
                     var steps = wizard.Steps.ToList();
 
-                    wizard.ActiveStep = steps[0];
+                    // The stepper's two-way binding takes the wizard's active step when the view opens.
+                    Assert.Same(steps[0], wizard.ActiveStep);
                     var selection = (SoftwareSelectionViewModel)steps[0].Content;
                     Assert.Equal("Login Service", Assert.Single(selection.SoftwareSelectionItemViewModels).InstallationStatus.Product.Name);
                     Assert.Equal(new[] { ProductDownloadFileTypeEnum.msi, ProductDownloadFileTypeEnum.zip },
                         ((ParametersViewModel)steps[1].Content).ProductDownloadFileTypes);
 
-                    selection.SelectAll.Execute(null);
+                    // The stepper's Continue asks the continue command first: nothing checked, no going on.
+                    Assert.False(wizard.ContinueCommand.CanExecute(null));
+                    Assert.PropertyChanged(selection, nameof(selection.CanCreate), () => selection.SelectAll.Execute(null));
+                    Assert.True(wizard.ContinueCommand.CanExecute(null));
                     // The licence endpoint refuses every key: no kit is built without one.
                     Assert.ThrowsAny<LicenseException>(() => wizard.ContinueCommand.Execute(null));
                 }

@@ -30,10 +30,12 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             _parameterStep = new ParametersStep(LauncherServiceLocator);
             _downloadStep = new DownloadStep(LauncherServiceLocator);
 
-            ContinueCommand = new RelayCommand(Continue);
+            ContinueCommand = new RelayCommand(Continue, CanContinue);
             BackCommand = new RelayCommand(Back);
             CancelCommand = new RelayCommand(Cancel);
 
+            // The wizard opens on its first step: the stepper's two-way ActiveStep binding takes this value.
+            ActiveStep = _softwareSelectionStep;
         }
 
         public IStep ActiveStep
@@ -49,12 +51,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         public ICommand CancelCommand { get; set; }
 
         /// <summary>
-        /// The first step here is a new instance, not _softwareSelectionStep; Continue works only
-        /// because it compares Content types.
+        /// The same step instances on every read, so the stepper finds the active step among them.
         /// </summary>
         public IEnumerable<IStep> Steps => new List<IStep>()
         {
-            new SoftwareVersionSelectionStep(LauncherServiceLocator),
+            _softwareSelectionStep,
             _parameterStep,
             _downloadStep
         };
@@ -75,6 +76,14 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             {
                 _downloadViewModel = (DownloadViewModel) _downloadStep.Content;
             }
+        }
+
+        /// <summary>
+        /// The selection step goes on only while a product is checked.
+        /// </summary>
+        private bool CanContinue(object parameter)
+        {
+            return !(ActiveStep.Content is SoftwareSelectionViewModel selection) || selection.CanCreate;
         }
 
         public void Back(object parameter)

@@ -77,8 +77,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         {
             get
             {
-                // Computed from the item check states on every read, so the value passed to the
-                // setter is stored but never returned.
+                // Computed from the item check states on every read; the setter raises the change when it flips.
                 return SoftwareSelectionItemViewModels.Any(x => x.IsChecked);
             }
             set
@@ -117,7 +116,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                 // selectable row.
                 if (module.Value != null && module.Value.ModuleType == Contract.Enums.ModuleTypeEnum.Installable)
                 {
-                    SoftwareSelectionItemViewModels.Add(new SoftwareSelectionItemViewModel(LauncherServiceLocator, installationStatus, module.Value));
+                    var item = new SoftwareSelectionItemViewModel(LauncherServiceLocator, installationStatus, module.Value);
+                    // Passes the recomputed value through the setter, which raises the change for the view.
+                    item.PropertyChanged += (sender, args) => CanCreate = CanCreate;
+                    SoftwareSelectionItemViewModels.Add(item);
                 }
             }
         }
