@@ -78,7 +78,7 @@ namespace TORBEDOR.Launcher.Tests.UI
         }
 
         [Fact]
-        public void Settings_GeneralDeveloperAndProxyPages_WriteTheirSettings()
+        public void Settings_GeneralPageShowsItsList_GeneralDeveloperAndProxyPages_WriteTheirSettings()
         {
             using (var launcher = new LauncherHarness())
             {
@@ -86,6 +86,7 @@ namespace TORBEDOR.Launcher.Tests.UI
                 launcher.Shell.TopBarViewModel.Settings(null);
                 var settings = Assert.IsType<SettingsTabViewModel>(launcher.Shell.ActiveItem);
                 var general = Assert.IsType<SettingsViewModel>(settings.ActiveItem);
+                Assert.True(general.VisibilityListStackPanel);
 
                 general.ShowNotifications = false;
                 general.LoggingEnabled = true;

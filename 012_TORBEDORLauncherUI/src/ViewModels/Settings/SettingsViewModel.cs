@@ -282,6 +282,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
             }
 
             UpdateAvailableBusyVisibility = UpdateService.IsUpdating;
+            ChangeViewState(false);
         }
 
         #region Actions
@@ -351,7 +352,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
         {
             BusyIndicatorText = busyText;
             VisibilityBusyStackPanel = isBusy;
-            VisibilityListStackPanel = isBusy;
+            VisibilityListStackPanel = !isBusy;
         }
 
         /// <summary>
