@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Input;
 
 namespace TORBEDOR.Launcher.UI.Views {
     public partial class ShellView : Window {
@@ -9,6 +10,13 @@ namespace TORBEDOR.Launcher.UI.Views {
         /// </summary>
         public ShellView() {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The window has no system title bar (WindowStyle None): it moves when dragged with the left mouse button.
+        /// </summary>
+        private void OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
+            DragMove();
         }
     }
 }
