@@ -12,19 +12,21 @@ namespace TORBEDOR.Launcher.Util
     public class ProcessUtil
     {
         /// <summary>
-        /// Starts the executable in the folder if it exists there.
+        /// Starts the executable found in the folder or one of its subfolders (where the product installs it).
         /// </summary>
         /// <returns>The started process, or null when the file does not exist.</returns>
         public Process StartProcessIfFileExists(string directory, string executableFileName)
         {
-            var path = Path.Combine(directory ?? string.Empty, executableFileName ?? string.Empty);
-            if (!File.Exists(path))
+            var path = Directory.Exists(directory)
+                ? Directory.EnumerateFiles(directory, executableFileName ?? string.Empty, SearchOption.AllDirectories).FirstOrDefault()
+                : null;
+            if (path == null)
             {
-                LogHelper.LogError($"Executable {path} not found.");
+                LogHelper.LogError($"Executable {executableFileName} not found in {directory}.");
                 return null;
             }
 
-            return Process.Start(new ProcessStartInfo(path) { WorkingDirectory = directory });
+            return Process.Start(new ProcessStartInfo(path) { WorkingDirectory = Path.GetDirectoryName(path) });
         }
 
         /// <summary>

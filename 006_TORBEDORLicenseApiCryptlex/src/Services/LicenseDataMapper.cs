@@ -11,8 +11,9 @@ namespace TORBEDOR.License.Api.Cryptlex.Services
 {
     /// <summary>
     /// Turns the licence server's data into the launcher's licence data: each product gets the
-    /// releases that name it and the plug-ins (products whose ParentProduct meta data names it);
-    /// the distribution package and the plug-in details come from the product meta data.
+    /// releases that name it, newest first, and the plug-ins (products whose ParentProduct meta
+    /// data names it); the distribution package and the plug-in details come from the product
+    /// meta data.
     /// </summary>
     internal static class LicenseDataMapper
     {
@@ -100,7 +101,7 @@ namespace TORBEDOR.License.Api.Cryptlex.Services
                 });
             }
 
-            return result;
+            return new ObservableCollection<ApiData.Release>(result.OrderByDescending(x => x.Version));
         }
 
         private static bool TryGetState(string channel, out ReleaseStateEnum state)

@@ -56,6 +56,7 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
                 Assert.True(File.Exists(Path.Combine(productFolder, "Plugins", "AuditPlugin", "metadata.xml")));
                 Assert.False(File.Exists(Path.Combine(productFolder, "Plugins", "AuditPlugin_1.2.0.zip")));
                 Assert.True(File.Exists(Path.Combine(kitContent, "Modules", "AM.Launcher.Package.LoginService.dll")));
+                Assert.True(File.Exists(Path.Combine(kitContent, "Modules", "TORBEDOR.Core.Crypt.dll")));
                 var configuration = XDocument.Load(Path.Combine(kitContent, "RollOutKitConfiguration.xml"));
                 var product = configuration.Descendants("RollOutKitItemData").Single(x => x.Element("ProductName").Value == Workspace.ProductName);
                 Assert.Equal("LICENSE-KEY", product.Element("LicenseKey").Value);
@@ -71,19 +72,19 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
             using (new AppDataScope())
             using (var workspace = new Workspace())
             {
-                // Up to x.36 the LoginService module keeps the product in the "Login Service" folder.
-                var items = Download("3.36.0.0", ".zip", null);
+                var items = Download("1.37.6.1", ".zip", null);
                 var downloadFolder = workspace.Combine("Downloads", "RollOutKit");
                 IRollOutKitService kit = new RollOutKitServiceArchive(workspace.Combine("Install"));
                 kit.Initialize(downloadFolder, items, Environment());
 
                 Assert.True(await kit.Create());
 
-                var productFolder = Path.Combine(Workspace.Extract(Path.Combine(downloadFolder, "RollOutKitArchive.zip")), "Login Service");
+                var productFolder = Path.Combine(Workspace.Extract(Path.Combine(downloadFolder, "RollOutKitArchive.zip")), Workspace.ProductName);
                 Assert.Equal("program", File.ReadAllText(Path.Combine(productFolder, "Service", "AM.LoginService.Host.exe")));
                 Assert.True(File.Exists(Path.Combine(productFolder, "Plugins", "AuditPlugin", "metadata.xml")));
                 var config = XDocument.Load(Path.Combine(productFolder, "Service", "AM.LoginService.Host.exe.config"));
                 Assert.Equal("LICENSE-KEY", config.Descendants("add").Single(x => (string)x.Attribute("key") == "licenseKey").Attribute("value").Value);
+                Assert.StartsWith("ENC:", config.Descendants("add").Single(x => (string)x.Attribute("name") == "LoginServiceDB").Attribute("connectionString").Value);
                 Assert.False(Directory.Exists(Path.Combine(downloadFolder, "temp")));
             }
         }

@@ -128,7 +128,7 @@ namespace TORBEDOR.Launcher.Tests.Products
                     new ModuleParameterProviderUi(status, session.LicenseService));
                 session.Module.Deactivate(session.LicenseService);
                 Assert.Equal(InstallationStatusEnum.NotInstalled, status.Status);
-                Assert.False(File.Exists(Path.Combine(session.InstallDirectory, "AM.LoginService.Host.exe")));
+                Assert.False(File.Exists(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe")));
                 Assert.Null(session.Module.StartProduct(session.Product));
                 Assert.DoesNotContain(session.Server.Server.Requests, x => x.RawUrl.Contains("licenses"));
             }
@@ -169,12 +169,9 @@ namespace TORBEDOR.Launcher.Tests.Products
                 // The shell's path takes the key from the licence service, which the stand-in refuses; a kit may have none.
                 session.Module.Configure(version, new ModuleParameterProviderUi(status, session.LicenseService), ConfigurationModeEnum.Installer);
                 Assert.Equal(written, File.ReadAllText(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe.config")));
-                // A kit holds the product in a folder named by its distribution package.
-                var kit = session.Workspace.Combine("Kit");
-                Directory.CreateDirectory(kit);
-                Directory.Move(session.InstallDirectory, Path.Combine(kit, "Login Service"));
-                var exe = Path.Combine(kit, "Login Service", "Service", "AM.LoginService.Host.exe");
-                var kitProvider = new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, kit, item, environment);
+                // A kit holds the product in the folder named for its release, as installing does.
+                var exe = Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe");
+                var kitProvider = new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, session.InstallRoot, item, environment);
                 session.Module.Configure(version, kitProvider, ConfigurationModeEnum.Standard);
                 Assert.Equal(written, File.ReadAllText(exe + ".config"));
 
@@ -333,7 +330,7 @@ namespace TORBEDOR.Launcher.Tests.Products
             {
                 var package = Path.Combine(Server.DataFolder, "files", "LoginService", release, $"LoginService-{release}.msi");
                 var executable = Convert.ToBase64String(File.ReadAllBytes(typeof(LicenseServerHost).Assembly.Location));
-                File.WriteAllLines(package, File.ReadAllLines(package).Where(x => x.Length > 0).Concat(new[] { "File:AM.LoginService.Host.exe=" + executable }));
+                File.WriteAllLines(package, File.ReadAllLines(package).Where(x => x.Length > 0).Concat(new[] { "File:Service/AM.LoginService.Host.exe=" + executable }));
                 using (var md5 = MD5.Create())
                 using (var stream = File.OpenRead(package))
                 {

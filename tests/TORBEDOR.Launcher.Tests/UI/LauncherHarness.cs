@@ -103,7 +103,7 @@ namespace TORBEDOR.Launcher.Tests.UI
         /// </summary>
         public void AddProductExecutable(string release)
         {
-            AddPackageFile(release, "AM.LoginService.Host.exe", File.ReadAllBytes(typeof(LicenseServerHost).Assembly.Location));
+            AddPackageFile(release, "Service/AM.LoginService.Host.exe", File.ReadAllBytes(typeof(LicenseServerHost).Assembly.Location));
         }
 
         /// <summary>
@@ -126,21 +126,27 @@ namespace TORBEDOR.Launcher.Tests.UI
         }
 
         /// <summary>
-        /// Adds a plug-in of LoginService to the licence data, with one release whose zip holds the plug-in folder.
+        /// Adds a plug-in of LoginService to the licence data (or, when it is listed, a release listed after its
+        /// others), with one release whose zip holds the plug-in folder.
         /// </summary>
         public void AddPlugin(string displayName, string directory, string version)
         {
-            var pluginId = Guid.NewGuid().ToString();
             var fileName = $"{directory}_{version}.zip";
             Directory.CreateDirectory(Path.Combine(Server.DataFolder, "files", directory, version));
             var zip = Workspace.WritePluginZip(Path.Combine(Server.DataFolder, "files", directory, version, fileName), directory, displayName, version);
             Server.EditData(data =>
             {
-                ((JArray)data["products"]).Add(JObject.FromObject(new
+                var pluginId = (string)data["products"].FirstOrDefault(x => (string)x["name"] == directory)?["id"];
+                if (pluginId == null)
                 {
-                    id = pluginId, name = directory, displayName, description = displayName + " for tests",
-                    metadata = new[] { new { key = "ParentProduct", value = LicenseServerFixture.LoginServiceId.ToString() } }
-                }));
+                    pluginId = Guid.NewGuid().ToString();
+                    ((JArray)data["products"]).Add(JObject.FromObject(new
+                    {
+                        id = pluginId, name = directory, displayName, description = displayName + " for tests",
+                        metadata = new[] { new { key = "ParentProduct", value = LicenseServerFixture.LoginServiceId.ToString() } }
+                    }));
+                }
+
                 ((JArray)data["releases"]).Add(JObject.FromObject(new
                 {
                     id = Guid.NewGuid().ToString(), productId = pluginId, channel = "stable", version,

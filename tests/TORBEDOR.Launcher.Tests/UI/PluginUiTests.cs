@@ -55,6 +55,13 @@ namespace TORBEDOR.Launcher.Tests.UI
                 Assert.False(plugin.ContextItemProductDisabledVisibility);
                 plugin.EnableCommand.Execute(null);
                 Assert.Equal("true", Enabled(configXml));
+                // A newer release, listed after the installed one: read with the licence data again (as the update
+                // check does), it is offered as the plug-in's update.
+                launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.3.0");
+                launcher.LauncherService.SetModuleAndProductMapping();
+                details.RefreshPluginList();
+                plugin = Assert.Single(details.PluginItemViewModels);
+                Assert.Equal(OperationStatusEnum.Update, plugin.CommandStatus);
 
                 plugin.UninstallCommand.Execute(null);
                 Assert.True(Wait.Until(() => !File.Exists(metadata)));

@@ -22,10 +22,10 @@ namespace TORBEDOR.Launcher.Package.LoginService.ModuleConfigurations.V1_37
             ConfigurationModeEnum configurationModeEnum)
         {
             // Install looks the product folder up by upgrade code; any other mode uses the
-            // distribution package name.
+            // folder name of the version, the folder the archive kit unpacks the release into.
             var productDirectory = configurationModeEnum == ConfigurationModeEnum.Installer
                 ? (object)Module.UpgradeCode
-                : Module.Names.DistributionPackage;
+                : Module.Names.GetFolderName(version);
 
             var productInstallationDirectory = GetProductInstallationDirectory(moduleParameterProvider, productDirectory);
             var executableFilePath = GetExecutableFilePath(moduleParameterProvider, productInstallationDirectory, Path.Combine(
