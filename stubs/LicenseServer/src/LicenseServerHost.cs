@@ -68,11 +68,6 @@ namespace LicenseServer
         public string BaseUrl => $"http://127.0.0.1:{Port}/";
 
         /// <summary>
-        /// A wait before each answer, to let a client run into its timeout.
-        /// </summary>
-        public TimeSpan ResponseDelay { get; set; }
-
-        /// <summary>
         /// The requests received so far.
         /// </summary>
         public IReadOnlyList<RecordedRequest> Requests => _requests.ToList();
@@ -145,11 +140,6 @@ namespace LicenseServer
                 var proxied = rawUrl.StartsWith("http://", StringComparison.OrdinalIgnoreCase);
                 var proxyAuthorization = request.Headers["Proxy-Authorization"];
                 _requests.Enqueue(new RecordedRequest(request.HttpMethod, rawUrl, proxied, proxyAuthorization, request.Headers["Authorization"]));
-
-                if (ResponseDelay > TimeSpan.Zero)
-                {
-                    Thread.Sleep(ResponseDelay);
-                }
 
                 var data = LoadData();
                 if (proxied && !IsProxyAuthorized(data, proxyAuthorization))

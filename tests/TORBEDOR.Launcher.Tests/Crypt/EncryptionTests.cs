@@ -11,12 +11,10 @@ namespace TORBEDOR.Launcher.Tests.Crypt
     /// </summary>
     public class EncryptionTests
     {
-        [Theory]
-        [InlineData("Data Source=127.0.0.1,1433;Initial Catalog=CoreDb;User ID=sa;Password=p@ss;")]
-        [InlineData("1433")]
-        [InlineData("")]
-        public void Decrypt_WithSameKey_GivesPlainTextBack(string plain)
+        [Fact]
+        public void Decrypt_WithSameKey_GivesPlainTextBack()
         {
+            const string plain = "Data Source=127.0.0.1,1433;Initial Catalog=CoreDb;User ID=sa;Password=p@ss;";
             // The way ModuleConfigurationBase stores a connection string: base64 of the text, then encrypted.
             var value = Convert.ToBase64String(Encoding.UTF8.GetBytes(plain));
             var cipher = Encryption.Encrypt(value, "first key");

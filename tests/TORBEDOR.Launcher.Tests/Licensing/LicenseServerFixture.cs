@@ -2,6 +2,8 @@ using System;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
 using System.Reflection;
 using LicenseServer;
 using Newtonsoft.Json.Linq;
@@ -86,6 +88,40 @@ namespace TORBEDOR.Launcher.Tests.Licensing
 
             typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(settings, false);
             settings[key] = value;
+        }
+
+        /// <summary>
+        /// Lays the product's executable into a release package of LoginService where the product installs it (a
+        /// managed program that runs until it is ended: the stand-in's exe), so that starting the product starts
+        /// something real.
+        /// </summary>
+        public void AddProductExecutable(string release)
+        {
+            AddPackageFile(release, "Service/AM.LoginService.Host.exe", File.ReadAllBytes(typeof(LicenseServerHost).Assembly.Location));
+        }
+
+        /// <summary>
+        /// Adds a file to a release package of LoginService and updates its checksum.
+        /// </summary>
+        public void AddPackageFile(string release, string name, byte[] content)
+        {
+            var package = Path.Combine(DataFolder, "files", "LoginService", release, $"LoginService-{release}.msi");
+            File.WriteAllLines(package, File.ReadAllLines(package).Where(x => x.Length > 0)
+                .Concat(new[] { $"File:{name}=" + Convert.ToBase64String(content) }).ToArray());
+            var checksum = Checksum(package);
+            EditData(data => data["releases"].Single(x => (string)x["version"] == release)["files"][0]["checksum"] = checksum);
+        }
+
+        /// <summary>
+        /// The MD5 checksum of a file, as the licence data lists it.
+        /// </summary>
+        public static string Checksum(string file)
+        {
+            using (var md5 = MD5.Create())
+            using (var stream = File.OpenRead(file))
+            {
+                return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", string.Empty);
+            }
         }
 
         public CryptlexLicenseService CreateService(int? requestTimeout = null)

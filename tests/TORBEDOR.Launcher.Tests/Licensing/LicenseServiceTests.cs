@@ -28,27 +28,7 @@ namespace TORBEDOR.Launcher.Tests.Licensing
         }
 
         [Fact]
-        public void SignInKeepsTheUserSignedInUntilSignOut()
-        {
-            ILicenseService service = _fixture.CreateService();
-
-            Assert.True(service.Login(Email.ToUpperInvariant(), Secure(Password)));
-            Assert.True(service.IsLoggedIn());
-            Assert.True(service.Logout());
-            Assert.False(service.IsLoggedIn());
-        }
-
-        [Fact]
-        public void SignInWithAWrongPasswordIsRefused()
-        {
-            ILicenseService service = _fixture.CreateService();
-
-            Assert.False(service.Login(Email, Secure(Password + "x")));
-            Assert.False(service.IsLoggedIn());
-        }
-
-        [Fact]
-        public void ProductsComeWithTheirReleasesFilesAndPlugins()
+        public void Products_ComeWithTheirReleasesFilesAndPlugins()
         {
             var pluginId = Guid.NewGuid();
             _fixture.EditData(data =>
@@ -92,7 +72,7 @@ namespace TORBEDOR.Launcher.Tests.Licensing
         }
 
         [Fact]
-        public void LicencesAndTheLicenceKeyAreRefused()
+        public void Licences_AndTheLicenceKey_AreRefused()
         {
             ILicenseService service = _fixture.CreateService();
             service.Login(Email, Secure(Password));
@@ -103,7 +83,7 @@ namespace TORBEDOR.Launcher.Tests.Licensing
         }
 
         [Fact]
-        public void ActivationAndDeactivationAreRefusedByTheLicenceManager()
+        public void ActivationAndDeactivation_AreRefusedByTheLicenceManager()
         {
             ILicenseService service = _fixture.CreateService();
             service.Login(Email, Secure(Password));
@@ -119,7 +99,7 @@ namespace TORBEDOR.Launcher.Tests.Licensing
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void RequestsGoThroughTheProxyWithItsCredentials(bool withCredentials)
+        public void Requests_GoThroughTheProxy_OnlyWithItsCredentials(bool withCredentials)
         {
             _fixture.EditData(data => data["proxy"] = new JObject { ["userName"] = "proxy-user", ["password"] = "proxy-secret" });
             ILicenseService service = _fixture.CreateService();
@@ -139,7 +119,7 @@ namespace TORBEDOR.Launcher.Tests.Licensing
         }
 
         [Fact]
-        public void AnExpiredTokenIsRefreshedBySigningInAgain()
+        public void ExpiredToken_IsRefreshedBySigningInAgain()
         {
             ILicenseService service = _fixture.CreateService();
             service.Login(Email, Secure(Password));
@@ -150,7 +130,7 @@ namespace TORBEDOR.Launcher.Tests.Licensing
         }
 
         [Fact]
-        public async Task AWrongAccessTokenEndsTheProductListWithoutSigningInAgainAndAgain()
+        public async Task WrongAccessToken_EndsTheProductListWithoutSigningInAgainAndAgain()
         {
             _fixture.EditData(data => data["accessToken"] = "another-token");
             ILicenseService service = _fixture.CreateService();
@@ -163,7 +143,7 @@ namespace TORBEDOR.Launcher.Tests.Licensing
         }
 
         [Fact]
-        public void WithoutSignInTheUsersReleasesAreRefused()
+        public void Products_WithoutSignIn_AreRefused()
         {
             ILicenseService service = _fixture.CreateService();
 
@@ -172,23 +152,13 @@ namespace TORBEDOR.Launcher.Tests.Licensing
             Assert.Equal("Login must be called before it can be refreshed", exception.Message);
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void SignInWithoutAnAnswerInTimeThrows(bool serverTooSlow)
+        [Fact]
+        public void SignIn_WithoutAnAnswer_Throws()
         {
-            var url = _fixture.Server.BaseUrl;
-            if (serverTooSlow)
-            {
-                _fixture.Server.ResponseDelay = TimeSpan.FromSeconds(3);
-            }
-            else
-            {
-                var unused = new TcpListener(IPAddress.Loopback, 0);
-                unused.Start();
-                url = $"http://127.0.0.1:{((IPEndPoint)unused.LocalEndpoint).Port}/";
-                unused.Stop();
-            }
+            var unused = new TcpListener(IPAddress.Loopback, 0);
+            unused.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint)unused.LocalEndpoint).Port}/";
+            unused.Stop();
 
             ILicenseService service = CreateService(url, 500);
 

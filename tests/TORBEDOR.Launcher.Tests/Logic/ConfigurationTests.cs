@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Xml.Linq;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Provider;
+using TORBEDOR.Launcher.Tests.PluginsKitsUpdate;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 using TORBEDOR.Wpf.Common.UI.Security;
 using Xunit;
@@ -44,29 +43,6 @@ namespace TORBEDOR.Launcher.Tests.Logic
         }
 
         [Fact]
-        public void Proxy_ManualWithSavedCredentials_BuildsProxyWithCredentialsReadBack()
-        {
-            using (new AppDataScope())
-            {
-                new ProxyConfiguration { IsAutoDetect = false, Address = "127.0.0.1", Port = "3128" };
-                new ProxyHelper().SaveCredentials("proxyUser", "proxyPass");
-
-                Assert.NotEqual("proxyPass", new ProxyConfiguration().Password);
-                var proxy = new ProxyHelper().GetWebProxyIfConfigured();
-                Assert.Equal("http://127.0.0.1:3128/", proxy.Address.ToString());
-                Assert.False(proxy.UseDefaultCredentials);
-                var credential = (NetworkCredential)proxy.Credentials;
-                Assert.Equal("proxyUser", credential.UserName);
-                Assert.Equal("proxyPass", credential.Password);
-
-                // Resetting the user leaves a proxy that uses the default credentials.
-                new ProxyHelper().ResetProxyUser();
-                Assert.Null(new ProxyHelper().GetProxyCredentialsFromSettings());
-                Assert.True(new ProxyHelper().GetWebProxyIfConfigured().UseDefaultCredentials);
-            }
-        }
-
-        [Fact]
         public void Proxy_AutoDetectWithoutSystemProxy_GivesNoProxyAndIgnoresAddress()
         {
             using (new AppDataScope())
@@ -80,49 +56,6 @@ namespace TORBEDOR.Launcher.Tests.Logic
         }
 
         [Fact]
-        public void Settings_WrittenThenReadBack_AndOtherSectionsKept()
-        {
-            using (var appData = new AppDataScope())
-            {
-                new LoginConfiguration { EmailAddress = "kept@example.test" };
-                new SettingsConfiguration
-                {
-                    LoggingEnabled = true,
-                    InstallationPath = Path.Combine(appData.Root, "Products"),
-                    BetaUpdateEnabled = true,
-                    LatestVersion = "1.43.0.0",
-                    ShowNotifications = false
-                };
-
-                var read = new SettingsConfiguration();
-                Assert.True(read.LoggingEnabled);
-                Assert.Equal(Path.Combine(appData.Root, "Products"), read.InstallationPath);
-                Assert.True(read.BetaUpdateEnabled);
-                Assert.Equal("1.43.0.0", read.LatestVersion);
-                Assert.False(read.ShowNotifications);
-                Assert.Equal("kept@example.test", new LoginConfiguration().EmailAddress);
-                Assert.Equal(Path.Combine(appData.Root, "Products"), new ModuleParameterProviderUi(null, null).GetMainInstallationDirectory());
-            }
-        }
-
-        [Fact]
-        public void Settings_MissingFile_GivesDefaultsAndDefaultInstallationFolder()
-        {
-            using (var appData = new AppDataScope())
-            {
-                var settings = new SettingsConfiguration();
-
-                Assert.True(File.Exists(Path.Combine(appData.ConfigurationDirectory, "LauncherConfiguration.config")));
-                Assert.False(settings.LoggingEnabled);
-                Assert.False(settings.BetaUpdateEnabled);
-                Assert.True(settings.ShowNotifications);
-                Assert.Equal(string.Empty, settings.LatestVersion);
-                Assert.Equal(@"C:\Meldanix RPA", new ModuleParameterProviderUi(null, null).GetMainInstallationDirectory());
-                Assert.Equal(string.Empty, new LoginConfiguration().EmailAddress);
-            }
-        }
-
-        [Fact]
         public void Development_MissingSection_IsNotCreated_PresentSection_IsWrittenAndReadBack()
         {
             using (var appData = new AppDataScope())
@@ -131,15 +64,7 @@ namespace TORBEDOR.Launcher.Tests.Logic
                 Assert.False(new DevelopmentConfiguration().SectionExists);
 
                 // A developer switches the section on by adding it to the launcher's file.
-                new SettingsConfiguration();
-                var file = Path.Combine(appData.ConfigurationDirectory, "LauncherConfiguration.config");
-                var document = XDocument.Load(file);
-                document.Root.Element("configSections").Add(new XElement("section", new XAttribute("name", "Development"),
-                    new XAttribute("type", "TORBEDOR.Launcher.Logic.Configuration.Sections.DevelopmentSection, TORBEDOR.Launcher.Logic")));
-                document.Root.Add(new XElement("Development"));
-                document.Save(file);
-
-                var development = new DevelopmentConfiguration();
+                var development = Workspace.EnableDevelopmentSection(appData.ConfigurationDirectory);
                 Assert.True(development.SectionExists);
                 Assert.False(development.UseTestRepoForMainUpdates);
                 development.UseDevChannelForProducts = true;

@@ -129,7 +129,7 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         [Fact]
         public void VcRedistributable_InRegistry_IsReportedInstalled()
         {
-            const string uninstallKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\issue9-vcredist-";
+            const string uninstallKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\launcher-tests-vcredist-";
             var architectures = new[] { "x64", "x86" };
             try
             {

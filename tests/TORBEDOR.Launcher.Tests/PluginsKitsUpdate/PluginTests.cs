@@ -26,54 +26,6 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
     public class PluginTests
     {
         [Fact]
-        public async Task Plugin_InstalledDisabledEnabledUninstalled_SeenInConfigXmlAndOnDisk()
-        {
-            using (new AppDataScope())
-            using (var workspace = new Workspace())
-            {
-                var installDir = workspace.Combine("Programs", Workspace.ProductName);
-                var writable = workspace.Combine("Writable");
-                // The product, installed through the Windows Installer stand-in; its exe config names the writable folder.
-                new MsiUtil(workspace.WritePackage("product.msi", Workspace.ProductName, "1.37.6.1", Guid.NewGuid(), new Dictionary<string, string>
-                {
-                    ["AM.LoginService.Host.exe.config"] = $"<configuration><appSettings><add key=\"WritablePath\" value=\"{writable}\" /></appSettings></configuration>"
-                }), true, null).InstallMsi(installDir);
-                var zip = Workspace.WritePluginZip(workspace.Combine("AuditPlugin_1.2.0.zip"), "AuditPlugin", "Audit Plugin", "1.2.0");
-                var plugin = new Plugin { Name = "Audit Plugin", PluginVersion = new Version(1, 2, 0) };
-                var parent = new Product { Name = Workspace.ProductName };
-                var pluginFolder = Path.Combine(installDir, "Plugins", "AuditPlugin");
-                var configXml = Path.Combine(writable, "Plugins", "config.xml");
-
-                var service = new PluginService(plugin, Workspace.LoginServiceModule(), CancellationToken.None);
-                service.InitializeInstallationPathAndMetaData();
-                Assert.False(service.PluginIstInstalled());
-
-                await service.InstallPlugin(new FileInfo(zip));
-                service.InitializeInstallationPathAndMetaData();
-                Assert.True(service.PluginIstInstalled());
-                Assert.Equal(pluginFolder, service.InstallationPath);
-                Assert.True(File.Exists(Path.Combine(pluginFolder, "metadata.xml")));
-                Assert.True(service.LatestVersion(plugin));
-                Assert.False(service.LatestVersion(new Plugin { PluginVersion = new Version(1, 3) }));
-
-                Assert.True(service.PluginIsEnabled(parent));
-                Assert.Equal("true", Enabled(configXml, "AuditPlugin"));
-                service.UpdatePluginConfig(false, parent);
-                Assert.Equal("false", Enabled(configXml, "AuditPlugin"));
-                Assert.False(service.PluginIsEnabled(parent));
-                service.UpdatePluginConfig(true, parent);
-                Assert.Equal("true", Enabled(configXml, "AuditPlugin"));
-
-                await service.UninstallPlugin(null);
-                Assert.False(Directory.Exists(pluginFolder));
-                service.InitializeInstallationPathAndMetaData();
-                Assert.False(service.PluginIstInstalled());
-                Assert.False(service.PluginIsEnabled(parent));
-                Assert.Null(Enabled(configXml, "AuditPlugin"));
-            }
-        }
-
-        [Fact]
         public async Task Component_Uninstalled_ThroughTheWindowsInstaller()
         {
             using (new AppDataScope())

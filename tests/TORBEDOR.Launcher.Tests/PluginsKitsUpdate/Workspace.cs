@@ -24,7 +24,7 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
 
         public Workspace()
         {
-            Root = Path.Combine(Path.GetTempPath(), "issue9-" + Guid.NewGuid().ToString("N"));
+            Root = Path.Combine(Path.GetTempPath(), "launcher-workspace-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Root);
             _previousState = Environment.GetEnvironmentVariable("MSI_STUB_STATE_DIR");
             Environment.SetEnvironmentVariable("MSI_STUB_STATE_DIR", Combine("msi-state"));
@@ -48,7 +48,7 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         }
 
         /// <summary>
-        /// A package of the Windows Installer stand-in (MSI_SPEC.md): properties and the files it lays down.
+        /// A package of the Windows Installer stand-in (stubs/msi): properties and the files it lays down.
         /// </summary>
         public string WritePackage(string fileName, string productName, string version, Guid upgradeCode, IDictionary<string, string> files = null)
         {

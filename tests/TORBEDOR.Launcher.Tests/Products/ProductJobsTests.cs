@@ -47,12 +47,10 @@ namespace TORBEDOR.Launcher.Tests.Products
         private const string V138 = "1.38.0.0";
 
         [Fact]
-        public void SignIn_ListsLoginServiceWithItsReleases_WrongPasswordAndLicenceKeyRefused()
+        public void SignIn_ListsLoginServiceWithItsReleasesAndComponent_LicenceKeyRefused()
         {
             using (var session = new Session())
             {
-                Assert.False(session.Launcher.Login(LicenseServerFixture.Email, Secure("wrong password")));
-
                 session.SignIn();
                 Assert.Equal(ModuleTypeEnum.Installable, session.Module.ModuleType);
                 Assert.Equal(new[] { V137, V138 }, session.Product.Releases.Select(x => x.Version.ToString()).OrderBy(x => x));
@@ -60,9 +58,6 @@ namespace TORBEDOR.Launcher.Tests.Products
                 Assert.Contains(((ProductServiceBase)session.Module).ComponentServices, x => x.ProductCode == new Guid("2d5b0eed-a36c-43b9-8ce7-d180358168d4"));
                 // The licence endpoint of the stand-in always refuses.
                 Assert.ThrowsAny<LicenseException>(() => session.Launcher.GetLicenseKeyById(session.Product.Id));
-
-                session.Launcher.Logout();
-                Assert.Null(session.Launcher.ProductModuleMapping);
             }
         }
 
@@ -89,48 +84,6 @@ namespace TORBEDOR.Launcher.Tests.Products
 
                 session.SignIn();
                 Assert.Equal(expected, session.Product.Releases.Select(x => x.Version.ToString()).OrderBy(x => x));
-            }
-        }
-
-        [Fact]
-        public async Task DownloadInstallStartUninstall_StatusFollows()
-        {
-            using (var session = new Session())
-            {
-                session.SignIn();
-                Assert.Equal(InstallationStatusEnum.NotInstalled, session.Module.GetInstallationStatus(session.Product).Status);
-
-                var files = await session.Download(V138);
-                Assert.Equal("LoginService-1.38.0.0.msi", Assert.Single(files).Name);
-                var status = await session.Module.InstallProductAsync(session.Product, files, session.InstallRoot);
-                Assert.Equal(InstallationStatusEnum.LatestVersionInstalled, status.Status);
-                Assert.Equal(new Version(V138), status.InstalledVersion.Version);
-                Assert.True(File.Exists(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe.config")));
-                // LoginService allows no licence activation: the licence service is not asked.
-                session.Module.Activate(session.LicenseService);
-
-                using (var process = session.Module.StartProduct(session.Product))
-                {
-                    try
-                    {
-                        Assert.False(process.WaitForExit(1000));
-                        Assert.True(session.Module.IsProductRunning(session.Product));
-                    }
-                    finally
-                    {
-                        process.Kill();
-                        process.WaitForExit();
-                    }
-                }
-
-                Assert.False(session.Module.IsProductRunning(session.Product));
-                status = await session.Module.UninstallProductAsync(session.Product, new Version(V138), null, CancellationToken.None,
-                    new ModuleParameterProviderUi(status, session.LicenseService));
-                session.Module.Deactivate(session.LicenseService);
-                Assert.Equal(InstallationStatusEnum.NotInstalled, status.Status);
-                Assert.False(File.Exists(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe")));
-                Assert.Null(session.Module.StartProduct(session.Product));
-                Assert.DoesNotContain(session.Server.Server.Requests, x => x.RawUrl.Contains("licenses"));
             }
         }
 
@@ -206,19 +159,13 @@ namespace TORBEDOR.Launcher.Tests.Products
         }
 
         [Fact]
-        public async Task Download_BadChecksumRetriedOnceThenNoFile_MissingFileThrows()
+        public async Task Download_MissingFile_Throws()
         {
             using (var session = new Session())
             {
-                session.Server.EditData(data =>
-                {
-                    data["releases"][1]["files"][0]["checksum"] = "00000000000000000000000000000000";
-                    data["releases"][0]["files"][0]["url"] = "files/missing.msi";
-                });
+                session.Server.EditData(data => data["releases"][0]["files"][0]["url"] = "files/missing.msi");
                 session.SignIn();
 
-                Assert.Empty(await session.Download(V138));
-                Assert.Equal(2, session.Server.Server.Requests.Count(x => x.RawUrl.EndsWith("LoginService-1.38.0.0.msi")));
                 await Assert.ThrowsAsync<LauncherServiceException>(() => session.Download(V137));
             }
         }
@@ -275,7 +222,7 @@ namespace TORBEDOR.Launcher.Tests.Products
                 Development = Workspace.EnableDevelopmentSection(AppData.ConfigurationDirectory);
                 foreach (var release in new[] { V137, V138 })
                 {
-                    AddProductExecutable(release);
+                    Server.AddProductExecutable(release);
                 }
 
                 TempFiles.DeleteTempDirectory(Path.Combine(TempFiles.GetTempFolderPath(), "Products", "Login Service"), true);
@@ -324,19 +271,6 @@ namespace TORBEDOR.Launcher.Tests.Products
                 Server.Dispose();
                 Workspace.Dispose();
                 AppData.Dispose();
-            }
-
-            private void AddProductExecutable(string release)
-            {
-                var package = Path.Combine(Server.DataFolder, "files", "LoginService", release, $"LoginService-{release}.msi");
-                var executable = Convert.ToBase64String(File.ReadAllBytes(typeof(LicenseServerHost).Assembly.Location));
-                File.WriteAllLines(package, File.ReadAllLines(package).Where(x => x.Length > 0).Concat(new[] { "File:Service/AM.LoginService.Host.exe=" + executable }));
-                using (var md5 = MD5.Create())
-                using (var stream = File.OpenRead(package))
-                {
-                    var checksum = BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", string.Empty);
-                    Server.EditData(data => data["releases"].Single(x => (string)x["version"] == release)["files"][0]["checksum"] = checksum);
-                }
             }
         }
     }

@@ -89,34 +89,6 @@ namespace TORBEDOR.Launcher.Tests.UI
         }
 
         /// <summary>
-        /// Lays the product's executable into a release package of the stand-in (a managed program that runs until
-        /// it is ended: the LicenseServer stand-in's exe), so that starting the product starts something real.
-        /// </summary>
-        public void AddProductExecutable(string release)
-        {
-            AddPackageFile(release, "Service/AM.LoginService.Host.exe", File.ReadAllBytes(typeof(LicenseServerHost).Assembly.Location));
-        }
-
-        /// <summary>
-        /// Adds a file to a release package of the stand-in's LoginService and updates its checksum.
-        /// </summary>
-        public void AddPackageFile(string release, string name, byte[] content)
-        {
-            EditPackage(release, lines => lines.Concat(new[] { $"File:{name}=" + Convert.ToBase64String(content) }));
-        }
-
-        /// <summary>
-        /// Changes the property lines of a release package of the stand-in's LoginService and updates its checksum.
-        /// </summary>
-        public void EditPackage(string release, Func<IEnumerable<string>, IEnumerable<string>> edit)
-        {
-            var package = Path.Combine(Server.DataFolder, "files", "LoginService", release, $"LoginService-{release}.msi");
-            File.WriteAllLines(package, edit(File.ReadAllLines(package).Where(x => x.Length > 0)).ToArray());
-            var checksum = Checksum(package);
-            Server.EditData(data => data["releases"].Single(x => (string)x["version"] == release)["files"][0]["checksum"] = checksum);
-        }
-
-        /// <summary>
         /// Adds a plug-in of LoginService to the licence data (or, when it is listed, a release listed after its
         /// others), with one release whose zip holds the plug-in folder.
         /// </summary>
@@ -141,18 +113,9 @@ namespace TORBEDOR.Launcher.Tests.UI
                 ((JArray)data["releases"]).Add(JObject.FromObject(new
                 {
                     id = Guid.NewGuid().ToString(), productId = pluginId, channel = "stable", version,
-                    files = new[] { new { id = Guid.NewGuid().ToString(), name = fileName, url = $"files/{directory}/{version}/{fileName}", size = new FileInfo(zip).Length, checksum = Checksum(zip) } }
+                    files = new[] { new { id = Guid.NewGuid().ToString(), name = fileName, url = $"files/{directory}/{version}/{fileName}", size = new FileInfo(zip).Length, checksum = LicenseServerFixture.Checksum(zip) } }
                 }));
             });
-        }
-
-        private static string Checksum(string file)
-        {
-            using (var md5 = MD5.Create())
-            using (var stream = File.OpenRead(file))
-            {
-                return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", string.Empty);
-            }
         }
 
         public void Dispose()

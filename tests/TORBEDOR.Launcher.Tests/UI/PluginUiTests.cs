@@ -25,10 +25,10 @@ namespace TORBEDOR.Launcher.Tests.UI
             using (var launcher = new LauncherHarness())
             {
                 var writable = launcher.Workspace.Combine("Writable");
-                launcher.AddPackageFile("1.38.0.0", "Login.Service.exe.config", Encoding.UTF8.GetBytes(
+                launcher.Server.AddPackageFile("1.38.0.0", "Login.Service.exe.config", Encoding.UTF8.GetBytes(
                     $"<configuration><appSettings><add key=\"WritablePath\" value=\"{writable}\" /></appSettings></configuration>"));
                 // The product's Plugins folder, which its package lays down (PluginConfigManager reads it).
-                launcher.AddPackageFile("1.38.0.0", "Plugins/readme.txt", Encoding.UTF8.GetBytes("plug-ins"));
+                launcher.Server.AddPackageFile("1.38.0.0", "Plugins/readme.txt", Encoding.UTF8.GetBytes("plug-ins"));
                 launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
                 new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
                 var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);

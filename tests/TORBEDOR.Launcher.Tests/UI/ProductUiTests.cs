@@ -23,7 +23,7 @@ namespace TORBEDOR.Launcher.Tests.UI
         {
             using (var launcher = new LauncherHarness())
             {
-                launcher.AddProductExecutable("1.38.0.0");
+                launcher.Server.AddProductExecutable("1.38.0.0");
                 new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData
                 {
                     Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", EnvironmentUser = "launcher",
@@ -67,6 +67,8 @@ namespace TORBEDOR.Launcher.Tests.UI
                 Assert.True(Wait.Until(() => tile.MoreInfoButtonVisibility, 60000));
                 Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Install && !tile.ProductInteractionViewModel.IsProcessing));
                 Assert.True(tile.ErrorOccured);
+                // The bad download is fetched once more before it is given up.
+                Assert.Equal(2, launcher.Server.Server.Requests.Count(x => x.RawUrl.EndsWith("LoginService-1.38.0.0.msi")));
                 Assert.Null(new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode));
             }
         }

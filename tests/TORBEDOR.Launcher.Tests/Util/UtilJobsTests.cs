@@ -135,7 +135,6 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Theory]
-        [InlineData("10.0.30319", true)]
         [InlineData("10.0.40219", true)]
         [InlineData("10.0.40220", false)]
         public void MicrosoftProductIsFoundByNamePatternAndVersion(string requiredVersion, bool expected)

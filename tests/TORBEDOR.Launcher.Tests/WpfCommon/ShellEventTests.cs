@@ -56,7 +56,8 @@ namespace TORBEDOR.Launcher.Tests.WpfCommon
             _eventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent("Body", "Head", "OK"));
 
             Assert.True(Wait.Until(() => _dialogs.Shown.Contains("Head|Body|OK")));
-            Assert.NotNull(shell);
+            // The event aggregator holds its subscribers weakly.
+            GC.KeepAlive(shell);
         }
     }
 }

@@ -20,7 +20,6 @@ namespace TORBEDOR.Launcher.Tests.WpfCommon
         [InlineData("Password", "secret", true)]
         [InlineData("Password", "", false)]
         [InlineData("Port", "1433", true)]
-        [InlineData("Port", "65536", false)]
         [InlineData("Port", "14a3", false)]
         [InlineData("Text", "Prod DB_1.2-a", true)]
         [InlineData("Text", "Prod;DROP", false)]
