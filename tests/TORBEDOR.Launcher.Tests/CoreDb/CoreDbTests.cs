@@ -41,7 +41,7 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
         };
 
         [Fact]
-        public void DatabaseContextModelBuildsFromTheMappingsWithTheSqlServerProvider()
+        public void DatabaseContextModel_BuildsFromTheMappingsWithTheSqlServerProvider()
         {
             var model = BuildModel(typeof(DatabaseContext));
 
@@ -50,7 +50,7 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
         }
 
         [Fact]
-        public void LazyDataDatabaseContextModelMapsOnlyTheInputDataOfTheTaskTable()
+        public void LazyDataDatabaseContextModel_MapsOnlyTheInputDataOfTheTaskTable()
         {
             var model = BuildModel(typeof(LazyDataDatabaseContext));
 
@@ -63,7 +63,7 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
         [InlineData(14330, "127.0.0.1,14330")]
         [InlineData(1433, "127.0.0.1")]
         [InlineData(null, "127.0.0.1")]
-        public void DatabaseConnectionIsSavedAsXmlWithEncryptedValuesAndLoadsBackToTheSameConnectionString(int? port, string dataSource)
+        public void DatabaseConnection_SavedAsXmlWithEncryptedValues_LoadsBackToTheSameConnectionString(int? port, string dataSource)
         {
             var connection = new DatabaseConnection
             {
@@ -113,7 +113,7 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
         }
 
         [Fact]
-        public void AvailabilityCheckAndTestConnectionReportAnUnreachableServerAsUnavailable()
+        public void AvailabilityCheckAndTestConnection_UnreachableServer_ReportUnavailable()
         {
             var connection = UnreachableConnection();
 
@@ -122,7 +122,7 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
         }
 
         [Fact]
-        public void CreateTaskOnAnUnreachableServerFailsWhileReadingTheTaskTypePriority()
+        public void CreateTask_UnreachableServer_FailsWhileReadingTheTaskTypePriority()
         {
             var connection = UnreachableConnection();
 
@@ -133,7 +133,7 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
         }
 
         [Fact]
-        public void SqlHelperRefusesAQueryBeforeInit()
+        public void SqlHelper_QueryBeforeInit_IsRefused()
         {
             var exception = Assert.Throws<InvalidOperationException>(() => SqlHelper.ExecuteSqlQuery("select 1"));
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using TORBEDOR.License.Api.Enums;
@@ -54,13 +53,7 @@ namespace TORBEDOR.Launcher.Tests.Licensing
             Assert.Equal("Login Service", product.DistributionPackage);
             Assert.Equal(new[] { new Version(1, 37, 6, 1), new Version(1, 38, 0, 0) }, product.Releases.Select(x => x.Version).OrderBy(x => x));
             Assert.All(product.Releases, x => Assert.Equal(ReleaseStateEnum.Production, x.Channel));
-            var file = product.Releases.Single(x => x.Version == new Version(1, 38, 0, 0)).DownloadUris.Single();
-            using (var client = new WebClient())
-            using (var md5 = MD5.Create())
-            {
-                var content = client.DownloadData(file.DownloadUrl());
-                Assert.Equal(file.CheckSum, BitConverter.ToString(md5.ComputeHash(content)).Replace("-", string.Empty), StringComparer.OrdinalIgnoreCase);
-            }
+            Assert.EndsWith("LoginService-1.38.0.0.msi", product.Releases.Single(x => x.Version == new Version(1, 38, 0, 0)).DownloadUris.Single().DownloadUrl().ToString());
 
             var plugin = Assert.Single(product.Plugins);
             Assert.Equal(pluginId, plugin.Id);

@@ -9,7 +9,7 @@ namespace TORBEDOR.Launcher.Tests.Logging
     public class LogHelperTests
     {
         [Fact]
-        public void InitializedLogHelperWritesInformationAndErrorsWithCallerToTheLogFile()
+        public void LogHelper_Initialized_WritesInformationAndErrorsWithCallerToTheLogFile()
         {
             var logFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".log");
             var wrapper = new LoggerWrapper();

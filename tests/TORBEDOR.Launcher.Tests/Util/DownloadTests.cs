@@ -44,7 +44,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void DownloadSavesTheFileWithProgressAndItsMd5IsValid()
+        public void Download_SavesTheFileWithProgress_ItsMd5IsValid()
         {
             var progress = new List<byte>();
             var downloadUtil = new DownloadUtil(_targetDir, null);
@@ -60,7 +60,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void DownloadGoesThroughTheGivenProxy()
+        public void Download_GoesThroughTheGivenProxy()
         {
             var proxy = new TcpListener(IPAddress.Loopback, 0);
             proxy.Start();
@@ -91,7 +91,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void CancelledDownloadGivesNullAndLeavesNoFile()
+        public void Download_Cancelled_GivesNullAndLeavesNoFile()
         {
             var cancellation = new CancellationTokenSource();
             var downloadUtil = new DownloadUtil(_targetDir, null);
@@ -110,7 +110,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void FailedDownloadThrowsDownloadException()
+        public void Download_Failed_ThrowsDownloadException()
         {
             var downloadUtil = new DownloadUtil(_targetDir, null);
 
@@ -121,7 +121,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         [Theory]
         [InlineData("file.bin", "00000000000000000000000000000000")]
         [InlineData("missing.bin", null)]
-        public void BadCheckSumOrMissingFileIsInvalid(string name, string md5)
+        public void CheckSum_BadOrMissingFile_IsInvalid(string name, string md5)
         {
             Directory.CreateDirectory(_targetDir);
             File.WriteAllBytes(Path.Combine(_targetDir, "file.bin"), _content);

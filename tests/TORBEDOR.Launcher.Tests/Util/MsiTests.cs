@@ -35,7 +35,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void InstallReportsProgressAndUninstallRemovesTheProduct()
+        public void Install_ReportsProgress_UninstallRemovesTheProduct()
         {
             var package = WritePackage("Product 1.0", "1.0.0");
             var installDir = Path.Combine(_root, "Programs", "Product");
@@ -57,7 +57,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void InstalledProductIsFoundByUpgradeCodeAndListed()
+        public void InstalledProduct_IsFoundByUpgradeCodeAndListed()
         {
             var installDir = Path.Combine(_root, "Product");
             new MsiUtil(WritePackage("Product 1.0", "1.0.0"), true, null).InstallMsi(installDir);
@@ -76,7 +76,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void MissingPackageGivesNoPropertyAndInstallFails()
+        public void MissingPackage_GivesNoProperty_InstallFails()
         {
             var messages = new List<string>();
             var msiUtil = new MsiUtil(Path.Combine(_root, "missing.msi"), true, null)
@@ -90,7 +90,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void ProductNotInstalledIsNotFoundAndCannotBeUninstalled()
+        public void ProductNotInstalled_IsNotFound_CannotBeUninstalled()
         {
             var service = new InstallStatusService();
 

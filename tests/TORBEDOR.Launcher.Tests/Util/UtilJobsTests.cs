@@ -37,7 +37,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void TempFilesGiveReleaseFoldersAndDeleteFilesAndFolders()
+        public void TempFiles_GiveReleaseFolders_DeleteFilesAndFolders()
         {
             var subDirectory = "UtilJobsTests-" + Guid.NewGuid().ToString("N");
             var releaseFolder = TempFiles.GetTempReleaseFolder(subDirectory, "Product", "Product_1.0");
@@ -57,7 +57,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void ArchiveIsCreatedAndExtracted()
+        public void Archive_IsCreatedAndExtracted()
         {
             var source = Path.Combine(_root, "source");
             Directory.CreateDirectory(Path.Combine(source, "Plugins"));
@@ -71,7 +71,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void RollOutKitConfigurationIsSavedAsXml()
+        public void RollOutKitConfiguration_IsSavedAsXml()
         {
             var item = new RollOutKitItemData
             {
@@ -97,7 +97,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void ProcessIsStartedOnlyWhenTheFileExists()
+        public void Process_IsStartedOnlyWhenTheFileExists()
         {
             var script = Path.Combine(_root, "product");
             File.WriteAllText(script, "#!/bin/sh\ntouch started\n");
@@ -111,7 +111,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void RunningProcessIsDetectedAndStopped()
+        public void RunningProcess_IsDetectedAndStopped()
         {
             var name = "utilsleep" + Guid.NewGuid().ToString("N").Substring(0, 6);
             var executable = Path.Combine(_root, name);
@@ -129,7 +129,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void AdministratorIsTheSuperUser()
+        public void Administrator_IsTheSuperUser()
         {
             Assert.Equal(Environment.UserName == "root", new AdminRightsCheck().IsAdministrator());
         }
@@ -137,7 +137,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         [Theory]
         [InlineData("10.0.40219", true)]
         [InlineData("10.0.40220", false)]
-        public void MicrosoftProductIsFoundByNamePatternAndVersion(string requiredVersion, bool expected)
+        public void MicrosoftProduct_IsFoundByNamePatternAndVersion(string requiredVersion, bool expected)
         {
             var tag = Guid.NewGuid().ToString("N");
             var keyPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + tag;
@@ -159,7 +159,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         }
 
         [Fact]
-        public void NetworkCheckReportsTheStateAndItsChange()
+        public void NetworkCheck_ReportsTheStateAndItsChange()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -216,7 +216,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         [InlineData("TORBEDOR Activities 1.2", "Activities")]
         [InlineData("Meldanix RPA Login Service", "Meldanix RPA Login Service")]
         [InlineData("AM Studio v2", "Studio")]
-        public void NamesLoseCompanyInitialsAndVersion(string name, string expected)
+        public void Names_LoseCompanyInitialsAndVersion(string name, string expected)
         {
             Assert.Equal(expected, name.RemoveCompanyInitials().RemoveVersion());
         }
@@ -225,7 +225,7 @@ namespace TORBEDOR.Launcher.Tests.Util
         [InlineData("Meldanix RPA Activities 1.2.3.4.msi", "1.2.3.4")]
         [InlineData("TORBEDOR.Activities_2.10.msi", "2.10")]
         [InlineData("Activities.msi", "")]
-        public void VersionIsReadFromFileName(string fileName, string expected)
+        public void Version_IsReadFromFileName(string fileName, string expected)
         {
             Assert.Equal(expected, fileName.GetVersionFromFile());
         }
