@@ -1,12 +1,17 @@
 using System.Linq;
 using MaterialDesignThemes.Wpf;
 using TORBEDOR.Launcher.Logic.Configuration;
+using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.Tests.Licensing;
 using TORBEDOR.Launcher.Tests.Logic;
 using TORBEDOR.Launcher.Tests.WpfCommon;
+using TORBEDOR.Launcher.UI.Definitions;
+using TORBEDOR.Launcher.UI.Utils.Enums;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.ViewModels.ProductList;
 using TORBEDOR.Launcher.UI.ViewModels.Settings;
 using TORBEDOR.Launcher.UI.ViewModels.Settings.Environments;
+using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 using TORBEDOR.Wpf.Common.UI.ViewModels.Controls.EnvironmentControls;
 using Xunit;
 
@@ -60,6 +65,29 @@ namespace TORBEDOR.Launcher.Tests.UI
                 Assert.Equal("Update Check completed", message.Content);
                 Assert.Equal("Login Service", Assert.Single(productList.ProductItemViewModels).InstallationStatus.Product.Name);
                 Assert.False(productList.VisibilityBusyStackPanel);
+            }
+        }
+
+        [Fact]
+        public void UnreachableUpdateRepository_IsShownInTheStatusBar_InstallCheckAndSettingsGoOn()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                new DevelopmentConfiguration().TestRepoForMainUpdatesUrl = "http://127.0.0.1:1/Launcher/";
+                new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
+                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
+
+                tile.InstallProductCommand.Execute(null);
+                Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Open && !tile.ProductInteractionViewModel.IsProcessing, 60000));
+                launcher.Shell.TopBarViewModel.CheckForUpdates(null);
+                Assert.True(Wait.Until(() => launcher.Shell.BoundMessageQueue?.TryDequeue(out var message) == true && (string)message.Content == "Update Check completed"));
+                launcher.Shell.TopBarViewModel.Settings(null);
+
+                Assert.IsType<SettingsViewModel>(Assert.IsType<SettingsTabViewModel>(launcher.Shell.ActiveItem).ActiveItem);
+                Assert.Contains(LauncherStatusService.Instance.GetLauncherStatusList(), x => x.Message == LauncherStatusDefinitions.UpdateServerNotAvailable.Message);
+                launcher.Shell.TopBarViewModel.PreviousPage();
+
+                Assert.IsType<ProductListViewModel>(launcher.Shell.ActiveItem);
             }
         }
 

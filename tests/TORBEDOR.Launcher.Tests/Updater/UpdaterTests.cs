@@ -40,10 +40,12 @@ namespace TORBEDOR.Launcher.Tests.Updater
             Directory.Delete(_root, true);
         }
 
-        [Fact]
-        public void ValidArgumentsInstallTheMsiAndStartTheLauncherFoundInASubfolder()
+        [Theory]
+        [InlineData("")]
+        [InlineData("Launcher")]
+        public void ValidArgumentsInstallTheMsiAndStartTheLauncherWithTheUpdateFlag(string launcherFolder)
         {
-            var launcherDir = Path.Combine(_installDir, "Launcher");
+            var launcherDir = Path.Combine(_installDir, launcherFolder);
             Directory.CreateDirectory(launcherDir);
             var trace = Path.Combine(launcherDir, "started.txt");
             var launcher = Path.Combine(launcherDir, "AM.Launcher.exe");

@@ -545,17 +545,27 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                                 return;
                             }
 
-                            var updateDataService = new UpdateDataService();
-                            var vcRedistPackageVersion = updateDataService.RequiredVcRedistributablePackageVersion;
-                            var vcRedistPackageService =
-                                new VisualCPlusPlusRedistributablePackageService(updateDataService,
-                                    vcRedistPackageVersion);
-
-                            // The runtime package is installed only when it is missing, and this
-                            // happens before the product is configured.
-                            if (!vcRedistPackageService.IsVcRedistInstalled())
+                            try
                             {
-                                vcRedistPackageService.DownloadAndInstallVcRedistributablePackage();
+                                var updateDataService = new UpdateDataService();
+                                var vcRedistPackageVersion = updateDataService.RequiredVcRedistributablePackageVersion;
+                                var vcRedistPackageService =
+                                    new VisualCPlusPlusRedistributablePackageService(updateDataService,
+                                        vcRedistPackageVersion);
+
+                                // The runtime package is installed only when it is missing, and this
+                                // happens before the product is configured.
+                                if (!vcRedistPackageService.IsVcRedistInstalled())
+                                {
+                                    vcRedistPackageService.DownloadAndInstallVcRedistributablePackage();
+                                }
+                            }
+                            catch (RepoServiceException)
+                            {
+                                // Without the update server the runtime package step is skipped;
+                                // the status bar says so and the product is still configured.
+                                LauncherStatusService.Instance.AddStatus(Definitions.LauncherStatusDefinitions.UpdateServerNotAvailable);
+                                EventAggregator.PublishOnUIThreadAsync(new StatusBarEvent());
                             }
 
                             // When no release was selected, the highest release version of the

@@ -224,7 +224,17 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
         public async void ShowUpdateDialogIfPermitted()
         {
             var settingsConfiguration = new SettingsConfiguration();
-            var updateService = new UpdateService();
+            UpdateService updateService;
+            try
+            {
+                updateService = new UpdateService();
+            }
+            catch (RepoServiceException)
+            {
+                LauncherStatusService.Instance.AddStatus(LauncherStatusDefinitions.UpdateServerNotAvailable);
+                EventAggregator.PublishOnUIThreadAsync(new StatusBarEvent());
+                return;
+            }
 
             if (!updateService.IsUpdateAvailable(settingsConfiguration.LatestVersion)) return;
 
@@ -257,10 +267,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
         /// </summary>
         public void CheckForUpdates()
         {
-            var repoService = new UpdateDataService();
-            var updateService = new UpdateService(repoService);
+            UpdateService updateService = null;
             try
             {
+                var repoService = new UpdateDataService();
+                updateService = new UpdateService(repoService);
                 // Writing LatestVersion through a new SettingsConfiguration relies on the setter
                 // persisting the value, since the instance itself is discarded.
                 if (repoService.IsInitialized)
@@ -280,7 +291,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                 EventAggregator.PublishOnUIThreadAsync(new StatusBarEvent());
             }
 
-            var isUpdateAvailable = updateService.IsUpdateAvailable(null);
+            var isUpdateAvailable = updateService != null && updateService.IsUpdateAvailable(null);
 
             if (isUpdateAvailable)
             {

@@ -326,12 +326,22 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
             _loggingEnabled = _settingsConfiguration.LoggingEnabled;
             InstallationFolderPath = _settingsConfiguration.InstallationPath;
 
-            var updateService = new UpdateService();
-            // With no stored latest version, the installed file version is saved, so
-            // IsUpdateAvailable compares the version with itself and reports no update.
-            if (string.IsNullOrWhiteSpace(_settingsConfiguration.LatestVersion))
+            try
             {
-                _settingsConfiguration.LatestVersion = updateService.GetCurrentFileVersion().ToString();
+                var updateService = new UpdateService();
+                // With no stored latest version, the installed file version is saved, so
+                // IsUpdateAvailable compares the version with itself and reports no update.
+                if (string.IsNullOrWhiteSpace(_settingsConfiguration.LatestVersion))
+                {
+                    _settingsConfiguration.LatestVersion = updateService.GetCurrentFileVersion().ToString();
+                }
+
+                UpdateAvailableButtonVisibility = !UpdateService.IsUpdating && updateService.IsUpdateAvailable(_settingsConfiguration.LatestVersion);
+            }
+            catch (Logic.Exceptions.RepoServiceException)
+            {
+                LauncherStatusService.Instance.AddStatus(Definitions.LauncherStatusDefinitions.UpdateServerNotAvailable);
+                EventAggregator.PublishOnUIThreadAsync(new StatusBarEvent());
             }
 
             // Dev options appear only when the development section exists in configuration;
@@ -343,8 +353,6 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
                 _testRepoEnabled = _developmentConfiguration.UseTestRepoForMainUpdates;
                 _testRepoUrl = _developmentConfiguration.TestRepoForMainUpdatesUrl;
             }
-
-            UpdateAvailableButtonVisibility = !UpdateService.IsUpdating && updateService.IsUpdateAvailable(_settingsConfiguration.LatestVersion);
         }
 
         private void ChangeViewState(bool isBusy, string busyText = "")

@@ -149,11 +149,11 @@ namespace TORBEDOR.Launcher.Updater
             const string startUpArgument = StartUpArguments.UpdateInstalled;
 
             var launcherExePath = Path.Combine(installDir, LauncherExecutableName);
-            // A launcher directly in the install folder starts with no arguments; only one found
-            // in a subfolder gets the update flag.
+            // A launcher directly in the install folder, or else one found in a subfolder, starts
+            // with the update flag.
             if (File.Exists(launcherExePath))
             {
-                StartLauncher(launcherExePath, string.Empty);
+                StartLauncher(launcherExePath, startUpArgument);
                 return;
             }
 
