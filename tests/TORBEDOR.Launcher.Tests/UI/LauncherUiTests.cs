@@ -1,12 +1,18 @@
 using System.Linq;
 using MaterialDesignThemes.Wpf;
 using TORBEDOR.Launcher.Logic.Configuration;
+using TORBEDOR.Launcher.Logic.Helper;
+using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.Tests.Licensing;
 using TORBEDOR.Launcher.Tests.Logic;
 using TORBEDOR.Launcher.Tests.WpfCommon;
+using TORBEDOR.Launcher.UI.Definitions;
+using TORBEDOR.Launcher.UI.Utils.Enums;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.ViewModels.ProductList;
 using TORBEDOR.Launcher.UI.ViewModels.Settings;
 using TORBEDOR.Launcher.UI.ViewModels.Settings.Environments;
+using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 using TORBEDOR.Wpf.Common.UI.Enums;
 using TORBEDOR.Wpf.Common.UI.Events;
 using TORBEDOR.Wpf.Common.UI.Services;
@@ -16,7 +22,7 @@ using Xunit;
 namespace TORBEDOR.Launcher.Tests.UI
 {
     /// <summary>
-    /// The launcher's jobs through 012's view models, as ShellViewModel creates them (issue 11): sign in, the top
+    /// The launcher's jobs through 012's view models, as ShellViewModel creates them: sign in, the top
     /// bar's update check and sign-out, the settings pages.
     /// </summary>
     [Collection(AppDataCollection.Name)]
@@ -58,11 +64,32 @@ namespace TORBEDOR.Launcher.Tests.UI
 
                 launcher.Shell.TopBarViewModel.CheckForUpdates(null);
 
-                Assert.True(Wait.Until(() => launcher.Shell.BoundMessageQueue != null));
-                Assert.True(launcher.Shell.BoundMessageQueue.TryDequeue(out SnackbarMessageQueueItem message));
-                Assert.Equal("Update Check completed", message.Content);
+                Assert.True(Wait.Until(() => launcher.Shell.BoundMessageQueue?.TryDequeue(out var message) == true && (string)message.Content == "Update Check completed"));
                 Assert.Equal("Login Service", Assert.Single(productList.ProductItemViewModels).InstallationStatus.Product.Name);
                 Assert.False(productList.VisibilityBusyStackPanel);
+            }
+        }
+
+        [Fact]
+        public void UnreachableUpdateRepository_IsShownInTheStatusBar_InstallCheckAndSettingsGoOn()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                new DevelopmentConfiguration().TestRepoForMainUpdatesUrl = "http://127.0.0.1:1/Launcher/";
+                new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
+                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
+
+                tile.InstallProductCommand.Execute(null);
+                Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Open && !tile.ProductInteractionViewModel.IsProcessing, 60000));
+                launcher.Shell.TopBarViewModel.CheckForUpdates(null);
+                Assert.True(Wait.Until(() => launcher.Shell.BoundMessageQueue?.TryDequeue(out var message) == true && (string)message.Content == "Update Check completed"));
+                launcher.Shell.TopBarViewModel.Settings(null);
+
+                Assert.IsType<SettingsViewModel>(Assert.IsType<SettingsTabViewModel>(launcher.Shell.ActiveItem).ActiveItem);
+                Assert.Contains(LauncherStatusService.Instance.GetLauncherStatusList(), x => x.Message == LauncherStatusDefinitions.UpdateServerNotAvailable.Message);
+                launcher.Shell.TopBarViewModel.PreviousPage();
+
+                Assert.IsType<ProductListViewModel>(launcher.Shell.ActiveItem);
             }
         }
 
@@ -110,6 +137,7 @@ namespace TORBEDOR.Launcher.Tests.UI
 
                 var proxyWritten = new ProxyConfiguration();
                 Assert.Equal(new object[] { false, "127.0.0.1", "3128" }, new object[] { proxyWritten.IsAutoDetect, proxyWritten.Address, proxyWritten.Port });
+                Assert.Equal("http://127.0.0.1:3128/", new ProxyHelper().GetWebProxyIfConfigured().Address.ToString());
             }
         }
 

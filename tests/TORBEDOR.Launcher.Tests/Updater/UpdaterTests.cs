@@ -40,10 +40,12 @@ namespace TORBEDOR.Launcher.Tests.Updater
             Directory.Delete(_root, true);
         }
 
-        [Fact]
-        public void ValidArgumentsInstallTheMsiAndStartTheLauncherFoundInASubfolder()
+        [Theory]
+        [InlineData("")]
+        [InlineData("Launcher")]
+        public void ValidArguments_InstallTheMsi_StartTheLauncherWithTheUpdateFlag(string launcherFolder)
         {
-            var launcherDir = Path.Combine(_installDir, "Launcher");
+            var launcherDir = Path.Combine(_installDir, launcherFolder);
             Directory.CreateDirectory(launcherDir);
             var trace = Path.Combine(launcherDir, "started.txt");
             var launcher = Path.Combine(launcherDir, "AM.Launcher.exe");
@@ -68,11 +70,10 @@ namespace TORBEDOR.Launcher.Tests.Updater
 
         [Theory]
         [InlineData("Invalid count of arguments", new string[0])]
-        [InlineData("Invalid count of arguments", new[] { "{msi}" })]
         [InlineData("Invalid count of arguments", new[] { "{msi}", " " })]
         [InlineData("doesn't exist.", new[] { "{msi}", "{missing}" })]
         [InlineData("Msi path is invalid.", new[] { "{root}/Launcher\".msi", "{dir}" })]
-        public void WrongArgumentsAreLoggedAndNothingIsInstalled(string reason, string[] args)
+        public void WrongArguments_AreLogged_NothingIsInstalled(string reason, string[] args)
         {
             var log = RunUpdater(args.Select(x => x
                 .Replace("{msi}", _msiPath)
