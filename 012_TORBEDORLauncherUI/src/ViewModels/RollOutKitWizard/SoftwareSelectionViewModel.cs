@@ -77,7 +77,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         {
             get
             {
-                // Computed from the item check states on every read; the setter raises the change when it flips.
+                // Computed from the item check states on every read, so the value passed to the
+                // setter is stored but never returned.
                 return SoftwareSelectionItemViewModels.Any(x => x.IsChecked);
             }
             set
