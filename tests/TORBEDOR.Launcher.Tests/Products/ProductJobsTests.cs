@@ -5,11 +5,9 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Security;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using LicenseServer;
 using Newtonsoft.Json.Linq;
 using TORBEDOR.Core.Crypt;
 using TORBEDOR.Launcher.Contract.Enums;
@@ -37,8 +35,8 @@ namespace TORBEDOR.Launcher.Tests.Products
     /// <summary>
     /// The product jobs from LauncherService as the shell creates it (the licence service against the LicenseServer
     /// stand-in, the modules composed from Modules/ beside the Logic DLL), installing through the Windows Installer
-    /// stand-in. The stand-in's default packages get the product executable laid into the install folder: a managed
-    /// program that runs until it is ended (the LicenseServer stand-in's exe), so that StartProduct starts something real.
+    /// stand-in. The stand-in's default packages get the product executable laid where the product installs it, so
+    /// that its configuration is found beside it.
     /// </summary>
     [Collection(AppDataCollection.Name)]
     public class ProductJobsTests

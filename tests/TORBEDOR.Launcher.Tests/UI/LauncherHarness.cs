@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
-using LicenseServer;
 using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
 using Caliburn.Micro;
