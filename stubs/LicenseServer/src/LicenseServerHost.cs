@@ -1,6 +1,8 @@
 // Stand-in for the licence vendor's web API: only the endpoints that the licence web API client
 // (006) calls, answered from a JSON data file, plus the files of its data folder (product
-// downloads, LatestVersion.xml). Listens on 127.0.0.1 only.
+// downloads, LatestVersion.xml). Listens on 127.0.0.1 only. It holds no licence for any account:
+// the licence endpoint answers a signed-in account with an empty list, as the vendor's API answers
+// an account that holds none, so the program's own no-licence paths run and nothing passes them.
 
 using System;
 using System.Collections.Concurrent;
@@ -18,7 +20,7 @@ namespace LicenseServer
 {
     /// <summary>
     /// The stand-in server. Endpoints (below /{apiVersion}, "v3" unless the data names another):
-    /// POST accounts/login, GET me/licenses (always refused, 403), GET me/releases (signed-in
+    /// POST accounts/login, GET me/licenses (signed-in token; always an empty list: no account holds a licence), GET me/releases (signed-in
     /// token), GET products and GET products/{id}/product.dat (the data's accessToken). Any other
     /// GET serves the file of the data folder at that path. A request sent through it as a proxy
     /// (absolute request URL) needs the proxy credentials of the data, when it names some.
@@ -184,7 +186,13 @@ namespace LicenseServer
             }
             else if (request.HttpMethod == "GET" && resource == "me/licenses")
             {
-                WriteJson(response, 403, new JObject { ["message"] = "Licences are not available from this server." });
+                if (!IsSignedIn(request))
+                {
+                    WriteJson(response, 401, new JObject { ["message"] = "Invalid or expired token." });
+                    return;
+                }
+
+                WritePage(request, response, new List<JObject>());
             }
             else if (request.HttpMethod == "GET" && resource == "me/releases")
             {

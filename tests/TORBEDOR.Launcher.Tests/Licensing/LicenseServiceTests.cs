@@ -65,14 +65,13 @@ namespace TORBEDOR.Launcher.Tests.Licensing
         }
 
         [Fact]
-        public void Licences_AndTheLicenceKey_AreRefused()
+        public void Licences_ForAnAccountWithout_AreEmptyAndGiveNoKey()
         {
             ILicenseService service = _fixture.CreateService();
             service.Login(Email, Secure(Password));
 
-            var licences = Assert.ThrowsAny<LicenseException>(() => service.GetLicenses());
-            Assert.Contains("Forbidden", licences.Message);
-            Assert.ThrowsAny<LicenseException>(() => service.GetLicenseKeyById(LoginServiceId));
+            Assert.Empty(service.GetLicenses());
+            Assert.Equal(string.Empty, service.GetLicenseKeyById(LoginServiceId));
         }
 
         [Fact]

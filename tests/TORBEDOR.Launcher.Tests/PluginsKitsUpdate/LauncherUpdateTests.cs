@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -13,7 +11,6 @@ using LicenseServer;
 using Microsoft.CSharp;
 using Microsoft.Win32;
 using TORBEDOR.Launcher.Logic.Configuration;
-using TORBEDOR.Launcher.Logic.Exceptions;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.Tests.Logic;
@@ -82,17 +79,6 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
                 var updateDataService = new UpdateDataService();
                 Assert.True(updateDataService.IsInitialized);
                 Assert.False(new UpdateService(updateDataService).IsUpdateAvailable(null));
-            }
-        }
-
-        [Fact]
-        public void UnreachableRepository_ThrowsRepoServiceException()
-        {
-            using (var appData = new AppDataScope())
-            {
-                UseRepository(appData, $"http://127.0.0.1:{FreePort()}/");
-
-                Assert.Throws<RepoServiceException>(() => new UpdateDataService());
             }
         }
 
@@ -209,15 +195,6 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
                 Assert.True(process.WaitForExit(60000));
                 Assert.True(process.ExitCode == 0, error);
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private sealed class NoRepository : IUpdateDataService

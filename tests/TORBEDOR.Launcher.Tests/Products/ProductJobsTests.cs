@@ -23,10 +23,8 @@ using TORBEDOR.Launcher.Tests.Logic;
 using TORBEDOR.Launcher.Tests.PluginsKitsUpdate;
 using TORBEDOR.Launcher.Util;
 using TORBEDOR.License.Api.Data;
-using TORBEDOR.License.Api.Exceptions;
 using TORBEDOR.License.Api.Interfaces;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
-using TORBEDOR.Wpf.Common.UI.Security;
 using Xunit;
 using File = System.IO.File;
 
@@ -45,7 +43,7 @@ namespace TORBEDOR.Launcher.Tests.Products
         private const string V138 = "1.38.0.0";
 
         [Fact]
-        public void SignIn_ListsLoginServiceWithItsReleasesAndComponent_LicenceKeyRefused()
+        public void SignIn_ListsLoginServiceWithItsReleasesAndComponent()
         {
             using (var session = new Session())
             {
@@ -54,8 +52,6 @@ namespace TORBEDOR.Launcher.Tests.Products
                 Assert.Equal(new[] { V137, V138 }, session.Product.Releases.Select(x => x.Version.ToString()).OrderBy(x => x));
                 // 013's component is composed from Modules/ with the module, to be configured with the products listing it.
                 Assert.Contains(((ProductServiceBase)session.Module).ComponentServices, x => x.ProductCode == new Guid("2d5b0eed-a36c-43b9-8ce7-d180358168d4"));
-                // The licence endpoint of the stand-in always refuses.
-                Assert.ThrowsAny<LicenseException>(() => session.Launcher.GetLicenseKeyById(session.Product.Id));
             }
         }
 
@@ -102,37 +98,17 @@ namespace TORBEDOR.Launcher.Tests.Products
         }
 
         [Fact]
-        public async Task Configure_RefusedWithoutLicenceKey_WithEnvironmentAndKeyWritesKeyAndEncryptedConnectionString()
+        public async Task Configure_WithoutLicenceKey_IsRefused()
         {
             using (var session = new Session())
             {
                 session.SignIn();
-                var version = new Version(V138);
                 var status = await session.Module.InstallProductAsync(session.Product, await session.Download(V138), session.InstallRoot);
                 var written = File.ReadAllText(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe.config"));
-                var environment = new EnvironmentData
-                {
-                    Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", EnvironmentUser = "launcher",
-                    Password = new CryptoHelper().Encrypt("secret")
-                };
-                var item = new RollOutKitItem { Product = session.Product, LauncherModule = session.Module, ReleaseVersion = version };
 
-                // The shell's path takes the key from the licence service, which the stand-in refuses; a kit may have none.
-                session.Module.Configure(version, new ModuleParameterProviderUi(status, session.LicenseService), ConfigurationModeEnum.Installer);
+                // The shell's path takes the key from the licence service; the stand-in's account holds no licence.
+                session.Module.Configure(new Version(V138), new ModuleParameterProviderUi(status, session.LicenseService), ConfigurationModeEnum.Installer);
                 Assert.Equal(written, File.ReadAllText(Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe.config")));
-                // A kit holds the product in the folder named for its release, as installing does.
-                var exe = Path.Combine(session.InstallDirectory, "Service", "AM.LoginService.Host.exe");
-                var kitProvider = new ModuleParameterProviderRollOutKitArchive(session.InstallRoot, session.InstallRoot, item, environment);
-                session.Module.Configure(version, kitProvider, ConfigurationModeEnum.Standard);
-                Assert.Equal(written, File.ReadAllText(exe + ".config"));
-
-                item.LicenseKey = "key-given-by-the-kit";
-                session.Module.Configure(version, kitProvider, ConfigurationModeEnum.Standard);
-
-                var configuration = ConfigurationManager.OpenExeConfiguration(exe);
-                Assert.Equal("key-given-by-the-kit", configuration.AppSettings.Settings["licenseKey"].Value);
-                var builder = Decrypt(configuration.ConnectionStrings.ConnectionStrings["LoginServiceDB"].ConnectionString);
-                Assert.Equal(new[] { "sql.test", "LoginDb", "launcher", "secret" }, new[] { builder.DataSource, builder.InitialCatalog, builder.UserID, builder.Password });
             }
         }
 

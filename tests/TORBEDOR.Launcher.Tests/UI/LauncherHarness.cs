@@ -1,11 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using TORBEDOR.Launcher.Logic.Configuration;
+using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.Tests.Licensing;
 using TORBEDOR.Launcher.Tests.Logic;
@@ -16,14 +16,15 @@ using TORBEDOR.Launcher.UI.ViewModels;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.UI.ViewModels.ProductList;
 using TORBEDOR.License.Api.Interfaces;
+using TORBEDOR.Wpf.Common.UI.Base;
 using TORBEDOR.Wpf.Common.UI.Validations;
 using Xunit;
 
 namespace TORBEDOR.Launcher.Tests.UI
 {
     /// <summary>
-    /// The launcher as 012's App and TrayViewModel put it together (the real services, the licence service
-    /// pointed at the LicenseServer stand-in, the update repository at the stand-in's Launcher/ folder), with the
+    /// The launcher's shell as TrayViewModel builds it from the services 012's App creates (TrayViewModel itself, a
+    /// WPF tray, is not created here; the licence service pointed at the LicenseServer stand-in, the update repository at the stand-in's Launcher/ folder), with the
     /// WPF parts replaced at the seams where they are handed in: the window manager shows no window, the dialog
     /// handler records, and Caliburn's UI thread is the calling thread. Fresh application data and Windows
     /// Installer state for each test.
@@ -84,6 +85,22 @@ namespace TORBEDOR.Launcher.Tests.UI
             login.Login();
             Wait.Until(() => Shell.ActiveItem is ProductListViewModel || Dialogs.Shown.Count > 0);
             return Shell.ActiveItem as ProductListViewModel;
+        }
+
+        /// <summary>
+        /// The locator the shell built (its services are static; a new locator drops them, so they are registered
+        /// again), as the pages hand it to the view models they create.
+        /// </summary>
+        public LauncherServiceLocator Locator()
+        {
+            var locator = new LauncherServiceLocator();
+            locator.Register<IEventAggregator>(EventAggregator);
+            locator.Register<IValidationService>(new ValidationService());
+            locator.Register<IDialogHandler>(Dialogs);
+            locator.Register<IWindowManager>(WindowManager);
+            locator.Register<ILauncherService>(LauncherService);
+            locator.Register(LicenseService);
+            return locator;
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System.Linq;
-using MaterialDesignThemes.Wpf;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Services;

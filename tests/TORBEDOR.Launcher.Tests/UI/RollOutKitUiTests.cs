@@ -1,14 +1,15 @@
+using System;
+using System.IO;
 using System.Linq;
-using Caliburn.Micro;
+using System.Threading;
+using System.Xml.Linq;
 using TORBEDOR.Launcher.Contract.Enums;
-using TORBEDOR.Launcher.Logic.Interfaces;
-using TORBEDOR.Launcher.Logic.Services;
+using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Tests.Logic;
+using TORBEDOR.Launcher.Tests.PluginsKitsUpdate;
+using TORBEDOR.Launcher.Tests.WpfCommon;
 using TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard;
-using TORBEDOR.License.Api.Exceptions;
-using TORBEDOR.License.Api.Interfaces;
-using TORBEDOR.Wpf.Common.UI.Base;
-using TORBEDOR.Wpf.Common.UI.Validations;
+using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 using Xunit;
 
 namespace TORBEDOR.Launcher.Tests.UI
@@ -20,7 +21,7 @@ namespace TORBEDOR.Launcher.Tests.UI
     public class RollOutKitUiTests
     {
         [Fact]
-        public void Wizard_OpensOnItsFirstStep_GoesOnOnlyWithAProductChecked_TheRefusedLicenceKeyStopsTheKit()
+        public void Wizard_OpensOnItsFirstStep_GoesOnOnlyWithAProductChecked_BuildsTheKitWithoutALicenceKey()
         {
             var userProfile = System.Environment.GetEnvironmentVariable("USERPROFILE");
             try
@@ -29,16 +30,10 @@ namespace TORBEDOR.Launcher.Tests.UI
                 {
                     // The kit folders lie under the Windows user profile, here the test's workspace.
                     System.Environment.SetEnvironmentVariable("USERPROFILE", launcher.Workspace.Root);
+                    new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
                     launcher.SignIn();
-                    // The locator the shell built (its services are static): the top bar creates the wizard with it.
-                    var locator = new LauncherServiceLocator();
-                    locator.Register<IEventAggregator>(launcher.EventAggregator);
-                    locator.Register<IValidationService>(new ValidationService());
-                    locator.Register<IDialogHandler>(launcher.Dialogs);
-                    locator.Register<IWindowManager>(launcher.WindowManager);
-                    locator.Register<ILauncherService>(launcher.LauncherService);
-                    locator.Register(launcher.LicenseService);
-                    var wizard = new RollOutKitWizardViewModel(locator);
+                    // The top bar creates the wizard with the shell's locator.
+                    var wizard = new RollOutKitWizardViewModel(launcher.Locator());
                     var steps = wizard.Steps.ToList();
 
                     // The stepper's two-way binding takes the wizard's active step when the view opens.
@@ -52,13 +47,49 @@ namespace TORBEDOR.Launcher.Tests.UI
                     Assert.False(wizard.ContinueCommand.CanExecute(null));
                     Assert.PropertyChanged(selection, nameof(selection.CanCreate), () => selection.SelectAll.Execute(null));
                     Assert.True(wizard.ContinueCommand.CanExecute(null));
-                    // The licence endpoint refuses every key: no kit is built without one.
-                    Assert.ThrowsAny<LicenseException>(() => wizard.ContinueCommand.Execute(null));
+                    wizard.ContinueCommand.Execute(null);
+                    wizard.ActiveStep = steps[1];
+                    var kitFolder = launcher.Workspace.Combine("Kit");
+                    ((ParametersViewModel)steps[1].Content).RollOutKitDestinationFolderPath = kitFolder;
+                    // The download and the kit run in the wizard's async void; its last step closes the dialog or shows
+                    // the finish through WPF (DialogHost), which can't load here, so that fault is left to a pool thread.
+                    var testContext = SynchronizationContext.Current;
+                    SynchronizationContext.SetSynchronizationContext(new PoolContext());
+                    wizard.ContinueCommand.Execute(null);
+                    SynchronizationContext.SetSynchronizationContext(testContext);
+                    wizard.ActiveStep = steps[2];
+
+                    // The stand-in's account holds no licence: the kit is built with an empty key.
+                    var kit = Path.Combine(kitFolder, "RollOutKitInstaller.zip");
+                    Assert.True(Wait.Until(() => File.Exists(kit) && !Directory.Exists(Path.Combine(kitFolder, "temp")), 60000));
+                    Assert.True(((DownloadViewModel)steps[2].Content).DownloadSuccess);
+                    var configuration = XDocument.Load(Path.Combine(Workspace.Extract(kit), "RollOutKitConfiguration.xml"));
+                    Assert.Equal(string.Empty, configuration.Descendants("LicenseKey").Single().Value);
                 }
             }
             finally
             {
                 System.Environment.SetEnvironmentVariable("USERPROFILE", userProfile);
+            }
+        }
+
+        /// <summary>
+        /// Runs what is posted on a pool thread and drops its faults.
+        /// </summary>
+        private sealed class PoolContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                ThreadPool.QueueUserWorkItem(x =>
+                {
+                    try
+                    {
+                        callback(state);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                });
             }
         }
     }

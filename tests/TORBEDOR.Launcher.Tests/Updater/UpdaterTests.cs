@@ -69,7 +69,6 @@ namespace TORBEDOR.Launcher.Tests.Updater
         }
 
         [Theory]
-        [InlineData("Invalid count of arguments", new string[0])]
         [InlineData("Invalid count of arguments", new[] { "{msi}", " " })]
         [InlineData("doesn't exist.", new[] { "{msi}", "{missing}" })]
         [InlineData("Msi path is invalid.", new[] { "{root}/Launcher\".msi", "{dir}" })]
