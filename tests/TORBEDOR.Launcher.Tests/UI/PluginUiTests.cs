@@ -5,7 +5,9 @@ using System.Xml.Linq;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Tests.Logic;
 using TORBEDOR.Launcher.Tests.WpfCommon;
+using TORBEDOR.Launcher.UI.Enums;
 using TORBEDOR.Launcher.UI.Utils.Enums;
+using TORBEDOR.Launcher.UI.ViewModels.Plugin;
 using TORBEDOR.Launcher.UI.ViewModels.ProductDetails;
 using TORBEDOR.Launcher.UI.ViewModels.ProductList;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
@@ -20,7 +22,7 @@ namespace TORBEDOR.Launcher.Tests.UI
     public class PluginUiTests
     {
         [Fact]
-        public void PluginItem_InstallDisableEnableUninstall()
+        public void PluginItem_WithoutLicence_ShowsInvalid_InstallsDisablesEnablesUninstalls()
         {
             using (var launcher = new LauncherHarness())
             {
@@ -39,6 +41,12 @@ namespace TORBEDOR.Launcher.Tests.UI
                 Assert.True(Wait.Until(() => details.PluginItemViewModels.Count == 1));
                 var plugin = Assert.Single(details.PluginItemViewModels);
                 Assert.Equal(OperationStatusEnum.Install, plugin.CommandStatus);
+                // The stand-in's account holds no licence: the row is Invalid and its licence error button is enabled,
+                // and the plug-in's details show no validity.
+                Assert.Equal(ActivationStatus.Invalid, plugin.ActivationStatus);
+                Assert.True(plugin.CanShowLicenseErrorDialog);
+                var pluginDetails = new PluginDetailsViewModel(launcher.Locator(), plugin.Plugin);
+                Assert.Equal(new[] { "InValid", "Never" }, new[] { pluginDetails.Status, pluginDetails.ValidTo });
                 var configXml = Path.Combine(writable, "Plugins", "config.xml");
 
                 plugin.CommandList.Single(x => x.Identifier == "Install").Command.Execute(null);

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -32,6 +33,7 @@ using TORBEDOR.Wpf.Common.UI.Commands;
 using TORBEDOR.Wpf.Common.UI.Enums;
 using TORBEDOR.Wpf.Common.UI.Events;
 using Caliburn.Micro;
+using MaterialDesignThemes.Wpf;
 
 namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
 {
@@ -65,6 +67,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
         private bool _contextItemProductInstalledVisibility;
         private bool _contextItemProductEnabledVisibility;
         private bool _contextItemProductDisabledVisibility;
+        private ActivationStatus _activationStatus;
 
 
         public PluginItemViewModel(ILauncherServiceLocator launcherServiceLocator, TORBEDOR.License.Api.Data.Plugin plugin,
@@ -117,6 +120,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             ContextItemProductEnabledVisibility = false;
             ContextItemProductDisabledVisibility = false;
             IsUninstallable = true;
+            CheckActivationStatus();
 
             // Components keep IsUninstallable true and both enable/disable menu items hidden;
             // every other plugin is kept by the product and can only be toggled.
@@ -225,6 +229,34 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
 
         public ObservableCollection<OperationCommand> CommandList { get; set; }
 
+        public ActivationStatus ActivationStatus
+        {
+            get { return _activationStatus; }
+            set
+            {
+                Set(ref _activationStatus, value);
+                NotifyOfPropertyChange(nameof(Icon));
+                NotifyOfPropertyChange(nameof(CanShowLicenseErrorDialog));
+            }
+        }
+
+        public PackIconKind Icon => ActivationStatus == ActivationStatus.Valid ? PackIconKind.CheckCircle
+            : ActivationStatus == ActivationStatus.Warning ? PackIconKind.Alert : PackIconKind.AlertCircle;
+
+        public bool CanShowLicenseErrorDialog => ActivationStatus != ActivationStatus.Valid;
+
+        /// <summary>
+        /// Shows why the plug-in's licence is not valid; Retry reads the licences again.
+        /// </summary>
+        public void ShowLicenseErrorDialog()
+        {
+            var reason = ActivationStatus == ActivationStatus.Warning
+                ? "All activations of your license for this plugin are in use."
+                : "You have no license for this plugin.";
+            var licenseActivationIssueDialogViewModel = new LicenseActivationIssueDialogViewModel(LauncherServiceLocator, Plugin.Name, reason, CheckActivationStatus);
+            new LauncherDialogs().ShowLicenseActivationIssueDialog(licenseActivationIssueDialogViewModel);
+        }
+
         /// <summary>
         /// Falls back to a new, never-cancelled source when the field is null, so a token is always
         /// available.
@@ -306,6 +338,25 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                 ToggleButtonVisibility = false;
                 ContextItemProductInstalledVisibility = false;
             }
+        }
+
+        /// <summary>
+        /// The licences are matched as the plugin details match them (product display name equal to
+        /// the plugin name): one with a free activation is valid, only used-up ones give a warning.
+        /// Components have no licence of their own and count as valid.
+        /// </summary>
+        private void CheckActivationStatus()
+        {
+            if (Plugin.IsComponent)
+            {
+                ActivationStatus = ActivationStatus.Valid;
+                return;
+            }
+
+            var licenses = LauncherServiceLocator.GetService<ILicenseService>().GetLicenses()
+                .Where(x => x.Product.DisplayName == Plugin.Name).ToList();
+            ActivationStatus = licenses.Any(x => x.AllowedActivations > x.TotalActivations) ? ActivationStatus.Valid
+                : licenses.Any() ? ActivationStatus.Warning : ActivationStatus.Invalid;
         }
 
         /// <summary>
