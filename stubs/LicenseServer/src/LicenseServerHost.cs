@@ -20,10 +20,11 @@ namespace LicenseServer
 {
     /// <summary>
     /// The stand-in server. Endpoints (below /{apiVersion}, "v3" unless the data names another):
-    /// POST accounts/login, GET me/licenses (signed-in token; always an empty list: no account holds a licence), GET me/releases (signed-in
-    /// token), GET products and GET products/{id}/product.dat (the data's accessToken). Any other
-    /// GET serves the file of the data folder at that path. A request sent through it as a proxy
-    /// (absolute request URL) needs the proxy credentials of the data, when it names some.
+    /// POST accounts/login, GET me/licenses (signed-in token; always an empty list: no account
+    /// holds a licence), GET me/releases (signed-in token), GET products and GET
+    /// products/{id}/product.dat (the data's accessToken). Any other GET serves the file of the
+    /// data folder at that path. A request sent through it as a proxy (absolute request URL)
+    /// needs the proxy credentials of the data, when it names some.
     /// </summary>
     public sealed class LicenseServerHost : IDisposable
     {
@@ -184,7 +185,7 @@ namespace LicenseServer
             {
                 Login(data, request, response);
             }
-            else if (request.HttpMethod == "GET" && resource == "me/licenses")
+            else if (request.HttpMethod == "GET" && (resource == "me/licenses" || resource == "me/releases"))
             {
                 if (!IsSignedIn(request))
                 {
@@ -192,17 +193,10 @@ namespace LicenseServer
                     return;
                 }
 
-                WritePage(request, response, new List<JObject>());
-            }
-            else if (request.HttpMethod == "GET" && resource == "me/releases")
-            {
-                if (!IsSignedIn(request))
-                {
-                    WriteJson(response, 401, new JObject { ["message"] = "Invalid or expired token." });
-                    return;
-                }
-
-                WritePage(request, response, ToArray(data["releases"]).Select(x => WithAbsoluteUrls(request, (JObject)x)).ToList());
+                // No account holds a licence: the licence list is always empty.
+                WritePage(request, response, resource == "me/licenses"
+                    ? new List<JObject>()
+                    : ToArray(data["releases"]).Select(x => WithAbsoluteUrls(request, (JObject)x)).ToList());
             }
             else if (request.HttpMethod == "GET" && resource == "products")
             {
