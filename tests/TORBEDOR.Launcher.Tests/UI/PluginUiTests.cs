@@ -73,7 +73,9 @@ namespace TORBEDOR.Launcher.Tests.UI
 
                 plugin.UninstallCommand.Execute(null);
                 Assert.True(Wait.Until(() => !File.Exists(metadata)));
-                Assert.True(Wait.Until(() => details.PluginItemViewModels.SingleOrDefault()?.CommandStatus == OperationStatusEnum.Install));
+                // The list rebuilt after the uninstall (its rows read the licences again), not the row that uninstalled.
+                Assert.True(Wait.Until(() => details.PluginItemViewModels.SingleOrDefault() is PluginItemViewModel row && row != plugin
+                                             && row.CommandStatus == OperationStatusEnum.Install));
             }
         }
 
