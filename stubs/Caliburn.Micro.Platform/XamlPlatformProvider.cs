@@ -26,14 +26,10 @@ namespace Caliburn.Micro
             _dispatcher.BeginInvoke(action);
         }
 
-        /// <summary>
-        /// Queues the action on the dispatcher, also from the UI thread itself: it runs after the
-        /// work under way there (an event published while App builds the tray is handled once the
-        /// tray view is bound).
-        /// </summary>
+        /// <inheritdoc />
         public override Task OnUIThreadAsync(Func<Task> action)
         {
-            return _dispatcher.InvokeAsync(action).Task.Unwrap();
+            return _dispatcher.CheckAccess() ? action() : _dispatcher.InvokeAsync(action).Task.Unwrap();
         }
 
         /// <inheritdoc />

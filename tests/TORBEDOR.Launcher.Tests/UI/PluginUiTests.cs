@@ -22,7 +22,7 @@ namespace TORBEDOR.Launcher.Tests.UI
     public class PluginUiTests
     {
         [Fact]
-        public void PluginItem_WithoutLicence_ShowsInvalid_InstallsDisablesEnablesUninstalls()
+        public void PluginItem_WithoutLicence_ShowsInvalid_InstallsDisablesEnablesUninstalls_ListsWithoutTheLicenceServer()
         {
             using (var launcher = new LauncherHarness())
             {
@@ -76,6 +76,11 @@ namespace TORBEDOR.Launcher.Tests.UI
                 // The list rebuilt after the uninstall (its rows read the licences again), not the row that uninstalled.
                 Assert.True(Wait.Until(() => details.PluginItemViewModels.SingleOrDefault() is PluginItemViewModel row && row != plugin
                                              && row.CommandStatus == OperationStatusEnum.Install));
+
+                // With the licence server gone, the list is still built and its row is Invalid.
+                launcher.Server.Server.Dispose();
+                details.RefreshPluginList();
+                Assert.Equal(ActivationStatus.Invalid, Assert.Single(details.PluginItemViewModels).ActivationStatus);
             }
         }
 

@@ -21,7 +21,7 @@ namespace TORBEDOR.Launcher.Tests.UI
     public class RollOutKitUiTests
     {
         [Fact]
-        public void Wizard_OpensOnItsFirstStep_GoesOnOnlyWithAProductChecked_BuildsTheKitWithoutALicenceKey()
+        public void Wizard_OpensOnItsFirstStep_GoesOnOnlyWithAProductChecked_BuildsTheKitWithEveryItemsLicenceKey()
         {
             var userProfile = System.Environment.GetEnvironmentVariable("USERPROFILE");
             try
@@ -31,6 +31,7 @@ namespace TORBEDOR.Launcher.Tests.UI
                     // The kit folders lie under the Windows user profile, here the test's workspace.
                     System.Environment.SetEnvironmentVariable("USERPROFILE", launcher.Workspace.Root);
                     new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
+                    launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
                     launcher.SignIn();
                     // The top bar creates the wizard with the shell's locator.
                     var wizard = new RollOutKitWizardViewModel(launcher.Locator());
@@ -46,6 +47,7 @@ namespace TORBEDOR.Launcher.Tests.UI
                     // The stepper's Continue asks the continue command first: nothing checked, no going on.
                     Assert.False(wizard.ContinueCommand.CanExecute(null));
                     Assert.PropertyChanged(selection, nameof(selection.CanCreate), () => selection.SelectAll.Execute(null));
+                    selection.SoftwareSelectionItemViewModels.Single().SelectablePluginViewModels.Single().IsSelected = true;
                     Assert.True(wizard.ContinueCommand.CanExecute(null));
                     wizard.ContinueCommand.Execute(null);
                     wizard.ActiveStep = steps[1];
@@ -59,12 +61,14 @@ namespace TORBEDOR.Launcher.Tests.UI
                     SynchronizationContext.SetSynchronizationContext(testContext);
                     wizard.ActiveStep = steps[2];
 
-                    // The stand-in's account holds no licence: the kit is built with an empty key.
+                    // The stand-in's account holds no licence: the product and its plug-in each carry an empty key.
                     var kit = Path.Combine(kitFolder, "RollOutKitInstaller.zip");
                     Assert.True(Wait.Until(() => File.Exists(kit) && !Directory.Exists(Path.Combine(kitFolder, "temp")), 60000));
                     Assert.True(((DownloadViewModel)steps[2].Content).DownloadSuccess);
                     var configuration = XDocument.Load(Path.Combine(Workspace.Extract(kit), "RollOutKitConfiguration.xml"));
-                    Assert.Equal(string.Empty, configuration.Descendants("LicenseKey").Single().Value);
+                    var items = configuration.Descendants("RollOutKitItemData").ToList();
+                    Assert.Equal(2, items.Count);
+                    Assert.All(items, x => Assert.Equal(string.Empty, (string)x.Element("LicenseKey")));
                 }
             }
             finally

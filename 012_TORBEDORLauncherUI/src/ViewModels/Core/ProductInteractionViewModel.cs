@@ -470,7 +470,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             StartOperation(true);
 
             ProgressMessage = "Download";
-            var downloadStatus = DownloadFiles(SelectedReleaseVersion);
+            // The versions dialog resets SelectedReleaseVersion once this call returns, so the
+            // configure step below uses the version read here.
+            var selectedReleaseVersion = SelectedReleaseVersion;
+            var downloadStatus = DownloadFiles(selectedReleaseVersion);
             LogExtension.ExtendedLogging("Start download files");
             // The outer ContinueWith receives an async lambda and so returns a Task wrapped in a
             // Task. Awaiting it waits only until the inner install is started, not until it
@@ -571,7 +574,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                             // When no release was selected, the highest release version of the
                             // product is used. It can still be null if the product has no
                             // releases.
-                            var version = SelectedReleaseVersion ??
+                            var version = selectedReleaseVersion ??
                                           InstallationStatus.Product.Releases
                                               .OrderByDescending(x => x.Version).FirstOrDefault()?.Version;
                             LogExtension.ExtendedLogging(

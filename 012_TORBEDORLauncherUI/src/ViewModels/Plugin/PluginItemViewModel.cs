@@ -27,6 +27,7 @@ using TORBEDOR.Launcher.UI.ViewModels.Dialogs;
 using TORBEDOR.Launcher.Util.Extensions;
 using TORBEDOR.Launcher.Util.SystemChecks;
 using TORBEDOR.License.Api.Data;
+using TORBEDOR.License.Api.Exceptions;
 using TORBEDOR.License.Api.Interfaces;
 using TORBEDOR.Logging;
 using TORBEDOR.Wpf.Common.UI.Commands;
@@ -343,7 +344,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
         /// <summary>
         /// The licences are matched as the plugin details match them (product display name equal to
         /// the plugin name): one with a free activation is valid, only used-up ones give a warning.
-        /// Components have no licence of their own and count as valid.
+        /// Components have no licence of their own and count as valid. When the licences can't be
+        /// read, the failure is logged and the row is invalid until a retry reads them.
         /// </summary>
         private void CheckActivationStatus()
         {
@@ -353,10 +355,18 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                 return;
             }
 
-            var licenses = LauncherServiceLocator.GetService<ILicenseService>().GetLicenses()
-                .Where(x => x.Product.DisplayName == Plugin.Name).ToList();
-            ActivationStatus = licenses.Any(x => x.AllowedActivations > x.TotalActivations) ? ActivationStatus.Valid
-                : licenses.Any() ? ActivationStatus.Warning : ActivationStatus.Invalid;
+            try
+            {
+                var licenses = LauncherServiceLocator.GetService<ILicenseService>().GetLicenses()
+                    .Where(x => x.Product.DisplayName == Plugin.Name).ToList();
+                ActivationStatus = licenses.Any(x => x.AllowedActivations > x.TotalActivations) ? ActivationStatus.Valid
+                    : licenses.Any() ? ActivationStatus.Warning : ActivationStatus.Invalid;
+            }
+            catch (LicenseException licenseException)
+            {
+                LogHelper.LogError(licenseException.Message);
+                ActivationStatus = ActivationStatus.Invalid;
+            }
         }
 
         /// <summary>

@@ -146,7 +146,12 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             set => Set(ref _productLogo, value);
         }
 
-        public string LicenseKey { get; set; }
+        public string LicenseKey
+        {
+            get => RollOutKitItem.LicenseKey;
+            set => RollOutKitItem.LicenseKey = value;
+        }
+
         public Guid LicenseId { get; set; }
 
         #endregion
