@@ -53,7 +53,9 @@ namespace TORBEDOR.Launcher.Tests.Licensing
             Assert.Equal("Login Service", product.DistributionPackage);
             Assert.Equal(new[] { new Version(1, 37, 6, 1), new Version(1, 38, 0, 0) }, product.Releases.Select(x => x.Version).OrderBy(x => x));
             Assert.All(product.Releases, x => Assert.Equal(ReleaseStateEnum.Production, x.Channel));
-            Assert.EndsWith("LoginService-1.38.0.0.msi", product.Releases.Single(x => x.Version == new Version(1, 38, 0, 0)).DownloadUris.First().DownloadUrl().ToString());
+            Assert.Collection(product.Releases.Single(x => x.Version == new Version(1, 38, 0, 0)).DownloadUris,
+                x => Assert.EndsWith("LoginService-1.38.0.0.msi", x.DownloadUrl().ToString()),
+                x => Assert.EndsWith("LoginService-1.38.0.0.zip", x.DownloadUrl().ToString()));
 
             var plugin = Assert.Single(product.Plugins);
             Assert.Equal(pluginId, plugin.Id);
