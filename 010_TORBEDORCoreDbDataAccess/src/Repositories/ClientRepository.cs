@@ -74,9 +74,9 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         {
             using (var db = GetDbContext())
             {
-                // The join yields one row per matching production, so a client id appears once for
-                // each of its productions on the processor.
-                var clientIDs = db.Clients.Join(db.Productions, c=> c.ClientId, p=> p.ClientId, (c,p) => new {c,p}).Where(h => h.p.ProcessorId == processid).Select(h => h.c.ClientId).Cast<int>().ToList();
+                // The join yields one row per matching production, so the ids are made distinct to
+                // give each client once.
+                var clientIDs = db.Clients.Join(db.Productions, c=> c.ClientId, p=> p.ClientId, (c,p) => new {c,p}).Where(h => h.p.ProcessorId == processid).Select(h => h.c.ClientId).Distinct().Cast<int>().ToList();
                 return clientIDs;
             }
         }

@@ -120,18 +120,19 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         /// <param name="credentials">Credentials to delete.</param>
         public void Delete(IList<Credentials> credentials)
         {
-            var dbContext = GetDbContext();
-
-            foreach (var credential in credentials)
+            using (var dbContext = GetDbContext())
             {
-                var cred = dbContext.Credentials.FirstOrDefault(item => item.CredentialsId == credential.CredentialsId);
-                if (cred != null)
+                foreach (var credential in credentials)
                 {
-                    dbContext.Credentials.Remove(cred);
+                    var cred = dbContext.Credentials.FirstOrDefault(item => item.CredentialsId == credential.CredentialsId);
+                    if (cred != null)
+                    {
+                        dbContext.Credentials.Remove(cred);
+                    }
                 }
-            }
 
-            dbContext.SaveChanges();
+                dbContext.SaveChanges();
+            }
         }
 
         /// <summary>

@@ -75,18 +75,19 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         public bool GetInfoBool(string infoName, bool defaultValue, bool writeWhenNotFound = true)
         {
             var defaultValueText = defaultValue ? "TRUE" : "FALSE";
-            var textResult = GetInfoValue(infoName, defaultValueText, writeWhenNotFound);
+            var textResult = GetInfoValue(infoName, defaultValueText, writeWhenNotFound) ?? defaultValueText;
             // Any stored text other than "TRUE" in any letter case reads as false, including "1",
-            // "yes" and an empty value. A stored null would throw here.
+            // "yes" and an empty value. A stored null reads as the default.
             var result = textResult.Equals("TRUE", StringComparison.OrdinalIgnoreCase) ? true : false;
             return result;
         }
 
         public void SetInfoValue(string infoName, string infoValue)
         {
-            // AddOrUpdate matches on the entity key, so whether this updates an existing row
-            // depends on how Info's key is set, not on InfoName.
-            var info = new Info { InfoName = infoName, InfoValue = infoValue };
+            // AddOrUpdate matches on the entity key, so the row stored under this name is taken
+            // with its InfoId and updated; a new row is added only when the name has none.
+            var info = GetInfo(infoName) ?? new Info { InfoName = infoName };
+            info.InfoValue = infoValue;
             Save(info);
         }
 

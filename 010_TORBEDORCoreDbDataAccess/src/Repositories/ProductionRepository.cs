@@ -86,9 +86,10 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
                 this.DetachChildEntities(productions, context);
                 foreach (var production in productions)
                 {
-                    // Only detached productions are marked Modified; entities already tracked keep
-                    // the state they have.
-                    if (context.Entry(production).State == EntityState.Detached)
+                    // Only detached productions that already have an id are marked Modified; new ones
+                    // (id 0) share the default key, so AddOrUpdate adds them, and entities already
+                    // tracked keep the state they have.
+                    if (production.ProductionId != 0 && context.Entry(production).State == EntityState.Detached)
                     {
                         context.Entry(production).State = EntityState.Modified;
                     }

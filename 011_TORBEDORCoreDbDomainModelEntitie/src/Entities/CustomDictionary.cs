@@ -13,9 +13,8 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
         }
 
         /// <summary>
-        /// The context reference is assigned last, so its id overrides the copied
-        /// CustomDictionaryContextId whenever the source holds a context object. A null context
-        /// clears the id.
+        /// The context reference is copied into its field, so the copy keeps the source's
+        /// CustomDictionaryContextId whether or not the source holds a context object.
         /// </summary>
         public CustomDictionary(CustomDictionary customDictionary)
         {
@@ -23,7 +22,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
             CustomDictionaryContextId = customDictionary.CustomDictionaryContextId;
             CustomKey = customDictionary.CustomKey;
             CustomValue = customDictionary.CustomValue;
-            CustomDictionaryContext = customDictionary.CustomDictionaryContext;
+            _customDictionaryContext = customDictionary.CustomDictionaryContext;
         }
 
         public int CustomDictionaryId { get; set; }

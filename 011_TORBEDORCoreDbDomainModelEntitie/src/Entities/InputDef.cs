@@ -16,9 +16,8 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
         }
 
         /// <summary>
-        /// The ids are copied first, then the navigation objects. When the source has an object,
-        /// its id overwrites the copied one. When it has none, the setter sets that id to null even
-        /// if the source had a bare id. Reorder with care.
+        /// The ids are copied first, then the navigation objects into their fields, so the copied
+        /// ids always match the source, also where the source has a bare id and no object.
         /// </summary>
         public InputDef(InputDef inputDef)
         {
@@ -37,10 +36,10 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
             SourceIdFieldName = inputDef.SourceIdFieldName;
             PrepareCode = inputDef.PrepareCode;
             TaskTypeId = inputDef.TaskTypeId;
-            TaskType = inputDef.TaskType;
-            DataCollector = inputDef.DataCollector;
-            InputType = inputDef.InputType;
-            Processor = inputDef.Processor;
+            _taskType = inputDef.TaskType;
+            _dataCollector = inputDef.DataCollector;
+            _inputType = inputDef.InputType;
+            _processor = inputDef.Processor;
         }
         
         public int InputDefId { get; set; }

@@ -12,8 +12,8 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
         }
 
         /// <summary>
-        /// SourceType is set after SourceTypeId, so a source with an id but no object ends up with
-        /// a null SourceTypeId.
+        /// SourceType is copied into its field, so the copied SourceTypeId matches the source even
+        /// where the source has an id but no object.
         /// </summary>
         public InputType(InputType inputType)
         {
@@ -21,7 +21,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
             Description = inputType.Description;
             ConfigInfo = inputType.ConfigInfo;
             SourceTypeId = inputType.SourceTypeId;
-            SourceType = inputType.SourceType;
+            _sourceType = inputType.SourceType;
         }
         
         public int InputTypeId { get; set; }

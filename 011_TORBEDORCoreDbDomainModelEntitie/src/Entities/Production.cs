@@ -28,7 +28,8 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
         
         /// <summary>
         /// A null source gives the same defaults as the parameterless constructor. Navigation
-        /// objects are assigned after the raw ids, so a null navigation clears the matching id.
+        /// objects are copied into their fields, so the copied ids match the source even where
+        /// the source has an id but no object.
         /// </summary>
         public Production(Production production)
         {
@@ -59,10 +60,10 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
             DCOIsActive = production.DCOIsActive;
             // Only the copy constructor copies ProtocolType; CopyFrom leaves it unchanged.
             ProtocolType = production.ProtocolType;
-            TaskManager = production.TaskManager;
-            Client = production.Client;
-            Processor = production.Processor;
-            DataCollector = production.DataCollector;
+            _taskManager = production.TaskManager;
+            _client = production.Client;
+            _processor = production.Processor;
+            _dataCollector = production.DataCollector;
             RunningTask = production.RunningTask;
             DelayedTasks = production.DelayedTasks;
             ErrorTasks = production.ErrorTasks;
@@ -235,10 +236,10 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
             DCOIdentifier = production.DCOIdentifier;
             DCOVersion = production.DCOVersion;
             DCOIsActive = production.DCOIsActive;
-            TaskManager = production.TaskManager;
-            Client = production.Client;
-            Processor = production.Processor;
-            DataCollector = production.DataCollector;
+            _taskManager = production.TaskManager;
+            _client = production.Client;
+            _processor = production.Processor;
+            _dataCollector = production.DataCollector;
             RunningTask = production.RunningTask;
             DelayedTasks = production.DelayedTasks;
             ErrorTasks = production.ErrorTasks;

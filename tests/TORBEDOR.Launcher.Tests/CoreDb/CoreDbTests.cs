@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Data.Common;
 using System.Data.Entity;
+using System.Data.Entity.Core;
 using System.Data.Entity.Infrastructure;
+using System.Data.Entity.Infrastructure.DependencyResolution;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
@@ -12,7 +16,9 @@ using System.Xml.Serialization;
 using TORBEDOR.Core.Db.DataAccess;
 using TORBEDOR.Core.Db.DataAccess.Helper;
 using TORBEDOR.Core.Db.DataAccess.Repositories;
+using TORBEDOR.Core.Db.DomainModelEntities.Entities;
 using TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections;
+using TORBEDOR.Core.Db.DomainModelEntities.Entities.Status;
 using TORBEDOR.Core.Db.DomainModelEntities.Interfaces;
 using Xunit;
 
@@ -39,6 +45,16 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
             "Position_Info", "Position_Screen", "Production_DataCollector", "Production_Processor", "Production_TaskManager",
             "Task_Processor", "Task_Production", "Task_TaskStatus", "Task_TaskType"
         };
+
+        /// <summary>
+        /// The SQL Server provider's manifest token is given, so the contexts build their models
+        /// without reaching a server.
+        /// </summary>
+        static CoreDbTests()
+        {
+            DbConfiguration.Loaded += (sender, e) => e.AddDependencyResolver(
+                new SingletonDependencyResolver<IManifestTokenResolver>(new SqlServer2008TokenResolver()), true);
+        }
 
         [Fact]
         public void DatabaseContextModel_BuildsFromTheMappingsWithTheSqlServerProvider()
@@ -133,6 +149,45 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
         }
 
         [Fact]
+        public void ProductionSave_TwoNewProductions_GoOnToTheDatabase()
+        {
+            var repository = new ProductionRepository(UnreachableConnection().ConnectionString);
+
+            var exception = Record.Exception(() => repository.Save(new List<Production> { new Production(), new Production() }));
+
+            // No server answers, so the save ends at the connection, not at the second production's key.
+            Assert.IsType<EntityException>(exception);
+        }
+
+        [Fact]
+        public void TaskManagerStatusEquals_NullOrOtherType_IsFalse()
+        {
+            var paused = TaskManagerStatus<PausedTaskManagerStatus>.Instance;
+
+            Assert.False(paused.Equals(null));
+            Assert.False(paused.Equals("Paused"));
+            Assert.False(paused.Equals(TaskManagerStatus<StartedTaskManagerStatus>.Instance));
+            Assert.True(paused.Equals(TaskManagerStatus<PausedTaskManagerStatus>.Instance));
+        }
+
+        [Fact]
+        public void EntityCopies_SourceWithIdsButNoLoadedObjects_KeepTheIds()
+        {
+            var production = new Production { ClientId = 1, ProcessorId = 2, TaskManagerId = 3, DataCollectorId = 4 };
+            var copied = new Production();
+            copied.CopyFrom(production);
+
+            foreach (var copy in new[] { new Production(production), copied })
+            {
+                Assert.Equal(new int?[] { 1, 2, 3, 4 }, new[] { copy.ClientId, copy.ProcessorId, copy.TaskManagerId, copy.DataCollectorId });
+            }
+            Assert.Equal(5, new CustomDictionary(new CustomDictionary { CustomDictionaryContextId = 5 }).CustomDictionaryContextId);
+            Assert.Equal(6, new InputType(new InputType { SourceTypeId = 6 }).SourceTypeId);
+            var inputDef = new InputDef(new InputDef { TaskTypeId = 7, InputTypeId = 8, ProcessorId = 9, DataCollectorId = 10 });
+            Assert.Equal(new int?[] { 7, 8, 9, 10 }, new[] { inputDef.TaskTypeId, inputDef.InputTypeId, inputDef.ProcessorId, inputDef.DataCollectorId });
+        }
+
+        [Fact]
         public void SqlHelper_QueryBeforeInit_IsRefused()
         {
             var exception = Assert.Throws<InvalidOperationException>(() => SqlHelper.ExecuteSqlQuery("select 1"));
@@ -183,6 +238,14 @@ namespace TORBEDOR.Launcher.Tests.CoreDb
                 Password = "s3cret-pw"
             };
             return new ShortTimeoutConnection(new SqlConnectionStringBuilder(settings.ConnectionString) { ConnectTimeout = 1 }.ConnectionString);
+        }
+
+        private class SqlServer2008TokenResolver : IManifestTokenResolver
+        {
+            public string ResolveManifestToken(DbConnection connection)
+            {
+                return "2008";
+            }
         }
 
         private class ShortTimeoutConnection : IDatabaseConnection

@@ -39,7 +39,9 @@ namespace TORBEDOR.Core.Db.DataAccess.Helper.ServiceBroker
         private ObjectContext _objectContext;
 
         /// <summary>
-        /// With this dictionary the collections are linked with the sql dependency
+        /// With this dictionary the collections are linked with the sql dependency. It is also the
+        /// lock that keeps the dictionary and the object context to one thread at a time, since
+        /// change notifications arrive on pool threads.
         /// </summary>
         private readonly Dictionary<string, IEnumerable> _collections = new Dictionary<string, IEnumerable>();
 
@@ -60,19 +62,24 @@ namespace TORBEDOR.Core.Db.DataAccess.Helper.ServiceBroker
 
             try
             {
-                // The string is recorded before Start runs, so if Start throws, later calls with
-                // the same string will not retry it.
+                // The string is recorded only after Start succeeds, so if Start throws, later calls
+                // with the same string retry it.
                 if (!ConnectionStrings.Contains(dbConnectionString))
                 {
-                    ConnectionStrings.Add(dbConnectionString);
                     SqlDependency.Start(dbConnectionString);
+                    ConnectionStrings.Add(dbConnectionString);
                 }
 
-                UpdateCollection(collection);
+                lock (_collections)
+                {
+                    UpdateCollection(collection);
+                }
             }
             catch (Exception e)
             {
                 LogHelper.Error(e.Message);
+                // A failed refresh leaves no query on the new dependency, so its entry is dropped.
+                StopAutoRefresh(collection);
                 return false;
             }
             return true;
@@ -87,16 +94,19 @@ namespace TORBEDOR.Core.Db.DataAccess.Helper.ServiceBroker
         /// <param name="collection">The list with the data to stop observing</param>
         public void StopAutoRefresh(IEnumerable collection)
         {
-            // Searches by reference equality on the collection. ToList copies the entries so the
-            // lookup does not depend on the dictionary while it is changed.
-            var item = _collections.ToList().FirstOrDefault(kvp1 => kvp1.Value == collection);
-
-
-            // A default pair means no match was found. Removing the entry only stops
-            // re-subscription; a notification already pending is ignored because its id is gone.
-            if (!item.Equals(new KeyValuePair<string, IEnumerable>()))
+            lock (_collections)
             {
-                _collections.Remove(item.Key);
+                // Searches by reference equality on the collection. ToList copies the entries so the
+                // lookup does not depend on the dictionary while it is changed.
+                var item = _collections.ToList().FirstOrDefault(kvp1 => kvp1.Value == collection);
+
+
+                // A default pair means no match was found. Removing the entry only stops
+                // re-subscription; a notification already pending is ignored because its id is gone.
+                if (!item.Equals(new KeyValuePair<string, IEnumerable>()))
+                {
+                    _collections.Remove(item.Key);
+                }
             }
 
         }
@@ -129,19 +139,23 @@ namespace TORBEDOR.Core.Db.DataAccess.Helper.ServiceBroker
                 IEnumerable changedCollection;
                 // SqlDependency fires only once, so the old id is dropped and UpdateCollection
                 // registers the collection again under a new id.
-                if (_collections.TryGetValue(dependencyId, out changedCollection))
+                lock (_collections)
                 {
-                    // remove the collection from the dependency checking
-                    _collections.Remove(dependencyId);
-                    // refresh the collection and reregister the collection to the sql dependency
-                    UpdateCollection(changedCollection);
-
-                    // Call the sourceUpdated event handler, if its bound
-                    if (SourceUpdated != null)
+                    if (_collections.TryGetValue(dependencyId, out changedCollection))
                     {
-                        // The refreshed collection is passed as the sender, not this notifier.
-                        SourceUpdated(changedCollection, e);
+                        // remove the collection from the dependency checking
+                        _collections.Remove(dependencyId);
+                        // refresh the collection and reregister the collection to the sql dependency
+                        UpdateCollection(changedCollection);
                     }
+                }
+
+                // Call the sourceUpdated event handler, if its bound and the collection was
+                // registered; it runs outside the lock.
+                if (changedCollection != null && SourceUpdated != null)
+                {
+                    // The refreshed collection is passed as the sender, not this notifier.
+                    SourceUpdated(changedCollection, e);
                 }
             }
             catch (Exception ex)

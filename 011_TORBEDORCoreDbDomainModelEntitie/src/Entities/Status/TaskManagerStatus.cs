@@ -16,7 +16,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Status
 
         public override bool Equals(object obj)
         {
-            return Equals(Status,(obj as TaskManagerStatus).Status);
+            return Equals(obj as TaskManagerStatus);
         }
 
         public string Description
@@ -27,7 +27,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Status
         protected bool Equals(TaskManagerStatus other)
         {
             // ReSharper disable once ArrangeMethodOrOperatorBody
-            return object.Equals(Status, other.Status);
+            return other != null && object.Equals(Status, other.Status);
         }
 
         public override int GetHashCode()
