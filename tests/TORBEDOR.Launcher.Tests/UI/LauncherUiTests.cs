@@ -1,4 +1,8 @@
 using System.Linq;
+using System.Net;
+using System.Reflection;
+using TORBEDOR.License.Api.Cryptlex;
+using TORBEDOR.License.Api.Cryptlex.Services;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Services;
@@ -137,6 +141,10 @@ namespace TORBEDOR.Launcher.Tests.UI
                 var proxyWritten = new ProxyConfiguration();
                 Assert.Equal(new object[] { false, "127.0.0.1", "3128" }, new object[] { proxyWritten.IsAutoDetect, proxyWritten.Address, proxyWritten.Port });
                 Assert.Equal("http://127.0.0.1:3128/", new ProxyHelper().GetWebProxyIfConfigured().Address.ToString());
+                // The licence service's requests take the edited address and port at once.
+                var api = typeof(CryptlexLicenseService).GetField("_cryptlexApi", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(launcher.LicenseService);
+                var client = typeof(Api).GetField("_client", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(api);
+                Assert.Equal("http://127.0.0.1:3128/", ((WebProxy)client.GetType().GetProperty("Proxy").GetValue(client)).Address.ToString());
             }
         }
 

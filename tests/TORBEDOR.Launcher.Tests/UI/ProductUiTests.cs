@@ -1,10 +1,18 @@
+using System;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Caliburn.Micro;
+using Newtonsoft.Json.Linq;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Tests.Logic;
 using TORBEDOR.Launcher.Tests.WpfCommon;
+using TORBEDOR.Launcher.UI.Events;
 using TORBEDOR.Launcher.UI.Utils.Enums;
 using TORBEDOR.Launcher.UI.ViewModels.ProductList;
 using TORBEDOR.Launcher.Util.Services;
+using TORBEDOR.Launcher.Util.SystemChecks;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 using TORBEDOR.Wpf.Common.UI.Security;
 using Xunit;
@@ -70,6 +78,71 @@ namespace TORBEDOR.Launcher.Tests.UI
                 // The bad download is fetched once more before it is given up.
                 Assert.Equal(2, launcher.Server.Server.Requests.Count(x => x.RawUrl.EndsWith("LoginService-1.38.0.0.msi")));
                 Assert.Null(new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode));
+            }
+        }
+
+        [Fact]
+        public void Tile_ConnectionLostWhileDownloading_CancelsTheDownloadAndShowsTheError()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
+                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
+                var interaction = tile.ProductInteractionViewModel;
+                var module = launcher.LauncherService.ProductModuleMapping.Values.Single();
+                var connectionLoss = new ConnectionLossAtFirstDownloadProgress(launcher.EventAggregator, interaction);
+
+                tile.InstallProductCommand.Execute(null);
+
+                Assert.True(Wait.Until(() => tile.ErrorOccured || interaction.CommandStatus == OperationStatusEnum.Open, 60000));
+                Assert.True(connectionLoss.Happened);
+                Assert.True(tile.ErrorOccured);
+                Assert.Null(new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode));
+            }
+        }
+
+        [Fact]
+        public void Tile_InstallOfAProductWithNoRelease_ShowsTheErrorAndEndsTheOperation()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                launcher.Server.EditData(data => ((JArray)data["releases"]).Clear());
+                new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
+                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
+
+                tile.InstallProductCommand.Execute(null);
+
+                Assert.True(Wait.Until(() => tile.ErrorOccured, 30000));
+                Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Install && !tile.ProductInteractionViewModel.IsProcessing));
+            }
+        }
+
+        /// <summary>
+        /// Calls the handler that the view model attached to the network check, as the check calls it when the
+        /// connection drops, at the first download progress of the product.
+        /// </summary>
+        private sealed class ConnectionLossAtFirstDownloadProgress : IHandle<InstallProgressEvent>
+        {
+            private readonly Action<bool> _connectionStatusChanged;
+
+            public ConnectionLossAtFirstDownloadProgress(IEventAggregator eventAggregator, object subscriber)
+            {
+                var handlers = (Action<bool>)typeof(NetworkCheck).GetField(nameof(NetworkCheck.ConnectionStatusChanged), BindingFlags.Instance | BindingFlags.NonPublic).GetValue(NetworkCheck.Instance);
+                _connectionStatusChanged = (Action<bool>)handlers.GetInvocationList().Single(x => x.Target == subscriber);
+                eventAggregator.Subscribe(this);
+            }
+
+            public bool Happened { get; private set; }
+
+            public Task HandleAsync(InstallProgressEvent message, CancellationToken cancellationToken)
+            {
+                if (!Happened && message.Message == "Download")
+                {
+                    Happened = true;
+                    _connectionStatusChanged(false);
+                }
+
+                return Task.CompletedTask;
             }
         }
     }

@@ -53,6 +53,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
 
         private ObservableCollection<Version> _releaseVersions;
         private Version _selectedReleaseVersion;
+        private CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
 
         #endregion Private Fields
 
@@ -119,7 +120,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
         /// <summary>
         /// Property to access the cancellation token source
         /// </summary>
-        protected CancellationTokenSource CancellationTokenSource => new CancellationTokenSource();
+        protected CancellationTokenSource CancellationTokenSource => _cancellationTokenSource;
 
         #endregion Additional Properties
 
@@ -341,8 +342,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             var installationProgressHandler = new InstallationProgressHandler(EventAggregator, LauncherModule,
                 InstallationStatus.Product, ProgressSender.ProductInstallation);
             // The continuation runs whether or not the uninstall succeeds. When the task faulted
-            // or was canceled, task.Result throws inside the continuation, and the status update
-            // and FinishOperation are skipped.
+            // or was canceled, its result is not read and FinishOperation reads the status again.
             await installationProgressHandler.UninstallProductAsync(
                     InstallationStatus.InstalledVersion.Version, "Uninstall", CancellationTokenSource.Token,
                     new ModuleParameterProviderUi(InstallationStatus, LicenseService))
@@ -352,10 +352,17 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
 
                     LogExtension.ExtendedLogging("Deactivate license");
                     // The licence is deactivated before task.Result is read, so it is released
-                    // even when reading the result throws afterwards.
+                    // even when the uninstall faulted or was canceled.
                     LauncherModule.Deactivate(LicenseService);
 
-                    InstallationStatus = task.Result;
+                    if (task.IsFaulted)
+                    {
+                        LogHelper.LogError($"Uninstall of {InstallationStatus.Product.Name} failed. {task.Exception?.InnerException?.Message}");
+                    }
+                    else if (!task.IsCanceled)
+                    {
+                        InstallationStatus = task.Result;
+                    }
 
                     LogExtension.ExtendedLogging("Finished uninstall of " + InstallationStatus.Product.Name);
 
@@ -481,12 +488,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             await downloadStatus
                 .ContinueWith(async downloadTask =>
                 {
-                    // Only a LauncherServiceException is handled here. Any other fault falls
-                    // through to downloadTask.Result below, which throws the AggregateException
-                    // inside the continuation.
+                    // A LauncherServiceException is handled here. Any other fault, and a
+                    // canceled download, count as a failed download below.
                     if (downloadTask.Status == TaskStatus.Faulted)
                     {
-                        LogExtension.ExtendedLogging("Download failed: ");
+                        LogExtension.ExtendedLogging("Download failed: " + downloadTask.Exception?.InnerException?.Message);
                         if (downloadTask.Exception?.InnerException is LauncherServiceException launcherServiceException)
                         {
                             ShowProxyServerDialog(launcherServiceException);
@@ -497,7 +503,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
 
                     // A null or empty file list counts as a failed download, so installing never
                     // starts with no files.
-                    if (downloadTask.Result == null || downloadTask.Result.Count <= 0)
+                    if (downloadTask.Status != TaskStatus.RanToCompletion || downloadTask.Result == null || downloadTask.Result.Count <= 0)
                     {
                         LogExtension.ExtendedLogging("Download failed!");
                         EventAggregator.PublishOnUIThreadAsync(new NotificationEvent(
@@ -539,11 +545,20 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                             TempFiles.DeleteTempDirectory(TempFiles.GetTempFolderPath(), true);
                             LogExtension.ExtendedLogging("Delete temp files");
 
-                            // When the install was canceled, the steps below that configure,
-                            // activate the licence and read installTask.Result are all skipped.
-                            if (installTask.IsCanceled)
+                            // When the install was canceled or faulted, the steps below that
+                            // configure, activate the licence and read installTask.Result are all
+                            // skipped.
+                            if (installTask.IsCanceled || installTask.IsFaulted)
                             {
-                                LogExtension.ExtendedLogging("Installation canceled");
+                                if (installTask.IsFaulted)
+                                {
+                                    LogHelper.LogError($"Installation of {InstallationStatus.Product.Name} failed. {installTask.Exception?.InnerException?.Message}");
+                                }
+                                else
+                                {
+                                    LogExtension.ExtendedLogging("Installation canceled");
+                                }
+
                                 FinishOperation(true);
                                 return;
                             }
@@ -606,9 +621,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
 
             if (connectionValid) return;
 
-            // This property creates a new source on every read, so this call cancels a fresh
-            // source and not the tokens handed to running tasks.
-            CancellationTokenSource?.Cancel();
+            // Cancels the tokens handed to running tasks; the next operation gets a new source.
+            _cancellationTokenSource.Cancel();
+            _cancellationTokenSource.Dispose();
+            _cancellationTokenSource = new CancellationTokenSource();
             TempFiles.DeleteTempDirectory(TempFiles.GetTempFolderPath(), true);
 
             // An operation still in progress is ended so the UI does not stay busy after the

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using TORBEDOR.Launcher.Contract.Data;
@@ -62,14 +63,15 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Dialogs
             if (result != null)
             {
                 // Keeps the dialog open for at least five seconds in total; a download taking 2 s
-                // waits another 3 s. Only the seconds component of the span is read.
-                if (passedTime.Seconds < 5)
+                // waits another 3 s.
+                if (passedTime < TimeSpan.FromSeconds(5))
                 {
-                    Thread.Sleep((5 - passedTime.Seconds) * 1000);
+                    await Task.Delay(TimeSpan.FromSeconds(5) - passedTime);
                 }
 
                 _updateService.RestartAndInstall();
                 Application.Current.Shutdown();
+                return;
             }
 
             // Reached when the download result is null.

@@ -10,7 +10,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
 {
     /// <summary>
     /// Every setter writes straight through to ProxyConfiguration, so edits persist immediately
-    /// with no save step.
+    /// with no save step, and hands the proxy they give to the license service.
     /// </summary>
     public class ProxySettingsViewModel : LauncherViewModelBase
     {
@@ -59,6 +59,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
             set
             {
                 _proxyConfiguration.Address = value;
+                LicenseService.AddWebProxy(new ProxyHelper().GetWebProxyIfConfigured());
                 Set(ref _address, value);
             }
         }
@@ -69,6 +70,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
             set
             {
                 _proxyConfiguration.Port = value;
+                LicenseService.AddWebProxy(new ProxyHelper().GetWebProxyIfConfigured());
                 Set(ref _port, value);
             }
         }

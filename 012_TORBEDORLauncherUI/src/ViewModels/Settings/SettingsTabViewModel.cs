@@ -43,7 +43,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
         {
             // Only the environments view is refreshed here, because the other views refresh
             // themselves each time they are opened.
-            if (SettingsTabEnum == SettingsTabEnum.Environments)
+            if (_currentView == _environmentsViewModel)
             {
                 _environmentsViewModel.RefreshData();
             }

@@ -301,7 +301,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
                     "Not now", "Update available");
 
             if (!(bool)result)
+            {
+                UpdateAvailableButtonVisibility = true;
+                UpdateAvailableBusyVisibility = false;
                 return;
+            }
 
             var specialDialogs = new LauncherDialogs();
             specialDialogs.ShowUpdaterDialog(new UpdaterDialogViewModel(LauncherServiceLocator, updateService));

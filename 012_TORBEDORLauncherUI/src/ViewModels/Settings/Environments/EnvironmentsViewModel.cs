@@ -193,9 +193,17 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
                 "Downloads");
 
             var targetPath = Path.Combine(targetDir, "EnvironmentsConfiguration.config");
-            // File.Copy throws if the Downloads folder does not exist, so the check below runs
-            // only after a successful copy.
-            File.Copy(sourcePath, targetPath, true);
+            // File.Copy throws if the Downloads folder does not exist or the target is locked;
+            // the export then ends with the error logged.
+            try
+            {
+                File.Copy(sourcePath, targetPath, true);
+            }
+            catch (IOException e)
+            {
+                TORBEDOR.Logging.LogHelper.LogError($"Export environments failed. {e.Message}");
+                return;
+            }
 
             if (Directory.Exists(targetDir))
             {
