@@ -239,6 +239,11 @@ namespace TORBEDOR.Launcher.Logic.Base
             {
                 var productFiles = new List<FileInfo>();
                 var downloadUrls = GetDownloads(productObject, version, productDownloadFileType);
+                if (downloadUrls == null)
+                {
+                    throw new LauncherServiceException(@"Invalid Release - Nothing to install.");
+                }
+
                 var fileVerifier = new FileCheckSumValidation();
                 foreach (var downloadUrl in downloadUrls)
                 {
@@ -274,6 +279,7 @@ namespace TORBEDOR.Launcher.Logic.Base
                     }
 
                     LogHelper.LogError(@"Downloaded file is invalid");
+                    throw new LauncherServiceException(@"Downloaded file is invalid");
                 }
                 return productFiles;
             }, cancellationToken);

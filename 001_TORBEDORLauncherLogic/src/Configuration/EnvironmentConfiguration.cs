@@ -186,8 +186,8 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 			EnvironmentData environment = data.Environments.Find(x => x.Name.Equals(environmentData.Name));
 			data.Environments.Remove(environment);
 
-			MakeEnvironmentDefault(data.Environments.FirstOrDefault());
 			SaveEnvironmentsData(data);
+			MakeEnvironmentDefault(data.Environments.FirstOrDefault());
 		}
 
 		/// <summary>

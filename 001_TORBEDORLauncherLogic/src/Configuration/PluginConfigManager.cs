@@ -128,17 +128,19 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 		{
 			bool fileWasChanged = false;
 
+			// A plug-in with invalid metadata has none; its entry is found by its folder name.
+			string pluginName = plugin.Metadata?.Name ?? Path.GetFileName(plugin.Directory);
 			var doc = XElement.Load(_configFilePath);
 			XElement pluginElement = doc?.Element(PluginsElementName)?
-				.Elements(PluginElementName).FirstOrDefault(p => p?.Attribute(DirectoryAttributeName)?.Value == plugin.Metadata.Name);
+				.Elements(PluginElementName).FirstOrDefault(p => p?.Attribute(DirectoryAttributeName)?.Value == pluginName);
 			XElement enabledElement = pluginElement?.Element(EnabledElementName);
 
 			if (enabledElement == null)
 			{
-				LogHelper.LogError($"The plugin with the name '{plugin.Metadata.Name}' could not be found in the configuration file, but it exists in the internal dictionary.");
+				LogHelper.LogError($"The plugin with the name '{pluginName}' could not be found in the configuration file, but it exists in the internal dictionary.");
 				LogExtension.ExtendedLogging("Keys in _plugins: " + string.Join(",", _plugins.Keys.ToArray()));
 				LogExtension.ExtendedLogging($"Keys in config file '{_configFilePath}': " + string.Join(",", doc?.Element(PluginsElementName)?.Elements(PluginElementName).Select(p => p?.Attribute(DirectoryAttributeName)?.Value).ToArray()));
-				throw new ArgumentException($"The plugin with the name '{plugin.Metadata.Name}' could not be found in the configuration file.");
+				throw new ArgumentException($"The plugin with the name '{pluginName}' could not be found in the configuration file.");
 			}
 			else
 			{
@@ -332,7 +334,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 					{
 						LogHelper.LogWarning($"Could not load metadata to update config: {ex}");
 						plugin = GetInvalidMetadataPlugin(pluginDirectoryPath, ex, previousVersion, previousException);
-						SetExceptionElement(configEntry, exceptionElement, ex);
+						SetExceptionElement(configEntry, configEntry.Element(ExceptionElementName), ex);
 					}
 
 					_plugins[directoryName] = plugin;

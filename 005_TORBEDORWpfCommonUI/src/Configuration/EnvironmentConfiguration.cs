@@ -139,10 +139,10 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
             var environments = LoadEnvironmentsData();
             var conf = environments.Environments.Find(x => x.Name.Equals(environmentData.Name));
             environments.Environments.Remove(conf);
-            // This load, save and default change are later overwritten by the save below, which
-            // writes the list without the new default flag.
-            MakeEnvironmentDefault(environments.Environments.FirstOrDefault());
+            // The pruned list is saved first, so the default change below works on it: the first
+            // environment becomes the default when the deleted one was the default.
             SaveEnvironmentsData(environments);
+            MakeEnvironmentDefault(environments.Environments.FirstOrDefault());
         }
 
         public EnvironmentData GetDefaultEnvironment()

@@ -105,6 +105,10 @@ namespace TORBEDOR.Launcher.Tests.Logic
                 Assert.Equal("dbPass", crypto.Decrypt(server.Password));
                 Assert.Equal("ProdDb", provider.GetEnvironmentDatabaseName());
                 Assert.Equal(1433, provider.GetEnvironmentPort());
+
+                // Deleting the default environment makes the remaining one the default.
+                new EnvironmentConfiguration().DeleteEnvironment(prod);
+                Assert.Equal("Test", new EnvironmentConfiguration().GetDefaultEnvironment()?.Name);
             }
         }
 

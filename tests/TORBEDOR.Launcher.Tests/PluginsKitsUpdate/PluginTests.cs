@@ -76,6 +76,13 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
                 Assert.Equal(PluginLoadStatus.InvalidMetadata, manager.InstalledPlugins["Good"].Status.LoadStatus);
                 var entry = XDocument.Load(configXml).Descendants("plugin").Single(x => (string)x.Attribute("directory") == "Good");
                 Assert.Equal(typeof(XmlException).FullName, entry.Element("exception").Element("type").Value);
+
+                // read again while still broken: one error entry, and the plug-in can still be switched off
+                manager = new PluginConfigManager(workspace.Combine("Plugins"), workspace.Root);
+                entry = XDocument.Load(configXml).Descendants("plugin").Single(x => (string)x.Attribute("directory") == "Good");
+                Assert.Single(entry.Elements("exception"));
+                manager.SetPluginEnabled("Good", false);
+                Assert.Equal("false", Enabled(configXml, "Good"));
             }
         }
 

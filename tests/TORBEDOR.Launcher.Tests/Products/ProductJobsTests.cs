@@ -132,15 +132,22 @@ namespace TORBEDOR.Launcher.Tests.Products
             }
         }
 
-        [Fact]
-        public async Task Download_MissingFile_Throws()
+        [Theory]
+        [InlineData("url", "files/missing.msi", V137)]
+        [InlineData("checksum", "00000000000000000000000000000000", V137)]
+        [InlineData(null, null, "1.0.0.0")]
+        public async Task Download_MissingOrCorruptFileOrUnknownVersion_Throws(string field, string value, string version)
         {
             using (var session = new Session())
             {
-                session.Server.EditData(data => data["releases"][0]["files"][0]["url"] = "files/missing.msi");
+                if (field != null)
+                {
+                    session.Server.EditData(data => data["releases"][0]["files"][0][field] = value);
+                }
+
                 session.SignIn();
 
-                await Assert.ThrowsAsync<LauncherServiceException>(() => session.Download(V137));
+                await Assert.ThrowsAsync<LauncherServiceException>(() => session.Download(version));
             }
         }
 

@@ -436,8 +436,8 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
                 EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment deleted!", 3));
             }
 
-            // Deleting the default profile leaves no default, so the manager is told to clear it
-            // by passing null.
+            // After the default profile is deleted, passing null makes the first remaining one the
+            // default.
             if (EnvironmentData.Default)
             {
                 ConfigurationManager.MakeEnvironmentDefault(null);

@@ -25,7 +25,6 @@ namespace TORBEDOR.Logging.Serilog.Sinks
     public class StringBuilderSink : ILogEventSink
     {
         private readonly ITextFormatter _textFormatter;
-        private StringWriter _output;
 
         public StringBuilderSink(ITextFormatter textFormatter)
         {
@@ -36,9 +35,9 @@ namespace TORBEDOR.Logging.Serilog.Sinks
         {
             // A fresh writer per event keeps each formatted entry separate before it is handed to
             // LogHelper.AddLogLine.
-            _output = new StringWriter();
-            _textFormatter.Format(logEvent, _output);
-            LogHelper.AddLogLine(_output.ToString());
+            var output = new StringWriter();
+            _textFormatter.Format(logEvent, output);
+            LogHelper.AddLogLine(output.ToString());
         }
     }
 }

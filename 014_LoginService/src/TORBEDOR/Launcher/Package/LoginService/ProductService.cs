@@ -30,7 +30,17 @@ namespace TORBEDOR.Launcher.Package.LoginService
         /// Builds a new Bitmap on every read, so each caller owns the returned image and should
         /// dispose it.
         /// </summary>
-        public override Bitmap ProductImage => new Bitmap(Resources.MeldanixIcon);
+        public override Bitmap ProductImage
+        {
+            get
+            {
+                // The resource manager hands out a new image on each read; it is released after the copy.
+                using (var icon = Resources.MeldanixIcon)
+                {
+                    return new Bitmap(icon);
+                }
+            }
+        }
 
         public override List<Guid> ComponentProductCodes => new List<Guid>();
 

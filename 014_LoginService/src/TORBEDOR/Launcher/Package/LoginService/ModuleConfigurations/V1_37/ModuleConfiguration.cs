@@ -157,7 +157,7 @@ namespace TORBEDOR.Launcher.Package.LoginService.ModuleConfigurations.V1_37
             try
             {
                 // The installing process is not awaited, which is why the polling loop follows.
-                Process.Start(executableFilePath, "install");
+                Process.Start(executableFilePath, "install")?.Dispose();
 
                 for (var i = 0; i < 3; i++)
                 {
