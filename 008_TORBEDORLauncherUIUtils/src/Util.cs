@@ -31,7 +31,8 @@ namespace TORBEDOR.Launcher.UI.Utils
                 throw new ArgumentException($"The supplied image source '{imageSource}' could not be resolved.");
             }
 
-            return new Icon(streamResourceInfo.Stream);
+            using var stream = streamResourceInfo.Stream;
+            return new Icon(stream);
         }
     }
 }

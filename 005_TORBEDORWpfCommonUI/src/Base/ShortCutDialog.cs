@@ -21,6 +21,7 @@ namespace TORBEDOR.Wpf.Common.UI.Base
 
         public async Task<ShortCut> ShowShortCutDialog(ShortCut currentPreset)
         {
+            shortCut = null;
             // A copy is taken before the view model receives currentPreset, so cancelling returns
             // the values as they were when the dialog opened.
             currentShortCut = new ShortCut 

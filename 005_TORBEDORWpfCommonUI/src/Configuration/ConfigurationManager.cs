@@ -84,10 +84,11 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
                             if (matchRes.Success)
                             {
                                 var nodeName = matchRes.Value;
-                                // Takes the first attribute of the first element with this name;
-                                // an element without attributes throws here.
-                                var attVal = xmlFileElement.Element(nodeName)
-                                                           .FirstAttribute.Value;
+                                // Takes the first attribute of the first element with this name,
+                                // or "" where that is the nil marker; an element without
+                                // attributes throws here.
+                                var attribute = xmlFileElement.Element(nodeName).FirstAttribute;
+                                var attVal = attribute.Name.LocalName == "nil" ? string.Empty : attribute.Value;
                                 //This will put a value "" instead of nil
                                 xNode.ReplaceWith(new XElement(nodeName, attVal));
                             }
@@ -206,6 +207,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
                 }
                 catch (XmlException)
                 {
+                    launcherConfig = new XDocument(rootElem);
                 }
             }
             else

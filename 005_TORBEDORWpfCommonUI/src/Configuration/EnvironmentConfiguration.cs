@@ -110,7 +110,8 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
 
         public EnvironmentsData MakeEnvironmentDefault(EnvironmentData environmentData)
         {
-            // Passing null makes the first environment the default; an empty list is left as is.
+            // Passing null makes the first environment the default when none is; an empty list is
+            // left as is.
             var envsData = LoadEnvironmentsData();
             var finalEnevs = EnvironmentsHelper.SetDefaultEnvironment(envsData, environmentData);
             SaveEnvironmentsData(finalEnevs);
@@ -139,10 +140,10 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
             var environments = LoadEnvironmentsData();
             var conf = environments.Environments.Find(x => x.Name.Equals(environmentData.Name));
             environments.Environments.Remove(conf);
-            // This load, save and default change are later overwritten by the save below, which
-            // writes the list without the new default flag.
-            MakeEnvironmentDefault(environments.Environments.FirstOrDefault());
+            // Saved first, so the default change below loads the list without the deleted entry
+            // and its result is what stays.
             SaveEnvironmentsData(environments);
+            MakeEnvironmentDefault(environments.Environments.FirstOrDefault());
         }
 
         public EnvironmentData GetDefaultEnvironment()

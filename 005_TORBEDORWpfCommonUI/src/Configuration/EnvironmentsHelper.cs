@@ -14,7 +14,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
         /// 0.
         /// </summary>
         private static readonly Regex numberRegex = new Regex(@"(?<=\-\s)\d+");
-        private static readonly Regex nameRegex = new Regex(@".+");
+        private static readonly Regex nameRegex = new Regex(@"^.+?(?=( - \d+)?$)");
 
         public static EnvironmentsData UpdatesEnvironments(
             EnvironmentsData environments,
@@ -49,7 +49,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
 
                 var firstEnvironment = environments.Environments.FirstOrDefault();
 
-                if (firstEnvironment == null)
+                if (firstEnvironment == null || environments.Environments.Any(x => x.Default))
                 {
                     return environments;
                 }
@@ -117,7 +117,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
             EnvironmentData envData)
         {
             // Identity uses internalID, so an entry never clashes with itself. nameRegex takes the
-            // whole name, so "Prod" becomes "Prod - 1", then "Prod - 1 - 2".
+            // name without its " - N" suffix, so "Prod" becomes "Prod - 1", then "Prod - 2".
             while (environments.Environments.Any(x => !Equals(x, envData) && x.Name.Equals(envData.Name)))
             {
                 var numberMatch = numberRegex.Match(envData.Name);
@@ -134,7 +134,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
         }
 
         /// <summary>
-        ///     Deletes environment from environments and set first as default
+        ///     Deletes environment from environments and set first as default if none is left
         /// </summary>
         public static EnvironmentsData DeleteEnvironment(EnvironmentsData environments,
             EnvironmentData environmentData)

@@ -20,7 +20,8 @@ namespace TORBEDOR.Launcher.UI.Utils.Controls
                 "CommandList",
                 typeof(System.Collections.ObjectModel.ObservableCollection<OperationCommand>),
                 typeof(OperationControl),
-                new PropertyMetadata(null));
+                new PropertyMetadata(null, (d, e) => CommandStatusChanged(d, new DependencyPropertyChangedEventArgs(
+                    CommandStatusProperty, ((OperationControl)d).CommandStatus, ((OperationControl)d).CommandStatus))));
 
         public System.Collections.ObjectModel.ObservableCollection<OperationCommand> CommandList
         {
@@ -238,7 +239,7 @@ namespace TORBEDOR.Launcher.UI.Utils.Controls
             {
                 if (status is OperationStatusEnum.Install or OperationStatusEnum.Open or OperationStatusEnum.Update)
                 {
-                    OperationCommand operationCommand = operationControl.CommandList.First(x => x.Identifier.Equals(status.ToString()));
+                    OperationCommand operationCommand = operationControl.CommandList.FirstOrDefault(x => x.Identifier.Equals(status.ToString()));
                     SetButton(operationControl, operationCommand);
                 }
             }
@@ -246,8 +247,8 @@ namespace TORBEDOR.Launcher.UI.Utils.Controls
 
         private static void SetButton(OperationControl d, OperationCommand oc)
         {
-            d.ButtonContent = oc.DisplayName;
-            d.Command = oc.Command;
+            d.ButtonContent = oc?.DisplayName;
+            d.Command = oc?.Command;
         }
 
         private static void SetVisibility(OperationControl d, OperationStatusEnum operationStatusEnum)

@@ -78,11 +78,12 @@ namespace TORBEDOR.Launcher.UI.Utils.Converter
                 { Frames = { BitmapFrame.Create(bitmapImage) } };
             encoder.Save(memoryStream);
 
-            var bitmap = new Bitmap(memoryStream);
+            using var bitmap = new Bitmap(memoryStream);
+            var copy = new Bitmap(bitmap);
             memoryStream.Close();
             memoryStream.Dispose();
 
-            return new Bitmap(bitmap);
+            return copy;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace TORBEDOR.Launcher.UI.Utils.Converter
         /// <returns>The corresponding font weight</returns>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return value.ToString() switch
+            return value?.ToString() switch
             {
                 "Bold" => FontWeights.Bold,
                 "ExtraBold" => FontWeights.ExtraBold,

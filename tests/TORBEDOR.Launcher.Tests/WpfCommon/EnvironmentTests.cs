@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Caliburn.Micro;
 using TORBEDOR.Wpf.Common.UI.Configuration;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
@@ -133,6 +135,79 @@ namespace TORBEDOR.Launcher.Tests.WpfCommon
             }
         }
 
+        [Fact]
+        public void Delete_LeavesExactlyOneDefault()
+        {
+            var environments = new EnvironmentsData(new List<EnvironmentData>
+            {
+                new EnvironmentData { Name = "A" }, new EnvironmentData { Name = "B", Default = true },
+                new EnvironmentData { Name = "C" }
+            });
+            EnvironmentsHelper.DeleteEnvironment(environments, environments.Environments[2]);
+            Assert.Equal("B", Assert.Single(environments.Environments, x => x.Default).Name);
+
+            using (var dir = new TempDir())
+            {
+                var configuration = new EnvironmentConfiguration(dir.Path);
+                configuration.SaveEnvironmentsData(environments);
+                configuration.DeleteEnvironment(environments.Environments[1]);
+                Assert.Equal("A", configuration.GetDefaultEnvironment()?.Name);
+            }
+        }
+
+        [Fact]
+        public void Edit_ProfileWithFolder_KeepsItsFolder()
+        {
+            using (var dir = new TempDir())
+            {
+                var configuration = new RecordingConfiguration();
+                var details = NewDetails(dir.Path, NewList(dir.Path), new EnvironmentData
+                {
+                    Name = "Prod", Description = "d", Server = "db01", Port = 1433, Database = "Main",
+                    WindowsAuthentication = true, InstallationFolder = "Programs"
+                });
+                details.ConfigurationManager = configuration;
+                details.Edit();
+                details.Save();
+                Assert.Equal(new[] { "Programs", "Programs" },
+                    new[] { configuration.Saved.InstallationFolder, configuration.Old.InstallationFolder });
+            }
+        }
+
+        [Fact]
+        public void XmlSettings_MalformedFile_SaveWritesTheNewSettings()
+        {
+            using (var dir = new TempDir())
+            {
+                File.WriteAllText(Path.Combine(dir.Path, "EnvironmentsConfiguration.xml"), "<AppConfig><Environments>");
+                var manager = new ConfigurationManager("EnvironmentsConfiguration.xml", dir.Path);
+                manager.SaveToSettings(new EnvironmentsData(new List<EnvironmentData> { new EnvironmentData { Name = "Shipped" } }));
+                Assert.Equal("Shipped", Assert.Single(manager.LoadFromSettings<EnvironmentsData>().Environments).Name);
+            }
+        }
+
+        [Fact]
+        public void Save_SectionWithInvalidValue_AddsNoSecondSection()
+        {
+            using (var dir = new TempDir())
+            {
+                var file = Path.Combine(dir.Path, ConfigFileName);
+                File.WriteAllText(file,
+                    "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><configSections>"
+                    + "<section name=\"EnvironmentSection\" type=\"TORBEDOR.Wpf.Common.UI.Configuration.Sections."
+                    + "EnvironmentSection, TORBEDOR.Wpf.Common.UI\" /></configSections><EnvironmentSection>"
+                    + "<Environment Default=\"true\" Name=\"Old\" Description=\"d\" Server=\"srv\" Port=\"abc\" "
+                    + "Database=\"db\" WindowsAuthentication=\"true\" EnvironmentUser=\"\" Password=\"\" />"
+                    + "</EnvironmentSection></configuration>");
+
+                Record.Exception(() => new EnvironmentConfiguration(dir.Path).SaveEnvironmentsData(new EnvironmentsData()));
+
+                var config = XDocument.Load(file);
+                Assert.Single(config.Descendants("section"));
+                Assert.Single(config.Root.Elements("EnvironmentSection"));
+            }
+        }
+
         private static EnvironmentsData Load(string dir)
         {
             return new EnvironmentConfiguration(dir).LoadEnvironmentsData();
@@ -170,6 +245,32 @@ namespace TORBEDOR.Launcher.Tests.WpfCommon
             details.Password = password;
             Assert.True(details.SaveIsEnabled);
             details.Save();
+        }
+
+        /// <summary>Keeps what the details page hands to SaveEnvironment.</summary>
+        private sealed class RecordingConfiguration : IEnvironmentConfigurationManager
+        {
+            public EnvironmentData Saved { get; private set; }
+
+            public EnvironmentData Old { get; private set; }
+
+            public void SaveEnvironmentsData(EnvironmentsData environments)
+            {
+            }
+
+            public EnvironmentsData LoadEnvironmentsData() => null;
+
+            public EnvironmentsData MakeEnvironmentDefault(EnvironmentData environmentData) => null;
+
+            public void SaveEnvironment(EnvironmentData environmentData, EnvironmentData oldEnvironmentData)
+            {
+                Saved = environmentData;
+                Old = oldEnvironmentData;
+            }
+
+            public void DeleteEnvironment(EnvironmentData environmentData)
+            {
+            }
         }
     }
 }

@@ -52,5 +52,33 @@ namespace TORBEDOR.Launcher.Tests.WpfCommon
                 Assert.True(Wait.Until(() => details.TestButtonControlViewModel.VisibilityTestButton));
             }
         }
+
+        [Fact]
+        public void EnvironmentTest_ConnectsToTheConfiguredPort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                using (var dir = new TempDir())
+                {
+                    var details = new EnvironmentDetailsControlViewModel(new EventAggregator(), new ValidationService(),
+                        new RecordingDialogHandler(), null, new EnvironmentConfiguration(dir.Path), new TestPage(null))
+                    {
+                        EnvironmentServer = "127.0.0.1", EnvironmentPort = ((IPEndPoint)listener.LocalEndpoint).Port,
+                        EnvironmentDatabase = "Main", WindowsAuthenticationActive = false, EnvironmentUser = "sa",
+                        Password = "secret", MilliSecondsToAppear = 0
+                    };
+
+                    details.Test();
+
+                    Assert.True(Wait.Until(listener.Pending));
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
     }
 }

@@ -201,8 +201,11 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration.Base
             catch (ConfigurationErrorsException e)
             {
                 Console.WriteLine(e);
-                if (createSectionIfNotExists) SetSection();
-                if (createDefaultValueIfNotExists) AddSectionValue();
+                // Only a declaration or values that the file lacks are added.
+                var config = GetConfig();
+                var declared = GetConfigSections(config)?.Elements().Any(x => (string)x.Attribute("name") == sectionName);
+                if (createSectionIfNotExists && declared != true) SetSection();
+                if (createDefaultValueIfNotExists && GetSectionElement(config, sectionName) == null) AddSectionValue();
 
                 RefreshFile();
                 return Configuration.GetSection(sectionName);

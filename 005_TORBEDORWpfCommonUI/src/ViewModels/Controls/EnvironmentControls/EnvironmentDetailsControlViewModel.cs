@@ -83,6 +83,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
             EnvironmentDatabase = EnvironmentData.Database;
             WindowsAuthenticationActive = EnvironmentData.WindowsAuthentication;
             IsDefaultEnvironment = EnvironmentData.Default;
+            selectedFolderPath = EnvironmentData.InstallationFolder;
             // User and password are only loaded for SQL login. The stored password is kept
             // encrypted and decrypted here for display and testing.
             EnvironmentUser = EnvironmentData.WindowsAuthentication ? string.Empty : EnvironmentData.EnvironmentUser;
@@ -363,7 +364,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
         // identity is used.
         var sqlConnectionData = new SqlConnectionData
         {
-            DataSource = EnvironmentServer,
+            DataSource = EnvironmentPort == 1433 ? EnvironmentServer : $"{EnvironmentServer},{EnvironmentPort}",
             DatabaseName = EnvironmentDatabase,
             IntegratedSecurity = WindowsAuthenticationActive,
         };
@@ -411,8 +412,8 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
 
     private void FolderChanged(string changedFolder)
     {
-        // Only a folder picked through the selector reaches selectedFolderPath, and from there the
-        // saved data.
+        // A folder picked through the selector replaces the profile's own in selectedFolderPath,
+        // and from there in the saved data.
         selectedFolderPath = changedFolder;
     }
 
@@ -436,8 +437,8 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
                 EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment deleted!", 3));
             }
 
-            // Deleting the default profile leaves no default, so the manager is told to clear it
-            // by passing null.
+            // After the default profile is deleted, passing null makes sure the first remaining
+            // one is the default.
             if (EnvironmentData.Default)
             {
                 ConfigurationManager.MakeEnvironmentDefault(null);

@@ -100,6 +100,7 @@ namespace TORBEDOR.Wpf.Common.UI.ViewModels.Controls.EnvironmentControls
 
                 EnvironmentItemControlViewModels.Add(new EnvironmentItemControlViewModel(EventAggregator,
                     ValidationService, DialogHandler, WindowManager, environmentsExists: true));
+                ExportEnabled = false;
             }
         }
 
