@@ -110,7 +110,8 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
 
         public EnvironmentsData MakeEnvironmentDefault(EnvironmentData environmentData)
         {
-            // Passing null makes the first environment the default; an empty list is left as is.
+            // Passing null makes the first environment the default when none is; an empty list is
+            // left as is.
             var envsData = LoadEnvironmentsData();
             var finalEnevs = EnvironmentsHelper.SetDefaultEnvironment(envsData, environmentData);
             SaveEnvironmentsData(finalEnevs);
@@ -139,8 +140,8 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
             var environments = LoadEnvironmentsData();
             var conf = environments.Environments.Find(x => x.Name.Equals(environmentData.Name));
             environments.Environments.Remove(conf);
-            // The pruned list is saved first, so the default change below works on it: the first
-            // environment becomes the default when the deleted one was the default.
+            // Saved first, so the default change below loads the list without the deleted entry
+            // and its result is what stays.
             SaveEnvironmentsData(environments);
             MakeEnvironmentDefault(environments.Environments.FirstOrDefault());
         }
