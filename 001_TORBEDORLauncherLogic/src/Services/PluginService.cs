@@ -96,10 +96,8 @@ namespace TORBEDOR.Launcher.Logic.Services
         {
             LogExtension.ExtendedLogging("Start install plugin");
 
-            // The result of the continuation is discarded; this method always returns false.
-            await (new FileCompressionUtil()).ExtractArchive(file.FullName, _pluginsInstallationPath).ContinueWith(t1 => PluginIstInstalled(), _cancellationToken);            
-
-            return false;
+            // True when the archive was extracted and the plugin's metadata is found afterwards.
+            return await (new FileCompressionUtil()).ExtractArchive(file.FullName, _pluginsInstallationPath).ContinueWith(t1 => !t1.IsFaulted && PluginIstInstalled(), _cancellationToken);
         }
 
 
@@ -290,10 +288,9 @@ namespace TORBEDOR.Launcher.Logic.Services
 
             LogExtension.ExtendedLogging("Finished plugin uninstall");
 
-            // Always returns false regardless of the continuation's result.
-            await task.ContinueWith(t1 => PluginIstInstalled(), _cancellationToken); 
-
-            return false;
+            // Like a component's uninstall, returns whether the plugin is still installed: true
+            // when the folder could not be deleted.
+            return await task.ContinueWith(t1 => PluginIstInstalled(), _cancellationToken);
         }
 
         private void InitializeComponent(IEnumerable<ProductVersion> productVersions)
@@ -318,28 +315,42 @@ namespace TORBEDOR.Launcher.Logic.Services
         private PluginMetadata GetRegisteredPluginMetaDataFile(string pluginsInstallationPath)
         {
             var pluginDirectories = Directory.GetDirectories(pluginsInstallationPath);
+            PluginMetadata containingPlugin = null;
 
             foreach (var pluginDir in pluginDirectories)
             {
                 PluginMetadata plugin;
 
-                plugin = new PluginMetadata(pluginDir);
-                // An exact case-insensitive name match is tried first, then a case-sensitive
-                // substring match; the first directory in enumeration order that passes either
-                // wins and sets the installation path.
+                // A folder whose metadata can't be read is skipped.
+                try
+                {
+                    plugin = new PluginMetadata(pluginDir);
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+
+                // An exact case-insensitive name match in any directory wins; only without one
+                // does the first directory in enumeration order whose name holds the plugin's
+                // name (case-sensitive) set the installation path.
                 if (plugin.DisplayName != null && _plugin.Name.ToLower().Equals(plugin.DisplayName.ToLower()))
                 {
                     _installationPath = pluginDir;
                     return plugin;
                 }
-                if (plugin.DisplayName != null && plugin.DisplayName.Contains(_plugin.Name))
+                if (containingPlugin == null && plugin.DisplayName != null && plugin.DisplayName.Contains(_plugin.Name))
                 {
-                    _installationPath = pluginDir;
-                    return plugin;
+                    containingPlugin = plugin;
                 }
             }
 
-            return null;
+            if (containingPlugin != null)
+            {
+                _installationPath = Path.Combine(pluginsInstallationPath, containingPlugin.Name);
+            }
+
+            return containingPlugin;
         }
 
         private string GetPluginsInstallationPath(IEnumerable<ProductVersion> productVersions)

@@ -59,7 +59,12 @@ namespace TORBEDOR.Launcher.Logic.Services
             return await compression.CreatingArchive(DownloadFolderTemp, DownloadFolder, GetArchiveName())
                 .ContinueWith(t =>
                 {
-                    if (t.Result)
+                    // A kit cancelled while it was prepared or archived is incomplete: removed.
+                    if (_cancelled)
+                    {
+                        File.Delete(Path.Combine(DownloadFolder, GetArchiveName() + ".zip"));
+                    }
+                    else if (t.Result)
                     {
                         Cleanup(DownloadFolderTemp);
                         return true;

@@ -55,7 +55,10 @@ namespace TORBEDOR.Launcher.Logic.Services
         /// </summary>
         public void DownloadAndInstallVcRedistributablePackage()
         {
-            DownloadVcRedistributable();
+            if (!DownloadVcRedistributable())
+            {
+                return;
+            }
 
             if (Environment.Is64BitOperatingSystem)
             {
@@ -81,7 +84,8 @@ namespace TORBEDOR.Launcher.Logic.Services
         /// <summary>
         /// Downloads the Visual C++ Redistributable Package from an online repository.
         /// </summary>
-        private void DownloadVcRedistributable()
+        /// <returns>True when the installers were downloaded.</returns>
+        private bool DownloadVcRedistributable()
         {
             try
             {
@@ -96,10 +100,12 @@ namespace TORBEDOR.Launcher.Logic.Services
                     client.DownloadFile(new Uri(_downloadSourceUri, DevelopmentConfiguration.GetUrl(x => x.VcRedistX64Url, Definitions.Urls.VcRedistX64)), _downloadPathX64);
                 }
                 client.DownloadFile(new Uri(_downloadSourceUri, DevelopmentConfiguration.GetUrl(x => x.VcRedistX86Url, Definitions.Urls.VcRedistX86)), _downloadPathX86);
+                return true;
             }
             catch (Exception ex)
             {
                 LogHelper.LogError(ex.Message);
+                return false;
             }
         }
 
@@ -126,7 +132,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                     Thread.Sleep(TimeSpan.FromSeconds(1));
                 }
 
-                if (versionInstalled)
+                if (versionInstalled || IsRequiredProductVersionInstalled(operatingSystemArchitecture, requiredVersion))
                 {
                     return;
                 }

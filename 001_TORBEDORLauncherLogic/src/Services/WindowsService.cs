@@ -14,7 +14,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 		/// <param name="serviceName">Name of the windows service</param>
 		public static void StartService(string serviceName)
 		{
-			var service = new ServiceController(serviceName);
+			using var service = new ServiceController(serviceName);
 			var timeout = System.TimeSpan.FromMinutes(1);
 
 			if (service.Status == ServiceControllerStatus.Running)
@@ -32,7 +32,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 		/// <param name="serviceName">Name of the windows service</param>
 		public static void StopService(string serviceName)
 		{
-			var service = new ServiceController(serviceName);
+			using var service = new ServiceController(serviceName);
 			var timeout = System.TimeSpan.FromMinutes(1);
 
 			if (service.Status == ServiceControllerStatus.Stopped)
@@ -50,7 +50,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 		/// <param name="serviceName">Name of the windows service</param>
 		public static void RestartService(string serviceName)
 		{
-			var service = new ServiceController(serviceName);
+			using var service = new ServiceController(serviceName);
 			var timeout = System.TimeSpan.FromMinutes(1);
 
 			if (service.Status == ServiceControllerStatus.Stopped)
@@ -71,7 +71,14 @@ namespace TORBEDOR.Launcher.Logic.Services
 		/// <returns>True if the service is installed.</returns>
 		public static bool IsInstalled(string serviceName)
 		{
-			return ServiceController.GetServices().FirstOrDefault(s => s.ServiceName == serviceName) != null;
+			var services = ServiceController.GetServices();
+			var installed = services.FirstOrDefault(s => s.ServiceName == serviceName) != null;
+			foreach (var service in services)
+			{
+				service.Dispose();
+			}
+
+			return installed;
 		}
 
 		/// <summary>
@@ -80,7 +87,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 		/// <returns>True if the service is running.</returns>
 		public static bool IsRunning(string serviceName)
 		{
-			var service = new ServiceController(serviceName);
+			using var service = new ServiceController(serviceName);
 
 			return service.Status == ServiceControllerStatus.Running;
 		}

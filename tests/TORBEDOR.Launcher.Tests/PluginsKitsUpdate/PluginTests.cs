@@ -50,6 +50,36 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
         }
 
         [Fact]
+        public async Task RegisteredPlugin_InstallReportsItsResult_OwnFolderFoundBesideLongerNameAndBrokenFolder()
+        {
+            using (new AppDataScope())
+            using (var workspace = new Workspace())
+            {
+                var plugins = workspace.Combine("Programs", Workspace.ProductName, "Plugins");
+                new MsiUtil(workspace.WritePackage("product.msi", Workspace.ProductName, "4.0.0.0", Guid.NewGuid()), true, null).InstallMsi(Path.GetDirectoryName(plugins));
+                var plugin = new Plugin { Name = "Audit Plug-in" };
+                var service = new PluginService(plugin, Workspace.LoginServiceModule(), CancellationToken.None);
+
+                Assert.True(await service.InstallPlugin(new FileInfo(Workspace.WritePluginZip(workspace.Combine("audit.zip"), "AuditPlugin", "Audit Plug-in", "1.0.0"))));
+                File.WriteAllText(workspace.Combine("broken.zip"), "not a zip");
+                Assert.False(await service.InstallPlugin(new FileInfo(workspace.Combine("broken.zip"))));
+
+                // the folder listed first holds a plug-in whose name holds this one's; one more holds broken metadata
+                Directory.CreateDirectory(Path.Combine(plugins, "AuditPluginExtended"));
+                Directory.CreateDirectory(Path.Combine(plugins, "Broken"));
+                File.WriteAllText(Path.Combine(plugins, "Broken", "metadata.xml"), "<metadata>");
+                var folders = Directory.GetDirectories(plugins).Where(x => !x.EndsWith("Broken")).ToArray();
+                File.WriteAllText(Path.Combine(folders[0], "metadata.xml"), Workspace.Metadata("Audit Plug-in Extended", "1.0.0"));
+                File.WriteAllText(Path.Combine(folders[1], "metadata.xml"), Workspace.Metadata("Audit Plug-in", "1.0.0"));
+                service = new PluginService(plugin, Workspace.LoginServiceModule(), CancellationToken.None);
+                Assert.Equal(folders[1], service.InstallationPath);
+
+                await service.UninstallPlugin(null);
+                Assert.Equal(new[] { folders[0] }, Directory.GetDirectories(plugins).Where(x => !x.EndsWith("Broken")));
+            }
+        }
+
+        [Fact]
         public void PluginConfig_BadMetadata_LeftOutOfConfigXmlOrRecordedThereAsException()
         {
             using (var workspace = new Workspace())

@@ -105,6 +105,29 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
                 kit.Cleanup(Path.Combine(downloadFolder, "temp"));
 
                 Assert.Empty(Directory.GetFileSystemEntries(downloadFolder));
+
+                // cancelled while the kit is prepared: no kit, not reported as made
+                kit = new CancelledWhilePrepared(workspace.Combine("Install"));
+                kit.Initialize(downloadFolder, Download("3.36.0.0", ".zip", null), Environment());
+                Assert.False(await kit.Create());
+                Assert.False(File.Exists(Path.Combine(downloadFolder, "RollOutKitArchive.zip")));
+            }
+        }
+
+        /// <summary>
+        /// The user's cancel, as it comes while the kit is prepared.
+        /// </summary>
+        private sealed class CancelledWhilePrepared : RollOutKitServiceArchive
+        {
+            public CancelledWhilePrepared(string installationPath)
+                : base(installationPath)
+            {
+            }
+
+            protected override void Prepare()
+            {
+                base.Prepare();
+                Cancel();
             }
         }
 
