@@ -96,8 +96,11 @@ namespace TORBEDOR.Launcher.Logic.Services
         {
             LogExtension.ExtendedLogging("Start install plugin");
 
-            // True when the archive was extracted and the plugin's metadata is found afterwards.
-            return await (new FileCompressionUtil()).ExtractArchive(file.FullName, _pluginsInstallationPath).ContinueWith(t1 => !t1.IsFaulted && PluginIstInstalled(), _cancellationToken);
+            // A failed extraction faults the returned task; a finished one gives whether the
+            // plugin's metadata is found.
+            await (new FileCompressionUtil()).ExtractArchive(file.FullName, _pluginsInstallationPath);
+
+            return PluginIstInstalled();
         }
 
 

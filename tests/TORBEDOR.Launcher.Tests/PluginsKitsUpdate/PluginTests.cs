@@ -62,7 +62,7 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
 
                 Assert.True(await service.InstallPlugin(new FileInfo(Workspace.WritePluginZip(workspace.Combine("audit.zip"), "AuditPlugin", "Audit Plug-in", "1.0.0"))));
                 File.WriteAllText(workspace.Combine("broken.zip"), "not a zip");
-                Assert.False(await service.InstallPlugin(new FileInfo(workspace.Combine("broken.zip"))));
+                await Assert.ThrowsAsync<InvalidDataException>(() => service.InstallPlugin(new FileInfo(workspace.Combine("broken.zip"))));
 
                 // the folder listed first holds a plug-in whose name holds this one's; one more holds broken metadata
                 Directory.CreateDirectory(Path.Combine(plugins, "AuditPluginExtended"));
