@@ -335,8 +335,8 @@ namespace TORBEDOR.Launcher.Logic.Services
                 }
 
                 // An exact case-insensitive name match in any directory wins; only without one
-                // does the first directory in enumeration order whose name holds the plugin's
-                // name (case-sensitive) set the installation path.
+                // does the first directory in enumeration order whose display name holds the
+                // plugin's name (case-sensitive) set the installation path.
                 if (plugin.DisplayName != null && _plugin.Name.ToLower().Equals(plugin.DisplayName.ToLower()))
                 {
                     _installationPath = pluginDir;
