@@ -2,10 +2,12 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using Caliburn.Micro;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Tests.Logic;
 using TORBEDOR.Launcher.Tests.WpfCommon;
 using TORBEDOR.Launcher.UI.Enums;
+using TORBEDOR.Launcher.UI.Events;
 using TORBEDOR.Launcher.UI.Utils.Enums;
 using TORBEDOR.Launcher.UI.ViewModels.Plugin;
 using TORBEDOR.Launcher.UI.ViewModels.ProductDetails;
@@ -81,6 +83,32 @@ namespace TORBEDOR.Launcher.Tests.UI
                 launcher.Server.Server.Dispose();
                 details.RefreshPluginList();
                 Assert.Equal(ActivationStatus.Invalid, Assert.Single(details.PluginItemViewModels).ActivationStatus);
+            }
+        }
+
+        [Fact]
+        public void Details_WithBetaUpdatesOff_ListsAPluginWithOnlyTestingReleases_AndKeepsTheProgressMenuWhileProcessing()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
+                launcher.Server.EditData(data => data["releases"].Single(x => (string)x["version"] == "1.2.0")["channel"] = "testing");
+                new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
+                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
+                tile.InstallProductCommand.Execute(null);
+                Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Open && !tile.ProductInteractionViewModel.IsProcessing, 60000));
+
+                tile.OpenDetailsCommand.Execute(null);
+                var details = Assert.IsType<ProductDetailsViewModel>(launcher.Shell.ActiveItem);
+                Assert.True(Wait.Until(() => details.PluginItemViewModels.Count == 1));
+                Assert.Null(details.PluginItemViewModels.Single().Plugin.PluginVersion);
+
+                // The product's status as its interaction reports it when checked during an operation: the menu
+                // stays as it is during the operation.
+                Assert.True(Wait.Until(() => details.ContextProductInstalledVisibility && details.ContextProductOtherVersionsVisibility));
+                launcher.EventAggregator.PublishOnUIThreadAsync(new ProductEvent(true, OperationStatusEnum.Open, details.InstallationStatus));
+                Assert.True(Wait.Until(() => !details.ContextProductInstalledVisibility));
+                Assert.False(details.ContextProductOtherVersionsVisibility);
             }
         }
 

@@ -4,6 +4,7 @@ using TORBEDOR.Launcher.Tests.Logic;
 using TORBEDOR.Launcher.Tests.WpfCommon;
 using TORBEDOR.Launcher.UI.Utils.Enums;
 using TORBEDOR.Launcher.UI.ViewModels.ProductList;
+using TORBEDOR.Launcher.UI.ViewModels.ProductVersions;
 using TORBEDOR.Launcher.Util.Services;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 using TORBEDOR.Wpf.Common.UI.Security;
@@ -70,6 +71,25 @@ namespace TORBEDOR.Launcher.Tests.UI
                 // The bad download is fetched once more before it is given up.
                 Assert.Equal(2, launcher.Server.Server.Requests.Count(x => x.RawUrl.EndsWith("LoginService-1.38.0.0.msi")));
                 Assert.Null(new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode));
+            }
+        }
+
+        [Fact]
+        public void Tile_OtherVersions_OfAProductWithoutReleasesInItsChannels_ListsNone()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                // Beta updates are off, so beta releases are left out of the product's list.
+                launcher.Server.EditData(data => { foreach (var release in data["releases"]) release["channel"] = "beta"; });
+                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
+                Assert.Empty(tile.InstallationStatus.Product.Releases);
+
+                // As the tile's other-versions item builds the dialog's content.
+                var versions = new ProductVersionsViewModel(launcher.Locator(), tile.InstallationStatus, launcher.LauncherService.ProductModuleMapping.Values.Single(), tile.ProductInteractionViewModel);
+                versions.RefreshData();
+
+                Assert.Null(versions.LatestVersionItemViewModel);
+                Assert.Empty(versions.ProductVersionItemViewModels);
             }
         }
     }

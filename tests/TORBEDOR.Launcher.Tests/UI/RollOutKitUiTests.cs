@@ -1,7 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using TORBEDOR.Launcher.Contract.Enums;
 using TORBEDOR.Launcher.Logic.Configuration;
@@ -73,6 +77,79 @@ namespace TORBEDOR.Launcher.Tests.UI
             }
             finally
             {
+                System.Environment.SetEnvironmentVariable("USERPROFILE", userProfile);
+            }
+        }
+
+        [Fact]
+        public void Wizard_ListsAProductWithoutReleasesInItsChannels_WithNoVersion()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                // Beta updates are off, so beta releases are left out of the product's list.
+                launcher.Server.EditData(data => { foreach (var release in data["releases"]) release["channel"] = "beta"; });
+                launcher.SignIn();
+
+                // The wizard's first step, as its step creates it.
+                var selection = new SoftwareSelectionViewModel(launcher.Locator());
+
+                var item = Assert.Single(selection.SoftwareSelectionItemViewModels);
+                Assert.Equal(new[] { "Latest Version" }, item.ReleaseVersions);
+                Assert.Null(item.GetSelectedVersion());
+            }
+        }
+
+        [Fact]
+        public void Wizard_DownloadRefusedByTheProxy_EndsWithTheProxyInstruction()
+        {
+            var userProfile = System.Environment.GetEnvironmentVariable("USERPROFILE");
+            var proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            // A proxy that asks every request for its credentials.
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    using (var client = proxy.AcceptTcpClient())
+                    using (var stream = client.GetStream())
+                    {
+                        var reader = new StreamReader(stream, Encoding.ASCII);
+                        while (!string.IsNullOrEmpty(reader.ReadLine()))
+                        {
+                        }
+
+                        var answer = Encoding.ASCII.GetBytes("HTTP/1.1 407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"proxy\"\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                        stream.Write(answer, 0, answer.Length);
+                    }
+                }
+            });
+            try
+            {
+                using (var launcher = new LauncherHarness())
+                {
+                    System.Environment.SetEnvironmentVariable("USERPROFILE", launcher.Workspace.Root);
+                    new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
+                    new ProxyConfiguration { IsAutoDetect = false, Address = "127.0.0.1", Port = ((IPEndPoint)proxy.LocalEndpoint).Port.ToString() };
+                    // Loopback is never proxied, so the package lies on a host that only the proxy answers for.
+                    launcher.Server.EditData(data => data["releases"].Single(x => (string)x["version"] == "1.38.0.0")["files"][0]["url"] = "http://products.invalid/LoginService-1.38.0.0.msi");
+                    launcher.SignIn();
+                    var wizard = new RollOutKitWizardViewModel(launcher.Locator());
+                    var steps = wizard.Steps.ToList();
+                    ((SoftwareSelectionViewModel)steps[0].Content).SelectAll.Execute(null);
+                    wizard.ContinueCommand.Execute(null);
+                    wizard.ActiveStep = steps[1];
+                    ((ParametersViewModel)steps[1].Content).RollOutKitDestinationFolderPath = launcher.Workspace.Combine("Kit");
+                    wizard.ContinueCommand.Execute(null);
+                    wizard.ActiveStep = steps[2];
+
+                    var download = (DownloadViewModel)steps[2].Content;
+                    Assert.True(Wait.Until(() => download.FinishHeader == "DOWNLOAD FAILED", 60000));
+                    Assert.StartsWith("Sorry, we could not download your products due to your proxy settings.", download.StepInstructions);
+                }
+            }
+            finally
+            {
+                proxy.Stop();
                 System.Environment.SetEnvironmentVariable("USERPROFILE", userProfile);
             }
         }

@@ -431,15 +431,23 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                     await InstallPlugin(downloadStatus.Result, isUpdate ? "Update" : "Install").ContinueWith(
                         installTask =>
                         {
-                            if (downloadTask.Status == TaskStatus.Faulted)
+                            // A failed install gets the error notification, not the success snackbar.
+                            if (installTask.Status == TaskStatus.Faulted)
                             {
-                                if (downloadTask.Exception?.InnerException is LauncherServiceException
+                                if (installTask.Exception?.InnerException is LauncherServiceException
                                     launcherServiceException)
                                 {
                                     ShowProxyServerDialog(launcherServiceException);
                                     FinishOperation(true);
                                     return;
                                 }
+
+                                LogExtension.ExtendedLogging("Install plugin failed");
+                                EventAggregator.PublishOnUIThreadAsync(new NotificationEvent("Error occured",
+                                    $"{PluginTitle} installation failed.",
+                                    NotifyIconEnum.Error));
+                                FinishOperation(true);
+                                return;
                             }
 
                             LogExtension.ExtendedLogging("Finished plugin installation");
@@ -472,7 +480,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
         private async Task InstallPlugin(List<FileInfo> files, string message)
         {
             LogExtension.ExtendedLogging("Start plugin installation");
-            EventAggregator.PublishOnUIThreadAsync(new InstallProgressEvent("Install", 0, Plugin,
+            EventAggregator.PublishOnUIThreadAsync(new InstallProgressEvent(message, 0, Plugin,
                 OperationStatusEnum.Progress, true,
                 ProgressSender.ProductInstallation));
 

@@ -343,15 +343,18 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
                 PluginsFound = false;
             }
 
-            // The Progress visibility is set first, and the event's own StatusEnum then
-            // overwrites it below.
+            // While the operation is processing the menu keeps its Progress visibility; the
+            // event's own StatusEnum applies once it has finished.
             if (productEvent.IsProcessing)
             {
                 SetContextMenuItemVisibility(Utils.Enums.OperationStatusEnum.Progress);
             }
 
             SetVersionSection(InstallationStatus);
-            SetContextMenuItemVisibility(productEvent.StatusEnum);
+            if (!productEvent.IsProcessing)
+            {
+                SetContextMenuItemVisibility(productEvent.StatusEnum);
+            }
         }
 
         private void HandleGlobalStatusEvent(GlobalStatusEvent globalStatusEvent)
@@ -503,9 +506,9 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
                         plugin.Releases.Remove(release);
                     }
 
-                    // This changes the shared plugin object in place. It throws if every release
-                    // was Testing, because FirstOrDefault then returns null.
-                    plugin.PluginVersion = plugin.Releases.FirstOrDefault().Version;
+                    // This changes the shared plugin object in place. If every release was
+                    // Testing, the plugin has no version.
+                    plugin.PluginVersion = plugin.Releases.FirstOrDefault()?.Version;
                 }
 
                 if (!PluginItemViewModels.Any(x => x.Plugin.Id.Equals(plugin.Id)))

@@ -85,8 +85,9 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
         #region Methods
 
         /// <summary>
-        /// Items are refreshed only when no global busy status is in effect; the update summary,
-        /// update dialog and busy panel are re-evaluated either way.
+        /// Items are refreshed only when no global busy status is in effect; the update summary
+        /// and busy panel are re-evaluated either way, the update dialog only until it has been
+        /// shown once in this run.
         /// </summary>
         public override void RefreshData()
         {
@@ -99,7 +100,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             }
 
             UpdateStatusChanged();
-            ShowUpdateDialogIfPermitted();
+            if (!SessionManager.UpdateDialogShown)
+            {
+                ShowUpdateDialogIfPermitted();
+            }
 
             // The busy panel follows the launcher's own update state, so it stays visible while
             // the launcher is installing itself.

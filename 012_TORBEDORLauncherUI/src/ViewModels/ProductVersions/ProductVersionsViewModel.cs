@@ -123,10 +123,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductVersions
             _productInteractionViewModel.ReleaseVersions = new System.Collections.ObjectModel.ObservableCollection<Version>(
                 _installationStatus.Product.Releases.Select(release => release.Version).OrderByDescending(x => x));
 
-            // The first entry is the newest release; with no releases FirstOrDefault gives null
-            // and the item's refresh fails when formatting the version.
-            LatestVersionItemViewModel = new ProductVersionItemViewModel(LauncherServiceLocator, _installationStatus, _launcherModule, _productInteractionViewModel.ReleaseVersions.FirstOrDefault(), _productInteractionViewModel);
-            LatestVersionItemViewModel.RefreshData();
+            // The first entry is the newest release; with no releases there is no latest-version
+            // item.
+            LatestVersionItemViewModel = _productInteractionViewModel.ReleaseVersions.Count == 0 ? null : new ProductVersionItemViewModel(LauncherServiceLocator, _installationStatus, _launcherModule, _productInteractionViewModel.ReleaseVersions.FirstOrDefault(), _productInteractionViewModel);
+            LatestVersionItemViewModel?.RefreshData();
 
             ProductVersionItemViewModels = new ObservableCollection<ProductVersionItemViewModel>();
 

@@ -48,7 +48,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             RollOutKitItem = rollOutKitItem;
             ProductTitle = rollOutKitItem.Product.Name.RemoveCompanyInitials().ToUpper();
             ProductId = rollOutKitItem.LauncherModule.Id;
-            ProductVersion = rollOutKitItem.ReleaseVersion.ToString();
+            ProductVersion = rollOutKitItem.ReleaseVersion?.ToString();
             ProductSource = rollOutKitItem.LauncherModule.ProductImage;
             // For a main product, the license id is the product id.
             LicenseId = rollOutKitItem.Product.Id;
@@ -60,7 +60,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             InitializeDownloadItemViewModel();
             ProductTitle = plugin.Name.RemoveCompanyInitials().ToUpper();
             ProductId = plugin.Id;
-            ProductVersion = plugin.PluginVersion.ToString();
+            ProductVersion = plugin.PluginVersion?.ToString();
             ProductSource = rollOutKitItem.LauncherModule.ProductImage;
             // The plugin's license is found by matching the product display name exactly to the
             // plugin name; without a match LicenseId stays Guid.Empty.

@@ -14,6 +14,7 @@ using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.Util;
 using TORBEDOR.Wpf.Common.UI.Commands;
+using Caliburn.Micro;
 using MaterialDesignThemes.Wpf;
 
 namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
@@ -27,6 +28,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         private string _stepInstructions;
         private string _finishHeader;
         private bool _downloadSuccess;
+        private bool _proxyAuthenticationFailed;
 
         public DownloadViewModel(ILauncherServiceLocator launcherServiceLocator) : base(launcherServiceLocator)
         {
@@ -144,7 +146,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                         downloadItem.IsIndeterminate = true;
                     }
                     // If the kit cannot be created, the dialog closes without showing the finish
-                    // grid.
+                    // grid. The continuation can run on a pool thread, so the close command is
+                    // marshalled to the UI thread.
                     await _rollOutKitService.Create().ContinueWith(t =>
                     {
                         if (t.Result)
@@ -153,7 +156,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                         }
                         else
                         {
-                            DialogHost.CloseDialogCommand.Execute(null, null);
+                            Execute.OnUIThread(() => DialogHost.CloseDialogCommand.Execute(null, null));
                         }
                     });
 
@@ -209,6 +212,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                                     // text, and only these get a specific instruction.
                                     if (exception.Message.Contains("407") || exception.Message.Contains("ProxyAuthenticationRequired"))
                                     {
+                                        _proxyAuthenticationFailed = true;
                                         StepInstructions = "Sorry, we could not download your products due to your proxy settings. Restart the application and enter your proxy settings " +
                                             " during the login.";
                                     }
@@ -246,7 +250,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
 
         /// <summary>
         /// The grid flag is the inverse of the argument. The failure texts are applied only when
-        /// DownloadSuccess is false, so the ready texts set in the constructor stay on success.
+        /// DownloadSuccess is false, so the ready texts set in the constructor stay on success; a
+        /// proxy authentication failure keeps the instruction the download set.
         /// </summary>
         public void ShowFinish(bool showFinishGrid)
         {
@@ -255,7 +260,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             {
                 FinishButtonContent = "CLOSE";
                 FinishHeader = "DOWNLOAD FAILED";
-                StepInstructions = "The Rollout-Kit download failed, press close and retry the download.";
+                if (!_proxyAuthenticationFailed)
+                {
+                    StepInstructions = "The Rollout-Kit download failed, press close and retry the download.";
+                }
             }
             LogExtension.ExtendedLogging("Download finished");
         }

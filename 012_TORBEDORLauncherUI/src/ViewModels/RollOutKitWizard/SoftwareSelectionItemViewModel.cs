@@ -90,8 +90,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         }
         /// <summary>
         /// "Latest Version" resolves to the entry right after the placeholder, which is the newest
-        /// release because of the descending order. With no releases, Version.Parse receives the
-        /// placeholder text and throws.
+        /// release because of the descending order. With no releases it resolves to no version.
         /// </summary>
         public System.Version GetSelectedVersion()
         {
@@ -102,6 +101,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                     var indexOfLatestVersion = ReleaseVersions.IndexOf("Latest Version");
                     return System.Version.Parse(ReleaseVersions[indexOfLatestVersion + 1]);
                 }
+
+                return null;
             }
 
             return System.Version.Parse(_selectedReleaseVersion);
