@@ -34,13 +34,7 @@ namespace TORBEDOR.Launcher.Tests.UI
                 // The product's Plugins folder, which its package lays down (PluginConfigManager reads it).
                 launcher.Server.AddPackageFile("1.38.0.0", "Plugins/readme.txt", Encoding.UTF8.GetBytes("plug-ins"));
                 launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
-                new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
-                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
-                tile.InstallProductCommand.Execute(null);
-                Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Open && !tile.ProductInteractionViewModel.IsProcessing, 60000));
-                tile.OpenDetailsCommand.Execute(null);
-                var details = Assert.IsType<ProductDetailsViewModel>(launcher.Shell.ActiveItem);
-                Assert.True(Wait.Until(() => details.PluginItemViewModels.Count == 1));
+                var details = InstallAndOpenDetails(launcher);
                 var plugin = Assert.Single(details.PluginItemViewModels);
                 Assert.Equal(OperationStatusEnum.Install, plugin.CommandStatus);
                 // The stand-in's account holds no licence: the row is Invalid and its licence error button is enabled,
@@ -87,21 +81,16 @@ namespace TORBEDOR.Launcher.Tests.UI
         }
 
         [Fact]
-        public void Details_WithBetaUpdatesOff_ListsAPluginWithOnlyTestingReleases_AndKeepsTheProgressMenuWhileProcessing()
+        public void Details_WithBetaUpdatesOff_ListsATestingOnlyPlugin_OpensNoMissingHelpPage_KeepsTheProgressMenuWhileProcessing()
         {
             using (var launcher = new LauncherHarness())
             {
                 launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
                 launcher.Server.EditData(data => data["releases"].Single(x => (string)x["version"] == "1.2.0")["channel"] = "testing");
-                new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
-                var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
-                tile.InstallProductCommand.Execute(null);
-                Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Open && !tile.ProductInteractionViewModel.IsProcessing, 60000));
-
-                tile.OpenDetailsCommand.Execute(null);
-                var details = Assert.IsType<ProductDetailsViewModel>(launcher.Shell.ActiveItem);
-                Assert.True(Wait.Until(() => details.PluginItemViewModels.Count == 1));
+                var details = InstallAndOpenDetails(launcher);
                 Assert.Null(details.PluginItemViewModels.Single().Plugin.PluginVersion);
+                // The product's releases name no help desk page: its link opens nothing.
+                details.HelpDeskCommand.Execute(null);
 
                 // The product's status as its interaction reports it when checked during an operation: the menu
                 // stays as it is during the operation.
@@ -110,6 +99,21 @@ namespace TORBEDOR.Launcher.Tests.UI
                 Assert.True(Wait.Until(() => !details.ContextProductInstalledVisibility));
                 Assert.False(details.ContextProductOtherVersionsVisibility);
             }
+        }
+
+        /// <summary>
+        /// Installs the product from its tile and opens its details page, once the page has listed its plug-in.
+        /// </summary>
+        private static ProductDetailsViewModel InstallAndOpenDetails(LauncherHarness launcher)
+        {
+            new EnvironmentConfiguration().SaveEnvironment(new EnvironmentData { Name = "Test", Server = "sql.test", Port = 1433, Database = "LoginDb", Default = true }, null);
+            var tile = (InstallableItemViewModel)Assert.Single(launcher.SignIn().ProductItemViewModels);
+            tile.InstallProductCommand.Execute(null);
+            Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Open && !tile.ProductInteractionViewModel.IsProcessing, 60000));
+            tile.OpenDetailsCommand.Execute(null);
+            var details = Assert.IsType<ProductDetailsViewModel>(launcher.Shell.ActiveItem);
+            Assert.True(Wait.Until(() => details.PluginItemViewModels.Count == 1));
+            return details;
         }
 
         private static string Enabled(string configXml)

@@ -201,9 +201,9 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
 
         public void OpenHelpDeskLink(object parameter)
         {
-            // If there are no releases, helpUri stays null and nothing opens. A release whose
-            // HelpUri is null would still throw on AbsoluteUri.
-            var helpUri = this.InstallationStatus.Product.Releases.FirstOrDefault()?.HelpUri.AbsoluteUri;
+            // If there are no releases, or the release has no HelpUri, helpUri stays null and
+            // nothing opens.
+            var helpUri = this.InstallationStatus.Product.Releases.FirstOrDefault()?.HelpUri?.AbsoluteUri;
 
             if (!string.IsNullOrWhiteSpace(helpUri))
             {
