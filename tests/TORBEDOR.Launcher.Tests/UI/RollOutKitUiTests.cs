@@ -139,7 +139,11 @@ namespace TORBEDOR.Launcher.Tests.UI
                     wizard.ContinueCommand.Execute(null);
                     wizard.ActiveStep = steps[1];
                     ((ParametersViewModel)steps[1].Content).RollOutKitDestinationFolderPath = launcher.Workspace.Combine("Kit");
+                    // The wizard's async void logs once more after the finish, maybe after this test's settings are gone.
+                    var testContext = SynchronizationContext.Current;
+                    SynchronizationContext.SetSynchronizationContext(new PoolContext());
                     wizard.ContinueCommand.Execute(null);
+                    SynchronizationContext.SetSynchronizationContext(testContext);
                     wizard.ActiveStep = steps[2];
 
                     var download = (DownloadViewModel)steps[2].Content;
