@@ -4,6 +4,7 @@ using System.Text;
 using System.Xml.Linq;
 using Caliburn.Micro;
 using TORBEDOR.Launcher.Logic.Configuration;
+using TORBEDOR.Launcher.Tests.Licensing;
 using TORBEDOR.Launcher.Tests.Logic;
 using TORBEDOR.Launcher.Tests.WpfCommon;
 using TORBEDOR.Launcher.UI.Enums;
@@ -13,6 +14,8 @@ using TORBEDOR.Launcher.UI.ViewModels.Plugin;
 using TORBEDOR.Launcher.UI.ViewModels.ProductDetails;
 using TORBEDOR.Launcher.UI.ViewModels.ProductList;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
+using TORBEDOR.Wpf.Common.UI.Enums;
+using TORBEDOR.Wpf.Common.UI.Events;
 using Xunit;
 
 namespace TORBEDOR.Launcher.Tests.UI
@@ -77,6 +80,35 @@ namespace TORBEDOR.Launcher.Tests.UI
                 launcher.Server.Server.Dispose();
                 details.RefreshPluginList();
                 Assert.Equal(ActivationStatus.Invalid, Assert.Single(details.PluginItemViewModels).ActivationStatus);
+            }
+        }
+
+        [Fact]
+        public void PluginItem_InstallOfACorruptPackage_ShowsTheErrorNotTheSuccess_EndsTheOperation()
+        {
+            using (var launcher = new LauncherHarness())
+            {
+                launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
+                // The release's zip is no zip, and the licence data lists its checksum: the download passes, the
+                // extraction fails.
+                var zip = Path.Combine(launcher.Server.DataFolder, "files", "AuditPlugin", "1.2.0", "AuditPlugin_1.2.0.zip");
+                File.WriteAllText(zip, "not a zip");
+                launcher.Server.EditData(data =>
+                {
+                    var file = data["releases"].Single(x => (string)x["version"] == "1.2.0")["files"][0];
+                    file["size"] = new FileInfo(zip).Length;
+                    file["checksum"] = LicenseServerFixture.Checksum(zip);
+                });
+                var notifications = new Collector<NotificationEvent>(launcher.EventAggregator);
+                var snackbars = new Collector<SnackbarEvent>(launcher.EventAggregator);
+                var plugin = Assert.Single(InstallAndOpenDetails(launcher).PluginItemViewModels);
+
+                plugin.CommandList.Single(x => x.Identifier == "Install").Command.Execute(null);
+
+                Assert.True(Wait.Until(() => notifications.Messages.Any(x => x.Icon == NotifyIconEnum.Error), 30000));
+                Assert.Equal($"{plugin.PluginTitle} installation failed.", notifications.Messages.Single(x => x.Icon == NotifyIconEnum.Error).Message);
+                Assert.True(Wait.Until(() => !plugin.IsProcessing));
+                Assert.DoesNotContain(snackbars.Messages, x => x.Message.EndsWith("installed"));
             }
         }
 
