@@ -419,10 +419,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                     if (downloadTask.Result == null || downloadTask.Result.Count <= 0)
                     {
                         LogExtension.ExtendedLogging("Download plugin failed");
-                        EventAggregator.PublishOnUIThreadAsync(new NotificationEvent("Error occured",
-                            $"{PluginTitle} installation failed.",
-                            NotifyIconEnum.Error));
-                        FinishOperation(true);
+                        ShowInstallationFailed();
                         return;
                     }
 
@@ -443,10 +440,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                                 }
 
                                 LogExtension.ExtendedLogging("Install plugin failed");
-                                EventAggregator.PublishOnUIThreadAsync(new NotificationEvent("Error occured",
-                                    $"{PluginTitle} installation failed.",
-                                    NotifyIconEnum.Error));
-                                FinishOperation(true);
+                                ShowInstallationFailed();
                                 return;
                             }
 
@@ -475,6 +469,17 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             // A null version passes straight through to DownloadFilesAsync.
             return await p.DownloadFilesAsync(version, "Download", ProductDownloadFileTypeEnum.zip, "Plugins",
                 CancellationTokenSource.Token);
+        }
+
+        /// <summary>
+        /// A failed download or install ends the operation with the error notification.
+        /// </summary>
+        private void ShowInstallationFailed()
+        {
+            EventAggregator.PublishOnUIThreadAsync(new NotificationEvent("Error occured",
+                $"{PluginTitle} installation failed.",
+                NotifyIconEnum.Error));
+            FinishOperation(true);
         }
 
         private async Task InstallPlugin(List<FileInfo> files, string message)
