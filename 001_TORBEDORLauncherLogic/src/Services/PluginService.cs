@@ -187,8 +187,9 @@ namespace TORBEDOR.Launcher.Logic.Services
             _pluginConfigManager = new PluginConfigManager(_pluginsInstallationPath, writablePath);
             if (_pluginConfigManager.InstalledPlugins.Count > 0 && MetaData != null)
             {
-                // Matching is by metadata Name; a plugin with no config entry counts as disabled.
-                return _pluginConfigManager.InstalledPlugins.FirstOrDefault(x => x.Value.Metadata.Name == MetaData.Name).Value?.Config?.IsEnabled ?? false;
+                // Matching is by metadata Name; an entry with invalid metadata has none, and a plugin with
+                // no config entry counts as disabled.
+                return _pluginConfigManager.InstalledPlugins.FirstOrDefault(x => x.Value.Metadata?.Name == MetaData.Name).Value?.Config?.IsEnabled ?? false;
             }
 
             return false;
@@ -318,7 +319,6 @@ namespace TORBEDOR.Launcher.Logic.Services
         private PluginMetadata GetRegisteredPluginMetaDataFile(string pluginsInstallationPath)
         {
             var pluginDirectories = Directory.GetDirectories(pluginsInstallationPath);
-            PluginMetadata containingPlugin = null;
 
             foreach (var pluginDir in pluginDirectories)
             {
@@ -334,26 +334,16 @@ namespace TORBEDOR.Launcher.Logic.Services
                     continue;
                 }
 
-                // An exact case-insensitive name match in any directory wins; only without one
-                // does the first directory in enumeration order whose display name holds the
-                // plugin's name (case-sensitive) set the installation path.
+                // Only a case-insensitive match of the whole display name is this plugin's folder;
+                // a display name that merely holds the plugin's name belongs to another plugin.
                 if (plugin.DisplayName != null && _plugin.Name.ToLower().Equals(plugin.DisplayName.ToLower()))
                 {
                     _installationPath = pluginDir;
                     return plugin;
                 }
-                if (containingPlugin == null && plugin.DisplayName != null && plugin.DisplayName.Contains(_plugin.Name))
-                {
-                    containingPlugin = plugin;
-                }
             }
 
-            if (containingPlugin != null)
-            {
-                _installationPath = Path.Combine(pluginsInstallationPath, containingPlugin.Name);
-            }
-
-            return containingPlugin;
+            return null;
         }
 
         private string GetPluginsInstallationPath(IEnumerable<ProductVersion> productVersions)

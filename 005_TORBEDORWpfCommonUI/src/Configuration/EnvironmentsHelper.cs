@@ -10,10 +10,10 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
     public static class EnvironmentsHelper
     {
         /// <summary>
-        /// Captures the digits after "- ", e.g. "Prod - 2" yields 2; with no match TryParse leaves
-        /// 0.
+        /// Captures the digits of a closing " - N", e.g. "Prod - 1 - 2" yields 2; with no match
+        /// TryParse leaves 0.
         /// </summary>
-        private static readonly Regex numberRegex = new Regex(@"(?<=\-\s)\d+");
+        private static readonly Regex numberRegex = new Regex(@"(?<= - )\d+$");
         private static readonly Regex nameRegex = new Regex(@"^.+?(?=( - \d+)?$)");
 
         public static EnvironmentsData UpdatesEnvironments(
@@ -116,8 +116,8 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
             EnvironmentsData environments,
             EnvironmentData envData)
         {
-            // Identity uses internalID, so an entry never clashes with itself. nameRegex takes the
-            // name without its " - N" suffix, so "Prod" becomes "Prod - 1", then "Prod - 2".
+            // Identity uses internalID, so an entry never clashes with itself. numberRegex and nameRegex
+            // split off the name's last " - N" suffix, so "Prod" becomes "Prod - 1", then "Prod - 2".
             while (environments.Environments.Any(x => !Equals(x, envData) && x.Name.Equals(envData.Name)))
             {
                 var numberMatch = numberRegex.Match(envData.Name);

@@ -74,7 +74,8 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
                 service = new PluginService(plugin, Workspace.LoginServiceModule(), CancellationToken.None);
                 Assert.Equal(folders[1], service.InstallationPath);
 
-                await service.UninstallPlugin(null);
+                // uninstalled, it doesn't take the longer name's folder for its own
+                Assert.False(await service.UninstallPlugin(null));
                 Assert.Equal(new[] { folders[0] }, Directory.GetDirectories(plugins).Where(x => !x.EndsWith("Broken")));
             }
         }

@@ -6,6 +6,7 @@ using Caliburn.Micro;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Tests.Licensing;
 using TORBEDOR.Launcher.Tests.Logic;
+using TORBEDOR.Launcher.Tests.PluginsKitsUpdate;
 using TORBEDOR.Launcher.Tests.WpfCommon;
 using TORBEDOR.Launcher.UI.Enums;
 using TORBEDOR.Launcher.UI.Events;
@@ -36,6 +37,8 @@ namespace TORBEDOR.Launcher.Tests.UI
                     $"<configuration><appSettings><add key=\"WritablePath\" value=\"{writable}\" /></appSettings></configuration>"));
                 // The product's Plugins folder, which its package lays down (PluginConfigManager reads it).
                 launcher.Server.AddPackageFile("1.38.0.0", "Plugins/readme.txt", Encoding.UTF8.GetBytes("plug-ins"));
+                // Another plug-in, recorded in the config before this one.
+                launcher.Server.AddPackageFile("1.38.0.0", "Plugins/Aaa/metadata.xml", Encoding.UTF8.GetBytes(Workspace.Metadata("Aaa", "1.0")));
                 launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
                 var details = InstallAndOpenDetails(launcher);
                 var plugin = Assert.Single(details.PluginItemViewModels);
@@ -54,7 +57,9 @@ namespace TORBEDOR.Launcher.Tests.UI
                 Assert.True(File.Exists(metadata));
                 plugin.DisableCommand.Execute(null);
                 Assert.Equal("false", Enabled(configXml));
-                // Shown again (the list is rebuilt), the disabled plug-in is offered Enable, not Disable.
+                // Shown again (the list is rebuilt, the other plug-in's metadata now broken), the disabled plug-in is
+                // offered Enable, not Disable.
+                File.WriteAllText(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(metadata)), "Aaa", "metadata.xml"), "<metadata>");
                 details.RefreshPluginList();
                 plugin = Assert.Single(details.PluginItemViewModels);
                 Assert.False(plugin.PluginIsEnabled);

@@ -93,8 +93,10 @@ namespace TORBEDOR.Launcher.Tests.WpfCommon
                 var list = NewList(dir.Path);
                 Add(dir.Path, list, "Prod", null, null);
                 Add(dir.Path, list, "Prod", null, null);
+                Add(dir.Path, list, "Prod - 3 - 1", null, null);
+                Add(dir.Path, list, "Prod - 3 - 1", null, null);
 
-                Assert.Equal(new[] { "Prod", "Prod - 1" }, Load(dir.Path).Environments.Select(x => x.Name));
+                Assert.Equal(new[] { "Prod", "Prod - 1", "Prod - 3 - 1", "Prod - 3 - 2" }, Load(dir.Path).Environments.Select(x => x.Name));
             }
         }
 
