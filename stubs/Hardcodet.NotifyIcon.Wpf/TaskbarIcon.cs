@@ -1,5 +1,5 @@
 // Stand-in for Hardcodet.NotifyIcon.Wpf (not served here): the TaskbarIcon element with only the
-// members that its callers use (008's TaskbarIconAddOn, 012's tray view and view model): the IconSource,
+// members that its callers use (TORBEDOR.Launcher.UI.Utils's TaskbarIconAddOn, TORBEDOR.Launcher.UI's tray view and view model): the IconSource,
 // ToolTipText and DoubleClickCommand dependency properties, the Icon shown in the notification area and
 // ShowBalloonTip. It keeps what it is given; no shell icon or balloon is created, so nothing is clicked.
 using System.Drawing;

@@ -1,5 +1,5 @@
 // Stand-in for the LexActivator licence activation library (the client of a licence server),
-// which no registry here serves. Only the members that 003 (AM.Licensing) calls. There is no
+// which no registry here serves. Only the members that TORBEDOR.Licensing (AM.Licensing) calls. There is no
 // licence server behind it: every call refuses with a failure status and nothing can make a call
 // succeed, so no product is ever activated, validated or given a key through it.
 

@@ -1,5 +1,5 @@
 // Stand-in for the licence vendor's web API: only the endpoints that the licence web API client
-// (006) calls, answered from a JSON data file, plus the files of its data folder (product
+// (TORBEDOR.License.Api.Cryptlex) calls, answered from a JSON data file, plus the files of its data folder (product
 // downloads, LatestVersion.xml). Listens on 127.0.0.1 only. It holds no licence for any account:
 // the licence endpoint answers a signed-in account with an empty list, as the vendor's API answers
 // an account that holds none, so the program's own no-licence paths run and nothing passes them.

@@ -7,7 +7,7 @@ using Xunit;
 namespace TORBEDOR.Launcher.Tests.Crypt
 {
     /// <summary>
-    /// Values written encrypted (module connection strings, 011 database connection settings) are read back with Decrypt.
+    /// Values written encrypted (module connection strings, TORBEDOR.Core.Db.DomainModelEntities database connection settings) are read back with Decrypt.
     /// </summary>
     public class EncryptionTests
     {

@@ -15,7 +15,7 @@ using static TORBEDOR.Launcher.Tests.Licensing.LicenseServerFixture;
 namespace TORBEDOR.Launcher.Tests.Licensing
 {
     /// <summary>
-    /// The licence service (006) as the launcher uses it, against the LicenseServer stand-in.
+    /// The licence service (TORBEDOR.License.Api.Cryptlex) as the launcher uses it, against the LicenseServer stand-in.
     /// </summary>
     public sealed class LicenseServiceTests : IDisposable
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace TORBEDOR.Launcher.Tests.Logic
 {
     /// <summary>
-    /// The settings jobs: each value is written through 001's configuration classes as the screens do, then read
+    /// The settings jobs: each value is written through TORBEDOR.Launcher.Logic's configuration classes as the screens do, then read
     /// back by a new instance from the configuration file.
     /// </summary>
     [Collection(AppDataCollection.Name)]

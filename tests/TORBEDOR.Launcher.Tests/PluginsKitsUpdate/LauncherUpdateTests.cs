@@ -21,7 +21,7 @@ using LauncherDefinition = TORBEDOR.Launcher.Logic.Definitions.Launcher;
 namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
 {
     /// <summary>
-    /// The launcher's self-update and the VC++ redistributable, as 012's LoginViewModel, UpdaterDialogViewModel and
+    /// The launcher's self-update and the VC++ redistributable, as TORBEDOR.Launcher.UI's LoginViewModel, UpdaterDialogViewModel and
     /// ProductInteractionViewModel run them, with the update repository (LatestVersion.xml, the update package, the
     /// redistributables) served by the LicenseServer stand-in and named in the Development section.
     /// </summary>

@@ -19,7 +19,7 @@ using File = System.IO.File;
 namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
 {
     /// <summary>
-    /// Plug-ins of an installed product, through PluginService as 012's PluginItemViewModel creates and calls it
+    /// Plug-ins of an installed product, through PluginService as TORBEDOR.Launcher.UI's PluginItemViewModel creates and calls it
     /// (with the LoginService module), and PluginConfigManager behind it.
     /// </summary>
     [Collection(AppDataCollection.Name)]

@@ -19,7 +19,7 @@ using File = System.IO.File;
 namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
 {
     /// <summary>
-    /// Roll-out kits as 012's DownloadViewModel builds them: the downloads of a product and one plug-in lie in the
+    /// Roll-out kits as TORBEDOR.Launcher.UI's DownloadViewModel builds them: the downloads of a product and one plug-in lie in the
     /// launcher's temp RollOutKit folder, the kit service is initialised with one item each and creates the kit.
     /// </summary>
     [Collection(AppDataCollection.Name)]
@@ -133,7 +133,7 @@ namespace TORBEDOR.Launcher.Tests.PluginsKitsUpdate
 
         /// <summary>
         /// Lays the downloads where the download step puts them (&lt;temp&gt;/RollOutKit/&lt;name&gt;/&lt;name&gt;_&lt;version&gt;/) and
-        /// returns the kit items 012 builds: the product, and the plug-in with the product's version as parent version.
+        /// returns the kit items TORBEDOR.Launcher.UI builds: the product, and the plug-in with the product's version as parent version.
         /// </summary>
         private static List<RollOutKitItem> Download(string version, string productExtension, string packageContent)
         {

@@ -50,7 +50,7 @@ namespace TORBEDOR.Launcher.Tests.Products
                 session.SignIn();
                 Assert.Equal(ModuleTypeEnum.Installable, session.Module.ModuleType);
                 Assert.Equal(new[] { V137, V138 }, session.Product.Releases.Select(x => x.Version.ToString()).OrderBy(x => x));
-                // 013's component is composed from Modules/ with the module, to be configured with the products listing it.
+                // TORBEDOR.Launcher.Activities' component is composed from Modules/ with the module, to be configured with the products listing it.
                 Assert.Contains(((ProductServiceBase)session.Module).ComponentServices, x => x.ProductCode == new Guid("2d5b0eed-a36c-43b9-8ce7-d180358168d4"));
             }
         }

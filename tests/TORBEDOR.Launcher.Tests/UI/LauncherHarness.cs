@@ -23,7 +23,7 @@ using Xunit;
 namespace TORBEDOR.Launcher.Tests.UI
 {
     /// <summary>
-    /// The launcher's shell as TrayViewModel builds it from the services 012's App creates (TrayViewModel itself, a
+    /// The launcher's shell as TrayViewModel builds it from the services TORBEDOR.Launcher.UI's App creates (TrayViewModel itself, a
     /// WPF tray, is not created): the licence service pointed at the LicenseServer stand-in, the update repository
     /// at the stand-in's Launcher/ folder, and the WPF parts replaced at the seams where they are handed in: the
     /// window manager shows no window, the dialog handler records, and Caliburn's UI thread is the calling thread.

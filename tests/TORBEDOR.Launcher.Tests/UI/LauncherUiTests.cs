@@ -25,7 +25,7 @@ using Xunit;
 namespace TORBEDOR.Launcher.Tests.UI
 {
     /// <summary>
-    /// The launcher's jobs through 012's view models, as ShellViewModel creates them: sign in, the top
+    /// The launcher's jobs through TORBEDOR.Launcher.UI's view models, as ShellViewModel creates them: sign in, the top
     /// bar's update check and sign-out, the settings pages.
     /// </summary>
     [Collection(AppDataCollection.Name)]

@@ -116,7 +116,7 @@ namespace TORBEDOR.Launcher.Tests.Updater
         }
 
         /// <summary>
-        /// The msiexec.exe stand-in (stubs/msi) lands beside the tests through 017's import of it.
+        /// The msiexec.exe stand-in (stubs/msi) lands beside the tests through TORBEDOR.Launcher.Util's import of it.
         /// </summary>
         private static string MsiexecFolder()
         {

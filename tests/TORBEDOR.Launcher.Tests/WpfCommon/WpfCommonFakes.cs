@@ -42,7 +42,7 @@ namespace TORBEDOR.Launcher.Tests.WpfCommon
         }
     }
 
-    /// <summary>The shell as 012 derives it, without its own pages.</summary>
+    /// <summary>The shell as TORBEDOR.Launcher.UI derives it, without its own pages.</summary>
     public class TestShell : ShellViewModelBase
     {
         public TestShell(IEventAggregator eventAggregator, IDialogHandler dialogHandler)

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace TORBEDOR.Launcher.UI.Views.Settings.Environments {
     public partial class EnvironmentsView : UserControl {
         /// <summary>
-        /// The environments list (005's EnvironmentListControlViewModel) by convention.
+        /// The environments list (TORBEDOR.Wpf.Common.UI's EnvironmentListControlViewModel) by convention.
         /// </summary>
         public EnvironmentsView() {
             InitializeComponent();
