@@ -117,4 +117,4 @@ namespace TORBEDOR.Launcher.Contract.Data
 
         #endregion Construction
     }
-} // namespace AM.Launcher.Contract.Data
+} // namespace TORBEDOR.Launcher.Contract.Data

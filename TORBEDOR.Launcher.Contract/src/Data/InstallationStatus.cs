@@ -79,4 +79,4 @@ namespace TORBEDOR.Launcher.Contract.Data
         // ctor
         #endregion Construction
     } // class InstallationStatus
-} // namespace AM.Launcher.Contract.Data
+} // namespace TORBEDOR.Launcher.Contract.Data

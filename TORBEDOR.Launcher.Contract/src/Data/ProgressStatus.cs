@@ -10,4 +10,4 @@ namespace TORBEDOR.Launcher.Contract.Data
         string message,
         byte progress,
         bool busyMode = false);
-} // namespace AM.Launcher.Contract.Data
+} // namespace TORBEDOR.Launcher.Contract.Data

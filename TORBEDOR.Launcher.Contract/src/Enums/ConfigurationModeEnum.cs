@@ -14,4 +14,4 @@ namespace TORBEDOR.Launcher.Contract.Enums
         Installer,
         Archive,
     } // enum ConfigurationModeEnum
-} // namespace AM.Launcher.Contract.Enums
+} // namespace TORBEDOR.Launcher.Contract.Enums

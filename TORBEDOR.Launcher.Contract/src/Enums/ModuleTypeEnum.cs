@@ -12,4 +12,4 @@ namespace TORBEDOR.Launcher.Contract.Enums
         Manageable,
         Installable // configuration is done by executing MSI/ZIP
     } // enum ModuleTypeEnum
-} // namespace AM.Launcher.Contract.Enums
+} // namespace TORBEDOR.Launcher.Contract.Enums

@@ -13,4 +13,4 @@ namespace TORBEDOR.Launcher.Contract.Enums
         msi,
         zip
     } // enum ProductDownloadFileTypeEnum
-} // namespace AM.Launcher.Contract.Enums
+} // namespace TORBEDOR.Launcher.Contract.Enums

@@ -44,4 +44,4 @@ namespace TORBEDOR.Launcher.Contract.Exceptions
 
         #endregion
     } // class ModuleConfigurationException
-} // namespace AM.Launcher.Contract.Exceptions
+} // namespace TORBEDOR.Launcher.Contract.Exceptions

@@ -36,4 +36,4 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         
         #endregion Methods
     } // interface IComponentService
-} // namespace AM.Launcher.Contract.Interfaces
+} // namespace TORBEDOR.Launcher.Contract.Interfaces

@@ -454,4 +454,4 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
 
         #endregion Methods
     } // interface ILauncherModule
-} // namespace AM.Launcher.Contract.Interfaces
+} // namespace TORBEDOR.Launcher.Contract.Interfaces

@@ -48,4 +48,4 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
 
         string GetActivitiesDirectory();
     } // interface IModuleParameterProvider
-} // namespace AM.Launcher.Contract.Interfaces
+} // namespace TORBEDOR.Launcher.Contract.Interfaces
