@@ -28,7 +28,7 @@ namespace TORBEDOR.Launcher.Activities.ModuleConfigurations.V1_37
         protected string GetWorkflowRobotExecutableFilePath(Version version, IModuleParameterProvider moduleParameterProvider)
         {
             var activitiesDirectory = moduleParameterProvider.GetActivitiesDirectory();
-            var workflowRobotDirectory = GetActivitiesVersionDirectories(version, activitiesDirectory);
+            var workflowRobotDirectory = GetActivitiesVersionDirectory(version, activitiesDirectory);
             return GetExecutableFilePath(workflowRobotDirectory);
         }
 
@@ -45,7 +45,7 @@ namespace TORBEDOR.Launcher.Activities.ModuleConfigurations.V1_37
             throw new ModuleConfigurationException($"Configuration of {Module.Names.ModuleName} failed. Workflow robot executable not found in {executableFilePath}.");
         }
 
-        protected string GetActivitiesVersionDirectories(Version version, string activitiesMainDirectory)
+        protected string GetActivitiesVersionDirectory(Version version, string activitiesMainDirectory)
         {
             var activitiesDirectories = Directory.GetDirectories(activitiesMainDirectory);
             var activitiesFolderNameVersion = new Version(version.Major, version.Minor, version.Build).ToString();
