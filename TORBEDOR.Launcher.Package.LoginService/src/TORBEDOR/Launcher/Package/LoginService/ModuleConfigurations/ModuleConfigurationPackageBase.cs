@@ -44,13 +44,13 @@ namespace TORBEDOR.Launcher.Package.LoginService.ModuleConfigurations
         /// </summary>
         protected void Disable64BitRedirect()
         {
-            Kernel32.IsWow64Process(Process.GetCurrentProcess().Handle, out var isWindow64);
+            Kernel32.IsWow64Process(Process.GetCurrentProcess().Handle, out var isWow64Process);
 
-            var preValue = new IntPtr();
+            var oldValue = new IntPtr();
 
-            if (isWindow64)
+            if (isWow64Process)
             {
-                Kernel32.Wow64DisableWow64FsRedirection(out preValue);
+                Kernel32.Wow64DisableWow64FsRedirection(out oldValue);
             }
         }
 
