@@ -15,7 +15,7 @@ namespace TORBEDOR.Launcher.Package.LoginService.ModuleConfigurations.V0
     /// </summary>
     public class UninstallConfiguration : ModuleConfigurationPackageBase
     {
-        public override string ModuleName => "Meldanix RPA Login Service";
+        public override string ModuleName => Module.Names.ModuleName;
 
         public override void Configure(Version version, Contract.Interfaces.IModuleParameterProvider moduleParameterProvider,
             ConfigurationModeEnum configurationModeEnum)

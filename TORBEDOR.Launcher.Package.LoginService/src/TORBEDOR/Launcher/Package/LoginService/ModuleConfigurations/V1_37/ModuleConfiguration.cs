@@ -16,7 +16,7 @@ namespace TORBEDOR.Launcher.Package.LoginService.ModuleConfigurations.V1_37
 {
     public class ModuleConfiguration : ModuleConfigurationPackageBase
     {
-        public override string ModuleName => "Meldanix RPA Login Service";
+        public override string ModuleName => Module.Names.ModuleName;
 
         public override void Configure(Version version, Contract.Interfaces.IModuleParameterProvider moduleParameterProvider,
             ConfigurationModeEnum configurationModeEnum)
