@@ -23,11 +23,11 @@ namespace TORBEDOR.Launcher.Package.LoginService.ModuleConfigurations.V1_37
         {
             // Install looks the product folder up by upgrade code; any other mode uses the
             // folder name of the version, the folder the archive kit unpacks the release into.
-            var productDirectory = configurationModeEnum == ConfigurationModeEnum.Installer
+            var productIdentifier = configurationModeEnum == ConfigurationModeEnum.Installer
                 ? (object)Module.UpgradeCode
                 : Module.Names.GetFolderName(version);
 
-            var productInstallationDirectory = GetProductInstallationDirectory(moduleParameterProvider, productDirectory);
+            var productInstallationDirectory = GetProductInstallationDirectory(moduleParameterProvider, productIdentifier);
             var executableFilePath = GetExecutableFilePath(moduleParameterProvider, productInstallationDirectory, Path.Combine(
                 Configuration.Service, Module.Names.ExecutableFileName));
 
