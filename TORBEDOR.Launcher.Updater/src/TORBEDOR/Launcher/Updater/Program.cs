@@ -87,7 +87,7 @@ namespace TORBEDOR.Launcher.Updater
             // quoted msiexec argument; otherwise any one of the three checks is enough.
             if (msiPath.IndexOf('"') < 0 &&
                 (msiPath.Contains(
-                    nameof(global::TORBEDOR.Launcher)) ||
+                    "Launcher") ||
                 msiPath.EndsWith("msi") ||
                 File.Exists(msiPath)))
             {
