@@ -19,7 +19,7 @@ namespace TORBEDOR.Launcher.Updater
         /// installing anyway.
         /// </summary>
         private const int MaxCloseChecks = 10;
-        private const int MaxCloseChecksInterval = 3000;
+        private const int CloseCheckInterval = 3000;
         public const string CommandExecutable = "cmd.exe";
 
         ///<param name="args">
@@ -111,7 +111,7 @@ namespace TORBEDOR.Launcher.Updater
                 }
 
                 LogMessage("main app is still open, please close it.");
-                Thread.Sleep(MaxCloseChecksInterval);
+                Thread.Sleep(CloseCheckInterval);
             }
         }
 
