@@ -29,8 +29,7 @@ namespace TORBEDOR.Logging.Serilog.Base
                 // comes back when re-enabled.
                 if (IsEnabled == false)
                 {
-                    var nullLogger = NullLogger.Instance;
-                    return nullLogger;
+                    return NullLogger.Instance;
                 }
 
                 return _internalLogger;
