@@ -24,30 +24,30 @@ namespace TORBEDOR.Logging.Serilog.Enricher
             // Starts a fixed seven frames up to skip enrichment and pipeline frames; frame depth
             // depends on the call path, so changes to the logging chain can shift it.
             int frame = 7;
-            var frame2 = new StackFrame(frame);
+            var stackFrame = new StackFrame(frame);
             // Walks outward until the first method outside the logging assemblies; if the stack
             // runs out, "<unknown method>" is used.
-            while (frame2.HasMethod())
+            while (stackFrame.HasMethod())
             {
-                var method = frame2.GetMethod();
+                var method = stackFrame.GetMethod();
                 var type = method.DeclaringType;
                 if (type.Assembly != typeof(SerilogLoggerProvider).Assembly && // Filter out calls from Serilog.Extensions.Logging
                     type.Assembly != typeof(LoggerFactory).Assembly && // Filter out call from Microsoft.Extensions.Logging
                     type.Assembly != typeof(Microsoft.Extensions.Logging.ILogger).Assembly && // Filter out call from Microsoft.Extensions.Logging
                     type.Assembly != typeof(Logger).Assembly && // Filter out call from Serilog.Logger
                     type.Assembly != typeof(BaseMelSerilogLogger).Assembly && // Filter out calls from TORBEDOR.Logging.Serilog.Base.BaseMelSerilogLogger
-                    type.Assembly != typeof(LogHelper).Assembly) // Filter out calls from TORBEDOR.Logging.Serilog.LogHelper
+                    type.Assembly != typeof(LogHelper).Assembly) // Filter out calls from TORBEDOR.Logging.LogHelper
                 {
                     // The line number is 0 when unavailable, for example without debug symbols,
                     // and then stays empty: "Ns.Type.Method(): ".
-                    var fileName = frame2.GetFileLineNumber() == 0 ? "" : frame2.GetFileLineNumber().ToString();
-                    var format = type.FullName + "." + method.Name + "(" + fileName + "): ";
-                    logEvent.AddPropertyIfAbsent(new LogEventProperty("Caller", new ScalarValue(format)));
+                    var lineNumber = stackFrame.GetFileLineNumber() == 0 ? "" : stackFrame.GetFileLineNumber().ToString();
+                    var caller = type.FullName + "." + method.Name + "(" + lineNumber + "): ";
+                    logEvent.AddPropertyIfAbsent(new LogEventProperty("Caller", new ScalarValue(caller)));
                     return;
                 }
 
                 frame++;
-                frame2 = new StackFrame(frame);
+                stackFrame = new StackFrame(frame);
             }
 
             logEvent.AddPropertyIfAbsent(new LogEventProperty("Caller", new ScalarValue("<unknown method>")));
