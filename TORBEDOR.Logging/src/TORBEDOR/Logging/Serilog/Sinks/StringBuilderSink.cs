@@ -17,8 +17,8 @@ namespace TORBEDOR.Logging.Serilog.Sinks
         /// </summary>
         public static LoggerConfiguration StringBuilderSink(this global::Serilog.Configuration.LoggerSinkConfiguration loggerConfiguration, string outputTemplate = DefaultOutputTemplate, IFormatProvider formatProvider = null)
         {
-            var stringBuilder = new global::Serilog.Formatting.Display.MessageTemplateTextFormatter(outputTemplate, formatProvider);
-            return loggerConfiguration.Sink(new StringBuilderSink(stringBuilder), LogEventLevel.Verbose);
+            var textFormatter = new global::Serilog.Formatting.Display.MessageTemplateTextFormatter(outputTemplate, formatProvider);
+            return loggerConfiguration.Sink(new StringBuilderSink(textFormatter), LogEventLevel.Verbose);
         }
     }
     
