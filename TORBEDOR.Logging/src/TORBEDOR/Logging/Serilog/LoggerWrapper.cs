@@ -115,21 +115,21 @@ namespace TORBEDOR.Logging.Serilog
             
             // Binding the same switch keeps SetMinimumLoggingLevel effective after the logger is
             // rebuilt.
-            var loggerconfig = new LoggerConfiguration()
+            var loggerConfig = new LoggerConfiguration()
                 .MinimumLevel.ControlledBy(LoggingLevelSwitch)
                 .ReadFrom.AppSettings()
                 ;
 
             if (outputTemplate != null)
-                loggerconfig.WriteTo.File(localFilePath, outputTemplate: outputTemplate);
+                loggerConfig.WriteTo.File(localFilePath, outputTemplate: outputTemplate);
             else
             {
-                loggerconfig.WriteTo.File(localFilePath, outputTemplate: defaultOutputTemplate);
+                loggerConfig.WriteTo.File(localFilePath, outputTemplate: defaultOutputTemplate);
             }
 
             // Replaces the process-wide static logger, so every other user of Serilog.Log also
             // writes to this file from now on.
-            global::Serilog.Log.Logger = loggerconfig.CreateLogger();
+            global::Serilog.Log.Logger = loggerConfig.CreateLogger();
 
             // Must follow the assignment above, because SetLogger reads Serilog.Log when building
             // the internal logger.
