@@ -49,7 +49,7 @@ namespace TORBEDOR.License.Api.Cryptlex
         {
             // Every app setting falls back to a built-in value when it is missing. The global
             // token has no fallback and stays null when the setting is absent.
-            var licenseManagerString = ConfigurationManager.AppSettings[AppSettingsIdentifiers.LicenseManager];
+            var licenseServerSetting = ConfigurationManager.AppSettings[AppSettingsIdentifiers.LicenseServer];
             _baseUrl = ConfigurationManager.AppSettings[AppSettingsIdentifiers.LicenseBaseUrl];
             _amCompanyId = ConfigurationManager.AppSettings[AppSettingsIdentifiers.LicenseCompanyId];
             _globalToken = ConfigurationManager.AppSettings[AppSettingsIdentifiers.LicenseToken];
@@ -58,13 +58,13 @@ namespace TORBEDOR.License.Api.Cryptlex
                 _timeout = timeout;
             }
 
-            var licenseManager = licenseManagerString ?? ApiUrls.ApiUrl;
+            var licenseServer = licenseServerSetting ?? ApiUrls.ApiUrl;
             _baseUrl = _baseUrl ?? ApiUrls.Version;
             _amCompanyId = _amCompanyId ?? ApiUrls.CompanyId;
 
             // Only the host comes from configuration. The version segment is added to each
             // resource path by GetResource.
-            _client = new RestClient(licenseManager)
+            _client = new RestClient(licenseServer)
             {
                 Timeout = _timeout,
                 ReadWriteTimeout = _timeout

@@ -5,7 +5,7 @@ namespace TORBEDOR.License.Api.Cryptlex.Definitions
     /// </summary>
     internal static class AppSettingsIdentifiers
     {
-        public const string LicenseManager = "LicenseServer";
+        public const string LicenseServer = "LicenseServer";
         public const string LicenseBaseUrl = "LicenseBaseUrl";
         public const string LicenseCompanyId = "LicenseCompanyId";
         public const string LicenseToken = "LicenseToken";
