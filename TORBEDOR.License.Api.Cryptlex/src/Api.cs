@@ -322,12 +322,11 @@ namespace TORBEDOR.License.Api.Cryptlex
         {
             var page = 1;
             var pageSize = Settings.DefaultPageSize;
-            // The name is the opposite of its meaning: the loop keeps running while this is true.
-            var readListFinished = true;
+            var morePagesToRead = true;
             var items = new List<T>();
             var numberOfPages = 0;
 
-            while (readListFinished)
+            while (morePagesToRead)
             {
                 IRestResponse response = null;
                 var request = _client.CreateJsonRequest(Method.GET, this, usePersonalToken);
@@ -379,7 +378,7 @@ namespace TORBEDOR.License.Api.Cryptlex
 
                             if (numberOfPages <= page)
                             {
-                                readListFinished = false;
+                                morePagesToRead = false;
                             }
 
                             break;
