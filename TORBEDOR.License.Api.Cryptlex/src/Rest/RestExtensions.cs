@@ -20,10 +20,10 @@ namespace TORBEDOR.License.Api.Cryptlex.Rest
             
             if (accessTokenProvider != null)
             {
-                var accesstoken = accessTokenProvider.GetAccessToken(personalToken);
-                if (!string.IsNullOrWhiteSpace(accesstoken))
+                var accessToken = accessTokenProvider.GetAccessToken(personalToken);
+                if (!string.IsNullOrWhiteSpace(accessToken))
                 {
-                    request.AddHeader("Authorization", "Bearer " + accesstoken);
+                    request.AddHeader("Authorization", "Bearer " + accessToken);
                 }
             }
 
