@@ -13,7 +13,7 @@ namespace TORBEDOR.License.Api.Cryptlex.Interceptors
         public void Intercept(IInvocation invocation)
         {
             // The target is null when the proxied object isn't an Api.
-            var cryptlexService = GetCryptlexService(invocation.InvocationTarget);
+            var cryptlexApi = GetCryptlexApi(invocation.InvocationTarget);
             try
             {
                 invocation.Proceed();
@@ -25,12 +25,12 @@ namespace TORBEDOR.License.Api.Cryptlex.Interceptors
             }
             catch (AuthenticationException) //If this exception is thrown, our refresh token expired and it needs refreshing
             {
-                cryptlexService.RefreshLogin();
+                cryptlexApi.RefreshLogin();
                 invocation.Proceed();
             }
         }
 
-        private Api GetCryptlexService(object invocationTarget)
+        private Api GetCryptlexApi(object invocationTarget)
         {
             return invocationTarget as Api;
         }
