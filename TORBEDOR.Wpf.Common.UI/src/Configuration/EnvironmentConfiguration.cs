@@ -113,10 +113,10 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
             // Passing null makes the first environment the default when none is; an empty list is
             // left as is.
             var envsData = LoadEnvironmentsData();
-            var finalEnevs = EnvironmentsHelper.SetDefaultEnvironment(envsData, environmentData);
-            SaveEnvironmentsData(finalEnevs);
+            var finalEnvs = EnvironmentsHelper.SetDefaultEnvironment(envsData, environmentData);
+            SaveEnvironmentsData(finalEnvs);
 
-            return finalEnevs;
+            return finalEnvs;
         }
 
         public void SaveEnvironment(EnvironmentData environmentData, EnvironmentData oldEnvironmentData)
@@ -127,8 +127,8 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
                 environmentData, oldEnvironmentData);
             // The old entry is removed before adding, so an edit replaces it and may rename the
             // new entry if another entry uses the same name.
-            var finalEnevs = EnvironmentsHelper.AddToEnvironmentsWithUniqueName(updatedEnvironments, environmentData);
-            var defEnvs = EnvironmentsHelper.SetDefaultEnvironment(finalEnevs, environmentData);
+            var finalEnvs = EnvironmentsHelper.AddToEnvironmentsWithUniqueName(updatedEnvironments, environmentData);
+            var defEnvs = EnvironmentsHelper.SetDefaultEnvironment(finalEnvs, environmentData);
 
             SaveEnvironmentsData(defEnvs);
 
@@ -253,15 +253,15 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
             var match = regex.IsMatch(xmlString);
             if (match)
             {
-                var newsectionTypeString = "TORBEDOR.Wpf.Common.UI.Configuration.Sections.EnvironmentSection, TORBEDOR.Wpf.Common.UI";
+                var newSectionTypeString = "TORBEDOR.Wpf.Common.UI.Configuration.Sections.EnvironmentSection, TORBEDOR.Wpf.Common.UI";
                 var oldSectionTypeString =
                     "TORBEDOR.Launcher.Logic.Configuration.Sections.EnvironmentSection, TORBEDOR.Launcher.Logic";
                 // The old type string is used as a regex pattern, so its dots match any character.
-                var resultString = Regex.Replace(xmlString, oldSectionTypeString, newsectionTypeString);
+                var resultString = Regex.Replace(xmlString, oldSectionTypeString, newSectionTypeString);
 
-                using (var writter = new StreamWriter(filePath))
+                using (var writer = new StreamWriter(filePath))
                 {
-                    writter.Write(resultString);
+                    writer.Write(resultString);
                 }
             }
         }

@@ -62,9 +62,9 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
                 // entry is default yet.
                 if (environment.Default || environments.Environments.Count(x => x.Default) < 1)
                 {
-                    foreach (var envirement in environments.Environments)
+                    foreach (var env in environments.Environments)
                     {
-                        envirement.Default = envirement.Name.Equals(environment.Name);
+                        env.Default = env.Name.Equals(environment.Name);
                     }
                 }
             }

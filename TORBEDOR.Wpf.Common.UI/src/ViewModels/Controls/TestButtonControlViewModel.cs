@@ -72,7 +72,7 @@ namespace TORBEDOR.Wpf.Common.UI.ViewModels.Controls
         /// This does not change the state itself. The host has to call ChangeVisibilityState, for
         /// example with Progress and then Passed or Failed.
         /// </summary>
-        public void Test(object paramter)
+        public void Test(object parameter)
         {
             TestButtonClicked();
         }
