@@ -21,7 +21,7 @@ namespace TORBEDOR.Launcher.UI.Utils.Commands
         }
 
         /// <summary>
-        /// Corresponds mainly to the <see cref="AM.Launcher.UI.Utils.Enums.OperationStatusEnum"/>; 
+        /// Corresponds mainly to the <see cref="Enums.OperationStatusEnum"/>; 
         /// use as container for commands with same operational status but separated by a display name
         /// </summary>
         public string Identifier { get; }
