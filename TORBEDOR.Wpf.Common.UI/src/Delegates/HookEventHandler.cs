@@ -6,6 +6,6 @@ namespace TORBEDOR.Wpf.Common.UI.Delegates
     /// Represents the method that will handle keyboard and mouse events.
     /// </summary>
     /// <param name="sender">The event source.</param>
-    /// <param name="e">An <see cref="AM.Wpf.Common.UI.Input.HookEventArgs"/> that contains the event data.</param>
+    /// <param name="e">An <see cref="HookEventArgs"/> that contains the event data.</param>
     public delegate void HookEventHandler(object sender, HookEventArgs e);
 }
