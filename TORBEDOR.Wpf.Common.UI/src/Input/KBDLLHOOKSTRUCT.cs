@@ -6,7 +6,7 @@ namespace TORBEDOR.Wpf.Common.UI.Input
     /// <summary>
     /// Sequential layout keeps the fields in declared order to match the native low-level keyboard
     /// hook structure received as lParam. Reordering or retyping a field breaks marshalling.
-    /// extraInfo is pointer-sized, so the struct size differs between 32-bit and 64-bit processes.
+    /// dwExtraInfo is pointer-sized, so the struct size differs between 32-bit and 64-bit processes.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     public struct KBDLLHOOKSTRUCT
@@ -34,6 +34,6 @@ namespace TORBEDOR.Wpf.Common.UI.Input
         /// <summary>
         /// Specifies extra information associated with the message.
         /// </summary>
-        public IntPtr extraInfo;
+        public IntPtr dwExtraInfo;
     }
 }
