@@ -333,7 +333,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
         // sets it.
         editIsActive = !editIsActive;
 
-        EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment saved!", 3));
+        EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment saved!", SnackbarEvent.DefaultDurationSeconds));
 
         SwitchSaveEditButton();
         NotifyOfPropertyChange(() => IsEnvironmentViewEnabled);
@@ -389,7 +389,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
                     "OK", () =>
                     {
                         TestButtonControlViewModel.ChangeVisibilityState(TestStateEnum.NotStarted);
-                    }, 3));
+                    }, SnackbarEvent.DefaultDurationSeconds));
                 // Holds the Passed state for MilliSecondsToAppear (3000 ms by default) before
                 // resetting. The snackbar's OK action can reset it earlier.
                 Thread.Sleep(MilliSecondsToAppear);
@@ -403,7 +403,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
                     "OK", () =>
                     {
                         TestButtonControlViewModel.ChangeVisibilityState(TestStateEnum.NotStarted);
-                    }, 3));
+                    }, SnackbarEvent.DefaultDurationSeconds));
                 Thread.Sleep(MilliSecondsToAppear);
                 TestButtonControlViewModel.ChangeVisibilityState(TestStateEnum.NotStarted);
             }
@@ -426,7 +426,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
             if (EnvironmentData != null)
             {
                 ConfigurationManager.DeleteEnvironment(EnvironmentData);
-                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment deleted!", 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment deleted!", SnackbarEvent.DefaultDurationSeconds));
             }
             else
             {
@@ -434,7 +434,7 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
                 // fields, so it matches only if those fields equal what was saved.
                 EnvironmentData = GetCurrentEnvironmentData();
                 ConfigurationManager.DeleteEnvironment(EnvironmentData);
-                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment deleted!", 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Environment deleted!", SnackbarEvent.DefaultDurationSeconds));
             }
 
             // After the default profile is deleted, passing null makes sure the first remaining
