@@ -377,11 +377,11 @@ public class EnvironmentDetailsControlViewModel : ViewModelBase
 
         IDatabaseService databaseService = new DatabaseService();
         // The continuation has no scheduler argument, so it runs on a thread-pool thread. Reading
-        // t1.Result here does not block the UI, and neither does the sleep below. Snackbar
+        // connectionTest.Result here does not block the UI, and neither does the sleep below. Snackbar
         // messages are marshalled through PublishOnUIThread.
-        databaseService.TestDbConnectionAsync(sqlConnectionData).ContinueWith(t1 =>
+        databaseService.TestDbConnectionAsync(sqlConnectionData).ContinueWith(connectionTest =>
         {
-            if (t1.Result)
+            if (connectionTest.Result)
             {
                 TestButtonControlViewModel.ChangeVisibilityState(TestStateEnum.Passed);
                 EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(
