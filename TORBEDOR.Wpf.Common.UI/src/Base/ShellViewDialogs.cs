@@ -54,9 +54,7 @@ namespace TORBEDOR.Wpf.Common.UI.Base
 
             try
             {
-                var result = await DialogHost.Show(dialog, DialogIdentifier);
-
-                return result;
+                return await DialogHost.Show(dialog, DialogIdentifier);
             }
             catch (Exception)
             {
@@ -83,9 +81,7 @@ namespace TORBEDOR.Wpf.Common.UI.Base
             {
                 // Unboxing throws if the dialog closes with null or another type. That exception
                 // is caught and yields Unknown.
-                var result = (DialogResultEnum)await DialogHost.Show(dialog, DialogIdentifier);
-
-                return result;
+                return (DialogResultEnum)await DialogHost.Show(dialog, DialogIdentifier);
             }
             catch (Exception)
             {
