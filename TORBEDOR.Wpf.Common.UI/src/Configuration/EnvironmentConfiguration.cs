@@ -184,7 +184,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
                 return null;
             }
 
-            var envElement = new EnvironmentElement
+            return new EnvironmentElement
             {
                 Database = environment.Database,
                 Default = environment.Default,
@@ -196,8 +196,6 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
                 Server = environment.Server,
                 WindowsAuthentication = environment.WindowsAuthentication
             };
-
-            return envElement;
         }
 
         /// <summary>
@@ -210,7 +208,7 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
                 return null;
             }
 
-            var envData = new EnvironmentData
+            return new EnvironmentData
             {
                 Database = environmentElement.Database,
                 Default = environmentElement.Default,
@@ -222,8 +220,6 @@ namespace TORBEDOR.Wpf.Common.UI.Configuration
                 Server = environmentElement.Server,
                 WindowsAuthentication = environmentElement.WindowsAuthentication
             };
-
-            return envData;
         }
 
         private void UpdateSection(string filePath)
