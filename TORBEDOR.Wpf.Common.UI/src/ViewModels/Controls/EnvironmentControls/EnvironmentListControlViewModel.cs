@@ -19,7 +19,7 @@ namespace TORBEDOR.Wpf.Common.UI.ViewModels.Controls.EnvironmentControls
     /// </summary>
     public class EnvironmentListControlViewModel : ViewModelBase
     {
-        private ObservableCollection<EnvironmentItemControlViewModel> environmentItemControlViewModel = new ObservableCollection<EnvironmentItemControlViewModel>();
+        private ObservableCollection<EnvironmentItemControlViewModel> environmentItemControlViewModels = new ObservableCollection<EnvironmentItemControlViewModel>();
 
         private bool exportEnabled;
 
@@ -50,8 +50,8 @@ namespace TORBEDOR.Wpf.Common.UI.ViewModels.Controls.EnvironmentControls
 
         public ObservableCollection<EnvironmentItemControlViewModel> EnvironmentItemControlViewModels
         {
-            get => environmentItemControlViewModel;
-            set => Set(ref environmentItemControlViewModel, value);
+            get => environmentItemControlViewModels;
+            set => Set(ref environmentItemControlViewModels, value);
         }
 
         public bool ExportEnabled
