@@ -12,12 +12,12 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities
         {
         }
 
-        public CustomDictionaryContext(CustomDictionaryContext customDictionrayContext)
+        public CustomDictionaryContext(CustomDictionaryContext customDictionaryContext)
         {
-            CustomDictionaryContextId = customDictionrayContext.CustomDictionaryContextId;
-            Context = customDictionrayContext.Context;
-            LastRefreshTime = customDictionrayContext.LastRefreshTime;
-            CacheExpirationTime = customDictionrayContext.CacheExpirationTime;
+            CustomDictionaryContextId = customDictionaryContext.CustomDictionaryContextId;
+            Context = customDictionaryContext.Context;
+            LastRefreshTime = customDictionaryContext.LastRefreshTime;
+            CacheExpirationTime = customDictionaryContext.CacheExpirationTime;
         }
 
         public int CustomDictionaryContextId { get; set; }

@@ -22,7 +22,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections
         private string _encryptedPort;
         private string _encryptedIsDefault;
         private string _encryptedUserName;
-        private string _ecryptedPassword;
+        private string _encryptedPassword;
         private string _encryptedIsTrusted;
 
         private int? _port;
@@ -68,7 +68,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections
             set
             {
                 this._sqlConnectionStringBuilder.Password = value;
-                this._ecryptedPassword = Encryption.Encrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
+                this._encryptedPassword = Encryption.Encrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
             }
         }
 
@@ -239,12 +239,12 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Entities.Database_Connections
         {
             get
             {
-                return this._ecryptedPassword;
+                return this._encryptedPassword;
             }
             //Used by serializer, so setter shouldn't include business code.
             set
             {
-                this._ecryptedPassword = value;
+                this._encryptedPassword = value;
                 this._sqlConnectionStringBuilder.Password = Encryption.Decrypt(value, "ENCRYPTION_KEY_PLACEHOLDER");
             }
         }
