@@ -100,16 +100,16 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         /// <summary>
         /// Deletes ApplicationVariations using Entity Framework based on the list of ApplicationVariationEntities provided
         /// </summary>
-        /// <param name="applicationVartionEntities"></param>
-        public void Delete(IList<ApplicationVariation> applicationVartionEntities)
+        /// <param name="applicationVariationEntities"></param>
+        public void Delete(IList<ApplicationVariation> applicationVariationEntities)
         {
             using (var dbcontext = GetDbContext())
             {
-                foreach (var application in applicationVartionEntities)
+                foreach (var applicationVariation in applicationVariationEntities)
                 {
                     // Each variation is reloaded through this context so that Remove receives a
                     // tracked instance.
-                    var itemToRemove = dbcontext.ApplicationVariations.FirstOrDefault(item => item.ApplicationVariationId == application.ApplicationVariationId);
+                    var itemToRemove = dbcontext.ApplicationVariations.FirstOrDefault(item => item.ApplicationVariationId == applicationVariation.ApplicationVariationId);
                     // Ids that are not found are ignored, so repeating a delete is harmless.
                     if (itemToRemove != null)
                     {

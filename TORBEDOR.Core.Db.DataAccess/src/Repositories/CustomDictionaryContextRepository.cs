@@ -32,13 +32,13 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         /// Ids missing from the database are skipped. All removals are committed together in one
         /// SaveChanges call.
         /// </summary>
-        public void Delete(IList<CustomDictionaryContext> customDictionrayContexts)
+        public void Delete(IList<CustomDictionaryContext> customDictionaryContexts)
         {
             using (var dbContext = GetDbContext())
             {
-                foreach (var customDictionrayContext in customDictionrayContexts)
+                foreach (var customDictionaryContext in customDictionaryContexts)
                 {
-                    var item = dbContext.CustomDictionaryContexts.FirstOrDefault(item1 => item1.CustomDictionaryContextId == customDictionrayContext.CustomDictionaryContextId);
+                    var item = dbContext.CustomDictionaryContexts.FirstOrDefault(item1 => item1.CustomDictionaryContextId == customDictionaryContext.CustomDictionaryContextId);
                     if (item != null)
                         dbContext.CustomDictionaryContexts.Remove(item);
                 }

@@ -14,6 +14,6 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Interfaces.Repositories
 
         void Save(IList<ApplicationVariation> applicationVariationEntities);
 
-        void Delete(IList<ApplicationVariation> applicationVartionEntities);
+        void Delete(IList<ApplicationVariation> applicationVariationEntities);
     }
 }

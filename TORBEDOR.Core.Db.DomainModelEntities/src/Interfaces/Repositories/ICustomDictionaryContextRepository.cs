@@ -9,7 +9,7 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Interfaces.Repositories
     {
         IQueryable LoadAll(Guid contextGuid, string filter);
 
-        void Delete(IList<CustomDictionaryContext> customDictionrayContexts);
+        void Delete(IList<CustomDictionaryContext> customDictionaryContexts);
 
         void Save(List<CustomDictionaryContext> list);
 
