@@ -44,12 +44,12 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         {
             using (var context = GetDbContext())
             {
-                foreach (var inputDef in list)
+                foreach (var inputType in list)
                 {
                     // Detaching the SourceType keeps AddOrUpdate from adding it to this context as
                     // a new row.
-                    DetachEntityFromContext(context, inputDef.SourceType);
-                    context.InputTypes.AddOrUpdate(inputDef);
+                    DetachEntityFromContext(context, inputType.SourceType);
+                    context.InputTypes.AddOrUpdate(inputType);
                 }
                 context.SaveChanges();
             }

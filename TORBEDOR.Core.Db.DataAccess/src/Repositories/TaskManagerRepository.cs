@@ -36,13 +36,13 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         }
 
         /// <summary>
-        /// Despite its name, the list holds task managers; ids with no row are skipped.
+        /// Ids with no row are skipped.
         /// </summary>
-        public void Delete(IList<TaskManager> dataCollectors)
+        public void Delete(IList<TaskManager> taskManagers)
         {
             using (DatabaseContext context = this.GetDbContext())
             {
-                foreach (TaskManager taskManager in dataCollectors)
+                foreach (TaskManager taskManager in taskManagers)
                 {
                     TaskManager localTaskManager = context.TaskManagers.FirstOrDefault(item => item.TaskManagerId == taskManager.TaskManagerId);
                     if (localTaskManager != null)
