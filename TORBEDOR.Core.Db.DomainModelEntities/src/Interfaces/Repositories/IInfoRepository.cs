@@ -37,9 +37,9 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Interfaces.Repositories
         /// <summary>
         /// Check if there already exists a Info object with the given InfoName
         /// </summary>
-        /// <param name="_info"></param>
+        /// <param name="info"></param>
         /// <returns></returns>
-        bool CheckNameUniqueness(Info _info);
+        bool CheckNameUniqueness(Info info);
 
         void Delete(IList<Info> info);
     }
