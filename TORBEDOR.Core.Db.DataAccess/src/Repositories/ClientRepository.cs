@@ -34,8 +34,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
             {
                 // The query reads ids only, so no entities are tracked before the context is
                 // disposed.
-                var clientIDs = db.Clients.Select(c => c.ClientId).Cast<int>().ToList();
-                return clientIDs;
+                return db.Clients.Select(c => c.ClientId).Cast<int>().ToList();
             }
         }
 
@@ -48,8 +47,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
             {
                 // Grouping by ClientId yields each client id once, however many active productions
                 // that client has.
-                var clientIDs = db.Productions.Where(p => p.TMAIsActive == true).GroupBy(x => x.ClientId).Select(grp=> grp.FirstOrDefault().ClientId).Cast<int>().ToList();
-                return clientIDs;
+                return db.Productions.Where(p => p.TMAIsActive == true).GroupBy(x => x.ClientId).Select(grp=> grp.FirstOrDefault().ClientId).Cast<int>().ToList();
             }
         }
 
@@ -62,8 +60,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
             {
                 // This is the same per-client grouping as above, limited to productions on the
                 // given processor.
-                var clientIDs = db.Productions.Where(p => p.TMAIsActive == true && p.ProcessorId == processid).GroupBy(x => x.ClientId).Select(grp => grp.FirstOrDefault().ClientId).Cast<int>().ToList();
-                return clientIDs;
+                return db.Productions.Where(p => p.TMAIsActive == true && p.ProcessorId == processid).GroupBy(x => x.ClientId).Select(grp => grp.FirstOrDefault().ClientId).Cast<int>().ToList();
             }
         }
 
@@ -76,8 +73,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
             {
                 // The join yields one row per matching production, so the ids are made distinct to
                 // give each client once.
-                var clientIDs = db.Clients.Join(db.Productions, c=> c.ClientId, p=> p.ClientId, (c,p) => new {c,p}).Where(h => h.p.ProcessorId == processid).Select(h => h.c.ClientId).Distinct().Cast<int>().ToList();
-                return clientIDs;
+                return db.Clients.Join(db.Productions, c=> c.ClientId, p=> p.ClientId, (c,p) => new {c,p}).Where(h => h.p.ProcessorId == processid).Select(h => h.c.ClientId).Distinct().Cast<int>().ToList();
             }
         }
 

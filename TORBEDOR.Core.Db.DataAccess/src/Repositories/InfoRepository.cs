@@ -36,8 +36,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         {
             using (var context = GetDbContext())
             {
-                Info info = context.Infos.FirstOrDefault(item => item.InfoName == infoName);
-                return info;
+                return context.Infos.FirstOrDefault(item => item.InfoName == infoName);
             }
         }
 
@@ -78,8 +77,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
             var textResult = GetInfoValue(infoName, defaultValueText, writeWhenNotFound) ?? defaultValueText;
             // Any stored text other than "TRUE" in any letter case reads as false, including "1",
             // "yes" and an empty value. A stored null reads as the default.
-            var result = textResult.Equals("TRUE", StringComparison.OrdinalIgnoreCase) ? true : false;
-            return result;
+            return textResult.Equals("TRUE", StringComparison.OrdinalIgnoreCase);
         }
 
         public void SetInfoValue(string infoName, string infoValue)
@@ -107,8 +105,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         public IQueryable LoadAll(Guid contextGuid, string filter)
         {
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
-            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).Infos.OrderBy(t => t.InfoId);
-            return result;
+            return GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).Infos.OrderBy(t => t.InfoId);
         }
 
         public void Save(Info info)

@@ -20,13 +20,12 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
             // Related entities are eagerly loaded so grids bound to the query can show them after
             // the method returns.
-            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).InputDefs
+            return GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).InputDefs
                 .Include(item => item.TaskType)
                 .Include(item => item.DataCollector)
                 .Include(item => item.Processor)
                 .Include(item => item.InputType)
                 .OrderBy(t => t.InputDefId);
-            return result;
         }
 
         public void Delete(IList<InputDef> inputDefs)

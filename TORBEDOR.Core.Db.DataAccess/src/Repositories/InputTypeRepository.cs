@@ -18,10 +18,9 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         public IQueryable LoadAll(Guid contextGuid, string filter)
         {
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
-            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).InputTypes
+            return GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).InputTypes
                 .Include(item => item.SourceType)
                 .OrderBy(t => t.InputTypeId);
-            return result;
         }
 
         public void Delete(IList<InputType> inputTypes)

@@ -22,8 +22,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
                 // The match ignores case, though whether the database honours the culture
                 // comparison depends on how the provider translates it. Returns null when nothing
                 // matches.
-                var position = context.Positions.FirstOrDefault(item => item.PositionCode.Equals(positionCode, StringComparison.CurrentCultureIgnoreCase));
-                return position;
+                return context.Positions.FirstOrDefault(item => item.PositionCode.Equals(positionCode, StringComparison.CurrentCultureIgnoreCase));
             }
         }
 
@@ -31,10 +30,9 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         public IQueryable LoadAll(Guid contextGuid, string filter)
         {
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
-            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).Positions
+            return GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).Positions
                 .Include(item => item.Info)
                 .Include(item => item.Screen).OrderBy(t => t.PositionId);
-            return result;
         }
 
         public void Delete(IList<Position> positions)

@@ -17,8 +17,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         public IQueryable LoadAll(Guid contextGuid, string filter)
         {
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
-            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).Processors.OrderBy(t => t.ProcessorId);
-            return result;
+            return GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).Processors.OrderBy(t => t.ProcessorId);
         }
 
         public List<Processor> GetAllProcessors(Guid contextGuid)
@@ -28,8 +27,7 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
             DisposeDbContext(contextGuid, "LoadAll");
             // ToList runs the query at once, yet the entities stay attached to the stored context
             // until it is disposed.
-            var result = GetDbContext(contextGuid, methodName: "LoadAll").Processors.ToList();
-            return result;
+            return GetDbContext(contextGuid, methodName: "LoadAll").Processors.ToList();
         }
 
 

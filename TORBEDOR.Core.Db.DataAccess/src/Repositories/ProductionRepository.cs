@@ -57,9 +57,8 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         {
             using (var context = this.GetDbContext())
             {
-                var productionList =
+                return
                     context.Productions.AsQueryable().Where(prod => prod.ClientId == clientID).OrderBy(t => t.ProductionId).ToList();
-                return productionList;
             }
         }
 

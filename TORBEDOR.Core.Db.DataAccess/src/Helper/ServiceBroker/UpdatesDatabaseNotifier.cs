@@ -58,16 +58,14 @@ namespace TORBEDOR.Core.Db.DataAccess.Helper.ServiceBroker
             var contextAdapter =(IObjectContextAdapter)dbContext;
             _objectContext = contextAdapter.ObjectContext;
 
-            var dbConnectionString = connectionString;
-
             try
             {
                 // The string is recorded only after Start succeeds, so if Start throws, later calls
                 // with the same string retry it.
-                if (!ConnectionStrings.Contains(dbConnectionString))
+                if (!ConnectionStrings.Contains(connectionString))
                 {
-                    SqlDependency.Start(dbConnectionString);
-                    ConnectionStrings.Add(dbConnectionString);
+                    SqlDependency.Start(connectionString);
+                    ConnectionStrings.Add(connectionString);
                 }
 
                 lock (_collections)
