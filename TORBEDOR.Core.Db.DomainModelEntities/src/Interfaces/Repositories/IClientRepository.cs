@@ -30,9 +30,9 @@ namespace TORBEDOR.Core.Db.DomainModelEntities.Interfaces.Repositories
         /// <summary>
         /// Checks if the clients are referenced to some other tasks
         /// </summary>
-        /// <param name="client"></param>
+        /// <param name="clients"></param>
         /// <returns></returns>
-        bool CheckIfClientIsReferenced(IList<Client> client);
+        bool CheckIfClientIsReferenced(IList<Client> clients);
 
         Client GetClientFromIdentificationExpression(string identificationExpression);
     }
