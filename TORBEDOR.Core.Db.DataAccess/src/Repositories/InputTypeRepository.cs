@@ -18,10 +18,9 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         public IQueryable LoadAll(Guid contextGuid, string filter)
         {
             DisposeDbContext(contextGuid, MethodBase.GetCurrentMethod().Name);
-            var result = GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).InputTypes
+            return GetDbContext(contextGuid, methodName: MethodBase.GetCurrentMethod().Name).InputTypes
                 .Include(item => item.SourceType)
                 .OrderBy(t => t.InputTypeId);
-            return result;
         }
 
         public void Delete(IList<InputType> inputTypes)
@@ -44,12 +43,12 @@ namespace TORBEDOR.Core.Db.DataAccess.Repositories
         {
             using (var context = GetDbContext())
             {
-                foreach (var inputDef in list)
+                foreach (var inputType in list)
                 {
                     // Detaching the SourceType keeps AddOrUpdate from adding it to this context as
                     // a new row.
-                    DetachEntityFromContext(context, inputDef.SourceType);
-                    context.InputTypes.AddOrUpdate(inputDef);
+                    DetachEntityFromContext(context, inputType.SourceType);
+                    context.InputTypes.AddOrUpdate(inputType);
                 }
                 context.SaveChanges();
             }
