@@ -126,14 +126,14 @@ namespace TORBEDOR.Launcher.Logic.Base
                 return new InstallationStatus { Product = product, Status = InstallationStatusEnum.NotInstalled, InstalledVersion = new Release() };
             }
 
-            var curretVersion = Version.Parse(installedVersion.VersionString);
+            var currentVersion = Version.Parse(installedVersion.VersionString);
             var latestVersion = product.Releases.OrderByDescending(x => x.Version).FirstOrDefault()?.Version;
 
-            installed.Status = (latestVersion != null) ? GetInstallationStatus(curretVersion, latestVersion) : InstallationStatusEnum.LatestVersionInstalled;
+            installed.Status = (latestVersion != null) ? GetInstallationStatus(currentVersion, latestVersion) : InstallationStatusEnum.LatestVersionInstalled;
 
             if (installed.InstalledVersion == null)
             {
-                installed.InstalledVersion = new Release { Version = curretVersion };
+                installed.InstalledVersion = new Release { Version = currentVersion };
             }
 
             return installed;

@@ -115,14 +115,14 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 				return _defaultEnvironmentData;
 			}
 
-			List<EnvironmentData> converxEnvironmentDatas = new List<EnvironmentData>();
+			List<EnvironmentData> convertedEnvironmentDatas = new List<EnvironmentData>();
 			foreach (EnvironmentElement environmentSetting in _environmentSection.EnvironmentSettings)
 			{
 				EnvironmentData environmentData = ConvertElementToEnvironmentData(environmentSetting);
-				converxEnvironmentDatas.Add(environmentData);
+				convertedEnvironmentDatas.Add(environmentData);
 			}
 
-			return new EnvironmentsData(converxEnvironmentDatas);
+			return new EnvironmentsData(convertedEnvironmentDatas);
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace TORBEDOR.Launcher.Logic.Interfaces
         void InitializeInstallationPathAndMetaData();
         Task<bool> InstallPlugin(FileInfo file);
         Task<bool> UninstallPlugin(ProgressStatus progressStatus);
-        bool PluginIstInstalled();
+        bool PluginIsInstalled();
         bool PluginIsEnabled(IProductObject parent);
         bool LatestVersion(Plugin pluginPluginVersion);
         void UpdatePluginConfig(bool enable, IProductObject parent);

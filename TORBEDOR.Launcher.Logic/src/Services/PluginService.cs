@@ -100,7 +100,7 @@ namespace TORBEDOR.Launcher.Logic.Services
             // plugin's metadata is found.
             await (new FileCompressionUtil()).ExtractArchive(file.FullName, _pluginsInstallationPath);
 
-            return PluginIstInstalled();
+            return PluginIsInstalled();
         }
 
 
@@ -125,7 +125,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         /// True when metadata could be found, which for registered plugins rescans the Plugins
         /// folder each time metadata is still null.
         /// </summary>
-        public bool PluginIstInstalled()
+        public bool PluginIsInstalled()
         {
             return MetaData != null;
         }
@@ -266,7 +266,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                 LogExtension.ExtendedLogging("Finished plugin uninstall");
                 // Returns whether metadata still exists; for components this reflects the value
                 // cached earlier, not the uninstall result.
-                return PluginIstInstalled();
+                return PluginIsInstalled();
             }, _cancellationToken);
         }
 
@@ -294,7 +294,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 
             // Like a component's uninstall, returns whether the plugin is still installed: true
             // when the folder could not be deleted.
-            return await task.ContinueWith(t1 => PluginIstInstalled(), _cancellationToken);
+            return await task.ContinueWith(t1 => PluginIsInstalled(), _cancellationToken);
         }
 
         private void InitializeComponent(IEnumerable<ProductVersion> productVersions)

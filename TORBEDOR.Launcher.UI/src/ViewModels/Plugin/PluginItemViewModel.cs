@@ -320,7 +320,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                 return;
             }
 
-            if (_pluginService.PluginIstInstalled())
+            if (_pluginService.PluginIsInstalled())
             {
                 CommandStatus = OperationStatusEnum.Custom;
                 ToggleButtonVisibility = true;
