@@ -269,7 +269,7 @@ namespace TORBEDOR.Launcher.Logic.Services
             IInstallStatusService installStatusService = new InstallStatusService();
             var components = new ObservableCollection<Plugin>();
             if (productCodes.Count < 1) return components;
-            foreach (var o in installStatusService.GetInstalledProductVersions(productCodes)
+            foreach (var component in installStatusService.GetInstalledProductVersions(productCodes)
                 .Select(productVersion => new Plugin
                 {
                     Name = productVersion.Name,
@@ -280,7 +280,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                     InstallLocation = productVersion.InstallLocation
                 }))
             {
-                components.Add(o);
+                components.Add(component);
             }
 
             return components;

@@ -243,15 +243,15 @@ namespace TORBEDOR.Launcher.Logic.Services
             return Task.Run(() =>
             {
                 IInstallStatusService installStatusService = new InstallStatusService();
-                var info = installStatusService.GetCurrentUserInstalledProducts();
+                var installedProducts = installStatusService.GetCurrentUserInstalledProducts();
                 // The installed entry is matched by name and by Description holding the version
                 // string, as set when components are listed.
-                var info2 = info?.SingleOrDefault(x => x.Name.Equals(_plugin.Name) && x.VersionString.Equals(_plugin.Description));
-                if (info2 != null)
+                var installedComponent = installedProducts?.SingleOrDefault(x => x.Name.Equals(_plugin.Name) && x.VersionString.Equals(_plugin.Description));
+                if (installedComponent != null)
                 {
                     try
                     {
-                        MsiUtil msiUtil = new MsiUtil(info2.LocalPackage, false, (p) =>
+                        MsiUtil msiUtil = new MsiUtil(installedComponent.LocalPackage, false, (p) =>
                         {
                             progressStatus?.Invoke("Uninstall", p, false);
                         });

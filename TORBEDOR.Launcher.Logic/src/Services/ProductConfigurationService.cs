@@ -29,8 +29,8 @@ namespace TORBEDOR.Launcher.Logic.Services
             foreach (var appSetting in appSettings)
             {
                 var keys = configuration.AppSettings.Settings.AllKeys;
-                var key = keys.Any(x => x.ToLower().Equals(appSetting.Key.ToLower()));
-                if (key)
+                var keyExists = keys.Any(x => x.ToLower().Equals(appSetting.Key.ToLower()));
+                if (keyExists)
                 {
                     configuration.AppSettings.Settings[appSetting.Key].Value = appSetting.Value;
                 }

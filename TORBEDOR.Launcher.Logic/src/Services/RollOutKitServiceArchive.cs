@@ -91,14 +91,14 @@ namespace TORBEDOR.Launcher.Logic.Services
         /// <param name="sourceDirectory"></param>
         protected override RollOutKit.RollOutKitItemData GetRollOutKitItemData(List<string> filePaths, string sourceDirectory)
         {
-            var productDirectoryPath = Path.GetFileName(Path.GetDirectoryName(sourceDirectory));
+            var productDirectoryName = Path.GetFileName(Path.GetDirectoryName(sourceDirectory));
             var firstItem = DownloadItems.First(x =>
-                x.Product.Name.ToLower().Contains(productDirectoryPath.RemoveCompanyInitials().ToLower()));
+                x.Product.Name.ToLower().Contains(productDirectoryName.RemoveCompanyInitials().ToLower()));
 
             return new RollOutKit.RollOutKitItemData
             {
                 MsiPaths = filePaths,
-                ProductName = productDirectoryPath,
+                ProductName = productDirectoryName,
                 ProductId = firstItem.LauncherModule.Id,
                 LicenseKey = firstItem.LicenseKey,
                 LicenseId = firstItem.LicenseId,

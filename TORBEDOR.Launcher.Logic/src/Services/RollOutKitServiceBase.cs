@@ -115,8 +115,8 @@ namespace TORBEDOR.Launcher.Logic.Services
             var directories = Directory.GetDirectories(Path.Combine(TempFiles.GetTempFolderPath(), "RollOutKit"));
             foreach (var directory in directories)
             {
-                var filesToMove = Directory.GetDirectories(directory);
-                foreach (var productSubDirectory in filesToMove)
+                var productSubDirectories = Directory.GetDirectories(directory);
+                foreach (var productSubDirectory in productSubDirectories)
                 {
                     progressStatus?.Invoke("Creating Kit", 0, true);
 

@@ -39,12 +39,12 @@ namespace TORBEDOR.Launcher.Logic.Services
                     return null;
                 }
 
-                var reader = new XmlSerializer(typeof(UpdateData));
+                var serializer = new XmlSerializer(typeof(UpdateData));
 
                 using var memoryStream = new MemoryStream();
                 updateDataNode.Save(memoryStream);
                 memoryStream.Position = 0;
-                var result = (UpdateData)reader.Deserialize(memoryStream);
+                var result = (UpdateData)serializer.Deserialize(memoryStream);
 
                 stream.Close();
                 return result;
@@ -59,19 +59,19 @@ namespace TORBEDOR.Launcher.Logic.Services
 
         private XElement GetXmlNode(TextReader textReader)
         {
-            var innerXml = XDocument.Load(textReader).Root;
+            var rootElement = XDocument.Load(textReader).Root;
             var typeAttribute =
                 typeof(UpdateData).GetCustomAttributes(typeof(XmlTypeAttribute), false)
                     .FirstOrDefault() as XmlTypeAttribute;
 
             var type = typeAttribute == null ? "UpdateData" : typeAttribute.TypeName;
 
-            if (innerXml == null)
+            if (rootElement == null)
             {
                 return null;
             }
 
-            return innerXml.Elements().FirstOrDefault(x => x.Name == type);
+            return rootElement.Elements().FirstOrDefault(x => x.Name == type);
         }
 
         #endregion

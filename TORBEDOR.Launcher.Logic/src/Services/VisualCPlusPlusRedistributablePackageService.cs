@@ -76,9 +76,9 @@ namespace TORBEDOR.Launcher.Logic.Services
         /// <returns>Returns a bool value.</returns>
         private bool IsRequiredProductVersionInstalled(OperatingArchitectureEnum operatingSystemArchitecture, Version requiredVersion)
         {
-            var registryKey = string.Format(_regexPatternFormat, operatingSystemArchitecture.ToString());
-            var registry = new MicrosoftProductRegistryKey(registryKey);
-            return registry.IsProductVersionInstalled(requiredVersion);
+            var displayNameRegex = string.Format(_regexPatternFormat, operatingSystemArchitecture.ToString());
+            var registryKey = new MicrosoftProductRegistryKey(displayNameRegex);
+            return registryKey.IsProductVersionInstalled(requiredVersion);
         }
 
         /// <summary>
