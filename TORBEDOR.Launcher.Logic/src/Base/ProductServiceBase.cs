@@ -383,14 +383,12 @@ namespace TORBEDOR.Launcher.Logic.Base
                     break;
             }
 
-            var downloads = downloadUris.Select(x => new Download()
+            return downloadUris.Select(x => new Download()
             {
                 Url = x.DownloadUrl(),
                 Md5Hash = x.CheckSum,
                 Name = x.Name
             });
-
-            return downloads;
         }
 
         private FileInfo DownloadFile(IProductObject productObject, Download downloadUrl, ProgressStatus progressStatus, Version version, string downloadSubDirectory, CancellationToken cancellationToken)

@@ -124,8 +124,7 @@ namespace TORBEDOR.Launcher.Logic.Helper
                 //No proxy was found since the uri of the request is the same as the returned string value.
                 return null;
             }
-            var proxy = new WebProxy(system);
-            return proxy;
+            return new WebProxy(system);
         }
 
         /// <summary>

@@ -67,19 +67,17 @@ namespace TORBEDOR.Launcher.Logic.Services
             var split = line?.Split(';');
             if (split == null) return null;
             if (split.Length != 3) return null;
-            var retVal = new ComponentVersion
+            return new ComponentVersion
             {
                 ComponentCode = new Guid(split[0]),
                 ReleaseVersion = Version.Parse(split[1]),
                 UpgradeCode = new Guid(split[2])
             };
-            return retVal;
         }
 
         private System.Net.WebClient GetWebClient()
         {
-            var wcService = new WebClientService();
-            return wcService.GetWebClient(); ;
+            return new WebClientService().GetWebClient();
         }
     }
 }

@@ -71,9 +71,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         {
             try
             {
-                var getProductsResponse = licenseService.GetProducts();
-
-                return getProductsResponse;
+                return licenseService.GetProducts();
             }
             catch (License.Api.Exceptions.LicenseException exception)
             {
@@ -204,8 +202,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         {
             var componentService = new ComponentVersionService();
             // GetRepoData may return null, which makes this constructor throw.
-            var componentVersions= new ObservableCollection<ComponentVersion>(componentService.GetRepoData());
-            return componentVersions;
+            return new ObservableCollection<ComponentVersion>(componentService.GetRepoData());
         }
 
         /// <summary>

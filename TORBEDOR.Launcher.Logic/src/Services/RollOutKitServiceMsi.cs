@@ -75,9 +75,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 				Directory.CreateDirectory(path);
 			}
 			
-			var filePath = launcher.AssemblyName;
-			
-			CopyLibrary(archiveDirectory, filePath);
+			CopyLibrary(archiveDirectory, launcher.AssemblyName);
 		}
 		
 		/// <summary>

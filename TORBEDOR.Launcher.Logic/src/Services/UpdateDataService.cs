@@ -56,9 +56,8 @@ namespace TORBEDOR.Launcher.Logic.Services
 
         private string GetRepoUrl()
         {
-            var developmentConfiguration = _developmentConfiguration;
-            return developmentConfiguration is not { SectionExists: true, UseTestRepoForMainUpdates: true }
-                ? "https://downloads.example/Public/Launcher/" : developmentConfiguration.TestRepoForMainUpdatesUrl;
+            return _developmentConfiguration is not { SectionExists: true, UseTestRepoForMainUpdates: true }
+                ? "https://downloads.example/Public/Launcher/" : _developmentConfiguration.TestRepoForMainUpdatesUrl;
         }
     }
 }
