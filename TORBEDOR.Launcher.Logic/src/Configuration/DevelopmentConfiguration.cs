@@ -150,9 +150,9 @@ namespace TORBEDOR.Launcher.Logic.Configuration
         {
             // The type string has the form "Namespace.DevelopmentSection, AssemblyName" so
             // System.Configuration can load the section handler.
-            return new XElement("section",
-                new XAttribute("name", TORBEDOR.Launcher.Logic.Definitions.Configuration.Sections.Development),
-                new XAttribute("type", typeof(DevelopmentSection).Namespace + ".DevelopmentSection, " +
+            return new XElement(TORBEDOR.Launcher.Logic.Definitions.Configuration.AttributeNames.Section,
+                new XAttribute(TORBEDOR.Launcher.Logic.Definitions.Configuration.AttributeNames.Name, TORBEDOR.Launcher.Logic.Definitions.Configuration.Sections.Development),
+                new XAttribute(TORBEDOR.Launcher.Logic.Definitions.Configuration.AttributeNames.Type, typeof(DevelopmentSection).Namespace + ".DevelopmentSection, " +
                                        Assembly.GetAssembly(typeof(DevelopmentConfiguration)).GetName().Name)
             );
         }

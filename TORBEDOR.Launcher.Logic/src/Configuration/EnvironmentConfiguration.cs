@@ -38,7 +38,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 			: base(
 				Path.Combine(
 					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Definitions.Directories.DefaultPaths.Configuration),
-				"EnvironmentsConfiguration.config")
+				Definitions.Files.Names.EnvironmentsConfiguration)
 		{
 			_defaultEnvironmentData = new XmlToConfigConverter().LoadXmlConfig<EnvironmentsData>(Path.GetDirectoryName(ConfigurationFile));
 
@@ -52,9 +52,9 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 		protected override XElement GetSectionConfigurationElement()
 		{
 			//do not remove, this is necessary to create the section!
-			return new XElement("section",
-				new XAttribute("name", "EnvironmentSection"),
-				new XAttribute("type", typeof(EnvironmentSection).Namespace + ".EnvironmentSection, " +
+			return new XElement(Definitions.Configuration.AttributeNames.Section,
+				new XAttribute(Definitions.Configuration.AttributeNames.Name, "EnvironmentSection"),
+				new XAttribute(Definitions.Configuration.AttributeNames.Type, typeof(EnvironmentSection).Namespace + ".EnvironmentSection, " +
 				                       Assembly.GetAssembly(typeof(EnvironmentSection)).GetName().Name));
 		}
 
@@ -65,12 +65,12 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 		protected override XElement GetSectionDefaultElement()
 		{
 			return new XElement("EnvironmentSection",
-				new XElement("Environment",
+				new XElement(Definitions.Configuration.Elements.Environment,
 					new XAttribute("Default", false),
 					new XAttribute("Name", "Name"),
 					new XAttribute("Description", "Name"),
 					new XAttribute("Server", "Name"),
-					new XAttribute("Port", 1433),
+					new XAttribute("Port", Definitions.Configuration.DefaultValues.Port),
 					new XAttribute("Database", "Name"),
 					new XAttribute("WindowsAuthentication", false),
 					new XAttribute("EnvironmentUser", "Name"),

@@ -33,7 +33,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 			: base(
 				Path.Combine(
 					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Definitions.Directories.DefaultPaths.Configuration),
-				"LauncherConfiguration.config")
+				Definitions.Files.Names.LauncherConfiguration)
 		{
 			_defaultLoginData = new XmlToConfigConverter().LoadXmlConfig<LoginData>(Path.GetDirectoryName(ConfigurationFile));
 
@@ -45,7 +45,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 				_defaultLoginData.Password = string.Empty;
 			}
 
-			_loginSection = GetSection<LoginSection>("Login", true, true);
+			_loginSection = GetSection<LoginSection>(Definitions.Configuration.Sections.Login, true, true);
 		}
 
 		/// <summary>
@@ -99,9 +99,9 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 		protected override XElement GetSectionConfigurationElement()
 		{
 			//needed for newly created files!
-			return new XElement("section",
-				new XAttribute("name", "Login"),
-				new XAttribute("type", typeof(LoginSection).Namespace + ".LoginSection, " + Assembly.GetAssembly(typeof(LoginConfiguration)).GetName().Name));
+			return new XElement(Definitions.Configuration.AttributeNames.Section,
+				new XAttribute(Definitions.Configuration.AttributeNames.Name, Definitions.Configuration.Sections.Login),
+				new XAttribute(Definitions.Configuration.AttributeNames.Type, typeof(LoginSection).Namespace + ".LoginSection, " + Assembly.GetAssembly(typeof(LoginConfiguration)).GetName().Name));
 		}
 
 		/// <summary>
@@ -110,7 +110,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 		/// <returns></returns>
 		protected override XElement GetSectionDefaultElement()
 		{
-			return new XElement("Login",
+			return new XElement(Definitions.Configuration.Sections.Login,
 				new XAttribute("EmailAddress", _defaultLoginData.EmailAddress),
 				new XAttribute("Password", _defaultLoginData.Password),
 				new XAttribute("EmailIsRemembered", _defaultLoginData.EmailIsRemembered));

@@ -96,7 +96,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 		{
 			PluginRootDirectory = pluginRootDirectory;
 
-			_configFilePath = Path.Combine(configDirectory, "config.xml");
+			_configFilePath = Path.Combine(configDirectory, Definitions.Files.Names.ConfigFilename);
 
 			_plugins = new Dictionary<string, InstalledPlugin>();
 
@@ -203,8 +203,8 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 			try
 			{
 				exceptionElement.Add(
-					new XElement("type", EscapeString(exception.GetType().FullName)),
-					new XElement("message", EscapeString(exception.Message)));
+					new XElement(PreviousException.OriginalTypeElementName, EscapeString(exception.GetType().FullName)),
+					new XElement(PreviousException.MessageElementName, EscapeString(exception.Message)));
 			}
 			catch (Exception e)
 			{
@@ -313,8 +313,8 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 
 						if (exceptionElement != null)
 						{
-							string exceptionType = UnescapeString(exceptionElement.Element("type")?.Value);
-							string exceptionMessage = UnescapeString(exceptionElement.Element("message")?.Value);
+							string exceptionType = UnescapeString(exceptionElement.Element(PreviousException.OriginalTypeElementName)?.Value);
+							string exceptionMessage = UnescapeString(exceptionElement.Element(PreviousException.MessageElementName)?.Value);
 							
 							if (!string.IsNullOrEmpty(exceptionType) && !string.IsNullOrEmpty(exceptionMessage))
 							{
@@ -362,7 +362,7 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 				var validatingDoc = new XmlDocument();
 				validatingDoc.Load(_configFilePath);
 
-				var schemaFilePath = Path.Combine(Path.GetDirectoryName(typeof(PluginMetadata).Assembly.Location), "plugin_config.xsd");
+				var schemaFilePath = Path.Combine(Path.GetDirectoryName(typeof(PluginMetadata).Assembly.Location), Definitions.Files.Names.SchemaDefinitionFilename);
 				if (File.Exists(schemaFilePath))
 				{
 					validatingDoc.Schemas.Add(null, schemaFilePath);

@@ -27,9 +27,9 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 			: base(
 				Path.Combine(
 					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Definitions.Directories.DefaultPaths.Configuration),
-				"LauncherConfiguration.config")
+				Definitions.Files.Names.LauncherConfiguration)
 		{
-			_proxySection = GetSection<ProxySection>("Proxy", true, true);
+			_proxySection = GetSection<ProxySection>(Definitions.Configuration.Sections.Proxy, true, true);
 		}
 
 		/// <summary>
@@ -115,14 +115,14 @@ namespace TORBEDOR.Launcher.Logic.Configuration
 		protected override XElement GetSectionConfigurationElement()
 		{
 			//needed for newly created files!
-			return new XElement("section",
-				new XAttribute("name", "Proxy"),
-				new XAttribute("type", typeof(ProxySection).Namespace + ".ProxySection, " + Assembly.GetAssembly(typeof(ProxyConfiguration)).GetName().Name));
+			return new XElement(Definitions.Configuration.AttributeNames.Section,
+				new XAttribute(Definitions.Configuration.AttributeNames.Name, Definitions.Configuration.Sections.Proxy),
+				new XAttribute(Definitions.Configuration.AttributeNames.Type, typeof(ProxySection).Namespace + ".ProxySection, " + Assembly.GetAssembly(typeof(ProxyConfiguration)).GetName().Name));
 		}
 
 		protected override XElement GetSectionDefaultElement()
 		{
-			return new XElement("Proxy",
+			return new XElement(Definitions.Configuration.Sections.Proxy,
 				new XAttribute("IsAutoDetect", true),
 				new XAttribute("Address", string.Empty),
 				new XAttribute("Port", string.Empty),
