@@ -150,7 +150,7 @@ namespace TORBEDOR.Launcher.Logic.Base
             {
                 foreach (var productReleaseFile in files)
                 {
-                    var msiUtil = new MsiUtil(productReleaseFile.FullName, true, (value) => { progressStatus?.Invoke("Install", value); });
+                    var msiUtil = new MsiUtil(productReleaseFile.FullName, true, (value) => { progressStatus?.Invoke(Definitions.Status.Installing, value); });
                     msiUtil.ErrorMessageDelegate = (message, highlighted) =>
                     {
                         message.ExtendedLogging();
@@ -165,7 +165,7 @@ namespace TORBEDOR.Launcher.Logic.Base
                         try
                         {
                             msiUtil.InstallMsi(installPath);
-                            progressStatus?.Invoke("FileFinished", 255);
+                            progressStatus?.Invoke(Definitions.Status.FileFinished, 255);
                         }
                         catch (Exception ex)
                         {
@@ -188,11 +188,11 @@ namespace TORBEDOR.Launcher.Logic.Base
                 {
                     return process;
                 }
-                LogHelper.LogError("Product is not installed");
+                LogHelper.LogError(Definitions.Logs.Error.ProductIsNotInstalled);
                 return null;
             }
 
-            LogHelper.LogError("Product is not installed");
+            LogHelper.LogError(Definitions.Logs.Error.ProductIsNotInstalled);
             return null;
         }
 
@@ -211,7 +211,7 @@ namespace TORBEDOR.Launcher.Logic.Base
                 {
                     try
                     {
-                        var msiUtil = new MsiUtil(release.LocalPackage, false, (value) => { progressStatus?.Invoke("Uninstall", value); });
+                        var msiUtil = new MsiUtil(release.LocalPackage, false, (value) => { progressStatus?.Invoke(Definitions.Status.Uninstalling, value); });
                         msiUtil.UninstallMsi();
                     }
                     catch (Exception ex)
@@ -241,7 +241,7 @@ namespace TORBEDOR.Launcher.Logic.Base
                 var downloadUrls = GetDownloads(productObject, version, productDownloadFileType);
                 if (downloadUrls == null)
                 {
-                    throw new LauncherServiceException(@"Invalid Release - Nothing to install.");
+                    throw new LauncherServiceException(Definitions.Logs.Error.InvalidRelease);
                 }
 
                 var fileVerifier = new FileCheckSumValidation();
@@ -256,13 +256,13 @@ namespace TORBEDOR.Launcher.Logic.Base
 
                     if (fileVerifier.CheckMd5Hash(productFile.FullName, downloadUrl.Md5Hash))
                     {
-                        progressStatus.Invoke("Valid", 255);
+                        progressStatus.Invoke(Definitions.Status.Valid, 255);
                         productFiles.Add(productFile);
                         continue;
                     }
 
                     //retry restart download (the invalid file is deleted, else the download would take it again)
-                    progressStatus.Invoke("Restarting", 0);
+                    progressStatus.Invoke(Definitions.Status.Restarting, 0);
                     productFile.Delete();
                     productFile = DownloadFile(productObject, downloadUrl, progressStatus, version, downloadSubDirectory, cancellationToken);
 
@@ -273,13 +273,13 @@ namespace TORBEDOR.Launcher.Logic.Base
 
                     if (fileVerifier.CheckMd5Hash(productFile.FullName, downloadUrl.Md5Hash))
                     {
-                        progressStatus.Invoke("Valid", 255);
+                        progressStatus.Invoke(Definitions.Status.Valid, 255);
                         productFiles.Add(productFile);
                         continue;
                     }
 
-                    LogHelper.LogError(@"Downloaded file is invalid");
-                    throw new LauncherServiceException(@"Downloaded file is invalid");
+                    LogHelper.LogError(Definitions.Logs.Error.DownloadedFileIsInvalid);
+                    throw new LauncherServiceException(Definitions.Logs.Error.DownloadedFileIsInvalid);
                 }
                 return productFiles;
             }, cancellationToken);
@@ -364,7 +364,7 @@ namespace TORBEDOR.Launcher.Logic.Base
 
             if (requiredRelease == null)
             {
-                LogHelper.LogError(@"Invalid Release - Nothing to install.");
+                LogHelper.LogError(Definitions.Logs.Error.InvalidRelease);
                 return null;
             }
 
@@ -412,7 +412,7 @@ namespace TORBEDOR.Launcher.Logic.Base
 
             try
             {
-                return !downloadUtil.FileExists(downloadUrl.Name) ? downloadUtil.DownloadFile(downloadUrl.Url, downloadUrl.Name, (value) => { progressStatus?.Invoke("Download", value); }, cancellationToken) : downloadUtil.GetExistingFileInfo(downloadUrl.Name);
+                return !downloadUtil.FileExists(downloadUrl.Name) ? downloadUtil.DownloadFile(downloadUrl.Url, downloadUrl.Name, (value) => { progressStatus?.Invoke(Definitions.Status.Downloading, value); }, cancellationToken) : downloadUtil.GetExistingFileInfo(downloadUrl.Name);
             }
             catch (DownloadException exception)
             {

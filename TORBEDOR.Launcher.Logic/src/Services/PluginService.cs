@@ -253,7 +253,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                     {
                         MsiUtil msiUtil = new MsiUtil(installedComponent.LocalPackage, false, (p) =>
                         {
-                            progressStatus?.Invoke("Uninstall", p, false);
+                            progressStatus?.Invoke(Definitions.Status.Uninstalling, p, false);
                         });
                         msiUtil.UninstallMsi();                       
                     }

@@ -118,7 +118,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                 var productSubDirectories = Directory.GetDirectories(directory);
                 foreach (var productSubDirectory in productSubDirectories)
                 {
-                    progressStatus?.Invoke("Creating Kit", 0, true);
+                    progressStatus?.Invoke(Definitions.Status.CreatingKit, 0, true);
 
                     await MoveDownloadedFilesToRollOutKitTempAsync(productSubDirectory)
                         .ContinueWith(t1 =>

@@ -57,7 +57,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 			                      {
 				                      try
 				                      {
-					                      return downloadUtil.DownloadFile(fileUri, _updateDataService.LatestUpdateFileName, b => { progressStatus?.Invoke("Download", b, false); }, _cancellationTokenSource.Token);
+					                      return downloadUtil.DownloadFile(fileUri, _updateDataService.LatestUpdateFileName, b => { progressStatus?.Invoke(Definitions.Status.Downloading, b, false); }, _cancellationTokenSource.Token);
 				                      }
 				                      catch (Exception ex)
 				                      {

@@ -137,7 +137,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                     return;
                 }
 
-                LogHelper.LogWarning($"VcRedist{operatingSystemArchitecture} was not installed! Please install VcRedist{operatingSystemArchitecture}.");
+                LogHelper.LogWarning(string.Format(Definitions.Logs.Warn.VcRedistNotInstalled, operatingSystemArchitecture));
             }
             catch (Exception ex)
             {
