@@ -34,7 +34,7 @@ namespace TORBEDOR.Launcher.Logic.Base
             }
 
             connectionStringSettings.ConnectionString = GetEncryptedConnectionString(connectionString);
-            connectionStringSettings.ProviderName = "System.Data.SqlClient";
+            connectionStringSettings.ProviderName = Definitions.Database.DefaultConnectionStringProviderName;
             return connectionStringSettings;
         }
 
@@ -97,7 +97,7 @@ namespace TORBEDOR.Launcher.Logic.Base
         private string GetEncryptedConnectionString(string connectionString)
         {
             var encrypted = Encryption.Encrypt(Convert.ToBase64String(Encoding.UTF8.GetBytes(connectionString)), "<connection-string-encryption-key>");
-            return "ENC:" + encrypted;
+            return Definitions.ModuleConfiguration.EncryptionPrefix + encrypted;
         }
 
         private string GetConnectionString(ConnectionStringSettings connectionStringSettings, DatabaseServer databaseServer, string databaseName, string executableFilePath)

@@ -45,7 +45,7 @@ namespace TORBEDOR.Launcher.Logic.Helper
                     //      This way the goal of having only one web proxy used by the app is kept.
                     //      Another solution would have been to call InternetSetOption for each web request - see the Microsoft C application sample in the doc below for example.
                     //      https://learn.microsoft.com/en-us/windows/win32/wininet/managing-connections#warp
-                    return this.GetSystemProxy(new Uri("https://downloads.example/Public/Launcher/"));
+                    return this.GetSystemProxy(new Uri(Definitions.Urls.UpdateDirectory));
                 }
 
                 //Note: check this if; when port is null, then an empty string exception is thrown.

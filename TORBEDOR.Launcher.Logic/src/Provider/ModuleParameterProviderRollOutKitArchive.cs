@@ -113,7 +113,7 @@ namespace TORBEDOR.Launcher.Logic.Provider
 		/// <inheritdoc />
 		public string GetActivitiesDirectory()
 		{
-			return Path.Combine(_downloadDirectory, "Activities");
+			return Path.Combine(_downloadDirectory, Definitions.Directories.Names.Activities);
 		}
 
 		private Release GetRelease(Version version)

@@ -109,7 +109,7 @@ namespace TORBEDOR.Launcher.Logic.Provider
 		/// <inheritdoc />
 		public string GetActivitiesDirectory()
 		{
-			return Path.Combine(_rollOutKitData.InstallationPath, "Activities");
+			return Path.Combine(_rollOutKitData.InstallationPath, Definitions.Directories.Names.Activities);
 		}
 	}
 }

@@ -119,7 +119,7 @@ namespace TORBEDOR.Launcher.Logic.Provider
                 string.IsNullOrEmpty(settingsConfiguration.InstallationPath)
                     ? Definitions.Directories.DefaultPaths.Ensemble
                     : settingsConfiguration.InstallationPath,
-                "Activities");
+                Definitions.Directories.Names.Activities);
         }
 
         private License.Api.Data.Release GetRelease(Version version)

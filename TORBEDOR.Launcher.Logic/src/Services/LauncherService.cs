@@ -91,7 +91,7 @@ namespace TORBEDOR.Launcher.Logic.Services
             try
             {
                 AttributedModelServices.ComposeParts(new CompositionContainer(
-                    new DirectoryCatalog(Path.Combine(assemblyPath, "Modules"))), this);
+                    new DirectoryCatalog(Path.Combine(assemblyPath, Definitions.Directories.Names.Modules))), this);
             }
             catch (ReflectionTypeLoadException exception)
             {

@@ -228,7 +228,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                 // %LocalAppData% in WritablePath is expanded and "Plugins" appended. A missing
                 // setting or an unset _rootLocation throws and yields null.
                 return Path.Combine(config.AppSettings.Settings["WritablePath"].Value
-                        .Replace("%LocalAppData%", Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)), "Plugins");
+                        .Replace("%LocalAppData%", Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)), Definitions.Directories.Names.Plugins);
             }
             catch (Exception)
             {
@@ -358,7 +358,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                 if (name.Equals(folderName))
                 {
                     _rootLocation = productVersion.InstallLocation;
-                    return Path.Combine(productVersion.InstallLocation, "Plugins");
+                    return Path.Combine(productVersion.InstallLocation, Definitions.Directories.Names.Plugins);
                 }                    
             }
 

@@ -78,7 +78,7 @@ namespace TORBEDOR.Launcher.Logic.Services
             {
                 LogHelper.LogError(ex.Message);
 
-                return "Data Source=XXX;Initial Catalog=XXX;Persist Security Info=True;User ID=XXX; password=XXX";
+                return Definitions.Database.DefaultConnectionString;
             }
         }
 
@@ -86,12 +86,12 @@ namespace TORBEDOR.Launcher.Logic.Services
         {
             var configuration = ConfigurationManager.OpenExeConfiguration(_configFilePath);
             var localConnectionString = configuration.ConnectionStrings.ConnectionStrings[connectionStringSettings.Name];
-            if (localConnectionString != null && !localConnectionString.ConnectionString.Equals("Data Source=XXX;Initial Catalog=XXX;Persist Security Info=True;User ID=XXX; password=XXX"))
+            if (localConnectionString != null && !localConnectionString.ConnectionString.Equals(Definitions.Database.DefaultConnectionString))
             {
                 return localConnectionString.ConnectionString;
             }
 
-            return "Data Source=XXX;Initial Catalog=XXX;Persist Security Info=True;User ID=XXX; password=XXX";
+            return Definitions.Database.DefaultConnectionString;
         }
     }
 }

@@ -39,7 +39,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 
         protected override string GetArchiveName()
         {
-            return "RollOutKitArchive";
+            return Definitions.Directories.Names.RollOutKitFileArchive;
         }
 
         protected override async Task<List<string>> MoveDownloadedFilesToRollOutKitTempAsync(string sourceSubDirectory)
@@ -65,7 +65,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                         var isPlugin = IsPlugin(item);
                         if (isPlugin)
                         {
-                            directoryName = Path.Combine(GetModuleFolderName(item, true), "Plugins");
+                            directoryName = Path.Combine(GetModuleFolderName(item, true), Definitions.Directories.Names.Plugins);
                         }
 
                         var destinationFolder = Path.Combine(DownloadFolderTemp, directoryName);

@@ -39,7 +39,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         public void Initialize(string downloadFolder, List<RollOutKitItem> rollOutKitItems, EnvironmentData environment = null)
         {
             DownloadFolder = downloadFolder;
-            DownloadFolderTemp = Path.Combine(DownloadFolder, "temp");
+            DownloadFolderTemp = Path.Combine(DownloadFolder, Definitions.Directories.Names.Temp);
             Environment = environment;
             DownloadItems = rollOutKitItems;
             RollOutKitItemDataList = new List<RollOutKit.RollOutKitItemData>();
@@ -112,7 +112,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                 return;
             }
 
-            var directories = Directory.GetDirectories(Path.Combine(TempFiles.GetTempFolderPath(), "RollOutKit"));
+            var directories = Directory.GetDirectories(Path.Combine(TempFiles.GetTempFolderPath(), Definitions.Directories.Names.RollOutKit));
             foreach (var directory in directories)
             {
                 var productSubDirectories = Directory.GetDirectories(directory);

@@ -39,7 +39,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 					CopyModulesToTempDirectory(directoryName, item.LauncherModule);
                     
 					if (item.LauncherModule.ComponentProductCodes != null 
-					    && item.LauncherModule.ComponentProductCodes.Contains(new Guid("2d5b0eed-a36c-43b9-8ce7-d180358168d4")))
+					    && item.LauncherModule.ComponentProductCodes.Contains(new Guid(Definitions.Components.ProductCodes.Activities)))
 					{
 						CopyLibrary(directoryName, "TORBEDOR.Launcher.Activities.dll");
 					}
@@ -62,14 +62,14 @@ namespace TORBEDOR.Launcher.Logic.Services
 		private void CopyLibrary(string archiveDirectory, string fileName)
 		{
 			var path = Path.Combine(GetTempModuleDirectory(), fileName);
-			var sourcePath = Path.Combine(archiveDirectory, "Modules", fileName);
+			var sourcePath = Path.Combine(archiveDirectory, Definitions.Directories.Names.Modules, fileName);
 
 			File.Copy(sourcePath, path, true);
 		}
 		
 		private void CopyModulesToTempDirectory(string archiveDirectory, ILauncherModule launcher)
 		{
-			var path = Path.Combine(this.DownloadFolderTemp, "Modules");
+			var path = Path.Combine(this.DownloadFolderTemp, Definitions.Directories.Names.Modules);
 			if (!Directory.Exists(path))
 			{
 				Directory.CreateDirectory(path);
@@ -84,12 +84,12 @@ namespace TORBEDOR.Launcher.Logic.Services
 		/// <param name="sourceDirectoryName">The raw download directory.</param>
 		private void CopyInstallerToRollOutKitDirectory(string sourceDirectoryName)
 		{
-			CopyFileIfExists(Path.Combine(sourceDirectoryName, "Installer", "TORBEDOR.Launcher.RollOutKitInstaller.exe"),
+			CopyFileIfExists(Path.Combine(sourceDirectoryName, Definitions.Directories.Names.RollOutKitInstaller, "TORBEDOR.Launcher.RollOutKitInstaller.exe"),
 			                 Path.Combine(this.DownloadFolder, "TORBEDOR.Launcher.RollOutKitInstaller.exe"));
-			CopyFileIfExists(Path.Combine(sourceDirectoryName, "Installer", "TORBEDOR.Launcher.RollOutKitInstaller.exe.config"),
+			CopyFileIfExists(Path.Combine(sourceDirectoryName, Definitions.Directories.Names.RollOutKitInstaller, "TORBEDOR.Launcher.RollOutKitInstaller.exe.config"),
 			                 Path.Combine(this.DownloadFolder, "TORBEDOR.Launcher.RollOutKitInstaller.exe.config"));
-			CopyFileIfExists(Path.Combine(sourceDirectoryName, "Modules", "TORBEDOR.Core.Crypt.dll"),
-			                 Path.Combine(this.DownloadFolderTemp, "Modules", "TORBEDOR.Core.Crypt.dll"));
+			CopyFileIfExists(Path.Combine(sourceDirectoryName, Definitions.Directories.Names.Modules, "TORBEDOR.Core.Crypt.dll"),
+			                 Path.Combine(this.DownloadFolderTemp, Definitions.Directories.Names.Modules, "TORBEDOR.Core.Crypt.dll"));
 		}
 		
 		private void CopyFileIfExists(string sourceFileName, string destFileName)
@@ -154,7 +154,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 
 		protected override string GetArchiveName()
 		{
-			return "RollOutKitInstaller";
+			return Definitions.Directories.Names.RollOutKitFileInstaller;
 		}
 		
 		private async Task ExtractPlugins(string path)
@@ -175,7 +175,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 
 			if (item.Product is License.Api.Data.Plugin)
 			{
-				path = Path.Combine(path, "Plugins");
+				path = Path.Combine(path, Definitions.Directories.Names.Plugins);
 			}
 			
 			Directory.CreateDirectory(path);
@@ -185,7 +185,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 
 		private string GetTempModuleDirectory()
 		{
-			var modulesDirectory = Path.Combine(this.DownloadFolderTemp, "Modules");
+			var modulesDirectory = Path.Combine(this.DownloadFolderTemp, Definitions.Directories.Names.Modules);
 
 			if (!Directory.Exists(modulesDirectory))
 			{

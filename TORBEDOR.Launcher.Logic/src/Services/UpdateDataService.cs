@@ -21,7 +21,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         {
             _developmentConfiguration = developmentConfiguration;
             RepositoryUrl = new Uri(GetRepoUrl());
-            LatestVersionXmlFileAddress = new Uri(RepositoryUrl + "LatestVersion.xml");
+            LatestVersionXmlFileAddress = new Uri(RepositoryUrl + Definitions.Files.Names.LatestVersionXml);
 
             _updateDataProvider = updateDataProvider;
             RefreshUpdateData();
@@ -57,7 +57,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         private string GetRepoUrl()
         {
             return _developmentConfiguration is not { SectionExists: true, UseTestRepoForMainUpdates: true }
-                ? "https://downloads.example/Public/Launcher/" : _developmentConfiguration.TestRepoForMainUpdatesUrl;
+                ? Definitions.Urls.UpdateDirectory : _developmentConfiguration.TestRepoForMainUpdatesUrl;
         }
     }
 }

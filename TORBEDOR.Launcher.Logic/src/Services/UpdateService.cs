@@ -146,9 +146,9 @@ namespace TORBEDOR.Launcher.Logic.Services
 
 		private string MoveUpdaterToTemp()
 		{
-			var destFolder = Path.Combine(TempFiles.GetTempFolderPath(), "Updater");
+			var destFolder = Path.Combine(TempFiles.GetTempFolderPath(), Definitions.Directories.Names.Updater);
 			var currentDirectory = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-			var sourceFolder = Path.Combine(currentDirectory, "Updater");
+			var sourceFolder = Path.Combine(currentDirectory, Definitions.Directories.Names.Updater);
 
 			Directory.CreateDirectory(destFolder);
 
@@ -162,7 +162,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 
 		private string GetLocalUpdateDirectoryPath()
 		{
-			var dirPath = Path.Combine(TempFiles.GetTempFolderPath(), "Updater");
+			var dirPath = Path.Combine(TempFiles.GetTempFolderPath(), Definitions.Directories.Names.Updater);
 
 			if (!Directory.Exists(dirPath))
 			{

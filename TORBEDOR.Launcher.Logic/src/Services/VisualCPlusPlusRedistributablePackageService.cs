@@ -30,8 +30,8 @@ namespace TORBEDOR.Launcher.Logic.Services
 
             _downloadSourceUri = updateDataService.RepositoryUrl;
             _downloadPath = Path.GetTempPath();
-            _downloadPathX64 = _downloadPath + "vc_redist.x64.exe";
-            _downloadPathX86 = _downloadPath + "vc_redist.x86.exe";
+            _downloadPathX64 = _downloadPath + Definitions.Files.Names.VcRedistX64;
+            _downloadPathX86 = _downloadPath + Definitions.Files.Names.VcRedistX86;
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                 {
                     UseShellExecute = true,
                     WindowStyle = ProcessWindowStyle.Hidden,
-                    FileName = "cmd.exe",
+                    FileName = Definitions.Files.Names.CommandConsole,
                     Arguments = parameters
                 }
             };
