@@ -140,10 +140,10 @@ namespace TORBEDOR.Launcher.Logic.Provider
         {
             // Takes the first download whose name contains both "Activities" and ".msi"; the
             // version is read from that file name.
-            var activitiesfile = release.DownloadUris.FirstOrDefault(x => x.Name.Contains("Activities") && x.Name.Contains(".msi"))?.Name;
-            if (activitiesfile!=null)
+            var activitiesFile = release.DownloadUris.FirstOrDefault(x => x.Name.Contains("Activities") && x.Name.Contains(".msi"))?.Name;
+            if (activitiesFile!=null)
             {
-                return activitiesfile.GetVersionFromFile();
+                return activitiesFile.GetVersionFromFile();
             }
             LogHelper.LogError("Get activity release version failed. Activity version couldn't be provided.");
             throw new ModuleConfigurationException("Get activity release version failed. Activity version couldn't be provided.");

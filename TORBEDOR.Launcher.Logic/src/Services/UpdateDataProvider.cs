@@ -24,8 +24,8 @@ namespace TORBEDOR.Launcher.Logic.Services
             try
             {
                 var webClientService = new WebClientService();
-                var webclient = webClientService.GetWebClient();
-                using var stream = webclient.OpenRead(latestVersionXmlFileAddress);
+                var webClient = webClientService.GetWebClient();
+                using var stream = webClient.OpenRead(latestVersionXmlFileAddress);
                 if (stream == null)
                 {
                     return null;
