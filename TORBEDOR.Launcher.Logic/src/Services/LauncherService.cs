@@ -71,9 +71,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         {
             try
             {
-                var getProductsResponse = licenseService.GetProducts();
-
-                return getProductsResponse;
+                return licenseService.GetProducts();
             }
             catch (License.Api.Exceptions.LicenseException exception)
             {
@@ -93,7 +91,7 @@ namespace TORBEDOR.Launcher.Logic.Services
             try
             {
                 AttributedModelServices.ComposeParts(new CompositionContainer(
-                    new DirectoryCatalog(Path.Combine(assemblyPath, "Modules"))), this);
+                    new DirectoryCatalog(Path.Combine(assemblyPath, Definitions.Directories.Names.Modules))), this);
             }
             catch (ReflectionTypeLoadException exception)
             {
@@ -204,8 +202,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         {
             var componentService = new ComponentVersionService();
             // GetRepoData may return null, which makes this constructor throw.
-            var componentVersions= new ObservableCollection<ComponentVersion>(componentService.GetRepoData());
-            return componentVersions;
+            return new ObservableCollection<ComponentVersion>(componentService.GetRepoData());
         }
 
         /// <summary>
@@ -269,7 +266,7 @@ namespace TORBEDOR.Launcher.Logic.Services
             IInstallStatusService installStatusService = new InstallStatusService();
             var components = new ObservableCollection<Plugin>();
             if (productCodes.Count < 1) return components;
-            foreach (var o in installStatusService.GetInstalledProductVersions(productCodes)
+            foreach (var component in installStatusService.GetInstalledProductVersions(productCodes)
                 .Select(productVersion => new Plugin
                 {
                     Name = productVersion.Name,
@@ -280,7 +277,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                     InstallLocation = productVersion.InstallLocation
                 }))
             {
-                components.Add(o);
+                components.Add(component);
             }
 
             return components;

@@ -100,7 +100,7 @@ namespace TORBEDOR.Launcher.Logic.Services
             // plugin's metadata is found.
             await (new FileCompressionUtil()).ExtractArchive(file.FullName, _pluginsInstallationPath);
 
-            return PluginIstInstalled();
+            return PluginIsInstalled();
         }
 
 
@@ -125,7 +125,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         /// True when metadata could be found, which for registered plugins rescans the Plugins
         /// folder each time metadata is still null.
         /// </summary>
-        public bool PluginIstInstalled()
+        public bool PluginIsInstalled()
         {
             return MetaData != null;
         }
@@ -228,7 +228,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                 // %LocalAppData% in WritablePath is expanded and "Plugins" appended. A missing
                 // setting or an unset _rootLocation throws and yields null.
                 return Path.Combine(config.AppSettings.Settings["WritablePath"].Value
-                        .Replace("%LocalAppData%", Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)), "Plugins");
+                        .Replace("%LocalAppData%", Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)), Definitions.Directories.Names.Plugins);
             }
             catch (Exception)
             {
@@ -243,17 +243,17 @@ namespace TORBEDOR.Launcher.Logic.Services
             return Task.Run(() =>
             {
                 IInstallStatusService installStatusService = new InstallStatusService();
-                var info = installStatusService.GetCurrentUserInstalledProducts();
+                var installedProducts = installStatusService.GetCurrentUserInstalledProducts();
                 // The installed entry is matched by name and by Description holding the version
                 // string, as set when components are listed.
-                var info2 = info?.SingleOrDefault(x => x.Name.Equals(_plugin.Name) && x.VersionString.Equals(_plugin.Description));
-                if (info2 != null)
+                var installedComponent = installedProducts?.SingleOrDefault(x => x.Name.Equals(_plugin.Name) && x.VersionString.Equals(_plugin.Description));
+                if (installedComponent != null)
                 {
                     try
                     {
-                        MsiUtil msiUtil = new MsiUtil(info2.LocalPackage, false, (p) =>
+                        MsiUtil msiUtil = new MsiUtil(installedComponent.LocalPackage, false, (p) =>
                         {
-                            progressStatus?.Invoke("Uninstall", p, false);
+                            progressStatus?.Invoke(Definitions.Status.Uninstalling, p, false);
                         });
                         msiUtil.UninstallMsi();                       
                     }
@@ -266,7 +266,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                 LogExtension.ExtendedLogging("Finished plugin uninstall");
                 // Returns whether metadata still exists; for components this reflects the value
                 // cached earlier, not the uninstall result.
-                return PluginIstInstalled();
+                return PluginIsInstalled();
             }, _cancellationToken);
         }
 
@@ -294,7 +294,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 
             // Like a component's uninstall, returns whether the plugin is still installed: true
             // when the folder could not be deleted.
-            return await task.ContinueWith(t1 => PluginIstInstalled(), _cancellationToken);
+            return await task.ContinueWith(t1 => PluginIsInstalled(), _cancellationToken);
         }
 
         private void InitializeComponent(IEnumerable<ProductVersion> productVersions)
@@ -358,7 +358,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                 if (name.Equals(folderName))
                 {
                     _rootLocation = productVersion.InstallLocation;
-                    return Path.Combine(productVersion.InstallLocation, "Plugins");
+                    return Path.Combine(productVersion.InstallLocation, Definitions.Directories.Names.Plugins);
                 }                    
             }
 

@@ -29,8 +29,8 @@ namespace TORBEDOR.Launcher.Logic.Services
             foreach (var appSetting in appSettings)
             {
                 var keys = configuration.AppSettings.Settings.AllKeys;
-                var key = keys.Any(x => x.ToLower().Equals(appSetting.Key.ToLower()));
-                if (key)
+                var keyExists = keys.Any(x => x.ToLower().Equals(appSetting.Key.ToLower()));
+                if (keyExists)
                 {
                     configuration.AppSettings.Settings[appSetting.Key].Value = appSetting.Value;
                 }
@@ -78,7 +78,7 @@ namespace TORBEDOR.Launcher.Logic.Services
             {
                 LogHelper.LogError(ex.Message);
 
-                return "Data Source=XXX;Initial Catalog=XXX;Persist Security Info=True;User ID=XXX; password=XXX";
+                return Definitions.Database.DefaultConnectionString;
             }
         }
 
@@ -86,12 +86,12 @@ namespace TORBEDOR.Launcher.Logic.Services
         {
             var configuration = ConfigurationManager.OpenExeConfiguration(_configFilePath);
             var localConnectionString = configuration.ConnectionStrings.ConnectionStrings[connectionStringSettings.Name];
-            if (localConnectionString != null && !localConnectionString.ConnectionString.Equals("Data Source=XXX;Initial Catalog=XXX;Persist Security Info=True;User ID=XXX; password=XXX"))
+            if (localConnectionString != null && !localConnectionString.ConnectionString.Equals(Definitions.Database.DefaultConnectionString))
             {
                 return localConnectionString.ConnectionString;
             }
 
-            return "Data Source=XXX;Initial Catalog=XXX;Persist Security Info=True;User ID=XXX; password=XXX";
+            return Definitions.Database.DefaultConnectionString;
         }
     }
 }

@@ -39,7 +39,7 @@ namespace TORBEDOR.Launcher.Logic.Services
 
         protected override string GetArchiveName()
         {
-            return "RollOutKitArchive";
+            return Definitions.Directories.Names.RollOutKitFileArchive;
         }
 
         protected override async Task<List<string>> MoveDownloadedFilesToRollOutKitTempAsync(string sourceSubDirectory)
@@ -65,7 +65,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                         var isPlugin = IsPlugin(item);
                         if (isPlugin)
                         {
-                            directoryName = Path.Combine(GetModuleFolderName(item, true), "Plugins");
+                            directoryName = Path.Combine(GetModuleFolderName(item, true), Definitions.Directories.Names.Plugins);
                         }
 
                         var destinationFolder = Path.Combine(DownloadFolderTemp, directoryName);
@@ -91,14 +91,14 @@ namespace TORBEDOR.Launcher.Logic.Services
         /// <param name="sourceDirectory"></param>
         protected override RollOutKit.RollOutKitItemData GetRollOutKitItemData(List<string> filePaths, string sourceDirectory)
         {
-            var productDirectoryPath = Path.GetFileName(Path.GetDirectoryName(sourceDirectory));
+            var productDirectoryName = Path.GetFileName(Path.GetDirectoryName(sourceDirectory));
             var firstItem = DownloadItems.First(x =>
-                x.Product.Name.ToLower().Contains(productDirectoryPath.RemoveCompanyInitials().ToLower()));
+                x.Product.Name.ToLower().Contains(productDirectoryName.RemoveCompanyInitials().ToLower()));
 
             return new RollOutKit.RollOutKitItemData
             {
                 MsiPaths = filePaths,
-                ProductName = productDirectoryPath,
+                ProductName = productDirectoryName,
                 ProductId = firstItem.LauncherModule.Id,
                 LicenseKey = firstItem.LicenseKey,
                 LicenseId = firstItem.LicenseId,

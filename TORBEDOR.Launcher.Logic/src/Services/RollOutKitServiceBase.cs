@@ -39,7 +39,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         public void Initialize(string downloadFolder, List<RollOutKitItem> rollOutKitItems, EnvironmentData environment = null)
         {
             DownloadFolder = downloadFolder;
-            DownloadFolderTemp = Path.Combine(DownloadFolder, "temp");
+            DownloadFolderTemp = Path.Combine(DownloadFolder, Definitions.Directories.Names.Temp);
             Environment = environment;
             DownloadItems = rollOutKitItems;
             RollOutKitItemDataList = new List<RollOutKit.RollOutKitItemData>();
@@ -112,13 +112,13 @@ namespace TORBEDOR.Launcher.Logic.Services
                 return;
             }
 
-            var directories = Directory.GetDirectories(Path.Combine(TempFiles.GetTempFolderPath(), "RollOutKit"));
+            var directories = Directory.GetDirectories(Path.Combine(TempFiles.GetTempFolderPath(), Definitions.Directories.Names.RollOutKit));
             foreach (var directory in directories)
             {
-                var filesToMove = Directory.GetDirectories(directory);
-                foreach (var productSubDirectory in filesToMove)
+                var productSubDirectories = Directory.GetDirectories(directory);
+                foreach (var productSubDirectory in productSubDirectories)
                 {
-                    progressStatus?.Invoke("Creating Kit", 0, true);
+                    progressStatus?.Invoke(Definitions.Status.CreatingKit, 0, true);
 
                     await MoveDownloadedFilesToRollOutKitTempAsync(productSubDirectory)
                         .ContinueWith(t1 =>

@@ -21,7 +21,7 @@ namespace TORBEDOR.Launcher.Logic.Services
         {
             _developmentConfiguration = developmentConfiguration;
             RepositoryUrl = new Uri(GetRepoUrl());
-            LatestVersionXmlFileAddress = new Uri(RepositoryUrl + "LatestVersion.xml");
+            LatestVersionXmlFileAddress = new Uri(RepositoryUrl + Definitions.Files.Names.LatestVersionXml);
 
             _updateDataProvider = updateDataProvider;
             RefreshUpdateData();
@@ -56,9 +56,8 @@ namespace TORBEDOR.Launcher.Logic.Services
 
         private string GetRepoUrl()
         {
-            var developmentConfiguration = _developmentConfiguration;
-            return developmentConfiguration is not { SectionExists: true, UseTestRepoForMainUpdates: true }
-                ? "https://downloads.example/Public/Launcher/" : developmentConfiguration.TestRepoForMainUpdatesUrl;
+            return _developmentConfiguration is not { SectionExists: true, UseTestRepoForMainUpdates: true }
+                ? Definitions.Urls.UpdateDirectory : _developmentConfiguration.TestRepoForMainUpdatesUrl;
         }
     }
 }

@@ -30,8 +30,8 @@ namespace TORBEDOR.Launcher.Logic.Services
 
             _downloadSourceUri = updateDataService.RepositoryUrl;
             _downloadPath = Path.GetTempPath();
-            _downloadPathX64 = _downloadPath + "vc_redist.x64.exe";
-            _downloadPathX86 = _downloadPath + "vc_redist.x86.exe";
+            _downloadPathX64 = _downloadPath + Definitions.Files.Names.VcRedistX64;
+            _downloadPathX86 = _downloadPath + Definitions.Files.Names.VcRedistX86;
         }
 
         /// <summary>
@@ -76,9 +76,9 @@ namespace TORBEDOR.Launcher.Logic.Services
         /// <returns>Returns a bool value.</returns>
         private bool IsRequiredProductVersionInstalled(OperatingArchitectureEnum operatingSystemArchitecture, Version requiredVersion)
         {
-            var registryKey = string.Format(_regexPatternFormat, operatingSystemArchitecture.ToString());
-            var registry = new MicrosoftProductRegistryKey(registryKey);
-            return registry.IsProductVersionInstalled(requiredVersion);
+            var displayNameRegex = string.Format(_regexPatternFormat, operatingSystemArchitecture.ToString());
+            var registryKey = new MicrosoftProductRegistryKey(displayNameRegex);
+            return registryKey.IsProductVersionInstalled(requiredVersion);
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                     return;
                 }
 
-                LogHelper.LogWarning($"VcRedist{operatingSystemArchitecture} was not installed! Please install VcRedist{operatingSystemArchitecture}.");
+                LogHelper.LogWarning(string.Format(Definitions.Logs.Warn.VcRedistNotInstalled, operatingSystemArchitecture));
             }
             catch (Exception ex)
             {
@@ -199,7 +199,7 @@ namespace TORBEDOR.Launcher.Logic.Services
                 {
                     UseShellExecute = true,
                     WindowStyle = ProcessWindowStyle.Hidden,
-                    FileName = "cmd.exe",
+                    FileName = Definitions.Files.Names.CommandConsole,
                     Arguments = parameters
                 }
             };
