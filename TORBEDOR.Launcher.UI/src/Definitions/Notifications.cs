@@ -11,7 +11,7 @@ internal class Notifications
     internal class Titles
     {
         public const string UpdateService = "Update service";
-        public const string ErrorOccured = "Error occured";
+        public const string ErrorOccurred = "Error occured";
         public const string UpdateInstalledTitle = "Update installed";
     }
 

@@ -75,7 +75,7 @@ namespace TORBEDOR.Launcher.Tests.UI
 
                 Assert.True(Wait.Until(() => tile.MoreInfoButtonVisibility, 60000));
                 Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Install && !tile.ProductInteractionViewModel.IsProcessing));
-                Assert.True(tile.ErrorOccured);
+                Assert.True(tile.ErrorOccurred);
                 // The bad download is fetched once more before it is given up.
                 Assert.Equal(2, launcher.Server.Server.Requests.Count(x => x.RawUrl.EndsWith("LoginService-1.38.0.0.msi")));
                 Assert.Null(new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode));
@@ -114,9 +114,9 @@ namespace TORBEDOR.Launcher.Tests.UI
 
                 tile.InstallProductCommand.Execute(null);
 
-                Assert.True(Wait.Until(() => tile.ErrorOccured || interaction.CommandStatus == OperationStatusEnum.Open, 60000));
+                Assert.True(Wait.Until(() => tile.ErrorOccurred || interaction.CommandStatus == OperationStatusEnum.Open, 60000));
                 Assert.True(connectionLoss.Happened);
-                Assert.True(tile.ErrorOccured);
+                Assert.True(tile.ErrorOccurred);
                 Assert.Null(new InstallStatusService().GetInstalledProductVersion(module.UpgradeCode));
             }
         }
@@ -132,7 +132,7 @@ namespace TORBEDOR.Launcher.Tests.UI
 
                 tile.InstallProductCommand.Execute(null);
 
-                Assert.True(Wait.Until(() => tile.ErrorOccured, 30000));
+                Assert.True(Wait.Until(() => tile.ErrorOccurred, 30000));
                 Assert.True(Wait.Until(() => tile.ProductInteractionViewModel.CommandStatus == OperationStatusEnum.Install && !tile.ProductInteractionViewModel.IsProcessing));
             }
         }

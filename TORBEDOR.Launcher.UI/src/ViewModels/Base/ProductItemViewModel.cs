@@ -23,7 +23,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Base
         private string _productDescription;
         private bool _isEnabled;
         private bool _updateAvailable;
-        private Bitmap _productlogo;
+        private Bitmap _productLogo;
         protected ILauncherModule LauncherModule { get; set; }
 
         //---------------------------------------------------------------------
@@ -114,11 +114,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Base
         {
             get
             {
-                return _productlogo;
+                return _productLogo;
             }
             set
             {
-                Set(ref _productlogo, value);
+                Set(ref _productLogo, value);
             }
         }
 
@@ -135,7 +135,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Base
         {
             // ProductSource returns the same field, so the bitmap may be disposed twice here.
             ProductSource?.Dispose();
-            this._productlogo?.Dispose();
+            this._productLogo?.Dispose();
             base.Dispose();
         }
     }

@@ -15,7 +15,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Dialogs
         private string _title;
         private string _descriptionReason;
 
-        private System.Action _retyAction;
+        private System.Action _retryAction;
 
         /// <summary>
         /// The title is shown uppercased. The retry action may be null, in which case Retry only
@@ -26,7 +26,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Dialogs
         {
             Title = title.ToUpper();
             DescriptionReason = reason;
-            _retyAction = retryAction;
+            _retryAction = retryAction;
 
             OpenPortalCommand = new RelayCommand(OpenPortal);
             CloseCommand = new RelayCommand(Close);
@@ -68,7 +68,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Dialogs
         {
             await Task.Run(() =>
             {
-                _retyAction?.Invoke();
+                _retryAction?.Invoke();
             });
 
             DialogHost.CloseDialogCommand.Execute(null, null);

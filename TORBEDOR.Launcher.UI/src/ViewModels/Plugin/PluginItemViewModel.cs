@@ -464,10 +464,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             LogExtension.ExtendedLogging("Download plugin");
             // Progress from this handler returns through Handle and ShowProgress, which keep only
             // events sent as ProductInstallation for this plugin's name.
-            var p = new InstallationProgressHandler(EventAggregator, _launcherModule, Plugin,
+            var installationProgressHandler = new InstallationProgressHandler(EventAggregator, _launcherModule, Plugin,
                 ProgressSender.ProductInstallation);
             // A null version passes straight through to DownloadFilesAsync.
-            return await p.DownloadFilesAsync(version, "Download", ProductDownloadFileTypeEnum.zip, "Plugins",
+            return await installationProgressHandler.DownloadFilesAsync(version, "Download", ProductDownloadFileTypeEnum.zip, "Plugins",
                 CancellationTokenSource.Token);
         }
 
@@ -555,7 +555,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
 
         private async void UninstallComponent()
         {
-            await _pluginService.UninstallPlugin(new ProgressStatus(PublishProcess)).ContinueWith(t1 =>
+            await _pluginService.UninstallPlugin(new ProgressStatus(PublishProgress)).ContinueWith(t1 =>
             {
                 LogExtension.ExtendedLogging("Finished remove plugin license");
                 FinishOperation(false);
@@ -658,7 +658,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
         /// <summary>
         /// Only the progress number is applied; the message and busy flag are dropped.
         /// </summary>
-        private void PublishProcess(string message, byte progress, bool isBusy)
+        private void PublishProgress(string message, byte progress, bool isBusy)
         {
             ProgressValue = progress;
             IsIndeterminate = false;

@@ -159,7 +159,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
             set => Set(ref _errorButtonVisibility, value);
         }
 
-        public bool ErrorOccured
+        public bool ErrorOccurred
         {
             get => _errorOccurred;
             set => Set(ref _errorOccurred, value);
@@ -282,7 +282,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
             if (!(bool)result)
             {
                 ErrorButtonVisibility = false;
-                ErrorOccured = false;
+                ErrorOccurred = false;
             }
         }
 
@@ -379,7 +379,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
         private void ExceptionRaised(string failedMessage, bool showError)
         {
             ErrorButtonVisibility = showError;
-            ErrorOccured = showError;
+            ErrorOccurred = showError;
         }
 
         private void SetContextMenuItemVisibility(Utils.Enums.OperationStatusEnum statusEnum)
@@ -486,10 +486,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
 
             // The flag is true when beta updates are turned off. In that case Testing-channel
             // releases are removed from each plugin.
-            var beta = !new TORBEDOR.Launcher.Logic.Configuration.SettingsConfiguration().BetaUpdateEnabled;
+            var betaUpdatesDisabled = !new TORBEDOR.Launcher.Logic.Configuration.SettingsConfiguration().BetaUpdateEnabled;
             foreach (var plugin in plugins)
             {
-                if (beta)
+                if (betaUpdatesDisabled)
                 {
                     // Matches are collected first and removed afterwards, because removing from
                     // plugin.Releases while iterating it would invalidate the enumerator.

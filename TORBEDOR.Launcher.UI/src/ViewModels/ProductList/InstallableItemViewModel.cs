@@ -35,7 +35,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
         private ProductInteractionViewModel _productInteractionViewModel;
 
         private bool _moreInfoButtonVisibility;
-        private bool _errorOccured;
+        private bool _errorOccurred;
 
         private bool _contextItemProductInstalledVisibility;
         private bool _contextItemInstallVisibility;
@@ -121,10 +121,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             get => _moreInfoButtonVisibility;
             set => Set(ref _moreInfoButtonVisibility, value);
         }
-        public bool ErrorOccured
+        public bool ErrorOccurred
         {
-            get => _errorOccured;
-            set => Set(ref _errorOccured, value);
+            get => _errorOccurred;
+            set => Set(ref _errorOccurred, value);
         }
         public string ToolTipText
         {
@@ -146,7 +146,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                 return;
 
             MoreInfoButtonVisibility = false;
-            ErrorOccured = false;
+            ErrorOccurred = false;
             ProductDescription = InstallationStatus.Product.Description;
         }
 
@@ -226,7 +226,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             // An empty message restores the normal product description instead of showing a blank
             // one.
             ProductDescription = string.IsNullOrEmpty(failedMessage) ? InstallationStatus.Product.Description : failedMessage;
-            ErrorOccured = showError;
+            ErrorOccurred = showError;
         }
 
         private void OpenProductDetails(object parameter)

@@ -397,7 +397,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
         {
             // Items are disposed before the collection is cleared, so their subscriptions and
             // handlers are released first.
-            foreach (var o in ProductItemViewModels) o.Dispose();
+            foreach (var productItemViewModel in ProductItemViewModels) productItemViewModel.Dispose();
             Execute.OnUIThread(() => { ProductItemViewModels.Clear(); });
         }
 

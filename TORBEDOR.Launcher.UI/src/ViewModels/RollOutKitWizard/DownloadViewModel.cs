@@ -37,8 +37,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             FinishCommand = new RelayCommand(Finish);
 
             DownloadGridVisibility = true;
-            var userProfilFolder = System.Environment.GetEnvironmentVariable("USERPROFILE");
-            DownloadFolder = Path.Combine(userProfilFolder, "Downloads", "RollOutKit");
+            var userProfileFolder = System.Environment.GetEnvironmentVariable("USERPROFILE");
+            DownloadFolder = Path.Combine(userProfileFolder, "Downloads", "RollOutKit");
             _cancelled = false;
             FinishButtonContent = "FINISH";
             StepInstructions = "The Rollout-Kit is ready for you. Press finish to complete the wizard.";

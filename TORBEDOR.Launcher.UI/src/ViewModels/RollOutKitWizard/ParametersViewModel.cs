@@ -25,14 +25,14 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
 
         public ParametersViewModel(ILauncherServiceLocator launcherServiceLocator) : base(launcherServiceLocator)
         {
-            var environmentData = new EnvironmentConfiguration();
-            Environments = environmentData.LoadEnvironmentsData()?.Environments;
+            var environmentConfiguration = new EnvironmentConfiguration();
+            Environments = environmentConfiguration.LoadEnvironmentsData()?.Environments;
             if (Environments != null)
             {
                 SelectedEnvironment = Environments.FirstOrDefault(x => x.Default);
             }
-            var userProfilFolder = Environment.GetEnvironmentVariable("USERPROFILE");
-            RollOutKitDestinationFolderPath = Path.Combine(userProfilFolder, "Downloads", "Rollout-Kit");
+            var userProfileFolder = Environment.GetEnvironmentVariable("USERPROFILE");
+            RollOutKitDestinationFolderPath = Path.Combine(userProfileFolder, "Downloads", "Rollout-Kit");
             var settingsConfiguration = new SettingsConfiguration();
             // An installation path from settings takes priority; otherwise this fixed default path
             // is used.

@@ -418,8 +418,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
         /// </summary>
         private string AddLogFolderToPath(string path)
         {
-            var directoryPath = Path.GetFileName(path);
-            if (directoryPath != null && directoryPath.Equals("Logs"))
+            var folderName = Path.GetFileName(path);
+            if (folderName != null && folderName.Equals("Logs"))
             {
                 return path;
             }

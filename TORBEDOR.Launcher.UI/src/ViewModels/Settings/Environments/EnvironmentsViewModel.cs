@@ -86,12 +86,12 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
         public void AddEnvironmentClicked()
         {
             LogExtension.ExtendedLogging("Add new environment");
-            var configurationManager = new EnvironmentConfiguration();
+            var environmentConfiguration = new EnvironmentConfiguration();
             var environmentDetailsControlViewModel = new EnvironmentDetailsControlViewModel(EventAggregator,
                 ValidationService,
                 DialogHandler,
                 WindowManager,
-                configurationManager,
+                environmentConfiguration,
                 _settingsTabViewModel,
                 null)
             {
@@ -115,12 +115,12 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
             // details view receives no environment.
             var chosenEnvironment = _environmentsData.Environments.FirstOrDefault(x => x.Name.Equals(environment));
             
-            var configurationManager = new EnvironmentConfiguration();
+            var environmentConfiguration = new EnvironmentConfiguration();
             _environmentDetailsControlViewModel = new EnvironmentDetailsControlViewModel(EventAggregator,
                 ValidationService,
                 DialogHandler,
                 WindowManager,
-                configurationManager,
+                environmentConfiguration,
                 _settingsTabViewModel,
                 chosenEnvironment)
             {
