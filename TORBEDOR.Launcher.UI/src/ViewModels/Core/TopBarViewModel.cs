@@ -221,7 +221,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
 
             if (_currentView is LauncherViewModelBase launcherViewModelBase)
             {
-                TopBarIsVisible = ((LauncherViewModelBase)_currentView).TopBarIsVisible;
+                TopBarIsVisible = launcherViewModelBase.TopBarIsVisible;
             }
             else
             {

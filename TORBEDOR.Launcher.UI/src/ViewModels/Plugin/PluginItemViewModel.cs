@@ -447,7 +447,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                             LogExtension.ExtendedLogging("Finished plugin installation");
                             FinishOperation(true);
                             EventAggregator.PublishOnUIThreadAsync(isUpdate
-                                ? (Event) new SnackbarEvent("Plugin updated")
+                                ? new SnackbarEvent("Plugin updated")
                                 : new SnackbarEvent("Plugin installed"));
                         });
                 }

@@ -136,7 +136,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductVersions
         private void SetButtonVisibility()
         {
             // Installation state is read fresh on each refresh from the module's upgrade code.
-            Util.InstallationStatus.ProductVersion installedVersion = ((IInstallStatusService)new InstallStatusService()).GetInstalledProductVersion(LauncherModule.UpgradeCode);
+            Util.InstallationStatus.ProductVersion installedVersion = new InstallStatusService().GetInstalledProductVersion(LauncherModule.UpgradeCode);
 
             // Nothing installed: every release row offers install only.
             if (installedVersion?.Name == null)

@@ -124,7 +124,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                 GetLicenses(launcherService);
                 if (!_cancelled)
                 {
-                    // Only Msi and Exe are handled here; any other value leaves _rollOutKitService
+                    // Only msi and zip are handled here; any other value leaves _rollOutKitService
                     // null.
                     switch (selectedProductDownloadFileType)
                     {
@@ -186,7 +186,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
 
                     Task downloadTask = null;
                     // A product uses the download type chosen in the wizard, while a plugin is
-                    // always downloaded as Exe.
+                    // always downloaded as zip.
                     if (item.RollOutKitItem.Product is License.Api.Data.Product)
                     {
                         downloadTask = item.DownloadItem(selectedProductDownloadFileType);

@@ -377,7 +377,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
             {
                 var registryOperationSuccess = false;
 
-		await Task.Run(() =>
+                await Task.Run(() =>
                 {
                     var currentAssembly = Assembly.GetEntryAssembly();
                     if (currentAssembly != null)

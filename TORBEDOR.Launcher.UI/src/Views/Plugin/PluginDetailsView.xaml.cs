@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace TORBEDOR.Launcher.UI.Views.Plugin {
     public partial class PluginDetailsView : UserControl {
         /// <summary>
-        /// The four TextBlocks bind by name to view model properties; keep the names in step.
+        /// The TextBlocks bind by name to view model properties; keep the names in step.
         /// </summary>
         public PluginDetailsView() {
             InitializeComponent();
