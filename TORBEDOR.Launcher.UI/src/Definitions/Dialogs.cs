@@ -55,8 +55,7 @@ namespace TORBEDOR.Launcher.UI.Definitions
             public const string SaveYourWork = "Please save your work and close the\n{0} and click Continue.";
 
             /// <summary>
-            /// {0} is the install path and {1} a second value for the same message; both are filled
-            /// with string.Format.
+            /// {0} is a line break and {1} the install path; both are filled with string.Format.
             /// </summary>
             public const string AdminRightsNeededForInstall =
                 "For this install path:\n{0} \n'{1}' you need admin rights!\n\nDo you want restart the Meldanix RPA Launcher\nwith admin rights?";

@@ -82,9 +82,9 @@ namespace TORBEDOR.Launcher.UI.ViewModels
 
             // The update installer relaunches with this argument; the notice is shown once, on
             // that launch only.
-            if (Environment.GetCommandLineArgs().Contains("-UpdateInstalled"))
+            if (Environment.GetCommandLineArgs().Contains(StartUpArguments.UpdateInstalled))
             {
-                EventAggregator.PublishOnUIThreadAsync(new NotificationEvent("Update installed", "Your Meldanix RPA Launcher has now the latest version"));
+                EventAggregator.PublishOnUIThreadAsync(new NotificationEvent(Notifications.Titles.UpdateInstalledTitle, Notifications.Messages.UpdateInstalledMessage));
             }
         }
 
@@ -162,7 +162,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
 
             LauncherStatusChanged();
 
-            string message = connectionValid ? "Reconnected to the Internet" : "No Internet Connection";
+            string message = connectionValid ? SnackBar.ReconnectedToTheInternet : SnackBar.NoInternetConnection;
             // The first connectivity report only reflects the state at startup, so it flips the
             // flag without a snackbar; every later change shows a message for 3 seconds.
             if (_firstSnackBarAppearanceHidden)
@@ -222,7 +222,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                 }
                 else
                 {
-                    EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(launcherServiceException.Message + " Please retry your login request.", "Login Failed", "Continue"));
+                    EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(launcherServiceException.Message + " Please retry your login request.", "Login Failed", Definitions.Dialogs.Buttons.Continue));
                 }
             }
         }

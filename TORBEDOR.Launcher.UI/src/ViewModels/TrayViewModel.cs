@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.Base;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.Events;
 using TORBEDOR.Launcher.UI.ViewModels.Base;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
@@ -45,7 +46,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
         public TrayViewModel(IEventAggregator eventAggregator, IValidationService validationService, IDialogHandler dialogHandler, IWindowManager windowManager, ILauncherService launcherService, ILicenseService licenseService) : base(eventAggregator, validationService, dialogHandler, windowManager, null)
         {
             NotificationService.Show = new SettingsConfiguration().ShowNotifications;
-            ToolTipText = "Meldanix RPA Launcher";
+            ToolTipText = Labels.ApplicationName;
             EventAggregator.Subscribe(this);
             _windowIsVisible = false;
 
@@ -60,7 +61,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
 
             // When started with -autostart the launcher stays in the tray. Otherwise the window
             // opens straight away.
-            if (!Environment.GetCommandLineArgs().Contains("-autostart"))
+            if (!Environment.GetCommandLineArgs().Contains(StartUpArguments.AutoStart))
             {
                 ShowWindow(null);
             }
@@ -208,7 +209,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
         {
             UpdateAvailable = updateAvailableEvent.UpdateAvailable;
 
-            ToolTipText = updateAvailableEvent.UpdateAvailable ? "Meldanix RPA Launcher - " + "Update available".FirstLetterToCapital() : "Meldanix RPA Launcher - " + "No updates".FirstLetterToCapital();
+            ToolTipText = updateAvailableEvent.UpdateAvailable ? Labels.ApplicationName + " - " + Labels.UpdateAvailable.FirstLetterToCapital() : Labels.ApplicationName + " - " + Labels.NoUpdates.FirstLetterToCapital();
         }
     }
 }

@@ -89,7 +89,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                 Set(ref _emailAddress, value);
 
                 // The value is stored even when invalid; the flag only gates Login.
-                EMailIsValid = ValidateString(value, "EmailAddress");
+                EMailIsValid = ValidateString(value, Validations.PropertyKeys.EmailAddress);
             }
         }
 
@@ -100,7 +100,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             {
                 Set(ref _password, value);
 
-                PasswordIsValid = ValidateString(value, "Password");
+                PasswordIsValid = ValidateString(value, Validations.PropertyKeys.Password);
             }
         }
 
@@ -153,7 +153,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             else
             {
                 // Shown instead of trying to sign in when either field failed validation.
-                PublishOnCurrentThread(new PopupMessageEvent("Please enter your email and password.", "", "OK"));
+                PublishOnCurrentThread(new PopupMessageEvent(Definitions.Dialogs.Messages.EnterCredentials, "", "OK"));
             }
         }
 
@@ -203,7 +203,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             ICollection<string> validationErrors;
             // Any key containing "EmailAddress" is validated as an email; every other key as a
             // password.
-            bool result = propertyKey.Contains("EmailAddress")
+            bool result = propertyKey.Contains(Validations.PropertyKeys.EmailAddress)
                 ? ValidationService.ValidateEmailAddress(stringToValidate, out validationErrors)
                 : ValidationService.ValidatePassword(stringToValidate, out validationErrors);
             IfInvalidAddToValidationErrors(result, propertyKey, validationErrors);
@@ -271,8 +271,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                 }
 
                 PublishOnUIThread(new NotificationEvent(
-                    "Update service",
-                    "Meldanix RPA Launcher auto-update started"));
+                    Notifications.Titles.UpdateService,
+                    Notifications.Messages.AutoUpdateStarted));
                 var launcherDialogs = new LauncherDialogs();
                 launcherDialogs.ShowUpdaterDialog(new UpdaterDialogViewModel(
                     LauncherServiceLocator,

@@ -16,6 +16,7 @@ using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Provider;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.UI.Base;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.Delegates;
 using TORBEDOR.Launcher.UI.Enums;
 using TORBEDOR.Launcher.UI.Events;
@@ -93,13 +94,13 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             {
                 new OperationCommand(
                     OperationStatusEnum.Install.ToString(),
-                    new RelayCommand(ProductInstall), "Install".ToUpper()),
+                    new RelayCommand(ProductInstall), Labels.Install.ToUpper()),
                 new OperationCommand(
                     OperationStatusEnum.Open.ToString(),
-                    new RelayCommand(ProductOpen), "Open".ToUpper()),
+                    new RelayCommand(ProductOpen), Labels.Open.ToUpper()),
                 new OperationCommand(
                     OperationStatusEnum.Update.ToString(),
-                    new RelayCommand(ProductUpdate), "Update".ToUpper()),
+                    new RelayCommand(ProductUpdate), Labels.Update.ToUpper()),
             };
         }
 
@@ -298,10 +299,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                 // The cast to bool assumes the dialog always returns a bool, because a null result
                 // would throw here.
                 uninstallResult = (bool)await DialogHandler.ShowDialogWithResult(
-                    $"Are you sure to Uninstall the Product\n{InstallationStatus.Product.Name}?", "YES", "NO", "");
+                    string.Format(Definitions.Dialogs.Messages.DoYouWantToUninstall, InstallationStatus.Product.Name), "YES", "NO", "");
 
                 LogExtension.ExtendedLogging(
-                    "Uninstall dialog: Are you sure to Uninstall the Product\n{0}?");
+                    "Uninstall dialog: " + Definitions.Dialogs.Messages.DoYouWantToUninstall);
             }
 
             if (!uninstallResult)
@@ -327,8 +328,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                 LogExtension.ExtendedLogging("Product is running and can't uninstall");
 
                 if (!(bool)await DialogHandler.ShowDialogWithResult(
-                    $"Please save your work and close the\n{InstallationStatus.Product.Name} and click Continue.",
-                    "Continue", "Cancel", ""))
+                    string.Format(Definitions.Dialogs.Messages.SaveYourWork, InstallationStatus.Product.Name),
+                    Definitions.Dialogs.Buttons.Continue, Definitions.Dialogs.Buttons.Cancel, ""))
                 {
                     return;
                 }
@@ -372,7 +373,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
 
         public void ShowUpToDateLabel(int secondsBeforeVanish)
         {
-            OperationLabelText = "up to date";
+            OperationLabelText = Labels.UpToDate;
             // The current status is kept so that HideUpToDateLabel can bring back the previous
             // button after the delay. Example: Open becomes Wait (showing the label) and returns to Open after
             // secondsBeforeVanish seconds.
@@ -507,10 +508,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                     {
                         LogExtension.ExtendedLogging("Download failed!");
                         EventAggregator.PublishOnUIThreadAsync(new NotificationEvent(
-                            "Error occured",
-                            $"{InstallationStatus.Product.Name} installation failed.",
+                            Notifications.Titles.ErrorOccurred,
+                            string.Format(Notifications.Messages.InstallationFailed, InstallationStatus.Product.Name),
                             NotifyIconEnum.Error, true));
-                        ExceptionRaised.Invoke("Download Error - ", true);
+                        ExceptionRaised.Invoke(Labels.DownloadErrorItemLabel, true);
                         FinishOperation(true);
                         return;
                     }
@@ -663,7 +664,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
         {
             // After the label is hidden, its text goes back to "Wait" and not to the text it had
             // before.
-            OperationLabelText = "Wait";
+            OperationLabelText = Labels.Wait;
             CommandStatus = oldStatus;
         }
 
@@ -696,10 +697,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
         private async Task ShowMissingEnvironmentDialog()
         {
             var result = await DialogHandler.ShowDialogWithMultipleResults(
-                $"Your Environment is missing. Do you want to maintain one?", "Yes".ToUpper(),
-                "No".ToUpper(), "Cancel".ToUpper(), "");
+                Definitions.Dialogs.Messages.MissingEnvironment, Definitions.Dialogs.Buttons.Yes.ToUpper(),
+                Definitions.Dialogs.Buttons.No.ToUpper(), Definitions.Dialogs.Buttons.Cancel.ToUpper(), "");
             LogExtension.ExtendedLogging(
-                $"Show environment missing dialog: Your Environment is missing. Do you want to maintain one?");
+                "Show environment missing dialog: " + Definitions.Dialogs.Messages.MissingEnvironment);
 
             // Cancel and any other result fall through with no action, so the install stays
             // stopped.
@@ -716,7 +717,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                             VisibilityEditEnvironment = false,
                             VisibilitySaveEnvironment = true,
                             VisibilityDeleteEnvironment = false,
-                            ViewName = "ENVIRONMENT",
+                            ViewName = ViewTitles.Environment,
                             NavigationEnabled = true
                         };
                     EventAggregator.PublishOnUIThreadAsync(new PageEvent(environmentDetailsControlViewModel,
@@ -756,17 +757,13 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                 // shows the same generic message.
                 var dialogText = installProduct
                     ? LauncherModule.AdministratorRightsRequired
-                        ? $"To Install Login Service\nyou need admin rights!\n\n" +
-                          $"Do you want restart the Meldanix RPA Launcher\nwith admin rights?"
-                        : $"For this install path:\n{Environment.NewLine} \n" +
-                          $"'{installationPath}' you need admin rights!\n\n" +
-                          $"Do you want restart the Meldanix RPA Launcher\nwith admin rights?"
-                    : "If you want to uninstall this product,\nyou need administrator rights.\n\n" +
-                      "Do you want restart the Meldanix RPA Launcher\nwith admin rights?";
+                        ? Definitions.Dialogs.Messages.AdminRightsNeededForLoginServiceInstallation
+                        : string.Format(Definitions.Dialogs.Messages.AdminRightsNeededForInstall, Environment.NewLine, installationPath)
+                    : Definitions.Dialogs.Messages.AdminRightsNeededForUninstall;
 
                 LogExtension.ExtendedLogging($"Admin rights required: {dialogText}");
 
-                if (!(bool)await DialogHandler.ShowDialogWithResult(dialogText, "Yes", "No", ""))
+                if (!(bool)await DialogHandler.ShowDialogWithResult(dialogText, Definitions.Dialogs.Buttons.Yes, Definitions.Dialogs.Buttons.No, ""))
                 {
                     // Declining returns true so the caller stops the operation and does not
                     // continue without rights.
@@ -869,10 +866,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             else
             {
                 EventAggregator.PublishOnUIThreadAsync(new NotificationEvent(
-                    "Error occured",
-                    $"{InstallationStatus.Product.Name} installation failed.",
+                    Notifications.Titles.ErrorOccurred,
+                    string.Format(Notifications.Messages.InstallationFailed, InstallationStatus.Product.Name),
                     NotifyIconEnum.Error, true));
-                ExceptionRaised.Invoke("Download Error - ", true);
+                ExceptionRaised.Invoke(Labels.DownloadErrorItemLabel, true);
             }
         }
         #endregion Private Methods

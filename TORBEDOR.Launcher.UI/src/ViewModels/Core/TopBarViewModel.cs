@@ -10,6 +10,7 @@ using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.UI.Base;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.Events;
 using TORBEDOR.Launcher.UI.Utils.Enums;
 using TORBEDOR.Launcher.UI.ViewModels.ProductList;
@@ -230,7 +231,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
 
             // Going back from these views always lands on the product list, built anew when none
             // is set.
-            if (navigationEvent.PreviousView.ViewName.Equals("ENVIRONMENT")
+            if (navigationEvent.PreviousView.ViewName.Equals(ViewTitles.Environment)
                 || navigationEvent.PreviousView.ViewName.Equals("ProductInteractionViewModel"))
             {
                 _previousView = ProductList ?? new ProductListViewModel(LauncherServiceLocator);

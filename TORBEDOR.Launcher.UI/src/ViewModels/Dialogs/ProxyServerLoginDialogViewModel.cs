@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Wpf.Common.UI.Commands;
 using TORBEDOR.Wpf.Common.UI.Security;
@@ -73,7 +74,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Dialogs
                 validationErrors.Add("User is required.");
             }
 
-            IfInvalidAddToValidationErrors(validationErrors.Count == 0, "User", validationErrors);
+            IfInvalidAddToValidationErrors(validationErrors.Count == 0, Validations.PropertyKeys.User, validationErrors);
             return validationErrors.Count == 0;
         }
 
@@ -86,7 +87,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Dialogs
                 validationErrors.Add("Password is required.");
             }
 
-            IfInvalidAddToValidationErrors(validationErrors.Count == 0, "Password", validationErrors);
+            IfInvalidAddToValidationErrors(validationErrors.Count == 0, Validations.PropertyKeys.Password, validationErrors);
             return validationErrors.Count == 0;
         }
 

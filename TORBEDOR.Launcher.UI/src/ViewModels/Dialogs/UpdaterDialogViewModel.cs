@@ -36,7 +36,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Dialogs
 
         public ICommand LauncherDownloadLinkCommand { get; set; }
 
-        public string Title { get { return "Starting update"; } }
+        public string Title { get { return Definitions.Dialogs.Titles.Updater; } }
 
         public byte ProgressValue
         {
@@ -44,7 +44,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Dialogs
             set => Set(ref _progressValue, value);
         }
 
-        public string ErrorMessage { get { return "Failed to auto update.\nPlease download current version from:"; } }
+        public string ErrorMessage { get { return Definitions.Dialogs.Messages.LauncherDownloadFailed; } }
 
         public bool IsErrorVisible
         {

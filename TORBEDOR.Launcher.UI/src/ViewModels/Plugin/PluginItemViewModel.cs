@@ -17,6 +17,7 @@ using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.UI.Base;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.Delegates;
 using TORBEDOR.Launcher.UI.Enums;
 using TORBEDOR.Launcher.UI.Events;
@@ -280,8 +281,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             {
                 LogExtension.ExtendedLogging("Parent product is running: " + _parent.Name);
                 if (!(bool)await DialogHandler.ShowDialogWithResult(
-                        $"Please save your work and close the\n{_parent.Name} and click Continue.", "Continue",
-                        "Cancel"))
+                        string.Format(Definitions.Dialogs.Messages.SaveYourWork, _parent.Name), Definitions.Dialogs.Buttons.Continue,
+                        Definitions.Dialogs.Buttons.Cancel))
                 {
                     return;
                 }
@@ -447,8 +448,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                             LogExtension.ExtendedLogging("Finished plugin installation");
                             FinishOperation(true);
                             EventAggregator.PublishOnUIThreadAsync(isUpdate
-                                ? new SnackbarEvent("Plugin updated")
-                                : new SnackbarEvent("Plugin installed"));
+                                ? new SnackbarEvent(SnackBar.PluginUpdated)
+                                : new SnackbarEvent(SnackBar.PluginInstalled));
                         });
                 }
                 catch (Exception)
@@ -476,8 +477,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
         /// </summary>
         private void ShowInstallationFailed()
         {
-            EventAggregator.PublishOnUIThreadAsync(new NotificationEvent("Error occured",
-                $"{PluginTitle} installation failed.",
+            EventAggregator.PublishOnUIThreadAsync(new NotificationEvent(Notifications.Titles.ErrorOccurred,
+                string.Format(Notifications.Messages.InstallationFailed, PluginTitle),
                 NotifyIconEnum.Error));
             FinishOperation(true);
         }
@@ -506,8 +507,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             {
                 LogExtension.ExtendedLogging("Parent product is running: " + _parent.Name);
                 if (!(bool)await DialogHandler.ShowDialogWithResult(
-                    $"Please save your work and close the\n{_parent.Name} and click Continue.", "Continue",
-                    "Cancel"))
+                    string.Format(Definitions.Dialogs.Messages.SaveYourWork, _parent.Name), Definitions.Dialogs.Buttons.Continue,
+                    Definitions.Dialogs.Buttons.Cancel))
                 {
                     return;
                 }
@@ -541,7 +542,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             _pluginService.UpdatePluginConfig(false, _parent);
             ContextItemProductEnabledVisibility = true;
             ContextItemProductDisabledVisibility = false;
-            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Plugin disabled"));
+            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.PluginDisabled));
         }
 
         private void EnablePlugin(object parameter)
@@ -550,7 +551,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             _pluginService.UpdatePluginConfig(true, _parent);
             ContextItemProductEnabledVisibility = false;
             ContextItemProductDisabledVisibility = true;
-            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Plugin enabled"));
+            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.PluginEnabled));
         }
 
         private async void UninstallComponent()
@@ -587,7 +588,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             }
 
             LogExtension.ExtendedLogging("installation folder not found");
-            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Installation Folder couldn't be found."));
+            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.InstallationFolderNotFound));
         }
 
         /// <summary>

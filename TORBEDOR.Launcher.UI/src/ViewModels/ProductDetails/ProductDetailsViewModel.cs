@@ -11,6 +11,7 @@ using TORBEDOR.Launcher.Contract.Interfaces;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.UI.Base;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.Delegates;
 using TORBEDOR.Launcher.UI.Events;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
@@ -89,7 +90,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
             RefreshPluginList();
         }
 
-        public override string ViewName => "DETAILS";
+        public override string ViewName => ViewTitles.ProductDetailsView;
         public override bool NavigationEnabled => true;
         public ICommand OpenCommand { get; set; }
         public ICommand InstallCommand { get; set; }
@@ -233,7 +234,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
             }
             else
             {
-                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Installation Folder couldn't be found."));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.InstallationFolderNotFound));
             }
         }
 
@@ -272,10 +273,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
 
         public async Task OpenMoreInfoDialog()
         {
-            var result = await DialogHandler.ShowDialogWithResult("Could not reach Meldanix servers.\n\n" +
-                                                                  "Please check your internet\n" +
-                                                                  "connectivity settings and retry.",
-                "Ok".ToUpper(), "Dismiss".ToUpper(), "Download failed");
+            var result = await DialogHandler.ShowDialogWithResult(Definitions.Dialogs.Messages.CouldNotReachAmServer,
+                Definitions.Dialogs.Buttons.Ok.ToUpper(), Definitions.Dialogs.Buttons.Dismiss.ToUpper(), Definitions.Dialogs.Titles.DownloadFailed);
 
             // The result is cast to bool without a check. Choosing the second (dismiss) answer
             // clears the error state and hides the error button.
@@ -339,7 +338,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
             }
             else
             {
-                NoPluginsFoundText = $"{InstallationStatus?.Product?.Name} is not installed.\n Please install this product to see available plugins.";
+                NoPluginsFoundText = string.Format(Definitions.Dialogs.Messages.ProductNotInstalled, InstallationStatus?.Product?.Name);
                 PluginsFound = false;
             }
 
@@ -458,7 +457,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
 
                     if (!PluginsFound)
                     {
-                        NoPluginsFoundText = $"We could not find any {ProductTitle} plugins.";
+                        NoPluginsFoundText = string.Format(Definitions.Dialogs.Messages.CouldNotFindAnyPlugins, ProductTitle);
                     }
                     // A successful fetch clears the server-unavailable status from the status bar.
                     // A RepoServiceException sets it again.
@@ -469,7 +468,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductDetails
                 {
                     LauncherStatusService.Instance.AddStatus(Definitions.LauncherStatusDefinitions.UpdateServerNotAvailable);
                     EventAggregator.PublishOnUIThreadAsync(new StatusBarEvent());
-                    NoPluginsFoundText = "Configuration server unavailable.\n To manage your activity installations in the launcher,\n visit our guide on zendesk and search for Firewall Whitelisting.";
+                    NoPluginsFoundText = Definitions.Dialogs.Messages.RepoIsUnavailable;
                     PluginsFound = false;
                 }
             }

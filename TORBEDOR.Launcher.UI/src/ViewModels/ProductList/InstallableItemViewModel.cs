@@ -9,6 +9,7 @@ using TORBEDOR.Launcher.Contract.Data;
 using TORBEDOR.Launcher.Contract.Interfaces;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.Base;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.Delegates;
 using TORBEDOR.Launcher.UI.Events;
 using TORBEDOR.Launcher.UI.ViewModels.Base;
@@ -54,7 +55,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
 
             IsEnabled = true;
             IsProcessing = false;
-            ToolTipText = installationStatus.Product.Name + " click to see details";
+            ToolTipText = installationStatus.Product.Name + " " + ToolTips.SeeDetailsToolTip;
 
             OpenProductCommand = new RelayCommand(OpenProduct);
             InstallProductCommand = new RelayCommand(InstallProduct);
@@ -139,7 +140,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
 
         public async Task OpenMoreInfoDialog()
         {
-            var moreInfoDialog = (bool)await DialogHandler.ShowDialogWithResult("Could not reach Meldanix servers.\n\nPlease check your internet\nconnectivity settings and retry.", "Ok".ToUpper(), "Dismiss".ToUpper(), "Download failed");
+            var moreInfoDialog = (bool)await DialogHandler.ShowDialogWithResult(Definitions.Dialogs.Messages.CouldNotReachAmServer, Definitions.Dialogs.Buttons.Ok.ToUpper(), Definitions.Dialogs.Buttons.Dismiss.ToUpper(), Definitions.Dialogs.Titles.DownloadFailed);
             // A true result (OK) leaves the error shown; only Dismiss clears it and restores the
             // product description.
             if (moreInfoDialog)
@@ -263,7 +264,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             }
             else
             {
-                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Installation Folder couldn't be found.", 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.InstallationFolderNotFound, 3));
             }
         }
 

@@ -70,7 +70,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
 
         #region Properties
 
-        public override string ViewName => " MY APPS & TOOLS";
+        public override string ViewName => ViewTitles.ProductListView;
 
         public override bool NavigationEnabled => false;
 
@@ -107,7 +107,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
 
             // The busy panel follows the launcher's own update state, so it stays visible while
             // the launcher is installing itself.
-            ChangeViewState(UpdateService.IsUpdating, UpdateService.IsUpdating ? "Updating Launcher..." : string.Empty);
+            ChangeViewState(UpdateService.IsUpdating, UpdateService.IsUpdating ? Status.BusyUpdatingLauncher : string.Empty);
         }
 
         public string BusyIndicatorText
@@ -177,7 +177,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                         }
                         else
                         {
-                            EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(e.Message + " Please try again later", "Connection failed", "Continue"));
+                            EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(e.Message + Definitions.Dialogs.Messages.ConnectionFailed, Definitions.Dialogs.Titles.ConnectionFailed, Definitions.Dialogs.Buttons.Continue));
                         }
                     }
                 }).ContinueWith(t =>
@@ -186,14 +186,14 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                     RefreshData();
                     // The settings view treats any SnackbarEvent as the end of a busy phase, so
                     // this message also clears its indicator.
-                    EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Update Check completed", "Ok".ToUpper(), () => { }, 3));
+                    EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.UpdateCheckComplete, Definitions.Dialogs.Buttons.Ok.ToUpper(), () => { }, 3));
                     ChangeViewState(false);
                 });
             }
             catch (LauncherServiceException e)
             {
                 LogHelper.LogError(e.Message);
-                EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(e.Message + " Please try again later", "Connection failed", "Continue"));
+                EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(e.Message + Definitions.Dialogs.Messages.ConnectionFailed, Definitions.Dialogs.Titles.ConnectionFailed, Definitions.Dialogs.Buttons.Continue));
             }
         }
 
@@ -246,8 +246,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
 
             var result =
                 await dialogHandler.ShowDialogWithResult(
-                    $"A new update for the RPA Launcher is available: Version {settingsConfiguration.LatestVersion}.", "Install",
-                    "Not now", "Update available");
+                    string.Format(Definitions.Dialogs.Messages.UpdateAvailable, settingsConfiguration.LatestVersion), Definitions.Dialogs.Buttons.Install,
+                    Definitions.Dialogs.Buttons.NotNow, Definitions.Dialogs.Titles.UpdateAvailable);
 
             // This flag is set whichever button was chosen, once the dialog has returned.
             SessionManager.UpdateDialogShown = true;
@@ -256,7 +256,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             // boolean.
             if (!(bool)result)
             {
-                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Update skipped for now", "Ok".ToUpper(), () => { }, 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.UpdateSkippedForNow, Definitions.Dialogs.Buttons.Ok.ToUpper(), () => { }, 3));
 
                 ChangeViewState(false);
                 return;
@@ -303,7 +303,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                 return;
             }
 
-            ChangeViewState(true, "Checking for Updates...");
+            ChangeViewState(true, Status.BusyUpdatingProducts);
             // The one-second delay gives the busy panel time to render before the check starts.
             TimeHelper.ExecuteWithDelay(CheckUpdateAvailable, TimeSpan.FromSeconds(1));
         }
@@ -341,7 +341,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             // Called back by each item as well, so the header text and UpdateAvailableEvent always
             // reflect the whole list.
             _updateIsRequired = ProductItemViewModels.Any(x => x.UpdateAvailable);
-            UpdateAvailable = _updateIsRequired ? "Update available".ToUpper() : "No updates".ToUpper();
+            UpdateAvailable = _updateIsRequired ? Labels.UpdateAvailable.ToUpper() : Labels.NoUpdates.ToUpper();
             EventAggregator.PublishOnUIThreadAsync(new UpdateAvailableEvent(_updateIsRequired));
         }
 

@@ -67,7 +67,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductVersions
         {
             get
             {
-                return "Looking for changes?";
+                return Definitions.Dialogs.Messages.LookingForChanges;
             }
         }
 
@@ -75,7 +75,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductVersions
         {
             get
             {
-                return "View change log";
+                return Definitions.Dialogs.Buttons.ViewChangeLog;
             }
         }
         public ICommand LookingForChangesCommand { get; set; }
@@ -84,7 +84,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductVersions
         {
             get
             {
-                return "Looking for older releases?";
+                return Definitions.Dialogs.Messages.OlderReleases;
             }
         }
 
@@ -92,7 +92,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductVersions
         {
             get
             {
-                return "Customer portal";
+                return Definitions.Dialogs.Buttons.OlderReleases;
             }
         }
         public ICommand OlderReleasesCommand { get; set; }

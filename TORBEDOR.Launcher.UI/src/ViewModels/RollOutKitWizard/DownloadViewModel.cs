@@ -11,6 +11,7 @@ using TORBEDOR.Launcher.Logic.Exceptions;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Services;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.Util;
 using TORBEDOR.Wpf.Common.UI.Commands;
@@ -40,16 +41,16 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             var userProfileFolder = System.Environment.GetEnvironmentVariable("USERPROFILE");
             DownloadFolder = Path.Combine(userProfileFolder, "Downloads", "RollOutKit");
             _cancelled = false;
-            FinishButtonContent = "FINISH";
-            StepInstructions = "The Rollout-Kit is ready for you. Press finish to complete the wizard.";
-            FinishHeader = "WE ARE READY";
+            FinishButtonContent = RollOutKit.Content.Finish;
+            StepInstructions = RollOutKit.Instructions.Finish;
+            FinishHeader = RollOutKit.Header.Finish;
         }
 
         public ICommand CancelDownloadCommand { get; set; }
 
         public ICommand FinishCommand { get; set; }
 
-        public string Header => "Download";
+        public string Header => RollOutKit.Header.Download;
 
         public string DownloadFolder { get; set; }
 
@@ -213,8 +214,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                                     if (exception.Message.Contains("407") || exception.Message.Contains("ProxyAuthenticationRequired"))
                                     {
                                         _proxyAuthenticationFailed = true;
-                                        StepInstructions = "Sorry, we could not download your products due to your proxy settings. Restart the application and enter your proxy settings " +
-                                            " during the login.";
+                                        StepInstructions = RollOutKit.Instructions.ProxyAuthenticationRequired;
                                     }
 
                                 }
@@ -258,11 +258,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             DownloadGridVisibility = !showFinishGrid;
             if (!DownloadSuccess)
             {
-                FinishButtonContent = "CLOSE";
-                FinishHeader = "DOWNLOAD FAILED";
+                FinishButtonContent = RollOutKit.Content.Close;
+                FinishHeader = RollOutKit.Header.DownloadFailed;
                 if (!_proxyAuthenticationFailed)
                 {
-                    StepInstructions = "The Rollout-Kit download failed, press close and retry the download.";
+                    StepInstructions = RollOutKit.Instructions.Failed;
                 }
             }
             LogExtension.ExtendedLogging("Download finished");

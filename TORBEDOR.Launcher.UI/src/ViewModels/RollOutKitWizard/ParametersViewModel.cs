@@ -6,6 +6,7 @@ using TORBEDOR.Launcher.Contract.Enums;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 
 namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
@@ -40,9 +41,9 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             InstallationFolderVisibility = true;
         }
 
-        public string StepInstructions => "For which environment should we create your Rollout-Kit? Please also define the default installation folder for your products. \v";
+        public string StepInstructions => RollOutKit.Instructions.Parameters;
 
-        public string Header => "Parameters";
+        public string Header => RollOutKit.Header.Parameters;
 
         public IEnumerable<ProductDownloadFileTypeEnum> ProductDownloadFileTypes => Enum.GetValues(typeof(ProductDownloadFileTypeEnum)).Cast<ProductDownloadFileTypeEnum>();
 

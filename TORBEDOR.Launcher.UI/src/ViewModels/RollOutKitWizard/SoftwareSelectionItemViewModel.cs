@@ -5,6 +5,7 @@ using TORBEDOR.Launcher.Contract.Interfaces;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.ViewModels.Base;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.License.Api.Data;
 using TORBEDOR.Logging;
 
@@ -94,11 +95,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         /// </summary>
         public System.Version GetSelectedVersion()
         {
-            if (_selectedReleaseVersion == null || _selectedReleaseVersion.Equals("Latest Version"))
+            if (_selectedReleaseVersion == null || _selectedReleaseVersion.Equals(Labels.LatestVersion))
             {
                 if (ReleaseVersions.Count > 1)
                 {
-                    var indexOfLatestVersion = ReleaseVersions.IndexOf("Latest Version");
+                    var indexOfLatestVersion = ReleaseVersions.IndexOf(Labels.LatestVersion);
                     return System.Version.Parse(ReleaseVersions[indexOfLatestVersion + 1]);
                 }
 
@@ -111,7 +112,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         {
             var releaseVersions = new ObservableCollection<string>()
             {
-                "Latest Version"
+                Labels.LatestVersion
             };
 
             var releases = installationStatus.Product.Releases.OrderByDescending(x => x.Version);

@@ -1,6 +1,7 @@
 using TORBEDOR.Launcher.Logic.Base.Data;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Wpf.Common.UI.Commands;
 using Caliburn.Micro;
 using System.Collections.Generic;
@@ -49,7 +50,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         {
             get
             {
-                return "Version Selection";
+                return RollOutKit.Header.SoftwareSelection;
             }
         }
 
@@ -57,7 +58,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         {
             get
             {
-                return "Select the products to include in your Rollout-Kit. Its also possible to include older product versions. \u000B";
+                return RollOutKit.Instructions.SoftwareSelection;
             }
         }
 
@@ -67,7 +68,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         {
             get
             {
-                return "You must select at least one product";
+                return RollOutKit.ErrorMessage.NoProductSelected;
             }
         }
         public List<RollOutKitItem> CheckedItems { get; set; }

@@ -2,6 +2,7 @@ using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.Definitions;
 using Caliburn.Micro;
 using Microsoft.Win32;
 using System.ComponentModel.Composition;
@@ -29,7 +30,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
 
         public override bool TopBarIsVisible => true;
 
-        public override string ViewName => "PROXY SETTINGS";
+        public override string ViewName => ViewTitles.ProxySettingsView;
 
         public bool IsAutoDetect
         {

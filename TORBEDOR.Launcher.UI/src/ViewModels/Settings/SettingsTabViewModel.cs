@@ -1,6 +1,7 @@
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.Utils.Enums;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.ViewModels.Settings.Environments;
 using TORBEDOR.Launcher.UI.Views.Settings;
 using TORBEDOR.Launcher.UI.Views.Settings.Environments;
@@ -37,7 +38,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
             OpenTab(openTab);
         }
 
-        public override string ViewName => "SETTINGS";
+        public override string ViewName => ViewTitles.SettingsView;
         public override bool NavigationEnabled => true;
         public override void RefreshData()
         {

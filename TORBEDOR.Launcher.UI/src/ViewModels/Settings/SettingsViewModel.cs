@@ -3,6 +3,7 @@ using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.UI.Base;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.Events;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.UI.ViewModels.Dialogs;
@@ -244,7 +245,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
             switch (message)
             {
                 case ProductRefreshEvent _:
-                    ChangeViewState(true, "Checking for Updates...");
+                    ChangeViewState(true, Status.BusyUpdatingProducts);
                     break;
                 case SnackbarEvent _:
                     ChangeViewState(false);
@@ -255,7 +256,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
 
         #endregion
 
-        public override string ViewName => "SETTINGS";
+        public override string ViewName => ViewTitles.SettingsView;
 
         public override bool NavigationEnabled => true;
 
@@ -278,7 +279,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
             {
                 _launchAtLoginIsActive = RegistryHelper.RegistryEntryExists(Registry.CurrentUser,
                     "Software\\Microsoft\\Windows\\CurrentVersion\\Run\\", currentAssembly.GetName().Name);
-                LogExtension.ExtendedLogging($"Launch at login: {_launchAtLoginIsActive}");
+                LogExtension.ExtendedLogging(string.Format(Logs.Info.LaunchAtLogin, _launchAtLoginIsActive));
             }
 
             UpdateAvailableBusyVisibility = UpdateService.IsUpdating;
@@ -297,8 +298,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
             var dialogHandler = new LauncherDialogs();
             var result =
                 await dialogHandler.ShowDialogWithResult(
-                    $"A new update for the RPA Launcher is available: Version {_settingsConfiguration.LatestVersion}.", "Install",
-                    "Not now", "Update available");
+                    string.Format(Definitions.Dialogs.Messages.UpdateAvailable, _settingsConfiguration.LatestVersion), Definitions.Dialogs.Buttons.Install,
+                    Definitions.Dialogs.Buttons.NotNow, Definitions.Dialogs.Titles.UpdateAvailable);
 
             if (!(bool)result)
             {
@@ -385,28 +386,28 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings
                         string registryKeyName = currentAssembly.GetName().Name;
                         // Quoting the path keeps locations with spaces intact. The -autostart
                         // argument lets a start at login be told apart from a manual start.
-                        string path = $"\"{currentAssembly.Location}\" -autostart";
+                        string path = $"\"{currentAssembly.Location}\" {StartUpArguments.AutoStart}";
 
                         const string appStartupPath = "Software\\Microsoft\\Windows\\CurrentVersion\\Run\\";
 
                         registryOperationSuccess = toAutoStart
                             ? RegistryHelper.WriteToRegistry(Registry.CurrentUser, appStartupPath, registryKeyName, path)
                             : RegistryHelper.RemoveFromRegistry(Registry.CurrentUser, appStartupPath, registryKeyName);
-                        LogExtension.ExtendedLogging($"Registry operation success: {registryOperationSuccess}");
+                        LogExtension.ExtendedLogging(string.Format(Logs.Info.RegistryOperationSuccess, registryOperationSuccess));
                     }
                 });
 
                 // This also fires when the entry assembly is null and nothing was attempted.
                 if (registryOperationSuccess == false)
                 {
-                    string message = toAutoStart ? "The application could not be added to startup" : "The application could not be removed from startup";
+                    string message = toAutoStart ? Definitions.Dialogs.Messages.StartupAddException : Definitions.Dialogs.Messages.StartupRemoveException;
 
                     EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(message, "", "OK"));
                 }
             }
             catch
             {
-                string message = toAutoStart ? "The application could not be added to startup" : "The application could not be removed from startup";
+                string message = toAutoStart ? Definitions.Dialogs.Messages.StartupAddException : Definitions.Dialogs.Messages.StartupRemoveException;
                 LogHelper.LogError(message);
                 EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(message, "", "OK"));
             }

@@ -2,6 +2,7 @@ using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Wpf.Common.UI.Configuration;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 using TORBEDOR.Wpf.Common.UI.Events;
@@ -98,7 +99,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
                 VisibilityEditEnvironment = false,
                 VisibilitySaveEnvironment = true,
                 VisibilityDeleteEnvironment = false,
-                ViewName = "ENVIRONMENT",
+                ViewName = ViewTitles.Environment,
                 NavigationEnabled = true
             };
 
@@ -127,7 +128,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
                 VisibilityEditEnvironment = true,
                 VisibilitySaveEnvironment = false,
                 VisibilityDeleteEnvironment = false,
-                ViewName = "ENVIRONMENT",
+                ViewName = ViewTitles.Environment,
                 NavigationEnabled = true
             };
 
@@ -154,7 +155,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
         {
             LogExtension.ExtendedLogging($"Delete environment {environmentData.Name}");
             // The cast throws if the dialog returns null.
-            var dialogResult = await DialogHandler.ShowDialogWithResult("Are you sure you want to\ndelete the Environment?", "YES", "NO", "");
+            var dialogResult = await DialogHandler.ShowDialogWithResult(Definitions.Dialogs.Messages.DeleteEnvironment, "YES", "NO", "");
             if ((bool)dialogResult)
             {
                 var environmentConfiguration = new EnvironmentConfiguration();
@@ -184,7 +185,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
             if (!File.Exists(sourcePath))
             {
                 // Shown when no configuration has ever been saved; the answer is ignored.
-                await DialogHandler.ShowDialogWithResult("Could not find any\nEnvironment Configuration.", "YES", "NO", "");
+                await DialogHandler.ShowDialogWithResult(Definitions.Dialogs.Messages.EnvironmentNotFound, "YES", "NO", "");
                 return;
             }
 
