@@ -167,7 +167,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
             // flag without a snackbar; every later change shows a message for 3 seconds.
             if (_firstSnackBarAppearanceHidden)
             {
-                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(message, 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(message, SnackbarEvent.DefaultDurationSeconds));
             }
             else
             {
@@ -212,8 +212,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                 // Proxy authentication failures are recognised only by text in the exception
                 // message, either the HTTP status code 407 or the enum name. Any other wording
                 // falls through to the generic retry popup.
-                if (launcherServiceException.Message.Contains("407") ||
-                    launcherServiceException.Message.Contains("ProxyAuthenticationRequired"))
+                if (launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredId) ||
+                    launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredStatusCode))
                 {
                     var proxyServerLoginViewModel = new ProxyServerLoginDialogViewModel(_launcherServiceLocator);
                     var specialDialogs = new LauncherDialogs();

@@ -691,7 +691,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             // A null or empty setting falls back to the fixed default folder.
             return !string.IsNullOrEmpty(configuration.InstallationPath)
                 ? configuration.InstallationPath
-                : @"C:\Meldanix RPA";
+                : Logic.Definitions.Directories.DefaultPaths.Ensemble;
         }
 
         private async Task ShowMissingEnvironmentDialog()
@@ -851,8 +851,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
             LogHelper.LogError(launcherServiceException.Message);
             // Either an HTTP 407 code or the status name in the message counts as a proxy login
             // request. Any other service error is reported as a failed installation.
-            if (launcherServiceException.Message.Contains("407") ||
-                launcherServiceException.Message.Contains("ProxyAuthenticationRequired"))
+            if (launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredId) ||
+                launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredStatusCode))
             {
                 LogExtension.ExtendedLogging("Proxy authentication required");
 

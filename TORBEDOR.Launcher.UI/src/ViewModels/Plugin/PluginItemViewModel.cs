@@ -670,8 +670,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             LogHelper.LogError(launcherServiceException.Message);
             // The proxy login dialog is shown only for proxy authentication errors, recognised by
             // HTTP 407 or its name in the message; other service errors are just logged.
-            if (launcherServiceException.Message.Contains("407") ||
-                launcherServiceException.Message.Contains("ProxyAuthenticationRequired"))
+            if (launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredId) ||
+                launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredStatusCode))
             {
                 var proxyServerLoginDialogViewModel = new ProxyServerLoginDialogViewModel(LauncherServiceLocator);
                 var specialDialogs = new LauncherDialogs();

@@ -264,7 +264,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             }
             else
             {
-                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.InstallationFolderNotFound, 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.InstallationFolderNotFound, SnackbarEvent.DefaultDurationSeconds));
             }
         }
 

@@ -169,7 +169,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                         // A proxy-authentication failure is detected only by text in the exception
                         // message (the 407 code or its enum name). It opens the login dialog
                         // instead of the generic error popup.
-                        if (e.Message.Contains("407") || e.Message.Contains("ProxyAuthenticationRequired"))
+                        if (e.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredId) || e.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredStatusCode))
                         {
                             var proxyServerLoginDialogViewModel = new ProxyServerLoginDialogViewModel(LauncherServiceLocator);
                             var specialDialogs = new LauncherDialogs();
@@ -186,7 +186,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
                     RefreshData();
                     // The settings view treats any SnackbarEvent as the end of a busy phase, so
                     // this message also clears its indicator.
-                    EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.UpdateCheckComplete, Definitions.Dialogs.Buttons.Ok.ToUpper(), () => { }, 3));
+                    EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.UpdateCheckComplete, Definitions.Dialogs.Buttons.Ok.ToUpper(), () => { }, SnackbarEvent.DefaultDurationSeconds));
                     ChangeViewState(false);
                 });
             }
@@ -256,7 +256,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             // boolean.
             if (!(bool)result)
             {
-                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.UpdateSkippedForNow, Definitions.Dialogs.Buttons.Ok.ToUpper(), () => { }, 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.UpdateSkippedForNow, Definitions.Dialogs.Buttons.Ok.ToUpper(), () => { }, SnackbarEvent.DefaultDurationSeconds));
 
                 ChangeViewState(false);
                 return;

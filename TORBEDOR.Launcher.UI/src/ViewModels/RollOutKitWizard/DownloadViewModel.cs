@@ -211,7 +211,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                                     // Proxy authentication failures are recognised only by the 407
                                     // status code or the status name appearing in the message
                                     // text, and only these get a specific instruction.
-                                    if (exception.Message.Contains("407") || exception.Message.Contains("ProxyAuthenticationRequired"))
+                                    if (exception.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredId) || exception.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredStatusCode))
                                     {
                                         _proxyAuthenticationFailed = true;
                                         StepInstructions = RollOutKit.Instructions.ProxyAuthenticationRequired;

@@ -37,7 +37,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             var settingsConfiguration = new SettingsConfiguration();
             // An installation path from settings takes priority; otherwise this fixed default path
             // is used.
-            InstallationFolderPath = !string.IsNullOrEmpty(settingsConfiguration.InstallationPath) ? settingsConfiguration.InstallationPath : @"C:\Meldanix RPA";
+            InstallationFolderPath = !string.IsNullOrEmpty(settingsConfiguration.InstallationPath) ? settingsConfiguration.InstallationPath : Logic.Definitions.Directories.DefaultPaths.Ensemble;
             InstallationFolderVisibility = true;
         }
 
