@@ -131,8 +131,8 @@ namespace TORBEDOR.Launcher.UI.Base
             }
             else
             {
-                var releaseTemp = productObject.Releases.OrderByDescending(x => x.Version);
-                version = releaseTemp.FirstOrDefault()?.Version;
+                var orderedReleases = productObject.Releases.OrderByDescending(x => x.Version);
+                version = orderedReleases.FirstOrDefault()?.Version;
             }
 
             var latestReleases = productObject.Releases.Where(x => x.Version.Equals(version));
@@ -142,14 +142,14 @@ namespace TORBEDOR.Launcher.UI.Base
                 latestReleases = latestReleases.Where(x => x.Channel == ReleaseStateEnum.Production);
             }
 
-            var releases = latestReleases.FirstOrDefault();
-            if (releases == null)
+            var release = latestReleases.FirstOrDefault();
+            if (release == null)
             {
                 return 0;
             }
 
             // The name is lowercased, so the fileType passed in has to be lowercase to match.
-            return releases.DownloadUris.Count(y => y.Name.ToLower().Contains(fileType));
+            return release.DownloadUris.Count(y => y.Name.ToLower().Contains(fileType));
         }
     }
 }

@@ -62,7 +62,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
         {
             base.OnViewLoaded(view);
             // When an update starts, no data is loaded and no automatic sign-in happens.
-            if (StartUpdateIfAvailableAsync())
+            if (StartUpdateIfAvailable())
             {
                 return;
             }
@@ -244,7 +244,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
         /// Returns true only when an update was found and the updater dialog was shown; callers
         /// then skip the rest of loading.
         /// </summary>
-        private bool StartUpdateIfAvailableAsync()
+        private bool StartUpdateIfAvailable()
         {
             try
             {

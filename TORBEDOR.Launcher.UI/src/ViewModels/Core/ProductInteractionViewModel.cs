@@ -770,7 +770,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Core
                     return true;
                 }
 
-                LogExtension.ExtendedLogging($"Confirmed admin dialog and restart launcher");
+                LogExtension.ExtendedLogging("Confirmed admin dialog and restart launcher");
 
                 // This also returns true so the current process continues nothing after requesting
                 // the elevated restart.

@@ -48,7 +48,6 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
         public IEnumerable<ProductDownloadFileTypeEnum> ProductDownloadFileTypes => Enum.GetValues(typeof(ProductDownloadFileTypeEnum)).Cast<ProductDownloadFileTypeEnum>();
 
         public ProductDownloadFileTypeEnum SelectedProductDownloadFileType
-
         {
             get => _selectedProductDownloadFileType;
             set

@@ -166,7 +166,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
                     EnvironmentsHelper.DeleteEnvironment(environmentsData, environmentData);
                 environmentConfiguration.SaveEnvironmentsData(_environmentsData);
                 EnvironmentListControlViewModel.LoadEnvironments(_environmentsData);
-                LogExtension.ExtendedLogging($"Environment deleted");
+                LogExtension.ExtendedLogging("Environment deleted");
             }
         }
 
@@ -176,7 +176,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
         /// </summary>
         private async void ExportEnvironmentConfiguration()
         {
-            LogExtension.ExtendedLogging($"Export environments");
+            LogExtension.ExtendedLogging("Export environments");
             var sourcePath =
                 Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
@@ -210,7 +210,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
             {
                 System.Diagnostics.Process.Start(targetDir);
             }
-            LogExtension.ExtendedLogging($"Export environments finished");
+            LogExtension.ExtendedLogging("Export environments finished");
         }
     }
 }
