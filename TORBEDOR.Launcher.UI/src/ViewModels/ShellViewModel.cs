@@ -82,9 +82,9 @@ namespace TORBEDOR.Launcher.UI.ViewModels
 
             // The update installer relaunches with this argument; the notice is shown once, on
             // that launch only.
-            if (Environment.GetCommandLineArgs().Contains("-UpdateInstalled"))
+            if (Environment.GetCommandLineArgs().Contains(StartUpArguments.UpdateInstalled))
             {
-                EventAggregator.PublishOnUIThreadAsync(new NotificationEvent("Update installed", "Your Meldanix RPA Launcher has now the latest version"));
+                EventAggregator.PublishOnUIThreadAsync(new NotificationEvent(Notifications.Titles.UpdateInstalledTitle, Notifications.Messages.UpdateInstalledMessage));
             }
         }
 
@@ -162,12 +162,12 @@ namespace TORBEDOR.Launcher.UI.ViewModels
 
             LauncherStatusChanged();
 
-            string message = connectionValid ? "Reconnected to the Internet" : "No Internet Connection";
+            string message = connectionValid ? SnackBar.ReconnectedToTheInternet : SnackBar.NoInternetConnection;
             // The first connectivity report only reflects the state at startup, so it flips the
             // flag without a snackbar; every later change shows a message for 3 seconds.
             if (_firstSnackBarAppearanceHidden)
             {
-                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(message, 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(message, SnackbarEvent.DefaultDurationSeconds));
             }
             else
             {
@@ -212,8 +212,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                 // Proxy authentication failures are recognised only by text in the exception
                 // message, either the HTTP status code 407 or the enum name. Any other wording
                 // falls through to the generic retry popup.
-                if (launcherServiceException.Message.Contains("407") ||
-                    launcherServiceException.Message.Contains("ProxyAuthenticationRequired"))
+                if (launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredId) ||
+                    launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredStatusCode))
                 {
                     var proxyServerLoginViewModel = new ProxyServerLoginDialogViewModel(_launcherServiceLocator);
                     var specialDialogs = new LauncherDialogs();
@@ -222,7 +222,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels
                 }
                 else
                 {
-                    EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(launcherServiceException.Message + " Please retry your login request.", "Login Failed", "Continue"));
+                    EventAggregator.PublishOnUIThreadAsync(new PopupMessageEvent(launcherServiceException.Message + " Please retry your login request.", "Login Failed", Definitions.Dialogs.Buttons.Continue));
                 }
             }
         }

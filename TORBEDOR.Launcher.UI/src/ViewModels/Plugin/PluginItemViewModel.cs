@@ -17,6 +17,7 @@ using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Services;
 using TORBEDOR.Launcher.UI.Base;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.Delegates;
 using TORBEDOR.Launcher.UI.Enums;
 using TORBEDOR.Launcher.UI.Events;
@@ -280,8 +281,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             {
                 LogExtension.ExtendedLogging("Parent product is running: " + _parent.Name);
                 if (!(bool)await DialogHandler.ShowDialogWithResult(
-                        $"Please save your work and close the\n{_parent.Name} and click Continue.", "Continue",
-                        "Cancel"))
+                        string.Format(Definitions.Dialogs.Messages.SaveYourWork, _parent.Name), Definitions.Dialogs.Buttons.Continue,
+                        Definitions.Dialogs.Buttons.Cancel))
                 {
                     return;
                 }
@@ -447,8 +448,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                             LogExtension.ExtendedLogging("Finished plugin installation");
                             FinishOperation(true);
                             EventAggregator.PublishOnUIThreadAsync(isUpdate
-                                ? (Event) new SnackbarEvent("Plugin updated")
-                                : new SnackbarEvent("Plugin installed"));
+                                ? new SnackbarEvent(SnackBar.PluginUpdated)
+                                : new SnackbarEvent(SnackBar.PluginInstalled));
                         });
                 }
                 catch (Exception)
@@ -464,10 +465,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             LogExtension.ExtendedLogging("Download plugin");
             // Progress from this handler returns through Handle and ShowProgress, which keep only
             // events sent as ProductInstallation for this plugin's name.
-            var p = new InstallationProgressHandler(EventAggregator, _launcherModule, Plugin,
+            var installationProgressHandler = new InstallationProgressHandler(EventAggregator, _launcherModule, Plugin,
                 ProgressSender.ProductInstallation);
             // A null version passes straight through to DownloadFilesAsync.
-            return await p.DownloadFilesAsync(version, "Download", ProductDownloadFileTypeEnum.zip, "Plugins",
+            return await installationProgressHandler.DownloadFilesAsync(version, "Download", ProductDownloadFileTypeEnum.zip, "Plugins",
                 CancellationTokenSource.Token);
         }
 
@@ -476,8 +477,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
         /// </summary>
         private void ShowInstallationFailed()
         {
-            EventAggregator.PublishOnUIThreadAsync(new NotificationEvent("Error occured",
-                $"{PluginTitle} installation failed.",
+            EventAggregator.PublishOnUIThreadAsync(new NotificationEvent(Notifications.Titles.ErrorOccurred,
+                string.Format(Notifications.Messages.InstallationFailed, PluginTitle),
                 NotifyIconEnum.Error));
             FinishOperation(true);
         }
@@ -506,8 +507,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             {
                 LogExtension.ExtendedLogging("Parent product is running: " + _parent.Name);
                 if (!(bool)await DialogHandler.ShowDialogWithResult(
-                    $"Please save your work and close the\n{_parent.Name} and click Continue.", "Continue",
-                    "Cancel"))
+                    string.Format(Definitions.Dialogs.Messages.SaveYourWork, _parent.Name), Definitions.Dialogs.Buttons.Continue,
+                    Definitions.Dialogs.Buttons.Cancel))
                 {
                     return;
                 }
@@ -541,7 +542,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             _pluginService.UpdatePluginConfig(false, _parent);
             ContextItemProductEnabledVisibility = true;
             ContextItemProductDisabledVisibility = false;
-            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Plugin disabled"));
+            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.PluginDisabled));
         }
 
         private void EnablePlugin(object parameter)
@@ -550,12 +551,12 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             _pluginService.UpdatePluginConfig(true, _parent);
             ContextItemProductEnabledVisibility = false;
             ContextItemProductDisabledVisibility = true;
-            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Plugin enabled"));
+            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.PluginEnabled));
         }
 
         private async void UninstallComponent()
         {
-            await _pluginService.UninstallPlugin(new ProgressStatus(PublishProcess)).ContinueWith(t1 =>
+            await _pluginService.UninstallPlugin(new ProgressStatus(PublishProgress)).ContinueWith(t1 =>
             {
                 LogExtension.ExtendedLogging("Finished remove plugin license");
                 FinishOperation(false);
@@ -587,7 +588,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             }
 
             LogExtension.ExtendedLogging("installation folder not found");
-            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Installation Folder couldn't be found."));
+            EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.InstallationFolderNotFound));
         }
 
         /// <summary>
@@ -658,7 +659,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
         /// <summary>
         /// Only the progress number is applied; the message and busy flag are dropped.
         /// </summary>
-        private void PublishProcess(string message, byte progress, bool isBusy)
+        private void PublishProgress(string message, byte progress, bool isBusy)
         {
             ProgressValue = progress;
             IsIndeterminate = false;
@@ -669,8 +670,8 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
             LogHelper.LogError(launcherServiceException.Message);
             // The proxy login dialog is shown only for proxy authentication errors, recognised by
             // HTTP 407 or its name in the message; other service errors are just logged.
-            if (launcherServiceException.Message.Contains("407") ||
-                launcherServiceException.Message.Contains("ProxyAuthenticationRequired"))
+            if (launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredId) ||
+                launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredStatusCode))
             {
                 var proxyServerLoginDialogViewModel = new ProxyServerLoginDialogViewModel(LauncherServiceLocator);
                 var specialDialogs = new LauncherDialogs();

@@ -9,6 +9,7 @@ using TORBEDOR.Launcher.Contract.Data;
 using TORBEDOR.Launcher.Contract.Interfaces;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.Base;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.Delegates;
 using TORBEDOR.Launcher.UI.Events;
 using TORBEDOR.Launcher.UI.ViewModels.Base;
@@ -35,7 +36,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
         private ProductInteractionViewModel _productInteractionViewModel;
 
         private bool _moreInfoButtonVisibility;
-        private bool _errorOccured;
+        private bool _errorOccurred;
 
         private bool _contextItemProductInstalledVisibility;
         private bool _contextItemInstallVisibility;
@@ -54,7 +55,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
 
             IsEnabled = true;
             IsProcessing = false;
-            ToolTipText = installationStatus.Product.Name + " click to see details";
+            ToolTipText = installationStatus.Product.Name + " " + ToolTips.SeeDetailsToolTip;
 
             OpenProductCommand = new RelayCommand(OpenProduct);
             InstallProductCommand = new RelayCommand(InstallProduct);
@@ -121,10 +122,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             get => _moreInfoButtonVisibility;
             set => Set(ref _moreInfoButtonVisibility, value);
         }
-        public bool ErrorOccured
+        public bool ErrorOccurred
         {
-            get => _errorOccured;
-            set => Set(ref _errorOccured, value);
+            get => _errorOccurred;
+            set => Set(ref _errorOccurred, value);
         }
         public string ToolTipText
         {
@@ -139,14 +140,14 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
 
         public async Task OpenMoreInfoDialog()
         {
-            var moreInfoDialog = (bool)await DialogHandler.ShowDialogWithResult("Could not reach Meldanix servers.\n\nPlease check your internet\nconnectivity settings and retry.", "Ok".ToUpper(), "Dismiss".ToUpper(), "Download failed");
+            var moreInfoDialog = (bool)await DialogHandler.ShowDialogWithResult(Definitions.Dialogs.Messages.CouldNotReachAmServer, Definitions.Dialogs.Buttons.Ok.ToUpper(), Definitions.Dialogs.Buttons.Dismiss.ToUpper(), Definitions.Dialogs.Titles.DownloadFailed);
             // A true result (OK) leaves the error shown; only Dismiss clears it and restores the
             // product description.
             if (moreInfoDialog)
                 return;
 
             MoreInfoButtonVisibility = false;
-            ErrorOccured = false;
+            ErrorOccurred = false;
             ProductDescription = InstallationStatus.Product.Description;
         }
 
@@ -226,7 +227,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             // An empty message restores the normal product description instead of showing a blank
             // one.
             ProductDescription = string.IsNullOrEmpty(failedMessage) ? InstallationStatus.Product.Description : failedMessage;
-            ErrorOccured = showError;
+            ErrorOccurred = showError;
         }
 
         private void OpenProductDetails(object parameter)
@@ -263,7 +264,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.ProductList
             }
             else
             {
-                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent("Installation Folder couldn't be found.", 3));
+                EventAggregator.PublishOnUIThreadAsync(new SnackbarEvent(SnackBar.InstallationFolderNotFound, SnackbarEvent.DefaultDurationSeconds));
             }
         }
 

@@ -11,6 +11,7 @@ using TORBEDOR.Launcher.Logic.Exceptions;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.Logic.Services;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
 using TORBEDOR.Launcher.Util;
 using TORBEDOR.Wpf.Common.UI.Commands;
@@ -37,19 +38,19 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             FinishCommand = new RelayCommand(Finish);
 
             DownloadGridVisibility = true;
-            var userProfilFolder = System.Environment.GetEnvironmentVariable("USERPROFILE");
-            DownloadFolder = Path.Combine(userProfilFolder, "Downloads", "RollOutKit");
+            var userProfileFolder = System.Environment.GetEnvironmentVariable("USERPROFILE");
+            DownloadFolder = Path.Combine(userProfileFolder, "Downloads", "RollOutKit");
             _cancelled = false;
-            FinishButtonContent = "FINISH";
-            StepInstructions = "The Rollout-Kit is ready for you. Press finish to complete the wizard.";
-            FinishHeader = "WE ARE READY";
+            FinishButtonContent = RollOutKit.Content.Finish;
+            StepInstructions = RollOutKit.Instructions.Finish;
+            FinishHeader = RollOutKit.Header.Finish;
         }
 
         public ICommand CancelDownloadCommand { get; set; }
 
         public ICommand FinishCommand { get; set; }
 
-        public string Header => "Download";
+        public string Header => RollOutKit.Header.Download;
 
         public string DownloadFolder { get; set; }
 
@@ -124,7 +125,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                 GetLicenses(launcherService);
                 if (!_cancelled)
                 {
-                    // Only Msi and Exe are handled here; any other value leaves _rollOutKitService
+                    // Only msi and zip are handled here; any other value leaves _rollOutKitService
                     // null.
                     switch (selectedProductDownloadFileType)
                     {
@@ -186,7 +187,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
 
                     Task downloadTask = null;
                     // A product uses the download type chosen in the wizard, while a plugin is
-                    // always downloaded as Exe.
+                    // always downloaded as zip.
                     if (item.RollOutKitItem.Product is License.Api.Data.Product)
                     {
                         downloadTask = item.DownloadItem(selectedProductDownloadFileType);
@@ -210,11 +211,10 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
                                     // Proxy authentication failures are recognised only by the 407
                                     // status code or the status name appearing in the message
                                     // text, and only these get a specific instruction.
-                                    if (exception.Message.Contains("407") || exception.Message.Contains("ProxyAuthenticationRequired"))
+                                    if (exception.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredId) || exception.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredStatusCode))
                                     {
                                         _proxyAuthenticationFailed = true;
-                                        StepInstructions = "Sorry, we could not download your products due to your proxy settings. Restart the application and enter your proxy settings " +
-                                            " during the login.";
+                                        StepInstructions = RollOutKit.Instructions.ProxyAuthenticationRequired;
                                     }
 
                                 }
@@ -258,11 +258,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
             DownloadGridVisibility = !showFinishGrid;
             if (!DownloadSuccess)
             {
-                FinishButtonContent = "CLOSE";
-                FinishHeader = "DOWNLOAD FAILED";
+                FinishButtonContent = RollOutKit.Content.Close;
+                FinishHeader = RollOutKit.Header.DownloadFailed;
                 if (!_proxyAuthenticationFailed)
                 {
-                    StepInstructions = "The Rollout-Kit download failed, press close and retry the download.";
+                    StepInstructions = RollOutKit.Instructions.Failed;
                 }
             }
             LogExtension.ExtendedLogging("Download finished");

@@ -6,6 +6,7 @@ using TORBEDOR.Launcher.Contract.Enums;
 using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 
 namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
@@ -25,29 +26,28 @@ namespace TORBEDOR.Launcher.UI.ViewModels.RollOutKitWizard
 
         public ParametersViewModel(ILauncherServiceLocator launcherServiceLocator) : base(launcherServiceLocator)
         {
-            var environmentData = new EnvironmentConfiguration();
-            Environments = environmentData.LoadEnvironmentsData()?.Environments;
+            var environmentConfiguration = new EnvironmentConfiguration();
+            Environments = environmentConfiguration.LoadEnvironmentsData()?.Environments;
             if (Environments != null)
             {
                 SelectedEnvironment = Environments.FirstOrDefault(x => x.Default);
             }
-            var userProfilFolder = Environment.GetEnvironmentVariable("USERPROFILE");
-            RollOutKitDestinationFolderPath = Path.Combine(userProfilFolder, "Downloads", "Rollout-Kit");
+            var userProfileFolder = Environment.GetEnvironmentVariable("USERPROFILE");
+            RollOutKitDestinationFolderPath = Path.Combine(userProfileFolder, "Downloads", "Rollout-Kit");
             var settingsConfiguration = new SettingsConfiguration();
             // An installation path from settings takes priority; otherwise this fixed default path
             // is used.
-            InstallationFolderPath = !string.IsNullOrEmpty(settingsConfiguration.InstallationPath) ? settingsConfiguration.InstallationPath : @"C:\Meldanix RPA";
+            InstallationFolderPath = !string.IsNullOrEmpty(settingsConfiguration.InstallationPath) ? settingsConfiguration.InstallationPath : Logic.Definitions.Directories.DefaultPaths.Ensemble;
             InstallationFolderVisibility = true;
         }
 
-        public string StepInstructions => "For which environment should we create your Rollout-Kit? Please also define the default installation folder for your products. \v";
+        public string StepInstructions => RollOutKit.Instructions.Parameters;
 
-        public string Header => "Parameters";
+        public string Header => RollOutKit.Header.Parameters;
 
         public IEnumerable<ProductDownloadFileTypeEnum> ProductDownloadFileTypes => Enum.GetValues(typeof(ProductDownloadFileTypeEnum)).Cast<ProductDownloadFileTypeEnum>();
 
         public ProductDownloadFileTypeEnum SelectedProductDownloadFileType
-
         {
             get => _selectedProductDownloadFileType;
             set

@@ -2,6 +2,7 @@ using TORBEDOR.Launcher.Logic.Configuration;
 using TORBEDOR.Launcher.Logic.Helper;
 using TORBEDOR.Launcher.Logic.Interfaces;
 using TORBEDOR.Launcher.UI.ViewModels.Core;
+using TORBEDOR.Launcher.UI.Definitions;
 using TORBEDOR.Wpf.Common.UI.Configuration;
 using TORBEDOR.Wpf.Common.UI.Configuration.Data;
 using TORBEDOR.Wpf.Common.UI.Events;
@@ -86,19 +87,19 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
         public void AddEnvironmentClicked()
         {
             LogExtension.ExtendedLogging("Add new environment");
-            var configurationManager = new EnvironmentConfiguration();
+            var environmentConfiguration = new EnvironmentConfiguration();
             var environmentDetailsControlViewModel = new EnvironmentDetailsControlViewModel(EventAggregator,
                 ValidationService,
                 DialogHandler,
                 WindowManager,
-                configurationManager,
+                environmentConfiguration,
                 _settingsTabViewModel,
                 null)
             {
                 VisibilityEditEnvironment = false,
                 VisibilitySaveEnvironment = true,
                 VisibilityDeleteEnvironment = false,
-                ViewName = "ENVIRONMENT",
+                ViewName = ViewTitles.Environment,
                 NavigationEnabled = true
             };
 
@@ -115,19 +116,19 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
             // details view receives no environment.
             var chosenEnvironment = _environmentsData.Environments.FirstOrDefault(x => x.Name.Equals(environment));
             
-            var configurationManager = new EnvironmentConfiguration();
+            var environmentConfiguration = new EnvironmentConfiguration();
             _environmentDetailsControlViewModel = new EnvironmentDetailsControlViewModel(EventAggregator,
                 ValidationService,
                 DialogHandler,
                 WindowManager,
-                configurationManager,
+                environmentConfiguration,
                 _settingsTabViewModel,
                 chosenEnvironment)
             {
                 VisibilityEditEnvironment = true,
                 VisibilitySaveEnvironment = false,
                 VisibilityDeleteEnvironment = false,
-                ViewName = "ENVIRONMENT",
+                ViewName = ViewTitles.Environment,
                 NavigationEnabled = true
             };
 
@@ -154,7 +155,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
         {
             LogExtension.ExtendedLogging($"Delete environment {environmentData.Name}");
             // The cast throws if the dialog returns null.
-            var dialogResult = await DialogHandler.ShowDialogWithResult("Are you sure you want to\ndelete the Environment?", "YES", "NO", "");
+            var dialogResult = await DialogHandler.ShowDialogWithResult(Definitions.Dialogs.Messages.DeleteEnvironment, "YES", "NO", "");
             if ((bool)dialogResult)
             {
                 var environmentConfiguration = new EnvironmentConfiguration();
@@ -165,7 +166,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
                     EnvironmentsHelper.DeleteEnvironment(environmentsData, environmentData);
                 environmentConfiguration.SaveEnvironmentsData(_environmentsData);
                 EnvironmentListControlViewModel.LoadEnvironments(_environmentsData);
-                LogExtension.ExtendedLogging($"Environment deleted");
+                LogExtension.ExtendedLogging("Environment deleted");
             }
         }
 
@@ -175,7 +176,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
         /// </summary>
         private async void ExportEnvironmentConfiguration()
         {
-            LogExtension.ExtendedLogging($"Export environments");
+            LogExtension.ExtendedLogging("Export environments");
             var sourcePath =
                 Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
@@ -184,7 +185,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
             if (!File.Exists(sourcePath))
             {
                 // Shown when no configuration has ever been saved; the answer is ignored.
-                await DialogHandler.ShowDialogWithResult("Could not find any\nEnvironment Configuration.", "YES", "NO", "");
+                await DialogHandler.ShowDialogWithResult(Definitions.Dialogs.Messages.EnvironmentNotFound, "YES", "NO", "");
                 return;
             }
 
@@ -209,7 +210,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Settings.Environments
             {
                 System.Diagnostics.Process.Start(targetDir);
             }
-            LogExtension.ExtendedLogging($"Export environments finished");
+            LogExtension.ExtendedLogging("Export environments finished");
         }
     }
 }
