@@ -1,4 +1,5 @@
 using System;
+using TORBEDOR.Launcher.Contract.Enums;
 
 namespace TORBEDOR.Launcher.Contract.Interfaces
 {
@@ -31,8 +32,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         void Configure(
             Version version,
             IModuleParameterProvider moduleParameterProvider,
-            TORBEDOR.Launcher.Contract.Enums.ConfigurationModeEnum
-                configurationModeEnum);
+            ConfigurationModeEnum configurationModeEnum);
         
         #endregion Methods
     } // interface IComponentService

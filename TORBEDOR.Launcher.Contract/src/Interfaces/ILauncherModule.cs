@@ -71,7 +71,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <value>
         ///   <para>The identifier.</para>
         /// </value>
-        System.Guid Id { get; }
+        Guid Id { get; }
 
         /// <summary>
         ///   <para>Gets the valid version.</para>
@@ -79,7 +79,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <value>
         ///   <para>Die gültige Version.</para>
         /// </value>
-        System.Version LatestValidVersion { get; }
+        Version LatestValidVersion { get; }
 
         /// <summary>
         ///   <para>
@@ -89,9 +89,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <value>
         ///   <para>Die Component Codes des Produkts.</para>
         /// </value>
-        System.Collections.Generic.List<System.Guid>
-            ComponentProductCodes
-        { get; }
+        List<Guid> ComponentProductCodes { get; }
         
         /// <summary>
         /// Gets the name of the folder.
@@ -100,7 +98,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <returns>
         ///   <para>Der Ornder name des Produkts.</para>
         /// </returns>
-        string GetFolderName(System.Version version);
+        string GetFolderName(Version version);
 
         /// <summary>
         ///   <para>Gets the roll out kit archive ignore list.</para>
@@ -108,9 +106,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <value>
         ///   <para>Die ignoreliste.</para>
         /// </value>
-        System.Collections.Generic.List<string>
-            RollOutKitArchiveIgnoreList
-        { get; }
+        List<string> RollOutKitArchiveIgnoreList { get; }
 
         /// <summary>
         ///   <para>Gets a value indicating whether license activation is allowed.</para>
@@ -156,7 +152,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <value>
         ///   <para>The upgrade code.</para>
         /// </value>
-        System.Guid UpgradeCode { get; }
+        Guid UpgradeCode { get; }
 
         /// <summary>
         ///   <para>
@@ -192,11 +188,9 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         ///   </para>
         /// </param>
         void Configure(
-            System.Version version,
-            IModuleParameterProvider
-                moduleParameterProvider,
-            ConfigurationModeEnum configurationMode =
-                ConfigurationModeEnum.Standard);
+            Version version,
+            IModuleParameterProvider moduleParameterProvider,
+            ConfigurationModeEnum configurationMode = ConfigurationModeEnum.Standard);
 
         /// <summary>
         /// Get the installation informations.
@@ -210,12 +204,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         ///     (<see cref="InstallationStatus" />)
         ///   </para>
         /// </returns>
-        TORBEDOR.Launcher.Contract.Data.
-        InstallationStatus GetInstallationStatus(
-            TORBEDOR.License.
-            Api.Interfaces
-            .IProductObject
-                product);
+        InstallationStatus GetInstallationStatus(IProductObject product);
 
         /// <summary>
         /// Gets the products.
@@ -226,14 +215,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <returns>
         ///   <para>Die Liste der aktivierten Produkte.</para>
         /// </returns>
-        IEnumerable
-        <TORBEDOR.License.Api.Data.
-        Product>
-            GetProducts(
-                IEnumerable
-                <TORBEDOR.License.
-                Api.Data.Product>
-                    licenseProducts);
+        IEnumerable<Product> GetProducts(IEnumerable<Product> licenseProducts);
 
         /// <summary>
         /// Installs the product asynchronously.
@@ -256,15 +238,12 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <returns>
         ///   <para>A Task.</para>
         /// </returns>
-        Task<TORBEDOR.Launcher.Contract.Data.
-        InstallationStatus>
-            InstallProductAsync(
-                IProductObject product,
-                List<FileInfo> files,
-                string installationPath,
-                ProgressStatus progressStatus = null,
-                CancellationToken cancellationToken =
-                default);
+        Task<InstallationStatus> InstallProductAsync(
+            IProductObject product,
+            List<FileInfo> files,
+            string installationPath,
+            ProgressStatus progressStatus = null,
+            CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Starts the product.
@@ -275,11 +254,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <returns>
         ///   <para>A Process.</para>
         /// </returns>
-        Process StartProduct(
-            TORBEDOR.License.Api.
-            Interfaces.
-            IProductObject
-                product);
+        Process StartProduct(IProductObject product);
 
         /// <summary>
         /// Uninstall the product.
@@ -292,8 +267,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// </param>
         void PrepareUninstall(
             Version version,
-            IModuleParameterProvider
-                moduleParameterProvider = null);
+            IModuleParameterProvider moduleParameterProvider = null);
 
         /// <summary>
         /// Uninstalls the product asynchronously.
@@ -316,26 +290,12 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <returns>
         ///   <para>A Task.</para>
         /// </returns>
-        Task<TORBEDOR.Launcher.Contract.Data.
-        InstallationStatus>
-            UninstallProductAsync(
-                TORBEDOR.License.Api.
-                Interfaces
-                .IProductObject
-                    product,
-                System.Version
-                    version,
-                TORBEDOR.Launcher.
-                Contract.Data
-                .ProgressStatus
-                    progressStatus =
-                    null,
-                CancellationToken
-                    cancellationToken
-                        = default,
-                IModuleParameterProvider
-                    moduleParameterProvider
-                        = null);
+        Task<InstallationStatus> UninstallProductAsync(
+            IProductObject product,
+            Version version,
+            ProgressStatus progressStatus = null,
+            CancellationToken cancellationToken = default,
+            IModuleParameterProvider moduleParameterProvider = null);
 
         /// <summary>
         /// Updates the product asynchronously.
@@ -358,15 +318,12 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <returns>
         ///   <para>A Task.</para>
         /// </returns>
-        Task<TORBEDOR.Launcher.Contract.Data.
-        InstallationStatus>
-            UpdateProductAsync(
-                IProductObject product,
-                List<FileInfo> files,
-                string installationPath,
-                ProgressStatus progressStatus = null,
-                CancellationToken cancellationToken =
-                default);
+        Task<InstallationStatus> UpdateProductAsync(
+            IProductObject product,
+            List<FileInfo> files,
+            string installationPath,
+            ProgressStatus progressStatus = null,
+            CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Determines whether the product is running.
@@ -380,11 +337,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         ///     <c>false</c>.
         ///   </para>
         /// </returns>
-        bool IsProductRunning(
-            TORBEDOR.License.
-            Api.Interfaces
-            .IProductObject
-                product);
+        bool IsProductRunning(IProductObject product);
 
         /// <summary>
         /// Downloads the files.
@@ -410,10 +363,9 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         /// <returns>
         ///   <para>A Task containing a List of FileInfo.</para>
         /// </returns>
-        Task<List<FileInfo>>
-        DownloadFiles(
+        Task<List<FileInfo>> DownloadFiles(
             IProductObject productObject,
-            System.Version version,
+            Version version,
             ProgressStatus progressStatus,
             ProductDownloadFileTypeEnum productDownloadFileType,
             string downloadSubDirectory,
@@ -450,7 +402,7 @@ namespace TORBEDOR.Launcher.Contract.Interfaces
         ///     <c>false</c>.
         ///   </para>
         /// </returns>
-        bool CanShowPlugins(System.Version productVersion);
+        bool CanShowPlugins(Version productVersion);
 
         #endregion Methods
     } // interface ILauncherModule
