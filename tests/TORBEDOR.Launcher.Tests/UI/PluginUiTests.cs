@@ -89,21 +89,15 @@ namespace TORBEDOR.Launcher.Tests.UI
         }
 
         [Fact]
-        public void PluginItem_InstallOfACorruptPackage_ShowsTheErrorNotTheSuccess_EndsTheOperation()
+        public void PluginItem_InstallOfABadChecksumOrACorruptPackage_ShowsTheErrorNotTheSuccess_EndsTheOperation()
         {
             using (var launcher = new LauncherHarness())
             {
                 launcher.AddPlugin("Audit Plug-in", "AuditPlugin", "1.2.0");
-                // The release's zip is no zip, and the licence data lists its checksum: the download passes, the
-                // extraction fails.
+                // The release's zip is no zip, and the licence data lists the real zip's checksum: the download is
+                // refused after its retry.
                 var zip = Path.Combine(launcher.Server.DataFolder, "files", "AuditPlugin", "1.2.0", "AuditPlugin_1.2.0.zip");
                 File.WriteAllText(zip, "not a zip");
-                launcher.Server.EditData(data =>
-                {
-                    var file = data["releases"].Single(x => (string)x["version"] == "1.2.0")["files"][0];
-                    file["size"] = new FileInfo(zip).Length;
-                    file["checksum"] = LicenseServerFixture.Checksum(zip);
-                });
                 var notifications = new Collector<NotificationEvent>(launcher.EventAggregator);
                 var snackbars = new Collector<SnackbarEvent>(launcher.EventAggregator);
                 var plugin = Assert.Single(InstallAndOpenDetails(launcher).PluginItemViewModels);
@@ -111,7 +105,21 @@ namespace TORBEDOR.Launcher.Tests.UI
                 plugin.CommandList.Single(x => x.Identifier == "Install").Command.Execute(null);
 
                 Assert.True(Wait.Until(() => notifications.Messages.Any(x => x.Icon == NotifyIconEnum.Error), 30000));
-                Assert.Equal($"{plugin.PluginTitle} installation failed.", notifications.Messages.Single(x => x.Icon == NotifyIconEnum.Error).Message);
+                Assert.True(Wait.Until(() => !plugin.IsProcessing));
+                Assert.Equal(OperationStatusEnum.Install, plugin.CommandStatus);
+
+                // With the zip's checksum listed, the download passes and the extraction fails.
+                launcher.Server.EditData(data =>
+                {
+                    var file = data["releases"].Single(x => (string)x["version"] == "1.2.0")["files"][0];
+                    file["size"] = new FileInfo(zip).Length;
+                    file["checksum"] = LicenseServerFixture.Checksum(zip);
+                });
+                plugin.CommandList.Single(x => x.Identifier == "Install").Command.Execute(null);
+
+                Assert.True(Wait.Until(() => notifications.Messages.Count(x => x.Icon == NotifyIconEnum.Error) == 2, 30000));
+                Assert.All(notifications.Messages.Where(x => x.Icon == NotifyIconEnum.Error),
+                    x => Assert.Equal($"{plugin.PluginTitle} installation failed.", x.Message));
                 Assert.True(Wait.Until(() => !plugin.IsProcessing));
                 Assert.DoesNotContain(snackbars.Messages, x => x.Message.EndsWith("installed"));
             }

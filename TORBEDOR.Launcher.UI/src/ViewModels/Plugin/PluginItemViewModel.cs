@@ -410,7 +410,6 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                             launcherServiceException)
                         {
                             ShowProxyServerDialog(launcherServiceException);
-                            FinishOperation(true);
                             return;
                         }
                     }
@@ -436,7 +435,6 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                                     launcherServiceException)
                                 {
                                     ShowProxyServerDialog(launcherServiceException);
-                                    FinishOperation(true);
                                     return;
                                 }
 
@@ -669,7 +667,7 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
         {
             LogHelper.LogError(launcherServiceException.Message);
             // The proxy login dialog is shown only for proxy authentication errors, recognised by
-            // HTTP 407 or its name in the message; other service errors are just logged.
+            // HTTP 407 or its name in the message; other service errors end as a failed installation.
             if (launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredId) ||
                 launcherServiceException.Message.Contains(Logic.Definitions.Exceptions.ProxyAuthenticationRequiredStatusCode))
             {
@@ -680,6 +678,11 @@ namespace TORBEDOR.Launcher.UI.ViewModels.Plugin
                 {
                     specialDialogs.ShowProxyServerLoginDialog(proxyServerLoginDialogViewModel);
                 });
+                FinishOperation(true);
+            }
+            else
+            {
+                ShowInstallationFailed();
             }
         }
     }
